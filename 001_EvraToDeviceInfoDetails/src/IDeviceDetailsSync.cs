@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace EvraTo.DeviceInfoDetails
+{
+    public interface IDeviceDetailsSync
+    {
+        Task SyncDeviceDetails();
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Inspection.Management.Effects
+{
+    public class BorderLessEffect: RoutingEffect
+    {
+        public BorderLessEffect():base("com.inspection.manager.BorderLessEffect")
+        {
+        }
+    }
+}

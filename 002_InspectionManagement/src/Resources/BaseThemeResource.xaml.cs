@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace Inspection.Management.Resources
+{
+    public partial class BaseThemeResource : ResourceDictionary
+    {
+        public BaseThemeResource()
+        {
+            InitializeComponent();
+        }
+    }
+}

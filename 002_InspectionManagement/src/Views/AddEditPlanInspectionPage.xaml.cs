@@ -1,0 +1,30 @@
+using Inspection.Management.DataModel.Startup;
+using Inspection.Management.ViewModels;
+using Inspection.Management.Views.CustomPages;
+using Prism.Navigation;
+using Telerik.XamarinForms.Input;
+using Telerik.XamarinForms.DataControls.ListView;
+using Telerik.XamarinForms.Primitives;
+using Prism.Commands;
+using Prism.Services;
+using Plugin.InputKit.Shared.Controls;
+using Rg.Plugins.Popup.Services;
+using xo = Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Inspection.Management.Helper;
+using Inspection.Management.Model;
+using static Xamarin.Essentials.Permissions;
+
+namespace Inspection.Management.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AddEditPlanInspectionPage : VContentPage
+    {
+        public AddEditPlanInspectionPage()
+        {
+            // Builds the page from its compiled markup. Elements named in the XAML stay null until
+            // this returns, so use them only after this call.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using Inspection.Management.Common;
+using Inspection.Management.ViewModels;
+using System;
+using Telerik.XamarinForms.DataControls.ListView.Events;
+using Telerik.XamarinForms.Primitives;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.PancakeView;
+using Xamarin.Forms.Xaml;
+
+namespace Inspection.Management.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AddFindings : CustomPages.VContentPage
+    {
+        public AddFindings()
+        {
+            // This must run first because it creates the controls named in XAML, including
+            // EditorReason, which the tap handler below relies on.
+            InitializeComponent();
+        }
+
+        private void ReasonTapGestureRecognizer_Tapped(object sender, EventArgs e)
+        {
+            // To force the focus on the Editor when I click on the Label
+            if (EditorReason != null)
+                EditorReason.Focus();
+        }
+    }
+
+}

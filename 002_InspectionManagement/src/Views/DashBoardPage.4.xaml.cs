@@ -1,0 +1,18 @@
+using Inspection.Management.Core.Enums;
+using Inspection.Management.Extensions;
+using Inspection.Management.Model;
+using Inspection.Management.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Inspection.Management.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class DashBoardPage : CustomPages.VContentPage
+    {
+		public DashBoardPage()
+		{
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using Inspection.Management.Services.Interface;
+using Telerik.XamarinForms.DataControls;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml; 
+
+namespace Inspection.Management.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ExportInspectionReportPage : Views.CustomPages.VContentPage
+    {
+        
+        public ExportInspectionReportPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

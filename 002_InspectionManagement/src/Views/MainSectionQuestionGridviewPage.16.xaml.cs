@@ -1,0 +1,26 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Inspection.Management.Views.CustomPages;
+using Telerik.XamarinForms.DataGrid;
+using Inspection.Management.ViewModels;
+using Telerik.XamarinForms.Input;
+using Acr.UserDialogs;
+using Inspection.Management.Common.Constants;
+using Inspection.Management.Controls;
+using Inspection.Management.Model.Headers;
+using Inspection.Management.Resources;
+using Inspection.Management.Services.Navigation.Interface;
+using Inspection.Management.Services.Navigation;
+using Inspection.Management.Data;
+using Inspection.Management.Common;
+using Plugin.InputKit.Shared.Controls;
+using Inspection.Management.Model;
+
+namespace Inspection.Management.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MainSectionQuestionGridviewPage : VContentPage
+    {
+
+    }
+}

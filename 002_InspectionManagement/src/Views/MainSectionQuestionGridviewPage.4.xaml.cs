@@ -1,0 +1,11 @@
+using Inspection.Management.Views.CustomPages;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Inspection.Management.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MainSectionQuestionGridviewPage : VContentPage
+    {
+    }
+}

@@ -1,0 +1,21 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Inspection.Management.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ReportListPage : CustomPages.VContentPage
+    {
+        public ReportListPage()
+        {
+            // Builds the compiled XAML layout; named elements are null until this runs.
+            InitializeComponent();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+        }
+
+    }
+}

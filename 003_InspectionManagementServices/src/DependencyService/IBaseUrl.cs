@@ -1,0 +1,9 @@
+namespace Inspection.Management.Services.DependencyService
+{
+    public interface IBaseUrl
+    {
+
+        string Get();
+
+    }
+}

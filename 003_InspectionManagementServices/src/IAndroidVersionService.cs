@@ -1,0 +1,6 @@
+public interface IAndroidVersionService
+{
+    string GetVersionMessage();
+
+    bool IsAndroid15OrAbove();
+}

@@ -1,0 +1,7 @@
+using System;
+using System.IO;
+
+public interface IImageOrientationService
+{
+    Stream FixOrientation(String filePath);
+}

@@ -1,0 +1,9 @@
+using Xamarin.Forms;
+
+namespace Inspection.Management.Services
+{
+    public interface ISafeAreaService
+    {
+        Thickness GetSafeAreaInsets();
+    }
+}

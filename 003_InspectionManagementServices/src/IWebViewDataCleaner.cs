@@ -1,0 +1,7 @@
+namespace Inspection.Management.Services
+{
+    public interface IWebViewDataCleaner
+    {
+        void ClearWebViewData();
+    }
+}

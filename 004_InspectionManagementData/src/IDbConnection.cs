@@ -1,0 +1,10 @@
+using SQLite;
+
+namespace Inspection.Management.Data
+{
+    public interface IDbConnection
+    {
+        string Filename { get; }
+        SQLiteConnection Connection { get; }
+    }
+}

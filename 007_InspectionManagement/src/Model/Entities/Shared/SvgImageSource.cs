@@ -1,0 +1,6 @@
+namespace Inspection.Management.Model.Entities.Shared
+{
+    internal class SvgImageSource
+    {
+    }
+}
