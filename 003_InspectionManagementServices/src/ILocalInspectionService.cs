@@ -6,6 +6,15 @@ using Inspection.Management.Models.Entities.Dbo;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using InspectionAttributeLookup = Inspection.Management.Model.Entities.Dbo.InspectionAttributeLookup;
+using InspectionTemplate = Inspection.Management.Model.Entities.Dbo.InspectionTemplate;
+using InspectionTemplateScale = Inspection.Management.Model.Entities.Dbo.InspectionTemplateScale;
+using InspectionTemplateSection = Inspection.Management.Model.Entities.Dbo.InspectionTemplateSection;
+using InspectionTemplateSectionDetails = Inspection.Management.Model.Entities.Dbo.InspectionTemplateSectionDetails;
+using PPMVESCOMPONENT = Inspection.Management.Model.Entities.Dbo.PPMVESCOMPONENT;
+using VESAttributeLookup = Inspection.Management.Model.Entities.Dbo.VESAttributeLookup;
+using VESInspectionSection = Inspection.Management.Model.Entities.Dbo.VESInspectionSection;
+using VESInspectionSectionDetails = Inspection.Management.Model.Entities.Dbo.VESInspectionSectionDetails;
 
 namespace Inspection.Management.Services
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using EvraTo.DeviceInfoDetails.Models;
+using Inspection.Management.Model.Entities.Shared;
 
 namespace EvraTo.DeviceInfoDetails.DependencyService
 {

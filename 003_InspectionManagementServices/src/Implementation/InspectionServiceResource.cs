@@ -1,6 +1,5 @@
 using Inspection.Management.Data.LocalDBOEntities;
 using Inspection.Management.Model.Config;
-using Inspection.Management.Services.MaintainerService.Client;
 using System.Threading.Tasks;
 
 namespace Inspection.Management.Services.Implementation
@@ -72,7 +71,7 @@ namespace Inspection.Management.Services.Implementation
                 {
                     Port = PortSetting.SettingValue;
                 }
-                TokenServiceEndpoint = string.Format(Common.Constants.ServerUrlFormat, secureHttpScheme, HostName);
+                TokenServiceEndpoint = string.Format(Common.Constants.ServerUrlFormat, secureHttpScheme, HostName, Port);
             }
             return TokenServiceEndpoint;
         }

@@ -2,7 +2,6 @@ using Inspection.Management.Data;
 using Inspection.Management.Model.Entities.Dbo;
 using Inspection.Management.Model.Enums;
 using Inspection.Management.Models;
-using Inspection.Management.Models.UIModels;
 using Inspection.Management.Services.Helpers;
 using Prism.Mvvm;
 using SQLiteNetExtensions.Extensions;

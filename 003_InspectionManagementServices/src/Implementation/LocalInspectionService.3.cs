@@ -1,10 +1,7 @@
 using Inspection.Management.Common;
-using Inspection.Management.Common.Constants;
 using Inspection.Management.Data;
 using Inspection.Management.Model.Entities.Dbo;
-using Inspection.Management.Model.Entities.UI;
 using Inspection.Management.Model.Enums;
-using Inspection.Management.Model.UiModel;
 using Inspection.Management.Models.Helper;
 using Newtonsoft.Json;
 using Prism.Navigation;

@@ -2,15 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Inspection.Management.Common.Constants;
-using Inspection.Management.Common.Extensions;
-using Inspection.Management.Common.Validation;
 using Inspection.Management.Data;
 using Inspection.Management.Model.Config;
 using Inspection.Management.Model.Entities.API_Contacts;
 using Inspection.Management.Model.Entities.Dbo;
-using Inspection.Management.Model.Entities.Dto;
-using Inspection.Management.Services.Contracts;
 
 namespace Inspection.Management.Services.Implementation
 {

@@ -1,23 +1,17 @@
 using Inspection.Management.Data;
-using Inspection.Management.Logger;
 using Inspection.Management.Model.Config;
 using Inspection.Management.Model.Entities.API_Contacts;
 using Inspection.Management.Model.Entities.Dbo;
-using Inspection.Management.Model.Entities.View;
 using Inspection.Management.Model.Enums;
-using Inspection.Management.Model.Utilities;
-using Inspection.Management.Models.DTO.Entities.Dbo;
 using Inspection.Management.Models.Entities.Dbo;
 using Inspection.Management.Models.Enums;
 using Inspection.Management.Models.Helper;
-using Inspection.Management.Services.Interface;
-using Inspection.Management.Services.Utilities;
 using Prism.Events;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using EvraTo.DeviceInfo;
+using VESInspectionSection = Inspection.Management.Model.Entities.Dbo.VESInspectionSection;
 
 namespace Inspection.Management.Services.Implementation
 {

@@ -4,8 +4,6 @@ using Inspection.Management.Model.Entities.Dbo;
 using Inspection.Management.Model.Entities.Shared;
 using Inspection.Management.Model.Enums;
 using Inspection.Management.Models.Helper;
-using Inspection.Management.Services.Interface;
-using Inspection.Management.Data.SQLite;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Linq;
@@ -16,13 +14,16 @@ using Telerik.Windows.Documents.Flow.FormatProviders.Txt;
 using Telerik.Windows.Documents.Flow.FormatProviders.Pdf;
 using System.Text.RegularExpressions;
 using System.Net;
-using Inspection.Management.Model.Entities.Shared.Response;
 using Inspection.Management.Model.Config;
 using Inspection.Management.Common;
-using Inspection.Management.Model.Entities.Shared.Request;
-using Inspection.Management.Model.Constants;
 using VESInspectionSection = Inspection.Management.Model.Entities.Dbo.VESInspectionSection;
 using VESInspectionSectionDetails = Inspection.Management.Model.Entities.Dbo.VESInspectionSectionDetails;
+using InspectionAttributeLookup = Inspection.Management.Model.Entities.Dbo.InspectionAttributeLookup;
+using InspectionTemplate = Inspection.Management.Model.Entities.Dbo.InspectionTemplate;
+using InspectionTemplateScale = Inspection.Management.Model.Entities.Dbo.InspectionTemplateScale;
+using InspectionTemplateSection = Inspection.Management.Model.Entities.Dbo.InspectionTemplateSection;
+using InspectionTemplateSectionDetails = Inspection.Management.Model.Entities.Dbo.InspectionTemplateSectionDetails;
+using VESAttributeLookup = Inspection.Management.Model.Entities.Dbo.VESAttributeLookup;
 
 namespace Inspection.Management.Services.Implementation
 {

@@ -3,7 +3,6 @@ using Inspection.Management.Data;
 using Inspection.Management.Model.Entities.Dbo;
 using Inspection.Management.Model.Enums;
 using Inspection.Management.Services.DependencyService;
-using Inspection.Management.Services.Interface;
 using SQLiteNetExtensions.Extensions;
 using System;
 using System.Collections.Generic;

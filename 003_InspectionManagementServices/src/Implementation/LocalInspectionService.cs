@@ -1,24 +1,26 @@
 using Inspection.Management.Data;
 using Inspection.Management.Model;
-using Inspection.Management.Model.CommonModels;
 using Inspection.Management.Model.Entities.API_Contacts;
 using Inspection.Management.Model.Entities.Dbo;
 using Inspection.Management.Model.Enums;
 using Inspection.Management.Models.Entities.Dbo;
 using Inspection.Management.Models.Helper;
 using Inspection.Management.Services.DependencyService;
-using Inspection.Management.Services.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Telerik.Documents.Primitives;
-using Inspection.Management.Common.Helper.Const;
 using Microsoft.AppCenter.Crashes;
-using Inspection.Management.Model.Entities.Security;
 using Inspection.Management.Models.Enums;
-using EvraTo.DeviceInfoDetails.Plugin;
 using SQLiteNetExtensions.Extensions;
+using InspectionTemplateScale = Inspection.Management.Model.Entities.Dbo.InspectionTemplateScale;
+using VESInspectionSection = Inspection.Management.Model.Entities.Dbo.VESInspectionSection;
+using InspectionAttributeLookup = Inspection.Management.Model.Entities.Dbo.InspectionAttributeLookup;
+using InspectionTemplate = Inspection.Management.Model.Entities.Dbo.InspectionTemplate;
+using InspectionTemplateSectionDetails = Inspection.Management.Model.Entities.Dbo.InspectionTemplateSectionDetails;
+using VESAttributeLookup = Inspection.Management.Model.Entities.Dbo.VESAttributeLookup;
+using VESInspectionSectionDetails = Inspection.Management.Model.Entities.Dbo.VESInspectionSectionDetails;
 
 namespace Inspection.Management.Services.Implementation
 {

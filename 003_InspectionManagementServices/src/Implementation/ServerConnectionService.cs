@@ -1,4 +1,3 @@
-using Inspection.Management.Common.Interfaces;
 using Inspection.Management.Data.LocalDBOEntities;
 using Inspection.Management.Model.Config;
 using Inspection.Management.Model.Entities.API_Contacts;

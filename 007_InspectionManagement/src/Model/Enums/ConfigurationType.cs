@@ -8,6 +8,16 @@ namespace Inspection.Management.Model.Enums
         DEV,
         UAT,
         SANDBOX,
-        LIVE
+        LIVE,
+        // Build configurations of the other heads that some screens compare against.
+        Debug,
+        DebugWithUSB,
+        QA,
+        Release,
+        SandBox,
+        DRY2,
+        DRY5,
+        Upgrade,
+        DowngradeServiceR1
     }
 }
