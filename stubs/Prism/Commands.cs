@@ -1,4 +1,4 @@
-// Stand-in for Prism.Commands: DelegateCommand and DelegateCommand<T> as ICommand over delegates.
+// Stand-in for Prism (not served): DelegateCommand and DelegateCommand<T> as ICommand over delegates.
 using System;
 using System.ComponentModel;
 using System.Linq.Expressions;

@@ -1,4 +1,4 @@
-// Stand-in for Prism.Events: an event aggregator handing out one PubSubEvent instance per event type.
+// Stand-in for Prism (not served): an event aggregator handing out one PubSubEvent instance per event type.
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// Stand-in for Prism.Mvvm: BindableBase raises PropertyChanged when a property really changes.
+// Stand-in for Prism (not served): BindableBase raises PropertyChanged when a property really changes.
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

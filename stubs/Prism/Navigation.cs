@@ -1,6 +1,7 @@
-// Stand-in for Prism.Navigation: navigation parameters and the navigation contracts.
+// Stand-in for Prism (not served): navigation parameters, the navigation result and the navigation contracts.
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Prism.Common;
 
 namespace Prism.Navigation
 {
@@ -15,27 +16,12 @@ namespace Prism.Navigation
         object this[string key] { get; }
     }
 
-    public class NavigationParameters : INavigationParameters
+    public class NavigationParameters : ParametersBase, INavigationParameters
     {
-        private readonly List<KeyValuePair<string, object>> _entries = new List<KeyValuePair<string, object>>();
+        public NavigationParameters() { }
 
-        public void Add(string key, object value) => _entries.Add(new KeyValuePair<string, object>(key, value));
-
-        public bool ContainsKey(string key) => _entries.Exists(e => e.Key == key);
-
-        public object this[string key] => _entries.Find(e => e.Key == key).Value;
-
-        public T GetValue<T>(string key)
-        {
-            var value = this[key];
-            if (value == null) return default(T);
-            if (value is T typed) return typed;
-            return (T)System.Convert.ChangeType(value, typeof(T));
-        }
-
-        public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => _entries.GetEnumerator();
-
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+        /// <summary>Starts with the pairs of a query string such as "id=5&amp;name=x" (values are strings).</summary>
+        public NavigationParameters(string query) : base(query) { }
     }
 
     public interface INavigationResult
@@ -43,6 +29,19 @@ namespace Prism.Navigation
         bool Success { get; }
 
         System.Exception Exception { get; }
+    }
+
+    public class NavigationResult : INavigationResult
+    {
+        public NavigationResult(bool success, System.Exception exception = null)
+        {
+            Success = success;
+            Exception = exception;
+        }
+
+        public bool Success { get; }
+
+        public System.Exception Exception { get; }
     }
 
     public interface INavigationService

@@ -11,5 +11,6 @@ namespace Inspection.Management.Common
         public static string Ic_Txt = "ic_txt.png";
         public static string Ic_doc = "ic_doc.png";
         public static string Ic_Xls = "ic_xls.png";
+        public static string Ic_CloseTransparent = "ic_close_transparent.png";
     }
 }

@@ -1,20 +1,17 @@
 using Acr.UserDialogs;
-using FFImageLoading.Helpers;
 using Inspection.Management.Common;
-using Inspection.Management.Common.Inspection;
 using Inspection.Management.Data.LocalDBOEntities;
 using Inspection.Management.Models;
 using Inspection.Management.Models.Entities.Dbo;
 using Inspection.Management.Models.Helper;
 using Inspection.Management.Model.Config;
-using Inspection.Management.Model.Entities.Admin;
 using Inspection.Management.Model.Entities.API_Contacts;
 using Inspection.Management.Model.Entities.Dbo;
 using Inspection.Management.Model.Enums;
 using Inspection.Management.Services;
 using Inspection.Management.Services.DependencyService;
 using Inspection.Management.ViewModels.Base;
-using Inspection.Management.ViewModels.Base.DrawerConfig;
+using static Inspection.Management.ViewModels.Base.DrawerConfig;
 using Inspection.Management.Validations;
 using Inspection.Management.Validations.Rules;
 using Inspection.Management.Views;
@@ -528,7 +525,7 @@ namespace Inspection.Management.ViewModels
                     }
                     , LoginSuccess
                     , HandleUnauthorizedErrorCallBack
-                    , sequential: true, performFailureSilently: true, ignoreExceptionAndReturnDefaultSuccessCallback: true);
+                    , showErrorDialog: false);
             }
 
             return false;
@@ -581,7 +578,7 @@ namespace Inspection.Management.ViewModels
                 }
                 , PreRequisiteLoadSuccess
                 , HandleErrorCallBack
-                , sequential: true, performFailureSilently: true, ignoreExceptionAndReturnDefaultSuccessCallback: true);
+                , showErrorDialog: false);
             }
         }
 

@@ -337,12 +337,12 @@ namespace Inspection.Management.ViewModels
             // Reset before each attempt so that a block from an earlier attempt does not stop this
             // one.
             AppConfiguration.IsVesselLowerVersionDetected = false;
-            // HandleBusyState is false, so this method manages IsBusy itself. No exception handler
+            // The busy flag is left alone, so this method manages IsBusy itself. No exception handler
             // is given here. Sign-in is skipped based on the flag, not on the returned value.
             await InvokeWebCallAsync(CheckForUpdate(), (Response) =>
             {
                 isupdated = Response;
-            }, null, CheckNetwork: false, InvokeInternally: false, HandleBusyState: false);
+            }, null, leaveBusyFlagAlone: true);
             if (!AppConfiguration.IsVesselLowerVersionDetected)
             {
                 await InvokeWebCallAsync(ConnectAndGetServiceStatus(), (Response) =>
@@ -350,7 +350,7 @@ namespace Inspection.Management.ViewModels
                     IsServicesSuccess = Response;
                     ServiceSuccess(IsServicesSuccess);
 
-                }, HandleExceptions(), CheckNetwork: false, InvokeInternally: false, HandleBusyState: false);
+                }, HandleExceptions(), leaveBusyFlagAlone: true);
             }
             else
             {

@@ -11,7 +11,7 @@ namespace Inspection.Management.ViewModels
     public class WebAuthenticatorBrowser : IBrowser
     {     
         public Dictionary<string, string> Values { get; } = new Dictionary<string, string>();
-        public async Task<BrowserResult> InvokeAsync(BrowserOptions options)
+        public async Task<BrowserResult> InvokeAsync(BrowserOptions options, System.Threading.CancellationToken cancellationToken = default)
         {
            
             try

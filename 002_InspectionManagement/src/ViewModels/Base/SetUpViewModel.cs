@@ -1,5 +1,4 @@
 using Inspection.Management.Common;
-using Inspection.Management.Common.ExceptionHandling;
 using Inspection.Management.Data.LocalDBOEntities;
 using Inspection.Management.Model.Config;
 using Inspection.Management.Models;

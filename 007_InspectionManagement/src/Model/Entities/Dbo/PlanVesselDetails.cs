@@ -1,4 +1,4 @@
-namespace Inspection.Management.Models
+namespace Inspection.Management.Model.Entities.Dbo
 {
     /// <summary>
     /// A vessel that an inspection can be planned for, as the vessel pickers list it.

@@ -1,0 +1,35 @@
+using Inspection.Management.Common;
+using Inspection.Management.Data.LocalDBOEntities;
+using Inspection.Management.Services;
+using Inspection.Management.Services.DependencyService;
+using Inspection.Management.Services.Implementation;
+using Inspection.Management.ViewModels;
+using Inspection.Management.Views;
+using Prism.Ioc;
+using Xamarin.Forms;
+
+namespace Inspection.Management
+{
+    /// <summary>
+    /// What the app registers with the container: its services, and each page and dialog under
+    /// the name it is navigated to by, with its view model. The platform head registers the
+    /// platform services through its IPlatformInitializer.
+    /// </summary>
+    public partial class App
+    {
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<ISettingService, SettingService>();
+            containerRegistry.RegisterSingleton<IServiceResources, InspectionServiceResource>();
+            containerRegistry.RegisterSingleton<ISecurityService, SecurityService>();
+            containerRegistry.RegisterSingleton<IServerConnectionService, ServerConnectionService>();
+            containerRegistry.RegisterSingleton<ILocalInspectionService, LocalInspectionService>();
+            containerRegistry.RegisterSingleton<IExceptionService, AppCenterExceptionService>();
+            containerRegistry.RegisterSingleton<IConnectivityService, ConnectivityService>();
+
+            containerRegistry.RegisterForNavigation<NavigationPage>(PageLibrary.NavigationPage);
+            containerRegistry.RegisterForNavigation<LoginPage, LoginViewModel>(PageLibrary.LoginPage);
+            containerRegistry.RegisterForNavigation<ServerSettingPage, ServerSettingViewModel>(PageLibrary.ServerSettingPage);
+        }
+    }
+}

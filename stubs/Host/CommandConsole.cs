@@ -1,0 +1,430 @@
+// Host stand-in (a platform head, headless): the console that drives the app, one command a line on standard input, answers on standard output.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Xamarin.Forms;
+
+namespace Inspection.Management.Host
+{
+    /// <summary>
+    /// Commands (one a line; answers are one line each unless said otherwise):
+    /// <list type="bullet">
+    /// <item><c>page</c> → <c>page: PAGETYPE | TITLE | VIEWMODELTYPE</c> (the page shown: top popup, top modal page, else
+    /// MainPage down through FlyoutPage.Detail / NavigationPage.CurrentPage / TabbedPage.CurrentPage).</item>
+    /// <item><c>show PATH</c> → <c>PATH = VALUE</c> (a property of the page's view model; PATH like A, A.B, List[2].Name).</item>
+    /// <item><c>list PATH</c> → <c>PATH: N items</c>, then N lines <c>[i] ITEM</c>.</item>
+    /// <item><c>set PATH VALUE</c> → <c>PATH = VALUE</c> (read back). VALUE is the rest of the line, converted to the
+    /// property's type; <c>@PATH</c> takes another view-model value (e.g. <c>@Vessels[2]</c>), <c>@null</c> is null.</item>
+    /// <item><c>do PATH [ARG]</c> → <c>done: PATH</c> (ICommand PATH run with ARG: the rest of the line converted to the
+    /// command's parameter type, or <c>@LIST[i]</c>); <c>done: PATH (still busy after Ns)</c> when it did not settle.</item>
+    /// <item><c>tap XNAME</c> → <c>tapped: XNAME</c> (the x:Name'd element: a button clicks, a tap gesture fires, a
+    /// switch/check box toggles, a toolbar item activates).</item>
+    /// <item><c>back</c> → <c>back: now on PAGETYPE</c>, or <c>back: nothing to go back to</c> (the hardware back button).</item>
+    /// <item><c>quit</c> → <c>bye</c>.</item>
+    /// <item>PATH may start with <c>flyout:</c> to address the drawer's (FlyoutPage.Flyout's) view model instead.</item>
+    /// </list>
+    /// Failures answer <c>error: ...</c>. After set/do/tap/back the console waits until the app has settled: the
+    /// async-void methods started are done, no work is queued on the UI thread and it stayed quiet for --settle ms
+    /// (at most --timeout s; a question waiting for its answer line does not time out). Questions the app asks
+    /// meanwhile (alerts, pickers, prompts) print their line and take the next input line as the answer.
+    /// </summary>
+    public sealed class CommandConsole
+    {
+        private readonly UiThread _ui;
+        private readonly LineSource _lines;
+        private readonly HostOptions _options;
+        private readonly PageTracker _pages = new PageTracker();
+
+        public CommandConsole(UiThread ui, LineSource lines, HostOptions options)
+        {
+            _ui = ui;
+            _lines = lines;
+            _options = options;
+            _pages.Failed = e =>
+            {
+                HostConsole.Say("unhandled: " + Describe(e));
+                HostConsole.Log(e.ToString());
+            };
+        }
+
+        public bool QuitRequested { get; private set; }
+
+        public void RequestQuit()
+        {
+            QuitRequested = true;
+            _ui.Wake();
+        }
+
+        /// <summary>Reads and runs commands until quit or the end of input. On the UI thread.</summary>
+        public void Run()
+        {
+            while (!QuitRequested)
+            {
+                var line = WaitForCommand();
+                if (line == null)
+                    break;
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#", StringComparison.Ordinal))
+                    continue;
+                Execute(line);
+            }
+        }
+
+        /// <summary>Runs the UI thread's work and refreshes the pages until nothing more happens at once.</summary>
+        public void Pump()
+        {
+            for (var round = 0; round < 100; round++)
+            {
+                _ui.RunPending();
+                var changed = _pages.Refresh();
+                if (!changed && !_ui.HasPending)
+                    return;
+            }
+        }
+
+        /// <summary>
+        /// Runs the UI thread until the work started after <paramref name="baseline"/> (the count of running
+        /// async-void methods before it) is over and the thread stayed quiet; false on time-out.
+        /// </summary>
+        public bool Settle(int baseline, Task alsoWaitFor = null)
+        {
+            _ui.MarkActivity();
+            var clock = Stopwatch.StartNew();
+            var limit = TimeSpan.FromSeconds(_options.TimeoutSeconds);
+            while (true)
+            {
+                Pump();
+                if (QuitRequested)
+                    return true;
+                if (_lines.Waiting > 0)
+                {
+                    // A question waits for its answer line: that is the user's turn, not the app being busy.
+                    clock.Restart();
+                    _ui.WaitForWork(50);
+                    continue;
+                }
+                var done = _ui.Operations <= baseline && (alsoWaitFor == null || alsoWaitFor.IsCompleted);
+                if (done && !_ui.HasPending && _ui.QuietMilliseconds >= _options.SettleMilliseconds)
+                    return true;
+                if (clock.Elapsed > limit)
+                    return false;
+                var wait = done ? Math.Max(1, _options.SettleMilliseconds - (int)Math.Min(_ui.QuietMilliseconds, int.MaxValue)) : 50;
+                _ui.WaitForWork(Math.Min(wait, 50));
+            }
+        }
+
+        private string WaitForCommand()
+        {
+            while (true)
+            {
+                Pump();
+                if (QuitRequested)
+                    return null;
+                if (_lines.TryTakeCommand(out var line))
+                    return line;
+                _ui.WaitForWork(100);
+            }
+        }
+
+        public void Execute(string line)
+        {
+            var (command, rest) = Split(line);
+            try
+            {
+                switch (command.ToLowerInvariant())
+                {
+                    case "page":
+                        Pump();
+                        HostConsole.Say(PageLine("page: "));
+                        break;
+                    case "show":
+                        Pump();
+                        Show(rest);
+                        break;
+                    case "list":
+                        Pump();
+                        List(rest);
+                        break;
+                    case "set":
+                        Set(rest);
+                        break;
+                    case "do":
+                        Do(rest);
+                        break;
+                    case "tap":
+                        Tap(rest);
+                        break;
+                    case "back":
+                        Back();
+                        break;
+                    case "quit":
+                    case "exit":
+                        QuitRequested = true;
+                        HostConsole.Say("bye");
+                        break;
+                    default:
+                        HostConsole.Say($"error: unknown command '{command}' (page, show, list, set, do, tap, back, quit)");
+                        break;
+                }
+            }
+            catch (Exception e)
+            {
+                HostConsole.Say("error: " + Describe(e));
+                if (!(e is ConsoleException))
+                    HostConsole.Log(e.ToString());
+            }
+        }
+
+        public static string Describe(Exception e)
+        {
+            while ((e is System.Reflection.TargetInvocationException || e is AggregateException) && e.InnerException != null)
+                e = e.InnerException;
+            return e is ConsoleException ? e.Message : $"{e.GetType().Name}: {e.Message}";
+        }
+
+        /// <summary><c>PREFIX PAGETYPE | TITLE | VIEWMODELTYPE</c> for the page shown.</summary>
+        public static string PageLine(string prefix)
+        {
+            var page = PageTracker.CurrentPage();
+            if (page == null)
+                return prefix + "(none) |  | (none)";
+            return $"{prefix}{ViewModelPaths.TypeName(page.GetType())} | {page.Title} | {ViewModelPaths.TypeName(page.BindingContext?.GetType())}";
+        }
+
+        /// <summary>The object a path starts from: the shown page's view model, or with "flyout:" the drawer's.</summary>
+        private static (object Root, string Path) Target(string path)
+        {
+            path = (path ?? string.Empty).Trim();
+            const string flyout = "flyout:";
+            if (path.StartsWith(flyout, StringComparison.OrdinalIgnoreCase))
+            {
+                var vm = PageTracker.FlyoutViewModel() ?? throw new ConsoleException("No flyout (drawer) page with a view model is shown.");
+                return (vm, path.Substring(flyout.Length).Trim());
+            }
+            return (ViewModel(), path);
+        }
+
+        private static object ViewModel()
+        {
+            var page = PageTracker.CurrentPage() ?? throw new ConsoleException("No page is shown.");
+            return page.BindingContext ?? throw new ConsoleException($"The page {page.GetType().Name} has no view model (BindingContext).");
+        }
+
+        private static (string Head, string Tail) Split(string text)
+        {
+            text = (text ?? string.Empty).TrimStart();
+            var space = text.IndexOfAny(new[] { ' ', '\t' });
+            return space < 0 ? (text, string.Empty) : (text.Substring(0, space), text.Substring(space + 1));
+        }
+
+        private void Show(string path)
+        {
+            var (root, inner) = Target(path);
+            var value = ViewModelPaths.Get(root, inner);
+            HostConsole.Say($"{path.Trim()} = {ViewModelPaths.Format(value)}");
+        }
+
+        private void List(string path)
+        {
+            var (root, inner) = Target(path);
+            var items = ViewModelPaths.Items(ViewModelPaths.Get(root, inner), inner);
+            HostConsole.Say($"{path.Trim()}: {items.Count} items");
+            for (var i = 0; i < items.Count; i++)
+                HostConsole.Say($"[{i}] {ViewModelPaths.ItemText(items[i])}");
+        }
+
+        private void Set(string text)
+        {
+            var (path, value) = Split(text);
+            if (path.Length == 0)
+                throw new ConsoleException("set needs a property and a value: set NAME VALUE");
+            Pump();
+            var (vm, inner) = Target(path);
+            var baseline = _ui.Operations;
+            var now = ViewModelPaths.Set(vm, inner, value);
+            Settle(baseline);
+            HostConsole.Say($"{path} = {ViewModelPaths.Format(now)}");
+        }
+
+        private void Do(string text)
+        {
+            var (path, argument) = Split(text);
+            if (path.Length == 0)
+                throw new ConsoleException("do needs a command: do NAME [ARG]");
+            Pump();
+            var (vm, inner) = Target(path);
+            var command = ViewModelPaths.Get(vm, inner) as ICommand
+                ?? throw new ConsoleException($"'{path}' is not a command.");
+            // Without an argument, do what tapping the control bound to the command does: pass its CommandParameter.
+            object parameter = BoundParameter(command);
+            if (argument.Length > 0)
+            {
+                var type = ViewModelPaths.CommandParameterType(command.GetType()) ?? typeof(object);
+                parameter = ViewModelPaths.Convert(argument, type, vm);
+            }
+            if (!command.CanExecute(parameter))
+                throw new ConsoleException($"{path} can't run now (CanExecute is false).");
+            var baseline = _ui.Operations;
+            command.Execute(parameter);
+            var settled = Settle(baseline);
+            HostConsole.Say(settled ? $"done: {path}" : $"done: {path} (still busy after {_options.TimeoutSeconds}s)");
+        }
+
+        /// <summary>The CommandParameter of the first element (or gesture) on the page shown whose Command is this command.</summary>
+        private static object BoundParameter(ICommand command)
+        {
+            var top = PageTracker.TopLevelPage();
+            if (top == null)
+                return null;
+            var pending = new Stack<Element>(PageTracker.VisibleChain(top));
+            while (pending.Count > 0)
+            {
+                var element = pending.Pop();
+                var sources = new List<object> { element };
+                if (element is View view)
+                    sources.AddRange(view.GestureRecognizers);
+                foreach (var source in sources)
+                {
+                    var type = source.GetType();
+                    if (ReferenceEquals(type.GetProperty("Command")?.GetValue(source), command))
+                        return type.GetProperty("CommandParameter")?.GetValue(source);
+                }
+                foreach (var child in ((IElementController)element).LogicalChildren)
+                    pending.Push(child);
+            }
+            return null;
+        }
+
+        private void Tap(string text)
+        {
+            var name = text.Trim();
+            if (name.Length == 0)
+                throw new ConsoleException("tap needs an x:Name: tap NAME");
+            Pump();
+            var element = FindByName(name) ?? throw new ConsoleException($"No element named '{name}' on the page shown.");
+            var baseline = _ui.Operations;
+            Activate(element, name);
+            var settled = Settle(baseline);
+            HostConsole.Say(settled ? $"tapped: {name}" : $"tapped: {name} (still busy after {_options.TimeoutSeconds}s)");
+        }
+
+        private static object FindByName(string name)
+        {
+            var top = PageTracker.TopLevelPage();
+            if (top == null)
+                return null;
+            var chain = PageTracker.VisibleChain(top);
+            chain.Reverse();
+            // A drawer item can be tapped after opening the drawer: the flyout page comes last.
+            var flyout = PageTracker.VisibleChain(Application.Current.MainPage).OfType<FlyoutPage>().FirstOrDefault()?.Flyout;
+            if (flyout != null && !chain.Contains(flyout))
+                chain.Add(flyout);
+            foreach (var page in chain)
+            {
+                object found;
+                try
+                {
+                    found = page.FindByName<object>(name);
+                }
+                catch (Exception)
+                {
+                    found = null;
+                }
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        private static void Activate(object element, string name)
+        {
+            if (element is VisualElement visual && (!visual.IsEnabled || !visual.IsVisible))
+                throw new ConsoleException($"'{name}' is {(visual.IsEnabled ? "hidden" : "disabled")}.");
+            switch (element)
+            {
+                case IButtonController button:
+                    button.SendPressed();
+                    button.SendReleased();
+                    button.SendClicked();
+                    return;
+                case MenuItem menuItem:
+                    if (!menuItem.IsEnabled)
+                        throw new ConsoleException($"'{name}' is disabled.");
+                    ((IMenuItemController)menuItem).Activate();
+                    return;
+                case Xamarin.Forms.Switch toggle:
+                    toggle.IsToggled = !toggle.IsToggled;
+                    return;
+                case CheckBox box:
+                    box.IsChecked = !box.IsChecked;
+                    return;
+                case TapGestureRecognizer gesture when gesture.Parent is View owner:
+                    gesture.SendTapped(owner);
+                    return;
+            }
+            // A tap lands on the element or goes up to the nearest one that handles taps.
+            for (var current = element as Element; current != null && !(current is Page); current = current.Parent)
+            {
+                if (current is IButtonController button && current != element)
+                {
+                    button.SendClicked();
+                    return;
+                }
+                if (current is View view)
+                {
+                    var tap = view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault(g => g.NumberOfTapsRequired <= 1)
+                        ?? view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+                    if (tap != null)
+                    {
+                        tap.SendTapped(view);
+                        return;
+                    }
+                }
+            }
+            throw new ConsoleException($"'{name}' ({element.GetType().Name}) does nothing when tapped; use set or do.");
+        }
+
+        private void Back()
+        {
+            Pump();
+            var baseline = _ui.Operations;
+            var task = BackAsync();
+            var settled = Settle(baseline, task);
+            if (task.IsFaulted)
+                throw task.Exception.GetBaseException();
+            if (task.IsCompleted && !task.Result)
+            {
+                HostConsole.Say("back: nothing to go back to");
+                return;
+            }
+            var shown = ViewModelPaths.TypeName(PageTracker.CurrentPage()?.GetType());
+            HostConsole.Say($"back: now on {shown}" + (settled ? string.Empty : $" (still busy after {_options.TimeoutSeconds}s)"));
+        }
+
+        /// <summary>What a platform does with the back button: the top popup or modal page first, else MainPage; false when nothing handled it.</summary>
+        private static async Task<bool> BackAsync()
+        {
+            var main = Application.Current?.MainPage;
+            if (main == null)
+                return false;
+            var popups = PageTracker.PopupStack();
+            if (popups.Count > 0)
+            {
+                if (!popups[popups.Count - 1].SendBackButtonPressed())
+                    await PageTracker.PopPopupAsync();
+                return true;
+            }
+            var modals = main.Navigation.ModalStack;
+            if (modals.Count > 0)
+            {
+                if (!modals[modals.Count - 1].SendBackButtonPressed())
+                    await main.Navigation.PopModalAsync();
+                return true;
+            }
+            return main.SendBackButtonPressed();
+        }
+    }
+}

@@ -1,0 +1,132 @@
+// Server stand-in (the app's backend, which can't be had here): loads and checks data.json (API clients, customers, roles, sites, vessels, users with passwords, app versions) and looks things up in it.
+using System.Security.Claims;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+using ServerStandIn.Endpoints;
+
+namespace ServerStandIn;
+
+/// <summary>The fixed data the server answers from; read once at start and never written.</summary>
+public sealed class ServerData
+{
+    public List<ApiClient> Clients { get; set; } = new();
+    public List<Customer> Customers { get; set; } = new();
+    public List<RoleDefinition> Roles { get; set; } = new();
+    public List<SiteInfo> Sites { get; set; } = new();
+    public List<Vessel> Vessels { get; set; } = new();
+    public List<UserAccount> Users { get; set; } = new();
+
+    /// <summary>Per app id (Constants.MobileAppPkId / UWPAppPkId), the versions CheckUpdateByAppId lists.</summary>
+    public Dictionary<string, List<AppUpdateDetails>> AppVersions { get; set; } = new();
+
+    private static readonly JsonSerializerOptions ReadOptions = new()
+    {
+        PropertyNameCaseInsensitive = true,
+        ReadCommentHandling = JsonCommentHandling.Skip,
+        AllowTrailingCommas = true,
+    };
+
+    public static ServerData Load(string path)
+    {
+        if (!File.Exists(path)) throw new FileNotFoundException($"data file not found: {path}", path);
+        var data = JsonSerializer.Deserialize<ServerData>(File.ReadAllText(path), ReadOptions)
+                   ?? throw new InvalidDataException($"{path}: empty data file");
+        data.AppVersions = new Dictionary<string, List<AppUpdateDetails>>(
+            data.AppVersions ?? new(), StringComparer.OrdinalIgnoreCase);
+        data.Check(path);
+        return data;
+    }
+
+    /// <summary>Fails at start, naming the entry, when a user points at a role, site, vessel or customer the file lacks.</summary>
+    private void Check(string path)
+    {
+        var problems = new List<string>();
+        foreach (var user in Users)
+        {
+            if (string.IsNullOrWhiteSpace(user.UserId) || string.IsNullOrWhiteSpace(user.Username) || string.IsNullOrEmpty(user.Password))
+                problems.Add($"user '{user.Username}' needs userId, username and password");
+            if (FindCustomer(user.CustomerId) == null) problems.Add($"user '{user.Username}': unknown customerId '{user.CustomerId}'");
+            if (user.SiteId != null && FindSite(user.SiteId) == null) problems.Add($"user '{user.Username}': unknown siteId '{user.SiteId}'");
+            if (user.VesselId != null && FindVessel(user.VesselId) == null) problems.Add($"user '{user.Username}': unknown vesselId '{user.VesselId}'");
+            foreach (var role in user.Roles ?? new())
+                if (FindRole(role.RoleId) == null) problems.Add($"user '{user.Username}': unknown roleId '{role.RoleId}'");
+        }
+        foreach (var vessel in Vessels)
+            if (FindCustomer(vessel.CustomerId) == null) problems.Add($"vessel '{vessel.VesselName}': unknown customerId '{vessel.CustomerId}'");
+        foreach (var dup in Users.GroupBy(u => u.Username, StringComparer.OrdinalIgnoreCase).Where(g => g.Count() > 1))
+            problems.Add($"username '{dup.Key}' appears more than once");
+        if (problems.Count > 0)
+            throw new InvalidDataException($"{path}:\n  " + string.Join("\n  ", problems));
+    }
+
+    public UserAccount FindUserByName(string username) =>
+        Users.FirstOrDefault(u => string.Equals(u.Username, username?.Trim(), StringComparison.OrdinalIgnoreCase));
+
+    public UserAccount FindUserById(string userId) => Users.FirstOrDefault(u => u.UserId == userId);
+
+    /// <summary>The user a validated access token was issued to (its "sub" claim), or null.</summary>
+    public UserAccount FindUser(ClaimsPrincipal principal) => FindUserById(principal?.FindFirst(TokenIssuer.SubjectClaim)?.Value);
+
+    public Customer FindCustomer(string customerId) => Customers.FirstOrDefault(c => c.CustomerId == customerId);
+    public RoleDefinition FindRole(string roleId) => Roles.FirstOrDefault(r => r.RoleId == roleId);
+    public SiteInfo FindSite(string siteId) => Sites.FirstOrDefault(s => s.SITID == siteId);
+    public Vessel FindVessel(string vesselId) => Vessels.FirstOrDefault(v => v.VesselId == vesselId);
+
+    public bool IsKnownClient(string clientId, string clientSecret) =>
+        Clients.Any(c => c.ClientId == clientId && FixedTimeEquals(c.ClientSecret, clientSecret));
+
+    public static bool FixedTimeEquals(string expected, string given) =>
+        expected != null && given != null &&
+        CryptographicOperations.FixedTimeEquals(Encoding.UTF8.GetBytes(expected), Encoding.UTF8.GetBytes(given));
+}
+
+public sealed class ApiClient
+{
+    public string ClientId { get; set; }
+    public string ClientSecret { get; set; }
+}
+
+public sealed class Customer
+{
+    /// <summary>Goes into the token's CustomerId claim (the app knows 1, 6, 96889, 1001).</summary>
+    public string CustomerId { get; set; }
+    public string Name { get; set; }
+}
+
+public sealed class RoleDefinition
+{
+    public string RoleId { get; set; }
+    public string RoleDescription { get; set; }
+}
+
+public sealed class Vessel
+{
+    public string VesselId { get; set; }
+    public string VesselName { get; set; }
+    public string CustomerId { get; set; }
+}
+
+public sealed class UserAccount
+{
+    public string UserId { get; set; }
+    public string Username { get; set; }
+    /// <summary>Plain text: this is a stand-in with fictional users.</summary>
+    public string Password { get; set; }
+    public string DisplayName { get; set; }
+    public string Email { get; set; }
+    public bool IsOfficeUser { get; set; }
+    public string CustomerId { get; set; }
+    public string SiteId { get; set; }
+    public string FleetId { get; set; }
+    public string DepartmentId { get; set; }
+    /// <summary>The vessel a vessel user signs in on; null for office users.</summary>
+    public string VesselId { get; set; }
+    public List<UserRoleAssignment> Roles { get; set; } = new();
+}
+
+public sealed class UserRoleAssignment
+{
+    public string RoleId { get; set; }
+    public bool IsPrimary { get; set; }
+}

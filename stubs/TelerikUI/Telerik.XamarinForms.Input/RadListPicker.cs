@@ -1,0 +1,169 @@
+// Stand-in for Telerik UI for Xamarin (not served): RadListPicker and its bases (PickerContentView, RadPickerBase) and popup settings.
+using System.Collections;
+using Xamarin.Forms;
+
+namespace Telerik.XamarinForms.Input
+{
+    /// <summary>A content view with the border pickers draw.</summary>
+    public class PickerContentView : ContentView
+    {
+        public static readonly BindableProperty BorderColorProperty =
+            BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(PickerContentView), Color.Default);
+
+        public static readonly BindableProperty BorderThicknessProperty =
+            BindableProperty.Create(nameof(BorderThickness), typeof(Thickness), typeof(PickerContentView), default(Thickness));
+
+        public Color BorderColor
+        {
+            get => (Color)GetValue(BorderColorProperty);
+            set => SetValue(BorderColorProperty, value);
+        }
+
+        public Thickness BorderThickness
+        {
+            get => (Thickness)GetValue(BorderThicknessProperty);
+            set => SetValue(BorderThicknessProperty, value);
+        }
+    }
+
+    /// <summary>The settings of the popup a picker opens.</summary>
+    public class PickerPopupSelectorSettings : BindableObject
+    {
+        public static readonly BindableProperty HeaderLabelTextProperty =
+            BindableProperty.Create(nameof(HeaderLabelText), typeof(string), typeof(PickerPopupSelectorSettings));
+
+        public string HeaderLabelText
+        {
+            get => (string)GetValue(HeaderLabelTextProperty);
+            set => SetValue(HeaderLabelTextProperty, value);
+        }
+    }
+
+    /// <summary>What all pickers share: the templates for the empty and the chosen state, and the popup settings.</summary>
+    public abstract class RadPickerBase : PickerContentView
+    {
+        public static readonly BindableProperty PlaceholderTemplateProperty =
+            BindableProperty.Create(nameof(PlaceholderTemplate), typeof(ControlTemplate), typeof(RadPickerBase));
+
+        public static readonly BindableProperty DisplayTemplateProperty =
+            BindableProperty.Create(nameof(DisplayTemplate), typeof(ControlTemplate), typeof(RadPickerBase));
+
+        public static readonly BindableProperty SelectorSettingsProperty =
+            BindableProperty.Create(nameof(SelectorSettings), typeof(PickerPopupSelectorSettings), typeof(RadPickerBase), null,
+                propertyChanged: (b, o, n) => { if (n != null) SetInheritedBindingContext((BindableObject)n, ((BindableObject)b).BindingContext); });
+
+        /// <summary>Shown while nothing is picked.</summary>
+        public ControlTemplate PlaceholderTemplate
+        {
+            get => (ControlTemplate)GetValue(PlaceholderTemplateProperty);
+            set => SetValue(PlaceholderTemplateProperty, value);
+        }
+
+        /// <summary>Shown once something is picked.</summary>
+        public ControlTemplate DisplayTemplate
+        {
+            get => (ControlTemplate)GetValue(DisplayTemplateProperty);
+            set => SetValue(DisplayTemplateProperty, value);
+        }
+
+        public PickerPopupSelectorSettings SelectorSettings
+        {
+            get => (PickerPopupSelectorSettings)GetValue(SelectorSettingsProperty);
+            set => SetValue(SelectorSettingsProperty, value);
+        }
+
+        protected override void OnBindingContextChanged()
+        {
+            base.OnBindingContextChanged();
+            if (SelectorSettings != null) SetInheritedBindingContext(SelectorSettings, BindingContext);
+        }
+    }
+
+    /// <summary>
+    /// A picker over a list. <see cref="SelectedItem"/> binds two-way by default (choosing an entry in the popup sets it).
+    /// The styles and templates are kept for the renderer that would draw them.
+    /// </summary>
+    public class RadListPicker : RadPickerBase
+    {
+        public static readonly BindableProperty ItemsSourceProperty =
+            BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(RadListPicker));
+
+        public static readonly BindableProperty SelectedItemProperty =
+            BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(RadListPicker), null, BindingMode.TwoWay);
+
+        public static readonly BindableProperty ItemTemplateProperty =
+            BindableProperty.Create(nameof(ItemTemplate), typeof(DataTemplate), typeof(RadListPicker));
+
+        public static readonly BindableProperty SelectedItemTemplateProperty =
+            BindableProperty.Create(nameof(SelectedItemTemplate), typeof(DataTemplate), typeof(RadListPicker));
+
+        public static readonly BindableProperty ItemStyleProperty =
+            BindableProperty.Create(nameof(ItemStyle), typeof(Style), typeof(RadListPicker));
+
+        public static readonly BindableProperty SelectedItemStyleProperty =
+            BindableProperty.Create(nameof(SelectedItemStyle), typeof(Style), typeof(RadListPicker));
+
+        public static readonly BindableProperty SelectionHighlightStyleProperty =
+            BindableProperty.Create(nameof(SelectionHighlightStyle), typeof(Style), typeof(RadListPicker));
+
+        public static readonly BindableProperty ItemLengthProperty =
+            BindableProperty.Create(nameof(ItemLength), typeof(double), typeof(RadListPicker), 40d);
+
+        public static readonly BindableProperty ItemSpacingProperty =
+            BindableProperty.Create(nameof(ItemSpacing), typeof(double), typeof(RadListPicker), 0d);
+
+        public IEnumerable ItemsSource
+        {
+            get => (IEnumerable)GetValue(ItemsSourceProperty);
+            set => SetValue(ItemsSourceProperty, value);
+        }
+
+        public object SelectedItem
+        {
+            get => GetValue(SelectedItemProperty);
+            set => SetValue(SelectedItemProperty, value);
+        }
+
+        public DataTemplate ItemTemplate
+        {
+            get => (DataTemplate)GetValue(ItemTemplateProperty);
+            set => SetValue(ItemTemplateProperty, value);
+        }
+
+        public DataTemplate SelectedItemTemplate
+        {
+            get => (DataTemplate)GetValue(SelectedItemTemplateProperty);
+            set => SetValue(SelectedItemTemplateProperty, value);
+        }
+
+        public Style ItemStyle
+        {
+            get => (Style)GetValue(ItemStyleProperty);
+            set => SetValue(ItemStyleProperty, value);
+        }
+
+        public Style SelectedItemStyle
+        {
+            get => (Style)GetValue(SelectedItemStyleProperty);
+            set => SetValue(SelectedItemStyleProperty, value);
+        }
+
+        public Style SelectionHighlightStyle
+        {
+            get => (Style)GetValue(SelectionHighlightStyleProperty);
+            set => SetValue(SelectionHighlightStyleProperty, value);
+        }
+
+        public double ItemLength
+        {
+            get => (double)GetValue(ItemLengthProperty);
+            set => SetValue(ItemLengthProperty, value);
+        }
+
+        public double ItemSpacing
+        {
+            get => (double)GetValue(ItemSpacingProperty);
+            set => SetValue(ItemSpacingProperty, value);
+        }
+    }
+}
