@@ -26,10 +26,13 @@ namespace Inspection.Management
             containerRegistry.RegisterSingleton<ILocalInspectionService, LocalInspectionService>();
             containerRegistry.RegisterSingleton<IExceptionService, AppCenterExceptionService>();
             containerRegistry.RegisterSingleton<IConnectivityService, ConnectivityService>();
+            containerRegistry.RegisterSingleton<IDrawerService, MasterViewModel>();
 
             containerRegistry.RegisterForNavigation<NavigationPage>(PageLibrary.NavigationPage);
             containerRegistry.RegisterForNavigation<LoginPage, LoginViewModel>(PageLibrary.LoginPage);
             containerRegistry.RegisterForNavigation<ServerSettingPage, ServerSettingViewModel>(PageLibrary.ServerSettingPage);
+            containerRegistry.RegisterForNavigation<MasterPage, MasterViewModel>(PageLibrary.MasterPage);
+            containerRegistry.RegisterForNavigation<DashboardUwpPage, DashboardUwpViewModel>(PageLibrary.DashboardUwpPage);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Inspection.Management.Services
         /// <param name="IsChildsRequired"></param>
         /// <param name="IsRecurse"></param>
         /// <returns></returns>
-        Task<VesVisit> GetVesVisitDetails(string vstId, bool IsChildsRequired, bool IsRecurse);
+        Task<VesVisit> GetVesVisitDetails(string vstId, bool IsChildsRequired = false, bool IsRecurse = false);
 
         
         /// <summary>
@@ -131,7 +131,7 @@ namespace Inspection.Management.Services
         /// <param name="vstId"></param>
         /// <param name="parentVisId"></param>
         /// <returns></returns>
-        Task<List<VESInspectionSection>> GetTopLevelSections(string vstId, string parentVisId);
+        Task<List<VESInspectionSection>> GetTopLevelSections(string vstId, string parentVisId = null);
 
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace Inspection.Management.Services
         /// <param name="secId"></param>
         /// <param name="ptrId"></param>
         /// <returns></returns>
-        Task<VESInspectionSection> GetVesInspectionSectionDetails(string vstId, string secId, string ptrId, bool IsChildsRequired, bool IsRecurse);
+        Task<VESInspectionSection> GetVesInspectionSectionDetails(string vstId, string secId, string ptrId, bool IsChildsRequired = false, bool IsRecurse = false);
 
         /// <summary>
         /// Check and changes Parent Section inspection Complete status
@@ -252,8 +252,8 @@ namespace Inspection.Management.Services
         /// </summary>
         /// <param name="visId"></param>
         /// <returns></returns>
-        Task<VESInspectionSection> GetVesInspectionSectionDetailsById(string visId, bool IsChildsRequired, bool IsRecurse);
-        Task<VESInspectionSection> GetPreVesInspectionSectionDetailsById(string preVstid, string secid, string ptrid, bool IsChildsRequired, bool IsRecurse);
+        Task<VESInspectionSection> GetVesInspectionSectionDetailsById(string visId, bool IsChildsRequired = false, bool IsRecurse = false);
+        Task<VESInspectionSection> GetPreVesInspectionSectionDetailsById(string preVstid, string secid, string ptrid, bool IsChildsRequired = false, bool IsRecurse = false);
 
         /// <summary>
         /// Save section question details
@@ -261,7 +261,7 @@ namespace Inspection.Management.Services
         /// <param name="questionsAnswerList"></param>
         /// <param name="insertOrUpdateWithChildren"></param>
         /// <returns></returns>
-        Task<int> SaveVesInspectionSectionQuestionsDetails(List<VESInspectionSectionDetails> questionsAnswerList, bool insertOrUpdateWithChildren);
+        Task<int> SaveVesInspectionSectionQuestionsDetails(List<VESInspectionSectionDetails> questionsAnswerList, bool insertOrUpdateWithChildren = false);
 
         /// <summary>
         /// Save View Image details
@@ -333,7 +333,7 @@ namespace Inspection.Management.Services
         /// <param name="secId"></param>
         /// <param name="ptrId"></param>
         /// <returns></returns>
-        Task<List<RiskManDefic>> GetFindingsList(string vstId, string secId, string ptrId, bool isChildsRequired);
+        Task<List<RiskManDefic>> GetFindingsList(string vstId, string secId, string ptrId, bool isChildsRequired = false);
 
         /// <summary>
         /// Gets the list of Findings list filtered by vessel id 

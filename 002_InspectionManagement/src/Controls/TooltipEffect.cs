@@ -14,6 +14,11 @@ namespace Inspection.Management.Controls
         public string Tooltip { get; set; }
 
         public string TooltipPosition { get; set; }
+
+        /// <summary>
+        /// The tooltip text attached to an element.
+        /// </summary>
+        public static readonly BindableProperty TextProperty = BindableProperty.CreateAttached("Text", typeof(string), typeof(TooltipEffect), null);
     }
     public class ControlTooltipEffect : RoutingEffect
     {

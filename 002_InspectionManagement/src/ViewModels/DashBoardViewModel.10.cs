@@ -16,7 +16,6 @@ using Inspection.Management.Models.Entities.Wrappers;
 using Inspection.Management.Models.Helper;
 using Inspection.Management.Services;
 using Inspection.Management.Services.DependencyService;
-using Inspection.Management.Services.Interfaces;
 using Inspection.Management.ViewModels.Base;
 using Prism.Navigation;
 using Prism.Services;

@@ -16,7 +16,6 @@ using System.IO;
 using System.Net.Sockets;
 using System.Net;
 using System.Text;
-using Inspection.Management.Services.DependencyService.DataSyncronization;
 using Inspection.Management.Models.Helper;
 using Prism.Services;
 using PageLibrary = Inspection.Management.Common.PageLibrary;
@@ -25,9 +24,7 @@ using Inspection.Management.Models.Entities.Dbo;
 using Plugin.FilePicker.Abstractions;
 using Plugin.FilePicker;
 using Inspection.Management.Model.Config;
-using Inspection.Management.Common.GeoLocation;
 using Xamarin.Essentials;
-using static Inspection.Management.Model.Enums.WebCallEnum;
 using System.Net.NetworkInformation;
 
 namespace Inspection.Management.ViewModels

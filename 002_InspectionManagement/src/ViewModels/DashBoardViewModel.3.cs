@@ -1,13 +1,10 @@
 using Acr.UserDialogs;
 using Inspection.Management.Common;
-using Inspection.Management.Common.Constant;
 using Inspection.Management.Models.Entities.Dbo;
 using Inspection.Management.Model.Entities.Shared;
 using Inspection.Management.Models.Entities.Wrappers;
 using Inspection.Management.Services;
 using Inspection.Management.Services.DependencyService;
-using Inspection.Management.View.Popups;
-using Inspection.Management.View.SubPages;
 using Inspection.Management.ViewModels.Base;
 using Newtonsoft.Json;
 using Prism.Navigation;
@@ -25,11 +22,9 @@ using iMobileDevice.iDevice;
 using System.Net;
 using System.Text;
 using System.Runtime.CompilerServices;
-using Inspection.Management.Common.Enum;
 using System.Net.Sockets;
 
 using Inspection.Management.Model.Entities.API_Contacts;
-using Inspection.Management.Services.APIs;
 
 namespace Inspection.Management.ViewModels
 {
@@ -329,7 +324,7 @@ namespace Inspection.Management.ViewModels
         }
 
         /// <summary>
-        /// Imports a file without a selected inspection. At least one entry's VslId must equal the
+        /// Imports a file without a selected inspection. At least one entry's CustomerId must equal the
         /// customer id taken from the token.
         /// </summary>
         private async Task PickAndShowNew(string[] fileTypes)
@@ -370,7 +365,7 @@ namespace Inspection.Management.ViewModels
                             var importlistobj = JsonConvert.DeserializeObject<List<ExportInspectionDetails>>(data);
                             var request = new List<InpectionSynedDetails>();
                             //Check for only downloaded data, so that images can be downloaded and used in the offline mode.
-                            if (importlistobj != null && importlistobj.Any(vessel => vessel.VesVisitDetails.VslId == Convert.ToInt32(customerIDFromToken)))
+                            if (importlistobj != null && importlistobj.Any(vessel => vessel.VesVisitDetails.CustomerId == customerIDFromToken))
                             {
                                 foreach (var importobj in importlistobj)
                                 {
@@ -379,7 +374,7 @@ namespace Inspection.Management.ViewModels
                                     // null when there is none.
                                     if (importobj.VesVisitDetails.IsPreviousInspectionDownloaded)
                                     {
-                                        request.Add(new InpectionSynedDetails() { VstId = importobj.VesVisitDetails.VstID, IsDocAvailable = importobj.DocDetails.Any(), DatId = importobj.DocDetails.FirstOrDefault(doc => doc.CreatedBy == (int)DefectDocType.HearderPic)?.DatId });
+                                        request.Add(new InpectionSynedDetails() { VstId = importobj.VesVisitDetails.VstID, IsDocAvailable = importobj.DocDetails.Any(), DatId = importobj.DocDetails.FirstOrDefault(doc => doc.DatApiDownloadedYN)?.DatId });
                                     }
                                 }
                                 //If internet is avaiable and the request has the confirmation mainly Prev version and prev doc details.
@@ -392,7 +387,7 @@ namespace Inspection.Management.ViewModels
                                         // The result arrives through the callback. If the callback
                                         // is never invoked, the list stays null and the else
                                         // branch runs.
-                                        await InvokeWebCallAsync(async () => await ApiServices.SyncInspectionAsync(request, token), syncedList => syncedInpectionList = syncedList);
+                                        await InvokeWebCallAsync(async () => await _ServerConnectionService.GetSyncedInspectionsWithDocCheck(token, request), syncedList => syncedInpectionList = syncedList);
                                         if (syncedInpectionList != null && syncedInpectionList.Any())
                                         {
                                             foreach (var syncedInspetion in syncedInpectionList)
@@ -559,7 +554,7 @@ namespace Inspection.Management.ViewModels
                             {
                                 if (importobj.VesVisitDetails.IsPreviousInspectionDownloaded)
                                 {
-                                    request.Add(new InpectionSynedDetails() { VstId = importobj.VesVisitDetails.VstID, IsDocAvailable = importobj.DocDetails.Any(), DatId = importobj.DocDetails.FirstOrDefault(doc => doc.CreatedBy == (int)DefectDocType.HearderPic)?.DatId });
+                                    request.Add(new InpectionSynedDetails() { VstId = importobj.VesVisitDetails.VstID, IsDocAvailable = importobj.DocDetails.Any(), DatId = importobj.DocDetails.FirstOrDefault(doc => doc.DatApiDownloadedYN)?.DatId });
                                 }
                             }
                             //If internet is avaiable and the request has the confirmation mainly Prev version and prev doc details.
@@ -572,7 +567,7 @@ namespace Inspection.Management.ViewModels
                                     if (request != null && request.Any())
                                     {
                                         var token = GetCurrentCancellationToken();
-                                        await InvokeWebCallAsync(async () => await ApiServices.SyncInspectionAsync(request, token), syncedList => syncedInpectionList = syncedList);
+                                        await InvokeWebCallAsync(async () => await _ServerConnectionService.GetSyncedInspectionsWithDocCheck(token, request), syncedList => syncedInpectionList = syncedList);
                                         if (syncedInpectionList != null && syncedInpectionList.Any())
                                         {
                                             foreach (var syncedInspetion in syncedInpectionList)

@@ -18,7 +18,6 @@ using Inspection.Management.Services;
 using Prism.Navigation;
 using Prism.Services;
 using Xamarin.Essentials;
-using Inspection.Management.Common.Encryption;
 
 namespace Inspection.Management.ViewModels
 {
@@ -512,12 +511,12 @@ namespace Inspection.Management.ViewModels
                 if (Device.RuntimePlatform == "UWP")
                 {
                     INavigationResult res = await
-                   NavigateAsync(PageLibrary.MainSectionUWPPage, parameter, isUrlPath: true);
+                   NavigateAsync(PageLibrary.MainSectionUWPPage, parameter);
                 }
                 else
                 {
                     INavigationResult res = await
-                   NavigateAsync(PageLibrary.MainSectionPage, parameter, isUrlPath: true);
+                   NavigateAsync(PageLibrary.MainSectionPage, parameter);
                 }
             }
         }
@@ -550,7 +549,7 @@ namespace Inspection.Management.ViewModels
                 parameter.Add(NavigationParams.VstId, (selectedItem as VesVisitWrapper).Entity.VstID);
                 parameter.Add(NavigationParams.IsFromDashboardPage, true);
                 INavigationResult res = await
-               NavigateAsync(PageLibrary.AddEditPlanInspectionPage, parameter, isUrlPath: true);
+               NavigateAsync(PageLibrary.AddEditPlanInspectionPage, parameter);
             }
         }
         /// <summary>
@@ -564,7 +563,7 @@ namespace Inspection.Management.ViewModels
                 parameter.Add(NavigationParams.VstId, (selectedItem as VesVisitWrapper).Entity.VstID);
 
                 INavigationResult res = await
-               NavigateAsync(PageLibrary.MainSectionPage, parameter, isUrlPath: true);
+               NavigateAsync(PageLibrary.MainSectionPage, parameter);
             }
         }
         private async void ConfirmDeleteReport(object selectedReport)

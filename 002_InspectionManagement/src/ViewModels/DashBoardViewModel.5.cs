@@ -92,11 +92,11 @@ namespace Inspection.Management.ViewModels
 									counter++;
 									TableRow dataRow = tempTable.Rows.AddTableRow();
 									// lastrow is true only for the last finding of each group.
-									SetDataCells(dataRow, item.RefNumber.ToString(), 100, lastrow: counter == totalcount);
-									SetDataCells(dataRow, item?.TypeDetails?.Name, 125, lastrow: counter == totalcount);
-									SetDataCells(dataRow, item.Details, 300, lastrow: counter == totalcount);
-									SetDataCells(dataRow, item.IsRaiseTechnicalDefect ? "Yes" : "", 125, HorizontalAlignment.Center, lastrow: counter == totalcount);
-									SetDataCells(dataRow, item.DueDate != null ? item.DueDate.GetValueOrDefault().ToString("dd MMM yyyy") : "", 100, HorizontalAlignment.Center, lastrow: counter == totalcount);
+									SetDataCells(dataRow, item.RefNumber.ToString(), 100, isLastRow: counter == totalcount);
+									SetDataCells(dataRow, item?.TypeDetails?.Name, 125, isLastRow: counter == totalcount);
+									SetDataCells(dataRow, item.Details, 300, isLastRow: counter == totalcount);
+									SetDataCells(dataRow, item.IsRaiseTechnicalDefect ? "Yes" : "", 125, HorizontalAlignment.Center, isLastRow: counter == totalcount);
+									SetDataCells(dataRow, item.DueDate != null ? item.DueDate.GetValueOrDefault().ToString("dd MMM yyyy") : "", 100, HorizontalAlignment.Center, isLastRow: counter == totalcount);
 									var s = tempTable.Measure();
 									// A measured height of exactly 990 to 995 counts as a full
 									// page. For example, a height of 993 draws the table as it

@@ -53,7 +53,7 @@ namespace Inspection.Management.ViewModels
                         }
                         if (sectionlist != null && sectionlist.Any())
                         {
-                            IOrderedEnumerable<IGrouping<dynamic, SectionHierarchy>> results =
+                            var results =
                         from p in sectionlist
                         group p by new { p.HierarchyBreadCrumb, p.Entity.SequenceStr } into g
                         orderby g.Key.SequenceStr
@@ -188,17 +188,17 @@ namespace Inspection.Management.ViewModels
 
                                             counter++;
                                             var dataRow = tempTable.Rows.AddTableRow();
-                                            SetDataCells(dataRow, questionDetail.Entity.QuestionNumber.ToString(), 75, islastcell: counter == totalcount);
+                                            SetDataCells(dataRow, questionDetail.Entity.QuestionNumber.ToString(), 75, isLastRow: counter == totalcount);
                                             if (questionDetail.Entity.IsRequired)
                                             {
-                                                SetDataCells(dataRow, questionDetail?.Entity?.Description + " * (mandatory question)", 300, islastcell: counter == totalcount);
+                                                SetDataCells(dataRow, questionDetail?.Entity?.Description + " * (mandatory question)", 300, isLastRow: counter == totalcount);
                                             }
                                             else
                                             {
-                                                SetDataCells(dataRow, questionDetail?.Entity?.Description, 300, islastcell: counter == totalcount);
+                                                SetDataCells(dataRow, questionDetail?.Entity?.Description, 300, isLastRow: counter == totalcount);
                                             }
-                                            SetDataCells(dataRow, questionDetail?.FormatedStrAnswer, 150, islastcell: counter == totalcount);
-                                            SetDataCells(dataRow, questionDetail?.Details.Comment, 225, islastcell: counter == totalcount);
+                                            SetDataCells(dataRow, questionDetail?.FormatedStrAnswer, 150, isLastRow: counter == totalcount);
+                                            SetDataCells(dataRow, questionDetail?.Details.Comment, 225, isLastRow: counter == totalcount);
                                             var s = tempTable.Measure();
                                             if (s.Height >= 690 && s.Height <= maxcontentheight)
                                             {

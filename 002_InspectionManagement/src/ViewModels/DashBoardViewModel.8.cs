@@ -1,11 +1,7 @@
 using Inspection.Management.Common;
-using Inspection.Management.Exceptions;
 using Inspection.Management.Models.Entities.Dbo;
 using Inspection.Management.Models.Entities.Wrappers;
-using Inspection.Management.Models.Pocos.Dbo;
-using Inspection.Management.Models.Pocos.Static;
 using Inspection.Management.Services;
-using Inspection.Management.Services.Contracts;
 using Inspection.Management.ViewModels.Base;
 using Prism.Commands;
 using Prism.Navigation;
@@ -17,9 +13,6 @@ using Telerik.Windows.Documents.Fixed.Model.Editing;
 using Telerik.Windows.Documents.Fixed.Model.Editing.Flow;
 using Telerik.Windows.Documents.Fixed.Model.Editing.Tables;
 using Xamarin.Essentials;
-using Inspection.Management.Extensions;
-using Inspection.Management.Data.Helper;
-using Inspection.Management.Models.Entities.Helper;
 
 namespace Inspection.Management.ViewModels
 {

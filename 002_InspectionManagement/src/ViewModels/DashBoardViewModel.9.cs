@@ -7,7 +7,6 @@ using Inspection.Management.Model.Enums;
 using Inspection.Management.Models.BaseModels;
 using Inspection.Management.Models.Entities.Wrappers;
 using Inspection.Management.Models.Helper;
-using Inspection.Management.Models.Request;
 using Inspection.Management.ViewModels.Base;
 using Inspection.Management.Services;
 using Inspection.Management.Services.DependencyService;

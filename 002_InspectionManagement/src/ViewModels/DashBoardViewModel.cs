@@ -25,6 +25,8 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Inspection.Management.Data.LocalDBOEntities;
+using InspectionTemplateScale = Inspection.Management.Model.Entities.Dbo.InspectionTemplateScale;
+using VESInspectionSection = Inspection.Management.Model.Entities.Dbo.VESInspectionSection;
 
 namespace Inspection.Management.ViewModels
 {
@@ -506,7 +508,7 @@ namespace Inspection.Management.ViewModels
                     },
                     (response) =>
                     {
-                    }, ex: null, skipInternetConnectionCheck: true, isLongRunning: true, isWaitForResult: true);
+                    }, null);
                 }
             );
             MessagingCenter.Unsubscribe<MasterViewModel, bool>(this, MessagingTokens.DownloadingErrorLog);

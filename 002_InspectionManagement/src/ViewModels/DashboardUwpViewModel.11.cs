@@ -1,8 +1,5 @@
-using Inspection.Management.Utilities;
 using Inspection.Management.ViewModels.Base;
 using Acr.UserDialogs;
-using Inspection.Management.Data.Interfaces;
-using Inspection.Management.Forms;
 using Inspection.Management.Model.Entities.API_Contacts;
 using Inspection.Management.Model.Entities.Dbo;
 using Inspection.Management.Model.Entities.Shared;
@@ -11,8 +8,6 @@ using Inspection.Management.Models;
 using Inspection.Management.Models.Entities;
 using Inspection.Management.Models.Entities.Dbo;
 using Inspection.Management.Models.Entities.Shared;
-using Inspection.Management.PopUpPages;
-using Inspection.Management.Services.Interfaces;
 using iMobileDevice;
 using iMobileDevice.iDevice;
 using iMobileDevice.Lockdown;

@@ -1,3 +1,4 @@
+using iMobileDevice;
 using iMobileDevice.iDevice;
 using iMobileDevice.Lockdown;
 using Inspection.Management.Common;
@@ -228,10 +229,6 @@ namespace Inspection.Management.ViewModels
             }
         }
         #region Delegate Commands
-        /// <summary>
-        /// Created on first access and reused afterwards.
-        /// </summary>
-        public DelegateCommand<VesVisitWrapper> ImportInspectionCommand { get => _ImportInspectionCommand ?? (_ImportInspectionCommand = new DelegateCommand<VesVisitWrapper>(ExecuteImportInspectionCommand)); }
         #endregion 
         #endregion
 
@@ -729,7 +726,7 @@ namespace Inspection.Management.ViewModels
                                 // customer. Other items in the same file are processed too. Every
                                 // item must have VesVisitDetails, or the loop throws into the
                                 // alert below.
-                                if (importlistobj != null && importlistobj.Any(x => x.VesVisitDetails != null && x.VesVisitDetails.CustomerID == customerIDFromToken))
+                                if (importlistobj != null && importlistobj.Any(x => x.VesVisitDetails != null && x.VesVisitDetails.CustomerId == customerIDFromToken))
                                 {
                                     foreach (var importobj in importlistobj)
                                     {
@@ -749,7 +746,7 @@ namespace Inspection.Management.ViewModels
                                         try
                                         {
                                             var token = GetCurrentCancellationToken();
-                                            await InvokeWebCallAsync<List<InpectionSynedDetails>>(() => _LocalInspectionService.GetInspectionSyncStatus(request, token), result => syncedInpectionList = result, null, true, false, true, true);
+                                            await InvokeWebCallAsync<List<InpectionSynedDetails>>(() => _ServerConnectionService.GetSyncedInspectionsWithDocCheck(token, request), result => syncedInpectionList = result, null, true, false, true, true);
 
                                             // One fully synced item aborts the whole import before
                                             // anything is saved. A visit is fully synced when it

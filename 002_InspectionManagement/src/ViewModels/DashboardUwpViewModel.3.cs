@@ -1,18 +1,14 @@
-using Inspection.Management.Api.Services.ApiService;
 using Inspection.Management.Common;
 using Inspection.Management.Data;
 using Inspection.Management.Data.LocalDBOEntities;
-using Inspection.Management.Data.RemoteDBEntities;
 using Inspection.Management.Model.Config;
 using Inspection.Management.Model.Entities.API_Contacts;
 using Inspection.Management.Model.Entities.Dbo;
 using Inspection.Management.Model.Entities.Shared;
 using Inspection.Management.Model.Enums;
-using Inspection.Management.Model.Sockets;
 using Inspection.Management.Models;
 using Inspection.Management.Models.Entities.Wrappers;
 using Inspection.Management.Models.Helper;
-using Inspection.Management.PageModels;
 using Inspection.Management.Services;
 using Inspection.Management.Services.DependencyService;
 using Inspection.Management.ViewModels.Base;
@@ -32,6 +28,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using VESInspectionSection = Inspection.Management.Model.Entities.Dbo.VESInspectionSection;
 
 namespace Inspection.Management.ViewModels
 {
@@ -145,7 +142,7 @@ namespace Inspection.Management.ViewModels
                                         await InvokeWebCallAsync(
                                                            async () =>
                                                            {
-                                                           return syncedInpectionList = await ApiManager.Instance.PostDataListAsync<InpectionSynedDetails>(ApiConstants.ApiUrl_CheckInpectionStatusList, request, SecurityService.UserAuthenticationDetails.SecurityToken, token);
+                                                           return syncedInpectionList = await _ServerConnectionService.GetSyncedInspectionsWithDocCheck(token, request);
                                                         },
                                                            (response) =>
                                                            {
@@ -354,7 +351,7 @@ namespace Inspection.Management.ViewModels
                 (response) =>
                 {
                 },
-                null, true, true, isRefreshTockenRequired: false);
+                null, false, true);
             });
             if (Device.RuntimePlatform == Device.UWP)
                 IsSwipeActivateContentVisible = false;

@@ -5,7 +5,6 @@ using Inspection.Management.Model.Entities.API_Contacts;
 using Inspection.Management.Model.Entities.Dbo;
 using Inspection.Management.Model.Entities.Shared;
 using Inspection.Management.Model.Enums;
-using Inspection.Management.Model.Interface;
 using Inspection.Management.Models;
 using Inspection.Management.Models.Entities.Dbo;
 using Inspection.Management.Models.Entities.Wrappers;
@@ -165,7 +164,7 @@ namespace Inspection.Management.ViewModels
                                     {
 
                                         VesVisit vstreportdeleted = await _LocalInspectionService.GetVesVisitDetails(syncedInspetion.VstId, false);
-                                        vstreportdeleted.ReportStatus = (int)ReportStatus.Syncd.GetEnumKeyValue();
+                                        vstreportdeleted.ReportStatus = ReportStatus.Syncd.GetEnumKeyValue();
                                         // These flags hide "Sync Data", import and export in
                                         // SetOngoingActionMenuItems, because they all require
                                         // IsDataSynced to be false.
@@ -211,9 +210,9 @@ namespace Inspection.Management.ViewModels
                         // Shows ongoing visits for the token's customer. Visits with no CustomerId
                         // are shown only when the token's customer is "1". For example, a null
                         // CustomerId with token customer "2" is hidden.
-                        if (vessel.VesVisits != null && vessel.VesVisits.Any(x => (x.ReportStatus == (int)ReportStatus.Ongoing.GetEnumKeyValue() && ((x.CustomerId == null && customerIDFromToken == "1") || (x.CustomerId != null && x.CustomerId == customerIDFromToken))))) //Ongoing Inspection
+                        if (vessel.VesVisits != null && vessel.VesVisits.Any(x => (x.ReportStatus == ReportStatus.Ongoing.GetEnumKeyValue() && ((x.CustomerId == null && customerIDFromToken == "1") || (x.CustomerId != null && x.CustomerId == customerIDFromToken))))) //Ongoing Inspection
                         {
-                            foreach (var item in vessel.VesVisits.Where(x => (x.ReportStatus == (int)ReportStatus.Ongoing.GetEnumKeyValue() && ((x.CustomerId == null && customerIDFromToken == "1") || (x.CustomerId != null && x.CustomerId == customerIDFromToken)))).ToList())
+                            foreach (var item in vessel.VesVisits.Where(x => (x.ReportStatus == ReportStatus.Ongoing.GetEnumKeyValue() && ((x.CustomerId == null && customerIDFromToken == "1") || (x.CustomerId != null && x.CustomerId == customerIDFromToken)))).ToList())
                             {
                                 item.CompletionLevel = await _LocalInspectionService.GetVeselInspectioncompletionlevel(item.VstID);
                                 OngoingInspection.Add(new VesVisitWrapper(item) { VesselName = vessel.Name });

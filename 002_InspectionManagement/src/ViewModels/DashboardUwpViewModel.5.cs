@@ -75,11 +75,11 @@ namespace Inspection.Management.ViewModels
                                         // Finding_Photo_ID is set.
                                         if (item.Finding_Photo_ID != null)
                                         {
-                                            fileFullPath = await DependencyService.Get<ISave>().GetDownloadedImageDocFilePathn(fileExt: item.FileExtension, inputStream: stream, folderName: "imagesFolder", NetworkPath: "", IsDownloadAllImage: true);
+                                            fileFullPath = await DependencyService.Get<ISave>().GetDownloadedImageDocFilePathn(item.FileExtension, stream, "imagesFolder", "", true);
                                         }
                                         else
                                         {
-                                            fileFullPath = await DependencyService.Get<ISave>().GetDownloadedImageDocFilePathn(fileExt: item.FileExtension, inputStream: stream, folderName: "imagesFolder", NetworkPath: "", IsDownloadAllImage: false);
+                                            fileFullPath = await DependencyService.Get<ISave>().GetDownloadedImageDocFilePathn(item.FileExtension, stream, "imagesFolder", "", false);
                                         }
                                     }
                                     catch (Exception ex)

@@ -1,16 +1,10 @@
 using Inspection.Management.Common;
-using Inspection.Management.Data.Mapper;
 using Helper = Inspection.Management.Models.Helper;
 
 using Inspection.Management.Models.Entities.Wrappers;
 using Inspection.Management.Model.Entities.Wrappers;
-using Inspection.Management.Repository;
-using Inspection.Management.Repository.Interface;
-using Inspection.Management.Repository.ServicesRepository;
-using Inspection.Management.Services.ServiceImplementation;
 using Inspection.Management.ViewModels.Base;
 using Inspection.Management.Views;
-using Inspection.Management.Views.Popups;
 using Newtonsoft.Json;
 using Prism.Commands;
 using Prism.Events;
@@ -24,8 +18,6 @@ using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Inspection.Management.Model.Entities.Dbo;
-using Inspection.Management.Services.Interface;
-using Inspection.Management.CustomControls;
 using Telerik.XamarinForms.DataControls.DataForm.Primitives;
 using Inspection.Management.Model.Entities.Shared;
 using Telerik.XamarinForms.DataGrid;

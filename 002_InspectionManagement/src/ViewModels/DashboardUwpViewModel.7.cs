@@ -1,7 +1,5 @@
 using Acr.UserDialogs;
-using Inspection.Management.Common.Constants;
 using Inspection.Management.Data;
-using Inspection.Management.Models.Constants;
 using Inspection.Management.Models.Entities.Dbo;
 using Inspection.Management.Models.Entities.Wrappers;
 using Inspection.Management.ViewModels.Base;

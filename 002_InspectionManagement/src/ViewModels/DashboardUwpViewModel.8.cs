@@ -1,6 +1,5 @@
 namespace Inspection.Management.ViewModels
 {
-    using Inspection.Management.Alert;
     using Inspection.Management.Common;
     using Inspection.Management.Models.Entities.Dbo;
     using Inspection.Management.Models.Entities.Wrappers;

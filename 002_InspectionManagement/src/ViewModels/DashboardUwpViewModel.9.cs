@@ -1,12 +1,8 @@
 using Inspection.Management.Common;
 using Inspection.Management.Data;
-using Inspection.Management.Helper;
-using Inspection.Management.Mapper;
 using Inspection.Management.Model.Entities.API_Contacts;
 using Inspection.Management.Model.Entities.Dbo;
-using Inspection.Management.Model.Entities.Query;
 using Inspection.Management.Model.Entities.Shared;
-using Inspection.Management.Models.BaseModels.Responses;
 using Inspection.Management.Models.Entities.Wrappers;
 using Inspection.Management.Models.Helper;
 using Inspection.Management.Services.DependencyService;
@@ -20,12 +16,10 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Inspection.Management.Model.Config;
-using Inspection.Management.Model.Entities.Mgd;
 using Inspection.Management.Model.Enums;
 using Inspection.Management.Models.BaseModels;
 using Inspection.Management.Models.Entities.Dbo;
 using Inspection.Management.Services;
-using Inspection.Management.Models.SQliteContract;
 
 namespace Inspection.Management.ViewModels
 {
@@ -102,7 +96,7 @@ namespace Inspection.Management.ViewModels
                                 return await _ServerConnectionService.GetFindingIdByReferenceId(doc.VisID, sirno, cancelToken);
                             }, (response) => {
                                 docAttchmentFindingResponse = response;
-                            }, null, showpopup: true);
+                            }, null);
                             var FindingId = "";
                             if (docAttchmentFindingResponse != null)
                             {
@@ -153,7 +147,7 @@ namespace Inspection.Management.ViewModels
                     }, (response) =>
                     {
                         docAttchmentResponse = response;
-                    }, null, showpopup: true);
+                    }, null);
 
                     // Server DatIds are copied back only when the batch call returned a result.
                     // Matching uses Guid.ToString(), the lowercase hyphenated form, so local

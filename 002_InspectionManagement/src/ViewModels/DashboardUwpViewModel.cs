@@ -5,7 +5,6 @@ using iMobileDevice.Lockdown;
 using Inspection.Management.Common;
 using Inspection.Management.Data.LocalDBOEntities;
 using Inspection.Management.Model.Config;
-using Inspection.Management.Model.Contracts.Authentication.Applications;
 using Inspection.Management.Model.Entities;
 using Inspection.Management.Model.Entities.API_Contacts;
 using Inspection.Management.Model.Entities.Shared;
@@ -754,7 +753,6 @@ namespace Inspection.Management.ViewModels
 
         private DelegateCommand<object> _syncDocumentCommand;
         private DelegateCommand<object> _ShowAcionsCommand;
-        public DelegateCommand<object> ShowAcionsCommand => _ShowAcionsCommand ?? (_ShowAcionsCommand = new DelegateCommand<object>(ExecuteShowAcionsCommand));
 
         private OverlayActionItem _SelectedOngoingAction;
 

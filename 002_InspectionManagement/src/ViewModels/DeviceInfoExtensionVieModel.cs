@@ -111,7 +111,7 @@ namespace Inspection.Management.ViewModels
             {
                 string data = JsonConvert.SerializeObject(mobileDetails);
                 await InvokeWebCallAsync(
-                     async () => await SecurityService.SavePcInventoryDetails(mobileDetails, encryptedData: true, token: token),
+                     async () => await SecurityService.SavePcInventoryDetails(mobileDetails, true, token),
                      (PcInventoryDetails response) => saveResponse = response);
             }
             catch (Exception)

@@ -1,7 +1,5 @@
 using FFImageLoading.Svg.Forms;
-using Inspection.Management.Helpers;
 using Inspection.Management.Model;
-using Inspection.Management.Model.Common.Constants;
 using Inspection.Management.ViewModels;
 using Inspection.Management.Views.CustomPages;
 using Newtonsoft.Json;
@@ -14,7 +12,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DashboardUwpPage : VContentPage
     {
         public DashboardUwpPage()

@@ -1,7 +1,6 @@
 using System;
 using Inspection.Management.Common;
 using Inspection.Management.Controls;
-using Inspection.Management.Effects;
 using Telerik.XamarinForms.DataControls.ListView;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -12,6 +11,7 @@ namespace Inspection.Management.Views
     {
         private sealed partial class bz
         {
+            internal object[] parentValues;
             internal object LoadDataTemplate()
             {
                 var cell = new ListViewTemplateCell();

@@ -1,5 +1,4 @@
 using Inspection.Management.Common;
-using Inspection.Management.Services.Service;
 using Inspection.Management.Views.CustomPages;
 using Prism.Navigation;
 using System;

@@ -8,6 +8,7 @@ namespace Inspection.Management.Views
     {
         private sealed partial class bv
         {
+            internal object[] parentValues;
             internal object LoadDataTemplate()
             {
                 var root = new Grid();

@@ -533,7 +533,8 @@ namespace Inspection.Management.ViewModels.Base
                             AppConfiguration.RefreshToken = response.RefreshToken;
                             await SecurityService.GetUserRoles(GetCurrentCancellationToken());
                             AppConfiguration.IsRefreshingToken = false;
-                            _semaphore?.Release();
+                            // Only the office path waited on the gate, so only it releases it.
+                            if (AppConfiguration.IsOfficeUser) _semaphore?.Release();
                             var _res = await method?.Invoke();
                             result.Invoke(_res);
                         }

@@ -70,6 +70,15 @@ namespace Inspection.Management.Model.Entities.Dbo
         private bool _isDBSync;
         [Column("IsDBSync")]
         public bool IsDBSync { get=>_isDBSync; set=>SetProperty(ref _isDBSync, value);}
+        /// <summary>
+        /// Marks a document downloaded from the document service, the document a parent record
+        /// refers to, and documents of external task reports; they tell which documents the sync
+        /// check asks about.
+        /// </summary>
+        public bool DatApiDownloadedYN { get; set; }
+        public string ParentRefId { get; set; }
+        public bool IsExtTaskPdf { get; set; }
+        public bool IsExtTaskWord { get; set; }
         private string _DatDescription;
         public string DatDescription
         {

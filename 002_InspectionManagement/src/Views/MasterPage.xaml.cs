@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Inspection.Management.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MasterPage : FlyoutPage
+    {
+        public MasterPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
