@@ -1,6 +1,5 @@
 using Inspection.Management.Model.Entities.Dbo;
 using Inspection.Management.Model.Entities.Shared;
-using Inspection.Management.Services.Mobile;
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;

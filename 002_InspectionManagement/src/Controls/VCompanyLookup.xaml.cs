@@ -1,6 +1,4 @@
 using Acr.UserDialogs;
-using Inspection.Management.Enumeration;
-using Inspection.Management.Model.Common;
 using Inspection.Management.Resources;
 using Plugin.InputKit.Shared.Exceptions;
 using Telerik.XamarinForms.DataControls.ListView;

@@ -1,6 +1,4 @@
 using Inspection.Management.Common;
-using Inspection.Management.Common.Utilities;
-using Inspection.Management.Helpers;
 using Inspection.Management.Model;
 using Inspection.Management.ViewModels;
 using Newtonsoft.Json;

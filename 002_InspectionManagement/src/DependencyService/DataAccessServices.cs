@@ -1,7 +1,5 @@
 using Inspection.Management.Data.LocalDBOEntities;
 using Inspection.Management.Services;
-using Inspection.Management.Services.InspectionSap;
-using Inspection.Management.Services.SapConnection;
 using Prism;
 using Prism.Ioc;
 using Unity;

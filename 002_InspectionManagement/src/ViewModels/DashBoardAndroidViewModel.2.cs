@@ -30,7 +30,6 @@ using Plugin.FilePicker.Abstractions;
 using Inspection.Management.Model.Entities.API_Contacts;
 using Inspection.Management.Models.Entities.Dbo;
 using Inspection.Management.Models.Helper;
-using Model.Entities.API_Contacts;
 
 namespace Inspection.Management.ViewModels
 {

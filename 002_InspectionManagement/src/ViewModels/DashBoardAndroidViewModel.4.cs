@@ -6,7 +6,6 @@ using Inspection.Management.Common;
 using Inspection.Management.Model.Config;
 using Inspection.Management.Model.Entities.API_Contacts;
 using Inspection.Management.Model.Entities.Shared;
-using Inspection.Management.Model.StaticData;
 using Inspection.Management.Models.Entities.Dbo;
 using Inspection.Management.Models.Entities.Wrappers;
 using Inspection.Management.Services;

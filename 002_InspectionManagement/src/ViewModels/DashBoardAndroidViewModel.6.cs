@@ -8,7 +8,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 
 using Inspection.Management.Model;
-using Inspection.Management.Services.Interfaces;
 using Inspection.Management.ViewModels.Base;
 using Inspection.Management.Model.Entities.Dbo;
 using Inspection.Management.Model.Entities.Wrappers;
@@ -25,10 +24,7 @@ using Inspection.Management.Models.Helper;
 using Prism.Navigation;
 using Inspection.Management.Models.Entities;
 using Inspection.Management.Models.Entities.Wrappers;
-using Inspection.Management.Models.AppEvents;
-using Inspection.Management.Models.Sync;
 using Inspection.Management.Models.Entities.Dbo;
-using Inspection.Management.Model.Entities.Enums;
 using Plugin.Clipboard;
 using System.Collections.ObjectModel;
 using Inspection.Management.Model.Entities.Shared;

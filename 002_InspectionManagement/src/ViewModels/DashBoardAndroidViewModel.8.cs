@@ -1,7 +1,5 @@
 using Acr.UserDialogs;
 using Inspection.Management.Common;
-using Inspection.Management.Common.Shared.Infra.Event;
-using Inspection.Management.CustomControl;
 using Inspection.Management.Data;
 using Inspection.Management.Models.Entities.Dbo;
 using Inspection.Management.Services;

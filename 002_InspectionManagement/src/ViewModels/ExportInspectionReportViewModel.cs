@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using Inspection.Management.Common.Enum;
 using Inspection.Management.Model.Entities.Dbo;
 using Inspection.Management.Model.Entities.Shared;
 using Inspection.Management.Models.Entities.Wrappers;

@@ -5,8 +5,6 @@ using Inspection.Management.Model.Entities.Wrappers;
 using Inspection.Management.Model.Enums;
 using Inspection.Management.Services;
 using Inspection.Management.Services.DependencyService;
-using Inspection.Management.Services.RestClient;
-using Inspection.Management.Services.Sqlite;
 using Inspection.Management.ViewModels.Base;
 using Plugin.Clipboard;
 using Prism.Commands;

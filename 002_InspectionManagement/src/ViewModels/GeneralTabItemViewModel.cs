@@ -1,10 +1,7 @@
 using Inspection.Management.Common;
 using Inspection.Management.Models.Entities.Dbo;
 using Inspection.Management.Model.Entities.Shared;
-using Inspection.Management.Models.ExternalApis;
 using Inspection.Management.Services;
-using Inspection.Management.Services.DependencyService.DependencyServicesReadWMI;
-using Inspection.Management.Storage.Databases.LocalDatabase;
 using Inspection.Management.ViewModels.Base;
 using Prism.Commands;
 using Prism.Navigation;
@@ -13,14 +10,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Inspection.Management.Services.ApiService;
-using Inspection.Management.Extensions;
 using System.ComponentModel;
 using Inspection.Management.Model.Entities.Dbo;
 using System.Collections.ObjectModel;
 using Inspection.Management.Model.Enums;
-using Inspection.Management.Model.Entities.Dto;
-using Inspection.Management.Models.Dto;
 using Inspection.Management.Models.Helper;
 
 namespace Inspection.Management.ViewModels

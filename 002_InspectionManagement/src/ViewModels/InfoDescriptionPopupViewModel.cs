@@ -6,7 +6,6 @@ namespace Inspection.Management.ViewModels
     using Inspection.Management.Common;
     using Inspection.Management.Model.Entities.Dbo;
     using Inspection.Management.Model.Entities.Shared;
-    using Inspection.Management.Model.Entities.Shared.View;
     using Inspection.Management.Services;
     using Inspection.Management.Services.DependencyService;
     using Inspection.Management.ViewModels.Base;

@@ -1,5 +1,4 @@
 using Inspection.Management.Common;
-using Inspection.Management.Model.Entities.Core;
 using Inspection.Management.Model.Entities.Dbo;
 using Inspection.Management.Model.Entities.Shared;
 using Inspection.Management.Models.BaseModels;

@@ -21,7 +21,6 @@ using Telerik.XamarinForms.DataControls;
 using Telerik.XamarinForms.DataControls.ListView;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using static Inspection.Management.Common.Enums;
 
 namespace Inspection.Management.ViewModels
 {

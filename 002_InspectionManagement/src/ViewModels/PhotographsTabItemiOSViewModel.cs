@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Inspection.Management.Services;
 using Inspection.Management.ViewModels.Base;
 using System.Collections.ObjectModel;
-using Inspection.Management.Models.RealmModels;
 using Prism.Navigation;
 using Inspection.Management.Common;
 using System.Linq;
@@ -29,7 +28,6 @@ using Inspection.Management.Models.Helper;
 using Prism.Services.Dialogs;
 using Inspection.Management.Model.Events;
 using Prism.Events;
-using Inspection.Management.Model.Extensions;
 using System.ComponentModel;
 using Inspection.Management.Model.Entities.Wrappers;
 

@@ -5,7 +5,6 @@ using Xamarin.Forms;
 using System.Threading.Tasks;
 using Prism.Commands;
 using Inspection.Management.ViewModels.Base;
-using Inspection.Management.Models.Extensions;
 using Inspection.Management.Services;
 using Prism.Services;
 using Prism.Navigation;

@@ -7,31 +7,18 @@ using Xamarin.Forms;
 using Inspection.Management.Common;
 using Inspection.Management.Converters;
 using Inspection.Management.Data;
-using Inspection.Management.DataFramework.Infrastructure;
-using Inspection.Management.DataFramework.Model.Web.Requests;
-using Inspection.Management.DataFramework.Model.Web.Response;
-using Inspection.Management.DataFramework.Service;
-using Inspection.Management.Model.Entities.Attachment;
 using Inspection.Management.Model.Entities.Dbo;
-using Inspection.Management.Model.Entities.SignalRMessage;
 using Inspection.Management.Models.Entities.Dbo;
 using Inspection.Management.Models.Entities.Wrappers;
-using Inspection.Management.Model.Models.Response;
-using Inspection.Management.Model.Models.Web.Requests;
 using Inspection.Management.ViewModels.Base;
 using Newtonsoft.Json;
 using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
-using Inspection.Management.Models.Entities.Common;
-using Inspection.Management.Model.Entities.Dbo.DbQuery;
 using Inspection.Management.Model.Entities.Shared;
 using Inspection.Management.Models.Entities.Shared;
-using Inspection.Management.Models.Entities.SyncService;
-using Inspection.Management.Models.Entities.SyncService.Dbo;
 using Inspection.Management.Services;
 using Inspection.Management.Services.DependencyService;
-using Inspection.Management.Services.ServerConfig;
 
 namespace Inspection.Management.ViewModels
 {

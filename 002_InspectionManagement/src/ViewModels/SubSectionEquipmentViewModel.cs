@@ -4,7 +4,6 @@ using Inspection.Management.Model.Entities.Shared;
 using Inspection.Management.Model.Enums;
 using Inspection.Management.Models.Entities.Dbo;
 using Inspection.Management.Models.Helper;
-using Inspection.Management.Models.Request.Dbo;
 using Inspection.Management.Services;
 using Inspection.Management.ViewModels.Base;
 using Newtonsoft.Json.Linq;

@@ -1,5 +1,4 @@
 using Inspection.Management.Common;
-using Inspection.Management.Common.Authentication;
 using Inspection.Management.Models;
 using Inspection.Management.Services;
 using Inspection.Management.ViewModels.Base;

@@ -1,6 +1,4 @@
 using Inspection.Management.Common;
-using Inspection.Management.Services.AppCenter;
-using Inspection.Management.Services.EventAggregatorServices;
 using Inspection.Management.ViewModels;
 using Inspection.Management.Views.CustomPages;
 using Xamarin.Forms;

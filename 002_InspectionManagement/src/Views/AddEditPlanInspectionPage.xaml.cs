@@ -1,4 +1,3 @@
-using Inspection.Management.DataModel.Startup;
 using Inspection.Management.ViewModels;
 using Inspection.Management.Views.CustomPages;
 using Prism.Navigation;
@@ -11,7 +10,6 @@ using Plugin.InputKit.Shared.Controls;
 using Rg.Plugins.Popup.Services;
 using xo = Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Inspection.Management.Helper;
 using Inspection.Management.Model;
 using static Xamarin.Essentials.Permissions;
 

@@ -1,6 +1,4 @@
-using Inspection.Management.Api;
 using Inspection.Management.Common;
-using Inspection.Management.Helpers;
 using Inspection.Management.Model;
 using Inspection.Management.ViewModels;
 using Inspection.Management.Views.CustomPages;

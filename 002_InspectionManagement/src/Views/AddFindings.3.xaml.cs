@@ -1,9 +1,6 @@
 using FFImageLoading.Forms;
 using Inspection.Management.Common;
-using Inspection.Management.ControlModel;
 using Inspection.Management.Controls;
-using Inspection.Management.Model.Transaction;
-using Inspection.Management.ViewModels.CustomPages;
 using Prism.Events;
 using Prism.Navigation;
 using Telerik.XamarinForms.Common.Data;

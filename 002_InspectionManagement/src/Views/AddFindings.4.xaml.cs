@@ -1,9 +1,5 @@
 using FFImageLoading.Forms;
 using Inspection.Management.Common;
-using Inspection.Management.Common.Common;
-using Inspection.Management.Handler;
-using Inspection.Management.Model.Inspection;
-using Inspection.Management.Services.Interface;
 using Inspection.Management.Views.CustomPages;
 using Newtonsoft.Json;
 using Plugin.Clipboard;
@@ -21,7 +17,6 @@ using Rg.Plugins.Popup.Services;
 using Telerik.XamarinForms.DataControls.ListView;
 using Telerik.XamarinForms.DataControls.ListView.Commands;
 using Unity;
-using Unity.Attributes;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.PancakeView;

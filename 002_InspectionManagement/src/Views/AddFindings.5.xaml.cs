@@ -1,14 +1,10 @@
 namespace Inspection.Management.Views
 {
     using Inspection.Management.Common;
-    using Inspection.Management.Constants;
     using Inspection.Management.Controls;
     using Inspection.Management.Data;
-    using Inspection.Management.Helpers;
     using Inspection.Management.Model;
     using Inspection.Management.Resources;
-    using Inspection.Management.Services.DB;
-    using Inspection.Management.Services.DB.Interfaces;
     using Inspection.Management.Validations;
     using Inspection.Management.ViewModels;
     using Inspection.Management.Views.CustomPages;

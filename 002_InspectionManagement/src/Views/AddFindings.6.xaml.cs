@@ -8,13 +8,9 @@ using Inspection.Management.Model;
 using Prism.Services;
 using Inspection.Management.Views.CustomPages;
 using Telerik.XamarinForms.DataControls;
-using Inspection.Management.TempData;
-using Inspection.Management.Interfaces;
 using Xamarin.Forms;
 using Inspection.Management.ViewModels;
-using Inspection.Management.Helper;
 #if DEBUG
-using Inspection.Management.Mocks;
 #endif
 
 namespace Inspection.Management.Views

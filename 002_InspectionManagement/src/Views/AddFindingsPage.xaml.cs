@@ -1,6 +1,4 @@
 using Inspection.Management.Common;
-using Inspection.Management.Common.Constants;
-using Inspection.Management.Model.InspectionModel;
 using Inspection.Management.Resources;
 using Inspection.Management.ViewModels;
 using Inspection.Management.Views.CustomPages;

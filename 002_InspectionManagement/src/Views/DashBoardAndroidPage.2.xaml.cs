@@ -1,4 +1,3 @@
-using Inspection.Management.Localization;
 using Inspection.Management.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

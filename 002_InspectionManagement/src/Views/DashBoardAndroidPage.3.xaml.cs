@@ -16,10 +16,7 @@ using Xamarin.Forms.Xaml;
 using Telerik.XamarinForms.Input.AutoComplete;
 using Telerik.Documents.Media;using Telerik.Windows.Documents.Fixed.FormatProviders.Pdf.Export;
 using System.Runtime.CompilerServices;
-using Inspection.Management.Views.CustomPages.VServicesPages;
 using Plugin.InputKit.Shared.Controls;
-using Inspection.Management.Common.Enums;
-using Inspection.Management.Views.Popup;
 using Inspection.Management.Views.CustomPages;
 
 namespace Inspection.Management.Views

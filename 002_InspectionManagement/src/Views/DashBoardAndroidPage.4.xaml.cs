@@ -1,7 +1,6 @@
 using Acr.UserDialogs;
 using Inspection.Management.Common;
 using Inspection.Management.Controls;
-using Inspection.Management.Model.Dto;
 using Inspection.Management.ViewModels;
 using Telerik.XamarinForms.DataControls.ListView;
 using Telerik.XamarinForms.Primitives.BusyIndicator;

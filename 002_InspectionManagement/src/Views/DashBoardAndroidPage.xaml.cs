@@ -7,7 +7,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Inspection.Management.Helpers;
 using Inspection.Management.ViewModels;
 
 namespace Inspection.Management.Views

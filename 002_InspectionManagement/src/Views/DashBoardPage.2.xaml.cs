@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Inspection.Management.Controls;
-using static Inspection.Management.Utility;
 using Acr.UserDialogs;
 using Inspection.Management.Resources;
 using Prism.Navigation;

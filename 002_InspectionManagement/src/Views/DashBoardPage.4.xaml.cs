@@ -1,5 +1,3 @@
-using Inspection.Management.Core.Enums;
-using Inspection.Management.Extensions;
 using Inspection.Management.Model;
 using Inspection.Management.ViewModels;
 using Xamarin.Forms;

@@ -1,9 +1,4 @@
-using Inspection.Management.Common.Constants;
-using Inspection.Management.Common.Interfaces;
-using Inspection.Management.Constants;
-using Inspection.Management.Interfaces;
 using Inspection.Management.Views.CustomPages;
-using Inspection.Management.Views.CustomViews.DocumentEditor;
 using Telerik.XamarinForms.DataControls.ListView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,8 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Inspection.Management.CustomEventArgs;
-using Inspection.Management.Events;
-using Inspection.Management.DataAccess;
 using Inspection.Management.Common;
 using Acr.UserDialogs;
 

@@ -1,5 +1,4 @@
 using Inspection.Management.ViewModels;
-using Inspection.Management.Model.Dashboard;
 using Telerik.XamarinForms.DataGrid;
 using Telerik.XamarinForms.Input;
 using Xamarin.Forms;

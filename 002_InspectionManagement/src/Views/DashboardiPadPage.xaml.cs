@@ -1,14 +1,9 @@
-using Inspection.Management.Common.PopupControl;
 using Inspection.Management.Data;
 using Inspection.Management.Model;
 using Inspection.Management.Resources;
 using Inspection.Management.Services;
-using Inspection.Management.Services.Models;
-using Inspection.Management.ViewModels.Dashboard;
-using Inspection.Management.ViewModels.Demo_Inspection;
 using Inspection.Management.Views.CustomPages;
 using Inspection.Management.Views.CustomViews;
-using Inspection.Management.Views.TabbedPages;
 using Prism.Unity;
 using Rg.Plugins.Popup.Extensions;
 using System;
@@ -16,7 +11,6 @@ using Telerik.XamarinForms.DataControls;
 using Telerik.XamarinForms.DataControls.ListView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Inspection.Management.Services.SQLiteDBService;
 
 namespace Inspection.Management.Views
 {

@@ -1,4 +1,3 @@
-using Inspection.Management.Services.Interface;
 using Telerik.XamarinForms.DataControls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml; 

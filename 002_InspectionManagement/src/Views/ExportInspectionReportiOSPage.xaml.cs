@@ -1,5 +1,4 @@
 using Inspection.Management.Common;
-using Inspection.Management.Events;
 using Inspection.Management.Model;
 using Inspection.Management.ViewModels;
 using Telerik.XamarinForms.Common;

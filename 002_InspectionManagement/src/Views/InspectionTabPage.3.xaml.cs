@@ -7,9 +7,7 @@ using Xamarin.Forms.Xaml;
 using Inspection.Management.Common;
 using Inspection.Management.Model;
 using Inspection.Management.Services;
-using Inspection.Management.Model.CrudModels;
 using Inspection.Management.Views.CustomPages;
-using Inspection.Management.ViewModels.ChildViewModels.TabPageViewModels;
 using Inspection.Management.Views;
 
 namespace Inspection.Management.Views

@@ -1,9 +1,6 @@
 using Inspection.Management.Common;
-using Inspection.Management.Model.Models;
 using Inspection.Management.ViewModels;
-using Inspection.Management.Views.CustomControls;
 using Inspection.Management.Views.CustomPages;
-using Inspection.Management.Views.CustomPopups;
 using Plugin.InputKit.Shared.Controls;
 using System;
 using System.Collections.Generic;
@@ -19,7 +16,6 @@ using Telerik.XamarinForms.DataControls.ListView;
 using Inspection.Management.Services;
 using System.Threading.Tasks;
 using Preferences = Xamarin.Essentials.Preferences;
-using Inspection.Management.Data.RepoServices;
 using Prism.Ioc;
 
 namespace Inspection.Management.Views

@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Inspection.Management.Model;
-using Inspection.Management.ViewModel;
 using Inspection.Management.Views.CustomPages;
 using Telerik.XamarinForms.DataGrid;
 using Telerik.XamarinForms.DataGridInternals;

@@ -1,14 +1,8 @@
-using DLE.Contracts.Interfaces;
 
 using Inspection.Management.Behaviours;
 using Inspection.Management.Common;
 using Inspection.Management.Converters;
-using Inspection.Management.Delegates;
 using Inspection.Management.Effects;
-using Inspection.Management.Enum;
-using Inspection.Management.Model.Departments;
-using Inspection.Management.Model.Inspection;
-using Inspection.Management.Model.Interfaces;
 using Inspection.Management.ViewModels;
 using Inspection.Management.Views.CustomPages;
 
@@ -16,7 +10,6 @@ using Prism.Behaviors;
 
 using System;
 
-using EvraTo.FileManager.Enums;
 
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;

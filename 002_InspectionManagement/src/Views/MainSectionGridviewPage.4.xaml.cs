@@ -1,10 +1,5 @@
-using Inspection.Management.Common.Enums;
-using Inspection.Management.ExceptionManagement;
-using Inspection.Management.Helper;
 using Inspection.Management.Model;
-using Inspection.Management.Resources.Languages;
 using Inspection.Management.Services;
-using Inspection.Management.Services.Interface;
 using Inspection.Management.ViewModels;
 using Inspection.Management.Views.CustomPages;
 using Prism.Navigation;
@@ -13,7 +8,6 @@ using Telerik.XamarinForms.Common.Behaviors;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Inspection.Management.Model.ToolModel;
 
 namespace Inspection.Management.Views
 {

@@ -4,7 +4,6 @@ using Telerik.XamarinForms.DataGrid;
 using Inspection.Management.Services;
 using Acr.UserDialogs;
 using Telerik.XamarinForms.DataGridInternal;
-using Inspection.Management.Extensions;
 using Telerik.XamarinForms.DataGrid.Commands;
 using Inspection.Management.Views.CustomPages;
 using Inspection.Management.ViewModels;

@@ -1,5 +1,3 @@
-using Inspection.Management.Model.UIModels;
-using Inspection.Management.Services.Interface;
 using Inspection.Management.ViewModels;
 using Inspection.Management.Views.CustomPages;
 using Plugin.InputKit.Shared.Controls;
@@ -7,7 +5,6 @@ using Telerik.XamarinForms.Primitives;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
-using static Inspection.Management.Services.InspectionEnum.HullPartEnum;
 
 namespace Inspection.Management.Views
 {

@@ -9,7 +9,6 @@ using Plugin.Clipboard;
 using Inspection.Management.Data;
 using Inspection.Management.Model;
 using Inspection.Management.Common;
-using Inspection.Management.CustomControls;
 using Inspection.Management.Views.CustomPages;
 
 namespace Inspection.Management.Views

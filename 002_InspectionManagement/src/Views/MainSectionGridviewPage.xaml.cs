@@ -9,7 +9,6 @@ using Telerik.XamarinForms.DataVisualization.Chart;
 using Telerik.Windows.Documents.Flow.FormatProviders.Docx;
 using Telerik.Windows.Documents.Flow.FormatProviders.Txt;
 using System.Collections.Generic;
-using Inspection.Management.Model.InspectionModel;
 using Inspection.Management.Views.CustomViews;
 using Inspection.Management.Views.CustomPages;
 using Inspection.Management.Model;

@@ -11,7 +11,6 @@ namespace Inspection.Management.Views
     using Telerik.XamarinForms.DataControls;
     using Telerik.XamarinForms.DataControls.ListView;
     using Xamarin.Forms;
-    using Xamarin.Forms.Extensions;
     using Xamarin.Forms.Xaml;
 
     public partial class MainSectionPage

@@ -1,4 +1,3 @@
-using Inspection.Management.ViewModels.SubPages;
 using Prism.Navigation;
 using System;
 using Xamarin.Forms;

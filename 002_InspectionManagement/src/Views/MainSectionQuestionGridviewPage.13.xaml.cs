@@ -10,8 +10,6 @@ namespace Inspection.Management.Views
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
     using Inspection.Management.GridGroupDiscriptor;
-    using Inspection.Management.Data.Entity;
-    using Inspection.Management.Common.Controls;
     using Inspection.Management.Views.CustomPages;
     using Xamarin.Essentials;
     using Telerik.XamarinForms.Input;

@@ -17,7 +17,6 @@ using Inspection.Management.Model;
 using Inspection.Management.Services;
 using Inspection.Management.Views.CustomPages;
 using Inspection.Management.Data;
-using Inspection.Management.HashAlgorithm;
 using Inspection.Management.Resources;
 using Inspection.Management.ViewModels;
 using Inspection.Management.Converters.TemplateSelector;

@@ -1,11 +1,7 @@
-using Inspection.Management.Connection;
 using Inspection.Management.Converters.TemplateSelector;
-using Inspection.Management.DataProvider;
 using Inspection.Management.Effects;
 using Inspection.Management.GridGroupDiscriptor;
-using Inspection.Management.Jsons;
 using Inspection.Management.Model;
-using Inspection.Management.Model.Extensions;
 using Prism.Behaviors;
 using Rg.Plugins.Popup.Services;
 using System;

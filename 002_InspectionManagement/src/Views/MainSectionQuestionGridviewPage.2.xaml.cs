@@ -3,8 +3,6 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Inspection.Management.Effects;
 using Inspection.Management.GridGroupDiscriptor;
-using Inspection.Management.Helpers;
-using Inspection.Management.Model.Response.InspectionMaster;
 using Inspection.Management.ViewModels;
 using Prism.Behaviors;
 using Prism.Navigation;

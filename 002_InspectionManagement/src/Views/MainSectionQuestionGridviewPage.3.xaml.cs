@@ -1,7 +1,6 @@
 using Inspection.Management.Common;
 using Inspection.Management.Effects;
 using Inspection.Management.Models;
-using Inspection.Management.Utilities;
 using Prism.Behaviors;
 using Prism.Common;
 using Prism.Navigation;

@@ -1,15 +1,7 @@
 using Inspection.Management.Common;
 using Inspection.Management.GridGroupDiscriptor;
 using Inspection.Management.Model;
-using Inspection.Management.Model.Dashboard;
 using Inspection.Management.Resources.AppIcons;
-using Inspection.Management.Services.Auditservices;
-using Inspection.Management.Services.Interface;
-using Inspection.Management.Services.PictureServices;
-using Inspection.Management.Services.RetakeServices;
-using Inspection.Management.Services.Services;
-using Inspection.Management.Services.Settings;
-using Inspection.Management.ViewModel;
 using Inspection.Management.Views.CustomPages;
 using Inspection.Management.Views.CustomViews;
 

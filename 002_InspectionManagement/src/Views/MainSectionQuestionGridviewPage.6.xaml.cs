@@ -8,7 +8,6 @@ using Inspection.Management.Views.CustomPages;
 using Inspection.Management.Common;
 using System.Linq;
 using Inspection.Management.Controls;
-using Inspection.Management.Service;
 using Inspection.Management.Model;
 using Xamarin.Forms.PancakeView;
 

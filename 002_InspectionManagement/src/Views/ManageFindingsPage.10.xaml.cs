@@ -1,14 +1,8 @@
 namespace Inspection.Management.Views
 {
     using Inspection.Management.Common;
-    using Inspection.Management.CustomControls;
     using Inspection.Management.Data;
-    using Inspection.Management.Events;
-    using Inspection.Management.Extensions;
     using Inspection.Management.Model.Entities;
-    using Inspection.Management.Model.Entities.Fleet;
-    using Inspection.Management.Model.Entities.Vessel;
-    using Inspection.Management.Model.Resources;
     using Inspection.Management.Resources;
     using Inspection.Management.ViewModels;
     using Inspection.Management.Views.CustomPages;
@@ -17,7 +11,6 @@ namespace Inspection.Management.Views
     using Telerik.XamarinForms.DataControls.TreeView.Commands;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
-    using static Inspection.Management.Model.Enums.Enums;
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ManageFindingsPage : VContentPage

@@ -2,8 +2,6 @@ using Inspection.Management.Common;
 using Inspection.Management.Converters;
 using Inspection.Management.Data;
 using Inspection.Management.Model;
-using Inspection.Management.Model.Dtos;
-using Inspection.Management.Services.Interface;
 using Inspection.Management.Views.CustomPages;
 using Inspection.Management.Views.CustomViews;
 using Plugin.Clipboard;

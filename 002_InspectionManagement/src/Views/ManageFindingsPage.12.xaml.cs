@@ -1,12 +1,8 @@
 using System;
 using Inspection.Management.Common;
-using Inspection.Management.Common.Events;
-using Inspection.Management.Common.Messages;
-using Inspection.Management.Common.Notification;
 using Inspection.Management.Controls;
 using Inspection.Management.Model.Entities.Shared;
 using Inspection.Management.Resources;
-using Inspection.Management.Services.Http;
 using Inspection.Management.ViewModels;
 using Inspection.Management.Views.CustomPages;
 using Telerik.XamarinForms.Input;

@@ -1,8 +1,4 @@
-using Inspection.Management.Model.InputModel;
-using Inspection.Management.Services.ApiServices;
 using Inspection.Management.ViewModels;
-using Inspection.Management.ViewModels.MasterPageViewModel;
-using Inspection.Management.ViewModels.PageViewModels;
 using Inspection.Management.Views.CustomPages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,5 +1,4 @@
 using Inspection.Management.Common;
-using Inspection.Management.CustomEventArgs;
 using Inspection.Management.Model.Entities.Shared;
 using Inspection.Management.Resources;
 using Inspection.Management.Views.CustomPages;

@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using Inspection.Management.Common;
-using Inspection.Management.Data.ViewModels;
 using Inspection.Management.Model.Entities.Shared;
 using Inspection.Management.Resources;
 using Inspection.Management.Views.CustomPages;

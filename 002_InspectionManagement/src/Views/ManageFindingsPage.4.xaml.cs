@@ -5,7 +5,6 @@ using Inspection.Management.Views.CustomPages;
 using Telerik.XamarinForms.Primitives;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Inspection.Management.PerformanceMonitorService;
 
 namespace Inspection.Management.Views
 {

@@ -1,5 +1,4 @@
 using Inspection.Management.Common;
-using Inspection.Management.Common.Menu;
 using Inspection.Management.ViewModels;
 using Inspection.Management.Views.CustomPages;
 using Prism.Common;
@@ -11,10 +10,8 @@ using static Telerik.XamarinForms.DataControls.RadDataControlBase;
 using Inspection.Management.Data;
 using Inspection.Management.Model.Entities.Shared;
 using Inspection.Management.Model;
-using Inspection.Management.Service.Identity;
 using Telerik.XamarinForms.DataControls;
 using Telerik.XamarinForms.DataGrid;
-using Inspection.Management.Model.Methods;
 
 
 

@@ -4,11 +4,7 @@ using Prism.Mvvm;
 using Prism.Navigation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Inspection.Management.Common.Services;
-using Inspection.Management.Data.QIP00234Inspection;
 
-using Inspection.Management.Common.Models;
-using Inspection.Management.Data.QIP00101;
 
 using Newtonsoft.Json.Linq;
 

@@ -3,8 +3,6 @@ using System.Linq;
 using Inspection.Management.Common;
 using Inspection.Management.Controls;
 using Inspection.Management.Converters;
-using Inspection.Management.DBHelper;
-using Inspection.Management.Jobs.ModelClasses;
 using Inspection.Management.Views.CustomPages;
 using Prism.Commands;
 using Prism.Navigation;

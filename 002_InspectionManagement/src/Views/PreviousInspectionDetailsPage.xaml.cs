@@ -1,4 +1,3 @@
-using Inspection.Management.ViewModel;
 using Inspection.Management.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,10 +1,6 @@
 using Inspection.Management.Common;
-using Inspection.Management.Common.Languages;
-using Inspection.Management.Common.Utility;
 using Inspection.Management.Data;
-using Inspection.Management.Model.Entity;
 using Inspection.Management.Services;
-using Inspection.Management.Services.Interface;
 using Prism.Events;
 using Telerik.XamarinForms.DataControls.Primitives.FlyoutPanel;
 using Xamarin.Forms;

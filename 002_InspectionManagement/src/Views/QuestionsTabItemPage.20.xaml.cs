@@ -7,11 +7,8 @@ using Inspection.Management.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Inspection.Management.Resources;
-using Inspection.Management.Common.Utilities;
 using Inspection.Management.Converters;
-using Inspection.Management.Services.Helper;
 using Inspection.Management.Model.Enums;
-using Inspection.Management.Model.Entities.Dashboard;
 
 namespace Inspection.Management.Views
 {

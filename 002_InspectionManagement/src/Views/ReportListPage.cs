@@ -6,14 +6,12 @@ using Xamarin.Forms;
 using Inspection.Management.Resources;
 using Inspection.Management.Resources.AppIcons;
 using Inspection.Management.Model;
-using Inspection.Management.Model.Models;
 using Inspection.Management.Services;
 using Inspection.Management.Views.CustomViews;
 
 using Telerik.XamarinForms.Common;
 using Telerik.XamarinForms.DataControls;
 using Telerik.XamarinForms.DataControls.ListView;
-using static Inspection.Management.Views.CustomViews.VPicker;
 using Telerik.XamarinForms.Input;
 
 namespace Inspection.Management.Views

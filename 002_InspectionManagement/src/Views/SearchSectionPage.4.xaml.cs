@@ -4,7 +4,6 @@ namespace Inspection.Management.Views
     using Xamarin.Forms.Internals;
     using Xamarin.Forms.Xaml;
 
-    using CommonUtility;
     using Common;
     using Model;
     using Telerik.XamarinForms.DataControls.ListView.Commands;

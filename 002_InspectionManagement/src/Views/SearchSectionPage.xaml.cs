@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using Inspection.Management.Model.Common;
 using Inspection.Management.Services;
 using Inspection.Management.ViewModels;
 using Inspection.Management.Views.CustomPages;

@@ -1,9 +1,6 @@
 using Inspection.Management.ViewModels;
 using Telerik.XamarinForms.DataControls.TreeView;
 using Telerik.XamarinForms.Input;
-using Inspection.Management.Extension;
-using Inspection.Management.Views.CollectionPages;
-using Inspection.Management.Model.AC;
 using System.Dynamic;
 
 using Xamarin.Forms;

@@ -1,9 +1,3 @@
-using Inspection.Management.ApplicationBusiness.IBusinessLogics;
-using Inspection.Management.ApplicationBusiness.IWebService;
-using Inspection.Management.Model.Database.EquipmentManagement;
-using Inspection.Management.Model.Models.EquipmentManagement;
-using Inspection.Management.ViewModels.EquipmentManagament;
-using Inspection.Management.ViewModels.UploadingDocument;
 using Prism.Navigation;
 using Telerik.XamarinForms.DataControls;
 using Xamarin.Forms;

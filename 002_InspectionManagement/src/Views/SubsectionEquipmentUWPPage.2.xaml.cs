@@ -1,6 +1,4 @@
-using Inspection.Management.CustomCallback;
 using Inspection.Management.ViewModels;
-using Inspection.Management.ViewModels.TemplateSelectors;
 using Inspection.Management.Views.CustomPages;
 using Telerik.XamarinForms.DataControls;
 using Telerik.XamarinForms.DataControls.Primitives;

@@ -1,4 +1,3 @@
-using Inspection.Management.ViewModels.ViewReport;
 using Inspection.Management.Views.CustomPages;
 using Telerik.XamarinForms.DataControls.TreeView;
 using Xamarin.Forms;

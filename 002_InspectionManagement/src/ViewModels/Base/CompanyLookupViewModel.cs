@@ -1,8 +1,6 @@
-using Inspection.Management.Model.Entities.API_Common;
 using Inspection.Management.Model.Entities.API_Contacts;
 using Inspection.Management.Model.Entities.Dbo;
 using Inspection.Management.Services;
-using Inspection.Management.Services.Dependency;
 using Inspection.Management.Services.DependencyService;
 using Prism.Commands;
 using Prism.Events;
@@ -14,8 +12,6 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using static Inspection.Management.Model.Models.Comparison;
-using static Inspection.Management.Services.VLElementService;
 
 namespace Inspection.Management.ViewModels.Base
 {

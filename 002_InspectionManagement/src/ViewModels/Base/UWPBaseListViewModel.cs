@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Inspection.Management.Common;
-using Inspection.Management.ExtendedXF.ContactsPicker;
 using Inspection.Management.Models;
 using Inspection.Management.Services;
 using Prism.Commands;
