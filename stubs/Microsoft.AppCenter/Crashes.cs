@@ -44,13 +44,6 @@ namespace Microsoft.AppCenter.Crashes
             }
             AppCenterLog.Error(LogTag, $"Tracked error {report.Id}: {exception.GetType().FullName}: {exception.Message}");
         }
-
-        /// <summary>The errors recorded by <see cref="TrackError"/> in this process, oldest first.</summary>
-        public static IReadOnlyList<ErrorReport> GetTrackedErrors()
-        {
-            lock (Gate)
-                return Tracked.ToArray();
-        }
     }
 
     /// <summary>An error report: when and where an error happened and its stack trace.</summary>
@@ -73,9 +66,6 @@ namespace Microsoft.AppCenter.Crashes
         /// <summary>Android-only details; null on other platforms.</summary>
         public AndroidErrorDetails AndroidDetails { get; set; }
 
-        /// <summary>The properties passed to <see cref="Crashes.TrackError"/>.</summary>
-        public IDictionary<string, string> Properties { get; set; }
-
         internal static ErrorReport FromException(Exception exception, IDictionary<string, string> properties) => new ErrorReport
         {
             Id = Guid.NewGuid().ToString(),
@@ -84,7 +74,6 @@ namespace Microsoft.AppCenter.Crashes
             Device = ErrorReportDevice.Current(),
             StackTrace = exception.ToString(),
             AndroidDetails = null,
-            Properties = properties == null ? new Dictionary<string, string>() : new Dictionary<string, string>(properties),
         };
 
         private static DateTimeOffset GetProcessStart()
