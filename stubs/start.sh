@@ -17,6 +17,10 @@ mkdir -p "$data/server"
 data=$(cd "$data" && pwd)
 
 export DOTNET_CLI_TELEMETRY_OPTOUT=1 DOTNET_NOLOGO=1
+# The fixed host names of the app's configuration point at this machine.
+if [ -w /etc/hosts ] && ! grep -qxF "$(cat "$root/stubs/Server/hosts")" /etc/hosts; then
+  cat "$root/stubs/Server/hosts" >> /etc/hosts
+fi
 server="$root/stubs/Server/bin/Debug/net10.0/ServerStandIn.dll"
 host="$root/stubs/Host/bin/Debug/net10.0/InspectionManagement.Host.dll"
 if [ ! -f "$server" ] || [ ! -f "$host" ] || [ -n "${REBUILD:-}" ]; then
