@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Telerik.XamarinForms.DataControls;
 using Xamarin.Forms;
+using ListView = Telerik.XamarinForms.DataControls.ListView;
 
 namespace Inspection.Management.Behaviours
 {

@@ -50,7 +50,7 @@ namespace Inspection.Management.Views.CustomPages
                 parentValues = new object[] { controlTemplate, this },
                 root = this
             };
-            ((IDataTemplate)controlTemplate).LoadTemplate = templateLoader.LoadDataTemplate;
+            ((IDataTemplate)controlTemplate).LoadTemplate = LoadDataTemplate;
             ControlTemplate = controlTemplate;
         }
 

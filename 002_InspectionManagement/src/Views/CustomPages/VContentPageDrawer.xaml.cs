@@ -10,6 +10,8 @@ namespace Inspection.Management.Views.CustomPages
 {
 	public partial class VContentPageDrawer : VOrientationAwareContentPage
 	{
+		private RadSideDrawer DrawerParentInside;
+
 		object LoadDataTemplate()
 		{
 			var resources = new ResourceDictionary();
@@ -17,7 +19,7 @@ namespace Inspection.Management.Views.CustomPages
 			{
 				Setters =
 				{
-					new Setter { Property = Layout.PaddingProperty, Value = new Thickness(0, 0, 0, 0) }
+					new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = new Thickness(0, 0, 0, 0) }
 				}
 			});
 			resources.Add("ListStyle", new Style(typeof(ListView))
@@ -34,7 +36,7 @@ namespace Inspection.Management.Views.CustomPages
 					new Setter { Property = StackLayout.OrientationProperty, Value = StackOrientation.Horizontal },
 					new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.FillAndExpand },
 					new Setter { Property = StackLayout.SpacingProperty, Value = 10.0 },
-					new Setter { Property = Layout.PaddingProperty, Value = new Thickness(10, 10, 5, 10) }
+					new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = new Thickness(10, 10, 5, 10) }
 				}
 			});
 			resources.Add("ImageSytle", new Style(typeof(Image))
@@ -57,14 +59,14 @@ namespace Inspection.Management.Views.CustomPages
 			});
 
 			var root = new Grid();
-			var nameScope = new NameScope();
+			INameScope nameScope = new NameScope();
 			NameScope.SetNameScope(root, nameScope);
-			root.SetValue(Layout.PaddingProperty, new Thickness(0));
+			root.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0));
 			root.SetValue(Grid.ColumnSpacingProperty, 0.0);
 			root.SetValue(Grid.RowSpacingProperty, 0.0);
 			root.SetValue(View.MarginProperty, new Thickness(0));
 
-			var drawer = new RadSideDrawer();
+			var drawer = DrawerParentInside = new RadSideDrawer();
 			nameScope.RegisterName("DrawerParentInside", drawer);
 			drawer.StyleId = "DrawerParentInside";
 			drawer.SetValue(RadSideDrawer.DrawerLengthProperty, 350.0);
@@ -186,7 +188,7 @@ namespace Inspection.Management.Views.CustomPages
 			listView.SetBinding(ListView.SelectedItemProperty, "SelectedMenu", BindingMode.TwoWay);
 			listView.Style = (Style)resources["ListStyle"];
 			listView.VerticalOptions = LayoutOptions.FillAndExpand;
-			listView.ItemTemplate = new DataTemplate(LoadMenuItemTemplate);
+			listView.ItemTemplate = CreateMenuItemTemplate();
 
 			var itemTappedBehavior = new EventToCommandBehavior { EventName = "ItemTapped" };
 			itemTappedBehavior.SetBinding(EventToCommandBehavior.CommandProperty, "NavigateCommand");
@@ -270,7 +272,7 @@ namespace Inspection.Management.Views.CustomPages
 			{
 				Text = "Loading...",
 				Margin = new Thickness(0, 0, 0, 0),
-				Style = (Style)FindStaticResource("SemiBoldFontFamily"),
+				FontFamily = (string)FindStaticResource("SemiBoldFontFamily"),
 				Padding = new Thickness(30, 20, 25, 20),
 				FontSize = 30,
 				HorizontalOptions = LayoutOptions.CenterAndExpand,
