@@ -79,7 +79,8 @@ namespace Inspection.Management.Views.CustomPages
 
         private object GetResourceValue(string key)
         {
-            if (Resources != null && Resources.TryGetValue(key, out object value))
+            // The menu item styles live in the drawer content's resources, where the item's StaticResource found them.
+            if (DrawerParentInside?.DrawerContent?.Resources != null && DrawerParentInside.DrawerContent.Resources.TryGetValue(key, out object value))
             {
                 return value;
             }
