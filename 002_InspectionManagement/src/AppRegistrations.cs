@@ -4,7 +4,9 @@ using Inspection.Management.Services;
 using Inspection.Management.Services.DependencyService;
 using Inspection.Management.Services.Implementation;
 using Inspection.Management.ViewModels;
+using Inspection.Management.ViewModels.DialogViewModel;
 using Inspection.Management.Views;
+using Inspection.Management.Views.DialogView;
 using Prism.Ioc;
 using Xamarin.Forms;
 
@@ -33,6 +35,11 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<ServerSettingPage, ServerSettingViewModel>(PageLibrary.ServerSettingPage);
             containerRegistry.RegisterForNavigation<MasterPage, MasterViewModel>(PageLibrary.MasterPage);
             containerRegistry.RegisterForNavigation<DashboardUwpPage, DashboardUwpViewModel>(PageLibrary.DashboardUwpPage);
+
+            containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
+            containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);
+            containerRegistry.RegisterDialog<PhotographDetailsDailogView, PhotographDetailsDailogViewModel>(PageLibrary.PhotographDetailsDailogView);
+            containerRegistry.RegisterDialog<ViewImageDialogView, ViewImageDialogViewModel>(PageLibrary.ViewImageDialogView);
         }
     }
 }
