@@ -8,6 +8,7 @@ namespace Inspection.Management.Views
     {
         private sealed partial class TemplateSelectorHeaderTemplate
         {
+            internal object[] parentValues;
             internal object LoadDataTemplate()
             {
                 var grid = new Grid { Padding = new Thickness(10.0, 0.0, 0.0, 0.0) };

@@ -8,7 +8,6 @@ using Xamarin.Essentials;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AddEditPlanInspectionPage : CustomPages.VContentPage
     {
         private View CreateSelectActivityHeader()
