@@ -11,14 +11,8 @@ using customListView = Inspection.Management.Controls.AppListView;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AddFindings : VContentPage
     {
-        public AddFindings()
-        {
-            InitializeComponent();
-        }
-
         private object FindStaticResource(string key)
         {
             // The page's own dictionary is checked first. The application indexer throws

@@ -14,6 +14,7 @@ namespace Inspection.Management.Views
     {
         private sealed partial class bc
         {
+            internal object[] parentValues;
             internal object LoadDataTemplate()
             {
                 var cell = new ListViewTemplateCell();
