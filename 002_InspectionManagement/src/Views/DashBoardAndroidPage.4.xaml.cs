@@ -10,14 +10,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DashBoardAndroidPage : CustomPages.VContentPage
     {
-        public DashBoardAndroidPage()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreateUpcomingInspectionTemplate()
         {
             return new DataTemplate(CreateUpcomingInspectionCell);
@@ -208,15 +202,6 @@ namespace Inspection.Management.Views
             tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext." + commandName, source: this.FindByName<object>("Parent")));
             tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
             return tap;
-        }
-
-        private object FindStaticResource(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out object value))
-                return value;
-            if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
-                return value;
-            return null;
         }
 
         private static ImageSource GetPlatformImage(string mobileIcon, string windowsFile)

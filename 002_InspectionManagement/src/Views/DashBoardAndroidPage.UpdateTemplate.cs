@@ -48,12 +48,5 @@ namespace Inspection.Management.Views
                 return cell;
             });
         }
-
-        private object FindStaticResource(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-                return value;
-            return Application.Current.Resources[key];
-        }
     }
 }
