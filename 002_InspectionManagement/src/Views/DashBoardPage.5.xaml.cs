@@ -9,6 +9,7 @@ namespace Inspection.Management.Views
     {
         private sealed partial class bs
         {
+            internal object[] parentValues;
             internal object LoadDataTemplate()
             {
                 var cell = new ListViewTemplateCell();
