@@ -6,7 +6,6 @@ using static Inspection.Management.Common.Constants.InspectionConstants;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DashboardiPadPage : VContentPageDrawer
     {
         private ControlTemplate CreateTabHeaderTemplate()

@@ -5,7 +5,6 @@ using Acr.UserDialogs;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DashboardiPadPage : Inspection.Management.Views.CustomPages.VContentPageDrawer
     {
         private DataTemplate CreateKeyItemTemplate()
