@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GeneralTabItemPage : ContentView
     {
         private DataTemplate CreatePickTemplate()
@@ -51,21 +50,6 @@ namespace Inspection.Management.Views
                 grid.Children.Add(stack);
                 return grid;
             });
-        }
-
-        private object FindStaticResource(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-            {
-                return value;
-            }
-
-            if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
-            {
-                return value;
-            }
-
-            return null;
         }
     }
 }

@@ -5,14 +5,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class GeneralTabItemPage : ContentView
 	{
-		public GeneralTabItemPage()
-		{
-			InitializeComponent();
-		}
-
 		private View CreatePerformanceConditionView()
 		{
 			var grid = new Grid { Padding = new Thickness(16, 0) };

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GeneralTabItemPage : ContentView
     {
         private ControlTemplate CreatePreviousGeneralConditionTemplate()
@@ -37,16 +36,6 @@ namespace Inspection.Management.Views
                 grid.Children.Add(stack);
                 return grid;
             });
-        }
-
-        private object FindResource(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-            {
-                return value;
-            }
-
-            return Application.Current.Resources[key];
         }
     }
 }

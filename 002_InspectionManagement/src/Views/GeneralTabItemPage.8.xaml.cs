@@ -3,14 +3,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GeneralTabItemPage : ContentView
     {
-        public GeneralTabItemPage()
-        {
-            InitializeComponent();
-        }
-
         private View CreatePreviousPerformanceConditionView()
         {
             var toggleGesture = new TapGestureRecognizer();
@@ -44,16 +38,6 @@ namespace Inspection.Management.Views
             rootGrid.Children.Add(conditionStack);
 
             return rootGrid;
-        }
-
-        private object FindResource(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-            {
-                return value;
-            }
-
-            return Application.Current.Resources[key];
         }
     }
 }
