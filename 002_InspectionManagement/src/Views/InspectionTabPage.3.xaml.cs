@@ -12,14 +12,8 @@ using Inspection.Management.Views;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class InspectionTabPage : VContentPage
     {
-        public InspectionTabPage()
-        {
-            InitializeComponent();
-        }
-
         internal DataTemplate PhotographsTabItemiOSTemplate => new DataTemplate(() =>
         {
             var page = new PhotographsTabItemiOSPage();
