@@ -11,6 +11,7 @@ namespace Inspection.Management.Views
     {
         private sealed partial class dc
         {
+            internal object[] parentValues;
             internal object LoadDataTemplate()
             {
                 object parentReference = FindReference("Parent");
