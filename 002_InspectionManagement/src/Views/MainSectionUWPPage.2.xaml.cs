@@ -18,7 +18,6 @@ using Telerik.XamarinForms.RichTextEditor;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainSectionUWPPage : VContentPage
     {
     }

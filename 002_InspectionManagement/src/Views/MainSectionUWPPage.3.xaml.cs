@@ -12,6 +12,7 @@ namespace Inspection.Management.Views
 	{
 		private sealed partial class fd
 		{
+			internal object[] parentValues;
 			internal object LoadDataTemplate()
 			{
 				var parent = FindByName("Parent");
