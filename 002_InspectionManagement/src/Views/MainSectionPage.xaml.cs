@@ -11,6 +11,7 @@ namespace Inspection.Management.Views
     {
         private sealed partial class GroupHeaderTemplate
         {
+            internal object[] parentValues;
             internal object LoadDataTemplate()
             {
                 var parentReference = FindReference("Parent");
