@@ -52,14 +52,6 @@ namespace Inspection.Management.Views
             });
         }
 
-        private DataTemplate CreateItemNameFilterTemplate()
-        {
-            return new DataTemplate(() => new CustomDataGridFilterControlBase
-            {
-                PropertyName = "ItemName"
-            });
-        }
-
         private Style GetResourceStyle(string key)
         {
             object value;

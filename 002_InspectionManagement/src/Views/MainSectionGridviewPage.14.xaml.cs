@@ -4,8 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views {
-	[XamlFilePath("Views\\MainSectionGridviewPage.xaml")]
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class MainSectionGridviewPage : Inspection.Management.Views.CustomPages.VContentPage {
 
 		internal DataTemplate CreateQuestionsProgressTemplate() {

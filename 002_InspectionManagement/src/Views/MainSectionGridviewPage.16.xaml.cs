@@ -12,6 +12,7 @@ namespace Inspection.Management.Views
     {
         private sealed partial class FindingsCountTemplate
         {
+            internal object[] parentValues;
             internal object LoadDataTemplate()
             {
                 var iconTapGesture = new TapGestureRecognizer();

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainSectionGridviewPage : Inspection.Management.Views.CustomPages.VContentPage
     {
         private DataTemplate CreateDescriptionTemplate()

@@ -11,7 +11,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainSectionGridviewPage : VContentPage
     {
 

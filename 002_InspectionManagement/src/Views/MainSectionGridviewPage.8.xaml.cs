@@ -13,7 +13,6 @@ using Inspection.Management.Views.CustomPages;
 
 namespace Inspection.Management.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class MainSectionGridviewPage : VContentPage
     {
     }
