@@ -10,6 +10,7 @@ namespace Inspection.Management.Views
     {
         private sealed partial class eo
         {
+            internal object[] parentValues;
             internal object LoadDataTemplate()
             {
                 var comboBox = new RadComboBox

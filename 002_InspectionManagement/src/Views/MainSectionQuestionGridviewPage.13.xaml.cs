@@ -15,7 +15,6 @@ namespace Inspection.Management.Views
     using Telerik.XamarinForms.Input;
     using Inspection.Management.Converters;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainSectionQuestionGridviewPage : VContentPage
     {
         private DataTemplate CreateItemNameTemplate()

@@ -12,10 +12,6 @@ namespace Inspection.Management.Views
     public partial class MainSectionQuestionGridviewPage : CustomPages.VContentPage
     {
         #region Constructor
-        public MainSectionQuestionGridviewPage()
-        {
-            InitializeComponent();
-        }
         #endregion
 
         #region Group Header Template

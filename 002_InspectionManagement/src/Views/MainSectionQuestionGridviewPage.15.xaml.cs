@@ -25,11 +25,6 @@ namespace Inspection.Management.Views
 {
     public partial class MainSectionQuestionGridviewPage : VContentPage
     {
-        public MainSectionQuestionGridviewPage()
-        {
-            InitializeComponent();
-        }
-
         private static DataTemplate CreateQuestionReferenceNumberTemplate()
         {
             return new DataTemplate(() =>

@@ -14,7 +14,6 @@ using Inspection.Management.Model;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainSectionQuestionGridviewPage : VContentPage
     {
 

@@ -22,17 +22,10 @@ namespace Inspection.Management.Views
     using Inspection.Management.Converters;
     
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainSectionQuestionGridviewPage : VContentPage
     {
 
         private int prevBindingContextIndex = 0;      
-
-        public MainSectionQuestionGridviewPage()
-        {
-            InitializeComponent();
-          
-        }
 
         public MainSectionQuestionGridviewPage(string questiongroup)
         {

@@ -18,7 +18,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainSectionQuestionGridviewPage : VContentPage
     {
         private DataTemplate CreateScaleValueItemTemplate()

@@ -18,6 +18,7 @@ namespace Inspection.Management.Views
 		{
 			internal sealed partial class em
 			{
+				internal object[] parentValues;
 				internal object LoadDataTemplate()
 				{
 					var layout = new StackLayout
