@@ -11,7 +11,6 @@ using Telerik.XamarinForms.DataControls.ListView;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ManageFindingsPage : VContentPage
     {
         private DataTemplate CreateAttributeNameTemplate()

@@ -4,15 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ManageFindingsPage : CustomPages.VContentPage
     {
-        public ManageFindingsPage()
-        {
-            InitializeComponent();
-        
-        }
-
         private View CreateAttributeNameView()
         {
             var layout = CreateAttributeNameContainer();
@@ -76,23 +69,6 @@ namespace Inspection.Management.Views
                 VerticalOptions = LayoutOptions.Center,
                 WidthRequest = 250d
             };
-        }
-
-        private Style FindStyle(string key)
-        {
-            object value;
-            if (Resources != null && Resources.TryGetValue(key, out value))
-            {
-                return value as Style;
-            }
-
-            if (Application.Current != null && Application.Current.Resources != null
-                && Application.Current.Resources.TryGetValue(key, out value))
-            {
-                return value as Style;
-            }
-
-            return null;
         }
     }
 }

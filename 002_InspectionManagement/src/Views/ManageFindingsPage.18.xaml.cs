@@ -10,7 +10,6 @@ using iMobileDevice;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ManageFindingsPage : VContentPage
     {
         

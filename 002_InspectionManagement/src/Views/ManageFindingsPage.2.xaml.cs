@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ManageFindingsPage : VContentPage
     {
     }

@@ -24,7 +24,6 @@ using Microsoft.IdentityModel.Tokens;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ManageFindingsPage : VContentPage
     {
         private ControlTemplate CreateSelectableLabelTemplate()

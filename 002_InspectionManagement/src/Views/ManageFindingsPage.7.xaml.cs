@@ -7,7 +7,6 @@ using ImageSourceConverter = Inspection.Management.Converters.ImageSourceConvert
 
 namespace Inspection.Management.Views
 {
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class ManageFindingsPage : VContentPage
 	{
         private DataTemplate LoadDataTemplate()

@@ -17,7 +17,6 @@ using Telerik.XamarinForms.DataGrid;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ManageFindingsPage : VContentPage
     {
         private ControlTemplate CreateSelectHeaderTemplate()

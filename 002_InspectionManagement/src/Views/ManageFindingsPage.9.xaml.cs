@@ -54,15 +54,5 @@ namespace Inspection.Management.Views
 				return headerGrid;
 			});
 		}
-
-		private object FindStaticResource(string key)
-		{
-			if (Resources != null && Resources.TryGetValue(key, out var value))
-			{
-				return value;
-			}
-
-			return Application.Current.Resources[key];
-		}
 	}
 }
