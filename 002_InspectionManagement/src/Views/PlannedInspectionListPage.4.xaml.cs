@@ -13,12 +13,6 @@ namespace Inspection.Management.Views
 {
     public partial class PlannedInspectionListPage : VContentPage
     {
-        public PlannedInspectionListPage()
-        {
-           
-            InitializeComponent();
-        }
-
         private object FindResource(string key)
         {
             if (Resources != null && Resources.TryGetValue(key, out var value))
