@@ -16,6 +16,7 @@ namespace Inspection.Management.Views
     {
         private sealed partial class InspectionItemTemplate
         {
+            internal object[] parentValues;
             internal object LoadDataTemplate()
             {
                 var cell = new ListViewTemplateCell();
