@@ -10,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuestionsTabItemPage : ContentView
     {
     }

@@ -8,14 +8,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuestionsTabItemPage : ContentView
     {
-
-        public QuestionsTabItemPage()
-        {
-            InitializeComponent();
-        }
 
         ControlTemplate CreatePickHeaderTemplate()
         {

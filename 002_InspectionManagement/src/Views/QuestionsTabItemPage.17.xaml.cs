@@ -5,14 +5,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class QuestionsTabItemPage : ContentView
 	{
-		public QuestionsTabItemPage()
-		{
-			InitializeComponent();
-		}
-
 		private ControlTemplate CreateSelectedAnswerTemplate()
 		{
 			return new ControlTemplate(() =>

@@ -12,22 +12,9 @@ using Inspection.Management.Model.Enums;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuestionsTabItemPage : ContentView
     {
 #pragma warning disable
-        public QuestionsTabItemPage()
-        {
-            InitializeComponent();
-            var myResource = (Inspection.Management.Resources.AppResources)
-                          Application.Current.Resources["resources"];
-            Resources.Add(myResource);
-        }
-
-        private object FindResource(string key)
-        {
-            return Resources.TryGetValue(key, out var value) ? value : Application.Current.Resources[key];
-        }
 
         private DataTemplate CreateQuestionCommentTemplate()
         {

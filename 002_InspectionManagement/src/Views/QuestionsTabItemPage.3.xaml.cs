@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuestionsTabItemPage : ContentView
     {
         private static ControlTemplate CreateRadioButtonTemplate()

@@ -11,6 +11,7 @@ namespace Inspection.Management.Views
     {
         private sealed partial class gl
         {
+            internal object[] parentValues;
             internal object LoadDataTemplate()
             {
                 var cell = new ViewCell();

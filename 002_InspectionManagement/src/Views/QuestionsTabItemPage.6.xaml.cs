@@ -10,6 +10,7 @@ namespace Inspection.Management.Views
     {
         private sealed partial class gm
         {
+            internal object[] parentValues;
             internal object LoadDataTemplate()
             {
                 var entityView = new ContentView
