@@ -10,17 +10,12 @@ using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     [XamlFilePath("Views\\ReportListPage.xaml")]
     public partial class ReportListPage : VContentPage
     {
-        public ReportListPage()
-        {
-            InitializeComponent();
-        }
-
         private sealed partial class ReportItemTemplate
         {
+            internal object[] parentValues;
             internal object LoadDataTemplate()
             {
                 var parent = FindParent();
