@@ -8,6 +8,7 @@ namespace Inspection.Management.Views
     {
         private sealed partial class ReportCellTemplate
         {
+            internal object[] parentValues;
             internal object LoadDataTemplate()
             {
                 var cell = new ListViewTemplateCell();
