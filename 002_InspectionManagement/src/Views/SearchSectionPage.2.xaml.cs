@@ -12,7 +12,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SearchSectionPage : Inspection.Management.Views.CustomPages.VContentPage
     {
         private SearchSectionPage Parent;

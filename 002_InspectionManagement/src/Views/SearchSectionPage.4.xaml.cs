@@ -12,14 +12,8 @@ namespace Inspection.Management.Views
     using Prism.Navigation;
     using Inspection.Management.ViewModels;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SearchSectionPage : Inspection.Management.Views.CustomPages.VContentPage
     {
-        public SearchSectionPage()
-        {
-            InitializeComponent();
-        }
-
         private Telerik.XamarinForms.DataControls.ListView.ListViewTemplateCell CreateSectionItemCell()
         {
             var parentPage = FindByName("Parent");
@@ -160,21 +154,6 @@ namespace Inspection.Management.Views
             }
 
             return Application.Current.Resources[key];
-        }
-
-        private static T PlatformValue<T>(T iOS, T android, T uwp)
-        {
-            switch (Device.RuntimePlatform)
-            {
-                case Device.iOS:
-                    return iOS;
-                case Device.Android:
-                    return android;
-                case Device.UWP:
-                    return uwp;
-                default:
-                    return default(T);
-            }
         }
     }
 }
