@@ -29,12 +29,6 @@ namespace Inspection.Management.Views
         private Label LabelDescMobSubSection;
         private RadButton btnInfoCancelMobSubSection;
 
-        public SubSectionEquipmentPage()
-        {
-            InitializeComponent();
-            
-        }
-
         private void InitializeComponent()
         {
             Parent = this;

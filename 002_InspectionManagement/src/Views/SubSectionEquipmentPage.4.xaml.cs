@@ -477,16 +477,6 @@ namespace Inspection.Management.Views
             return _parentGrid;
         }
 
-        private object FindResource(string key)
-        {
-            if (Resources.TryGetValue(key, out object value))
-            {
-                return value;
-            }
-
-            return Application.Current.Resources[key];
-        }
-
         private static object GetIconSource(string source)
         {
             IMarkupExtension extension = new Inspection.Management.Converters.ImageSourceConverter { StrSource = source };
