@@ -10,8 +10,6 @@ namespace Inspection.Management.Views
     public partial class ViewQuestionListPage : ContentPage
     {
         ContentPage Parent;
-        ControlTemplate QuestionDetailsControlTemplate;
-        ListView QuestioListView;
 
         private View CreateQuestionDetailsTemplateContent()
         {
@@ -69,24 +67,6 @@ namespace Inspection.Management.Views
             grid.Children.Add(remarksIcon);
 
             return grid;
-        }
-
-        /// <summary>
-        /// Page resources win over application resources; a missing key returns null.
-        /// </summary>
-        private object FindResource(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-            {
-                return value;
-            }
-
-            if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out var appValue))
-            {
-                return appValue;
-            }
-
-            return null;
         }
     }
 }

@@ -5,14 +5,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ViewQuestionListPage : ContentPage
 	{
-		public ViewQuestionListPage()
-		{
-			InitializeComponent();
-		}
-
 		private ViewCell LoadQuestionTemplate()
 		{
 			var cell = new ViewCell();
