@@ -56,4 +56,15 @@ namespace Inspection.Management.Common
         public static string Sync = "ic_sync.png";
         public static string Sync_Document = "ic_sync_document.png";
     }
+
+    /// <summary>
+    /// The image file names the plan-inspection page shows.
+    /// </summary>
+    public static class ImagePaths
+    {
+        public static string InspectionHeaderIcon = "ic_inspection_header.png";
+        public static string InspectionRequestHeaderLogo = "ic_inspection_request_header_logo.png";
+        public static string RemoveIcon = "ic_remove.png";
+        public static string ShipCheckedIcon = "ic_ship_checked.png";
+    }
 }

@@ -24,5 +24,10 @@ namespace Inspection.Management.Views
             // this returns, so use them only after this call.
             InitializeComponent();
         }
+
+        private void SaveButtonClicked(object sender, System.EventArgs e)
+        {
+            (BindingContext as AddEditPlanInspectionViewModel)?.SaveCommand.Execute();
+        }
     }
 }
