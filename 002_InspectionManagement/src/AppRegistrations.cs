@@ -36,6 +36,8 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<MasterPage, MasterViewModel>(PageLibrary.MasterPage);
             containerRegistry.RegisterForNavigation<DashboardUwpPage, DashboardUwpViewModel>(PageLibrary.DashboardUwpPage);
             containerRegistry.RegisterForNavigation<AddEditPlanInspectionPage, AddEditPlanInspectionViewModel>(PageLibrary.AddEditPlanInspectionPage);
+            containerRegistry.RegisterForNavigation<PlannedInspectionListPage, PlannedInspectionListViewModel>(PageLibrary.PlannedInspectionListPage);
+            containerRegistry.RegisterForNavigation<DeviceInfoPage, DeviceInfoViewModel>(PageLibrary.DeviceInfoPage);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);

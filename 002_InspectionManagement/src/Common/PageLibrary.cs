@@ -7,6 +7,8 @@ namespace Inspection.Management.Common
     {
         public const string InspectionTabPage = "InspectionTabPage";
         public const string AddEditPlanInspectionPage = "AddEditPlanInspectionPage";
+        public const string PlannedInspectionListPage = "PlannedInspectionListPage";
+        public const string DeviceInfoPage = "DeviceInfoPage";
         public const string LoginPage = "LoginPage";
         public const string MainSectionUWPPage = "MainSectionUWPPage";
         public const string DashboardiPadPage = "DashboardiPadPage";
