@@ -38,6 +38,7 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<AddEditPlanInspectionPage, AddEditPlanInspectionViewModel>(PageLibrary.AddEditPlanInspectionPage);
             containerRegistry.RegisterForNavigation<PlannedInspectionListPage, PlannedInspectionListViewModel>(PageLibrary.PlannedInspectionListPage);
             containerRegistry.RegisterForNavigation<DeviceInfoPage, DeviceInfoViewModel>(PageLibrary.DeviceInfoPage);
+            containerRegistry.RegisterForNavigation<MainSectionUWPPage, MainSectionUWPViewModel>(PageLibrary.MainSectionUWPPage);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);

@@ -12,8 +12,13 @@ namespace Inspection.Management.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainSectionUWPPage : VContentPage
     {
+        public MainSectionUWPPage()
+        {
+            InitializeComponent();
+        }
+
         public static BindableProperty ListViewItemCountProperty = BindableProperty.Create(nameof(ListViewItemCount), typeof(string),
-           typeof(SectionUWPPage), default(string), BindingMode.OneWay);
+           typeof(MainSectionUWPPage), default(string), BindingMode.OneWay);
 
         public string ListViewItemCount
         {
