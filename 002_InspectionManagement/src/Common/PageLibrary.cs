@@ -39,5 +39,6 @@ namespace Inspection.Management.Common
         public const string PreviousInspectionDetailsPage = "PreviousInspectionDetailsPage";
         public const string ReportListUWPPage = "ReportListUWPPage";
         public const string ViewImageDialogView = "ViewImageDialogView";
+        public const string UserDetailsPage = "UserDetailsPage";
     }
 }
