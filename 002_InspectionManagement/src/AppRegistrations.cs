@@ -36,6 +36,8 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<MasterPage, MasterViewModel>(PageLibrary.MasterPage);
             containerRegistry.RegisterForNavigation<DashboardUwpPage, DashboardUwpViewModel>(PageLibrary.DashboardUwpPage);
             containerRegistry.RegisterForNavigation<UserDetailsPage, UserDetailsViewModel>(PageLibrary.UserDetailsPage);
+            containerRegistry.RegisterForNavigation<HelpPage, HelpViewModel>(PageLibrary.HelpPage);
+            containerRegistry.RegisterForNavigation<HelpPageUWP, HelpUWPViewModel>(PageLibrary.HelpPageUWP);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);

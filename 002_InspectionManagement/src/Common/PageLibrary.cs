@@ -40,5 +40,6 @@ namespace Inspection.Management.Common
         public const string ReportListUWPPage = "ReportListUWPPage";
         public const string ViewImageDialogView = "ViewImageDialogView";
         public const string UserDetailsPage = "UserDetailsPage";
+        public const string HelpPage = "HelpPage";
     }
 }
