@@ -38,6 +38,7 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<UserDetailsPage, UserDetailsViewModel>(PageLibrary.UserDetailsPage);
             containerRegistry.RegisterForNavigation<HelpPage, HelpViewModel>(PageLibrary.HelpPage);
             containerRegistry.RegisterForNavigation<HelpPageUWP, HelpUWPViewModel>(PageLibrary.HelpPageUWP);
+            containerRegistry.RegisterForNavigation<ExportInspectionReportPage, ExportInspectionReportViewModel>(PageLibrary.ExportInspectionReportPage);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);

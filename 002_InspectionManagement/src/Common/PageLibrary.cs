@@ -41,5 +41,6 @@ namespace Inspection.Management.Common
         public const string ViewImageDialogView = "ViewImageDialogView";
         public const string UserDetailsPage = "UserDetailsPage";
         public const string HelpPage = "HelpPage";
+        public const string ExportInspectionReportPage = "ExportInspectionReportPage";
     }
 }
