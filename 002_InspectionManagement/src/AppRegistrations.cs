@@ -39,6 +39,7 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<HelpPage, HelpViewModel>(PageLibrary.HelpPage);
             containerRegistry.RegisterForNavigation<HelpPageUWP, HelpUWPViewModel>(PageLibrary.HelpPageUWP);
             containerRegistry.RegisterForNavigation<ExportInspectionReportPage, ExportInspectionReportViewModel>(PageLibrary.ExportInspectionReportPage);
+            containerRegistry.RegisterForNavigation<ViewImage, ViewImageViewModel>(PageLibrary.ViewImage);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);
