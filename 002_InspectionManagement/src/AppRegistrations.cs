@@ -45,6 +45,7 @@ namespace Inspection.Management
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);
             containerRegistry.RegisterDialog<PhotographDetailsDailogView, PhotographDetailsDailogViewModel>(PageLibrary.PhotographDetailsDailogView);
             containerRegistry.RegisterDialog<ViewImageDialogView, ViewImageDialogViewModel>(PageLibrary.ViewImageDialogView);
+            containerRegistry.RegisterDialog<ImageResizeOptionPopupView, ImageResizeOptionPopupViewModel>(PageLibrary.ImageResizeOptionPopupView);
         }
     }
 }
