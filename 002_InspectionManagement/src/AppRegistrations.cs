@@ -40,6 +40,7 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<HelpPageUWP, HelpUWPViewModel>(PageLibrary.HelpPageUWP);
             containerRegistry.RegisterForNavigation<ExportInspectionReportPage, ExportInspectionReportViewModel>(PageLibrary.ExportInspectionReportPage);
             containerRegistry.RegisterForNavigation<ViewImage, ViewImageViewModel>(PageLibrary.ViewImage);
+            containerRegistry.RegisterForNavigation<SearchSectionsPage, SearchSectionsViewModel>(PageLibrary.SearchSectionsPage);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);

@@ -7,6 +7,11 @@ namespace Inspection.Management.Views
 {
     public partial class SearchSectionsPage : Inspection.Management.Views.CustomPages.VContentPage
     {
+        public SearchSectionsPage()
+        {
+            InitializeComponent();
+        }
+
         private object LoadDataTemplate()
         {
             var parentReference = this.FindByName<object>("Parent");
