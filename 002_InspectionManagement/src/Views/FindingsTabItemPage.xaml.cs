@@ -6,6 +6,7 @@ using Inspection.Management.Effects;
 using Telerik.XamarinForms.DataControls.ListView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using ImageSourceConverter = Inspection.Management.Converters.ImageSourceConverter;
 
 namespace Inspection.Management.Views
 {
