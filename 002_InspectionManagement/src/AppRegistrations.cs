@@ -41,6 +41,7 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<ExportInspectionReportPage, ExportInspectionReportViewModel>(PageLibrary.ExportInspectionReportPage);
             containerRegistry.RegisterForNavigation<ViewImage, ViewImageViewModel>(PageLibrary.ViewImage);
             containerRegistry.RegisterForNavigation<SearchSectionsPage, SearchSectionsViewModel>(PageLibrary.SearchSectionsPage);
+            containerRegistry.RegisterForNavigation<ViewInspectionDetailsPage, ViewInspectionDetailsViewModel>();
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);
