@@ -39,11 +39,19 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<PlannedInspectionListPage, PlannedInspectionListViewModel>(PageLibrary.PlannedInspectionListPage);
             containerRegistry.RegisterForNavigation<DeviceInfoPage, DeviceInfoViewModel>(PageLibrary.DeviceInfoPage);
             containerRegistry.RegisterForNavigation<MainSectionUWPPage, MainSectionUWPViewModel>(PageLibrary.MainSectionUWPPage);
+            containerRegistry.RegisterForNavigation<UserDetailsPage, UserDetailsViewModel>(PageLibrary.UserDetailsPage);
+            containerRegistry.RegisterForNavigation<HelpPage, HelpViewModel>(PageLibrary.HelpPage);
+            containerRegistry.RegisterForNavigation<HelpPageUWP, HelpUWPViewModel>(PageLibrary.HelpPageUWP);
+            containerRegistry.RegisterForNavigation<ExportInspectionReportPage, ExportInspectionReportViewModel>(PageLibrary.ExportInspectionReportPage);
+            containerRegistry.RegisterForNavigation<ViewImage, ViewImageViewModel>(PageLibrary.ViewImage);
+            containerRegistry.RegisterForNavigation<SearchSectionsPage, SearchSectionsViewModel>(PageLibrary.SearchSectionsPage);
+            containerRegistry.RegisterForNavigation<ViewInspectionDetailsPage, ViewInspectionDetailsViewModel>();
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);
             containerRegistry.RegisterDialog<PhotographDetailsDailogView, PhotographDetailsDailogViewModel>(PageLibrary.PhotographDetailsDailogView);
             containerRegistry.RegisterDialog<ViewImageDialogView, ViewImageDialogViewModel>(PageLibrary.ViewImageDialogView);
+            containerRegistry.RegisterDialog<ImageResizeOptionPopupView, ImageResizeOptionPopupViewModel>(PageLibrary.ImageResizeOptionPopupView);
         }
     }
 }

@@ -41,5 +41,8 @@ namespace Inspection.Management.Common
         public const string PreviousInspectionDetailsPage = "PreviousInspectionDetailsPage";
         public const string ReportListUWPPage = "ReportListUWPPage";
         public const string ViewImageDialogView = "ViewImageDialogView";
+        public const string UserDetailsPage = "UserDetailsPage";
+        public const string HelpPage = "HelpPage";
+        public const string ExportInspectionReportPage = "ExportInspectionReportPage";
     }
 }
