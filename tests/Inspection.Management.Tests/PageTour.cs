@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using Inspection.Management.Host;
+using Prism.Navigation;
+using Prism.Navigation.Xaml;
+using Xamarin.Forms;
+
+namespace Inspection.Management.Tests
+{
+    /// <summary>
+    /// Runs the app in this process as the host stand-in runs it (headless platform, platform services, one UI
+    /// thread), navigates from the page shown to each page in turn and records what went wrong.
+    /// </summary>
+    public static class PageTour
+    {
+        public sealed class Stop
+        {
+            public Stop(string uri, string expectedPage, params (string Key, object Value)[] parameters)
+            {
+                Uri = uri;
+                ExpectedPage = expectedPage;
+                Parameters = parameters;
+            }
+
+            public string Uri { get; }
+            public string ExpectedPage { get; }
+            public (string Key, object Value)[] Parameters { get; }
+            public override string ToString() => Uri;
+        }
+
+        /// <summary>
+        /// Signs a vessel user in through the server-setting page as a user would (the server stand-in must be
+        /// listening and trusted), then tours the stops; returns the problems seen, one line each: failed
+        /// navigations, wrong pages, exceptions.
+        /// </summary>
+        public static List<string> Run(string platform, string idiom, string dataFolder, IEnumerable<Stop> stops)
+        {
+            var problems = new List<string>();
+            var options = HostOptions.Parse(new[] { "--platform", platform, "--idiom", idiom, "--data", dataFolder, "--settle", "150", "--timeout", "5" });
+            var lines = new LineSource();
+            var input = Console.In;
+            Console.SetIn(lines);
+            var ui = new UiThread();
+            lines.Arrived = ui.Wake;
+            ui.UnhandledException = e => problems.Add("unhandled: " + e);
+            ui.Start(() =>
+            {
+                var console = new CommandConsole(ui, lines, options);
+                var services = new HostServices(options, lines);
+                HeadlessPlatform.Init(options, ui, lines, services.Folders.Properties, console.RequestQuit);
+                services.RegisterDependencies();
+                // No one answers: questions get the end of input.
+                lines.Start(new StringReader(string.Empty));
+                var started = ui.Operations;
+                var app = new App(new HostPlatformInitializer(services));
+                app.SendStart();
+                console.Settle(started);
+
+                void Do(string path, string value = null)
+                {
+                    var viewModel = PageTracker.CurrentPage().BindingContext;
+                    var baseline = ui.Operations;
+                    if (value != null)
+                        ViewModelPaths.Set(viewModel, path, value);
+                    else
+                        ((System.Windows.Input.ICommand)ViewModelPaths.Get(viewModel, path)).Execute(path == "VesselUserClickCommand" ? (object)true : null);
+                    if (!console.Settle(baseline))
+                        problems.Add($"{path}: still busy (operations {ui.Operations} over {baseline})");
+                }
+                Do("VesselUserClickCommand");
+                Do("HostUrl.Value", "https://localhost:31401/");
+                Do("TokenServiceApiUrl.Value", "https://localhost:31338/");
+                Do("DocumentServiceApiUrl.Value", "https://localhost:31348/");
+                Do("Username.Value", "master.aurora");
+                Do("Password.Value", "Aurora#2024");
+                Do("ConnectCommand");
+
+                foreach (var stop in stops)
+                {
+                    var navigation = PageNavigation.GetNavigationService(PageTracker.CurrentPage());
+                    var parameters = new NavigationParameters();
+                    foreach (var (key, value) in stop.Parameters)
+                        parameters.Add(key, value);
+                    var baseline = ui.Operations;
+                    Task<INavigationResult> navigating = navigation.NavigateAsync(stop.Uri, parameters);
+                    // A page may go on loading in the background; what counts is that it opened without an error.
+                    console.Settle(baseline, navigating);
+                    if (!navigating.IsCompleted)
+                        problems.Add($"{stop}: still navigating");
+                    else if (!navigating.Result.Success)
+                        problems.Add($"{stop}: {navigating.Result.Exception}");
+                    var shown = PageTracker.CurrentPage()?.GetType().Name;
+                    if (shown != stop.ExpectedPage)
+                        problems.Add($"{stop}: shows {shown ?? "nothing"}, not {stop.ExpectedPage}");
+                }
+                app.SendSleep();
+                console.Pump();
+            });
+            ui.Thread.Join();
+            Console.SetIn(input);
+            return problems;
+        }
+    }
+}
