@@ -35,6 +35,7 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<ServerSettingPage, ServerSettingViewModel>(PageLibrary.ServerSettingPage);
             containerRegistry.RegisterForNavigation<MasterPage, MasterViewModel>(PageLibrary.MasterPage);
             containerRegistry.RegisterForNavigation<DashboardUwpPage, DashboardUwpViewModel>(PageLibrary.DashboardUwpPage);
+            containerRegistry.RegisterForNavigation<DashBoardAndroidPage, DashBoardAndroidViewModel>(PageLibrary.DashBoardAndroidPage);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);

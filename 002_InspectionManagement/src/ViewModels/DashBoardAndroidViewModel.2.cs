@@ -61,7 +61,7 @@ namespace Inspection.Management.ViewModels
                         (response) =>
                            {
                                userRole = response;
-                           }, null, showAlert: true, logExcep: true, blockHardware: false);
+                           }, null, true, true, false);
                         SaveUserPrimaryRoleId();
                     }
                 }
@@ -83,7 +83,7 @@ namespace Inspection.Management.ViewModels
                                (response) =>
                                {
                                    syncedInpectionList = response;
-                               }, null, showAlert: true, logExcep: false, blockHardware: true, cancelOnDifferentUser: true);
+                               }, null, true, false, true, true);
 
                             if (syncedInpectionList != null && syncedInpectionList.Any())
                             {

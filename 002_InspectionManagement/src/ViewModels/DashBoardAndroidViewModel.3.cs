@@ -95,7 +95,7 @@ namespace Inspection.Management.ViewModels
                                         try
                                         {
                                             var token = GetCurrentCancellationToken();
-                                            await InvokeWebCallAsync(() => _LocalInspectionService.GetIsSyncedDetail(request, token), syncedInpectionList1 =>
+                                            await InvokeWebCallAsync(() => _ServerConnectionService.GetSyncedInspectionsWithDocCheck(token, request), syncedInpectionList1 =>
                                             {
                                                 syncedInpectionList = syncedInpectionList1;
                                             }, null);
@@ -140,7 +140,7 @@ namespace Inspection.Management.ViewModels
 
                                                     await Task.Run(async () =>
                                                     {
-                                                        await InvokeWebCallAsync(() => ImportSaveInspection(importobj), null);
+                                                        await InvokeWebCallAsync(async () => { await ImportSaveInspection(importobj); return true; }, null);
                                                     });
                                                 }
 
@@ -181,7 +181,7 @@ namespace Inspection.Management.ViewModels
 
                                         await Task.Run(async () =>
                                         {
-                                            await InvokeWebCallAsync(() => ImportSaveInspection(importobj), null);
+                                            await InvokeWebCallAsync(async () => { await ImportSaveInspection(importobj); return true; }, null);
                                         });
 
                                     }
@@ -328,7 +328,7 @@ namespace Inspection.Management.ViewModels
                                         if (request != null && request.Any())
                                         {
                                             var token = GetCurrentCancellationToken();
-                                            await InvokeWebCallAsync(() => _LocalInspectionService.GetIsSyncedDetail(request, token), syncedInpectionList1 =>
+                                            await InvokeWebCallAsync(() => _ServerConnectionService.GetSyncedInspectionsWithDocCheck(token, request), syncedInpectionList1 =>
                                             {
                                                 syncedInpectionList = syncedInpectionList1;
                                             }, null);
@@ -389,7 +389,7 @@ namespace Inspection.Management.ViewModels
 
                                             await Task.Run(async () =>
                                             {
-                                                await InvokeWebCallAsync(() => ImportSaveInspection(importobj), null);
+                                                await InvokeWebCallAsync(async () => { await ImportSaveInspection(importobj); return true; }, null);
                                             });
                                         }
                                     }

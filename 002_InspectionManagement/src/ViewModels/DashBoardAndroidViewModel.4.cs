@@ -316,7 +316,7 @@ namespace Inspection.Management.ViewModels
             }
             catch (Exception ex)
             {
-                ExceptionService.Error(GetType().Name, ex, ExceptionShouldBeLogged: true);
+                ExceptionService.Error(GetType().Name, ex);
             }
             IsBusy = false;
         }

@@ -104,10 +104,10 @@ namespace Inspection.Management.ViewModels
                             docattchment.DctId = "GLAS00000005";
                             docattchment.UniqueIdentifier = new Guid(doc.UniqueIdentifier);
                             docattchment.IsDeleted = false;
-                            ((Models.BaseModels.BaseDboEntities)docattchment).CreatedBy = ((Models.BaseModels.BaseDboEntities)doc).CreatedBy;
+                            docattchment.CreatedBy = ((Models.BaseModels.BaseDboEntities)doc).CreatedBy;
                             docattchment.CreatedOn = doc.CreatedOn;
-                            ((Models.BaseModels.BaseDboEntities)docattchment).UpdatedOn = ((Models.BaseModels.BaseDboEntities)doc).UpdatedOn;
-                            ((Models.BaseModels.BaseDboEntities)docattchment).UpdatedBy = ((Models.BaseModels.BaseDboEntities)doc).UpdatedBy;
+                            docattchment.UpdatedOn = ((Models.BaseModels.BaseDboEntities)doc).UpdatedOn;
+                            docattchment.UpdatedBy = ((Models.BaseModels.BaseDboEntities)doc).UpdatedBy;
                             docAttchmentRequest.Add(docattchment);
                         }
                         UpdateResponse<List<DocumentDetail>> docAttchmentResponse = new UpdateResponse<List<DocumentDetail>>();
@@ -219,7 +219,7 @@ namespace Inspection.Management.ViewModels
                                         await this.InvokeWebCallAsync(async () => await _ServerConnectionService.UploadDocument(stream, fileName, inputParams, cancelToken), (response) =>
                                         {
                                             ucdr = response;
-                                        }, showProgress: true);
+                                        });
                                         if (ucdr != null && ucdr.OperationSuccess)
                                         {
                                             if (!string.IsNullOrWhiteSpace(ucdr.Identifier))

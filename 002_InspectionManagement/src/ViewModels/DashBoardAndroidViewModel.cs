@@ -39,6 +39,8 @@ using iMobileDevice.AfcClient;
 using System.Runtime.InteropServices;
 using iMobileDevice.Lockdown;
 using Xamarin.Forms.PlatformConfiguration.TizenSpecific;
+using InspectionTemplateScale = Inspection.Management.Model.Entities.Dbo.InspectionTemplateScale;
+using VESInspectionSection = Inspection.Management.Model.Entities.Dbo.VESInspectionSection;
 
 namespace Inspection.Management.ViewModels
 {
