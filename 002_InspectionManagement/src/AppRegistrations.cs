@@ -36,6 +36,8 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<MasterPage, MasterViewModel>(PageLibrary.MasterPage);
             containerRegistry.RegisterForNavigation<DashboardUwpPage, DashboardUwpViewModel>(PageLibrary.DashboardUwpPage);
             containerRegistry.RegisterForNavigation<DashBoardAndroidPage, DashBoardAndroidViewModel>(PageLibrary.DashBoardAndroidPage);
+            containerRegistry.RegisterForNavigation<DashBoardPage, DashBoardViewModel>(PageLibrary.DashBoardPage);
+            containerRegistry.RegisterForNavigation<DashboardiPadPage, DashBoardViewModel>(PageLibrary.DashboardiPadPage);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);

@@ -2,7 +2,6 @@ using Inspection.Management.Views.CustomPages;
 using Telerik.XamarinForms.DataControls.ListView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Inspection.Management.Common.Constants.InspectionConstants;
 
 namespace Inspection.Management.Views
 {

@@ -17,6 +17,11 @@ namespace Inspection.Management.Views
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class DashboardiPadPage : VContentPageDrawer
 	{
+		public DashboardiPadPage()
+		{
+			InitializeComponent();
+		}
+
 		private DataTemplate CreateUpdateItemTemplate()
 		{
 			return new DataTemplate(() =>
