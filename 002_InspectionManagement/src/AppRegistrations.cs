@@ -38,6 +38,7 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<DashBoardAndroidPage, DashBoardAndroidViewModel>(PageLibrary.DashBoardAndroidPage);
             containerRegistry.RegisterForNavigation<DashBoardPage, DashBoardViewModel>(PageLibrary.DashBoardPage);
             containerRegistry.RegisterForNavigation<DashboardiPadPage, DashBoardViewModel>(PageLibrary.DashboardiPadPage);
+            containerRegistry.RegisterForNavigation<MainSectionPage, MainSectionViewModel>(PageLibrary.MainSectionPage);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);

@@ -267,7 +267,7 @@ namespace Inspection.Management.ViewModels
             IServerConnectionService serverConnectionService, ISecurityService securityService, INavigationService navigationService,
             IExceptionService exceptionService,
             IConnectivityService connectivityService)
-            : base(securityService, navigationService, exceptionService, connectivityService, isMenuReloadRequired: false)
+            : base(securityService, navigationService, exceptionService, connectivityService)
         {
             Title = "Inspection Report";
             _LocalInspectionService = localInspectionService;

@@ -34,7 +34,7 @@ namespace Inspection.Management.Views
                             StyleId="checkboxIsChecked",
                             HorizontalOptions = LayoutOptions.Start,
 
-                        }.Bind(CheckBox.IsCheckedProperty,nameof(Filter.IsFilterSelected), BindingMode.TwoWay),
+                        }.Bind(CheckBox.IsCheckedProperty,nameof(Model.Entities.Dbo.PendingFilters.IsFilterSelected), BindingMode.TwoWay),
                         new StackLayout
                         {Orientation = StackOrientation.Horizontal,
                         HorizontalOptions = LayoutOptions.Start,
@@ -54,13 +54,13 @@ namespace Inspection.Management.Views
                                     Margin=new Thickness(3,0,0,0),
                                     TextColor=Color.Black,
 
-                            }.Bind(Label.TextProperty, nameof(Filter.FilterName)),
+                            }.Bind(Label.TextProperty, nameof(Model.Entities.Dbo.PendingFilters.FilterName)),
                             new Label
                             {VerticalOptions = LayoutOptions.Center,
                             Margin=new Thickness (2,0,0,0),
                             FontSize=12,
                             TextColor=(Color)Application.Current.Resources["MainThemeBlueColor"]
-                            }.Bind(Label.TextProperty, nameof(Filter.PendingRatingCount), stringFormat: "({0})")
+                            }.Bind(Label.TextProperty, nameof(Model.Entities.Dbo.PendingFilters.PendingRatingCount), stringFormat: "({0})")
 
 
                         }

@@ -9,6 +9,11 @@ namespace Inspection.Management.Views
 {
     public partial class MainSectionPage : VContentPage
     {
+        public MainSectionPage()
+        {
+            InitializeComponent();
+        }
+
         private sealed partial class GroupHeaderTemplate
         {
             internal object[] parentValues;
@@ -54,7 +59,7 @@ namespace Inspection.Management.Views
                 var iconStack = new StackLayout();
                 iconStack.SetValue(VisualElement.HeightRequestProperty, 24d);
                 iconStack.SetValue(VisualElement.WidthRequestProperty, 24d);
-                iconStack.SetValue(Layout.PaddingProperty, new Thickness(0d));
+                iconStack.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0d));
                 iconStack.SetValue(StackLayout.SpacingProperty, 0d);
                 iconStack.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Start);
                 iconStack.SetValue(View.VerticalOptionsProperty, LayoutOptions.Start);
@@ -64,7 +69,7 @@ namespace Inspection.Management.Views
                     Binding = new Binding("BindingContext.VesVisitDetails.IsGradingScaleApplicable", source: parentReference),
                     Value = "True"
                 };
-                gradingTrigger.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = new Thickness(0d, 5d) });
+                gradingTrigger.Setters.Add(new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = new Thickness(0d, 5d) });
                 iconStack.Triggers.Add(gradingTrigger);
 
                 var parentIcon = new SVGImagePath();
