@@ -39,6 +39,7 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<DashBoardPage, DashBoardViewModel>(PageLibrary.DashBoardPage);
             containerRegistry.RegisterForNavigation<DashboardiPadPage, DashBoardViewModel>(PageLibrary.DashboardiPadPage);
             containerRegistry.RegisterForNavigation<MainSectionPage, MainSectionViewModel>(PageLibrary.MainSectionPage);
+            containerRegistry.RegisterForNavigation<MainSectionAndroidPage, MainSectionAndroidViewModel>(PageLibrary.MainSectionAndroidPage);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);

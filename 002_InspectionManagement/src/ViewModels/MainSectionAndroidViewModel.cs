@@ -765,7 +765,7 @@ namespace Inspection.Management.ViewModels
                         IsCopyingPrevInspection = false;
                         CurrentInspection.VesVisitDetails.IsPrevinspectionCopied = true;
                         CurrentInspection.VESInspSectionDetails = null;
-                        await _LocalInspectionService.SavePrevInsepctionData(pExportInspDetails: CurrentInspection);
+                        await _LocalInspectionService.SavePrevInsepctionData(CurrentInspection);
                         IsFilterPopup = false;
                         IsCopyPrevInspectionPopup = false;
                         await _pageDialogService.DisplayAlertAsync("Success", "Previous inspection is copied successfully", "OK");

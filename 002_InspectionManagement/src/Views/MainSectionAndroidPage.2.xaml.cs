@@ -64,7 +64,7 @@ namespace Inspection.Management.Views
                     Binding = new Binding("BindingContext.VesVisitDetails.IsGradingScaleApplicable", source: parentReference),
                     Value = "True"
                 };
-                gradingTrigger.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = new Thickness(0, 10) });
+                gradingTrigger.Setters.Add(new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = new Thickness(0, 10) });
                 iconContainer.Triggers.Add(gradingTrigger);
 
                 var svgIcon = new SVGImagePath
