@@ -40,7 +40,7 @@ namespace Inspection.Management.Views
             var pageResources = new ResourceDictionary();
             pageResources.MergedDictionaries.Add(new BaseResources());
             Resources.Add(pageResources);
-            Resources.Add("TreeViewTemplate", new DataTemplate(LoadTreeViewTemplate));
+            Resources.Add("TreeViewTemplate", new DataTemplate(LoadDataTemplate));
 
             var rootGrid = new Grid
             {
@@ -70,7 +70,7 @@ namespace Inspection.Management.Views
                 BackgroundColor = Color.White,
                 BorderColor = (Color)FindResource("DarkerGrayColor"),
                 BorderWidth = (double)FindResource("BaseVListViewBorderWidth"),
-                BorderLocation = Location.Top
+                BorderLocation = Telerik.XamarinForms.Common.Location.Top
             };
             treeview.ItemStyle = itemStyle;
 

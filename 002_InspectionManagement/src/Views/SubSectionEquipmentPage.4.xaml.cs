@@ -38,7 +38,7 @@ namespace Inspection.Management.Views
                 Orientation = StackOrientation.Horizontal,
                 VerticalOptions = LayoutOptions.FillAndExpand, 
             };
-            stacklayout.SetBinding(Layout.PaddingProperty, new Binding { Path = "Item.Level", Converter = (IValueConverter)FindResource("LevelToPaddingConverterKey") });
+            stacklayout.SetBinding(Xamarin.Forms.Layout.PaddingProperty, new Binding { Path = "Item.Level", Converter = (IValueConverter)FindResource("LevelToPaddingConverterKey") });
             Grid.SetColumnSpan(stacklayout, 2);
 
             Grid LoadGrid = new Grid
