@@ -40,6 +40,7 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<DashboardiPadPage, DashBoardViewModel>(PageLibrary.DashboardiPadPage);
             containerRegistry.RegisterForNavigation<MainSectionPage, MainSectionViewModel>(PageLibrary.MainSectionPage);
             containerRegistry.RegisterForNavigation<MainSectionAndroidPage, MainSectionAndroidViewModel>(PageLibrary.MainSectionAndroidPage);
+            containerRegistry.RegisterForNavigation<SearchSectionPage, SearchSectionViewModel>(PageLibrary.SearchSectionPage);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);

@@ -57,14 +57,12 @@ namespace Inspection.Management.Views
                 BasedOn = (Style)GetStaticResource("BaseFrameStyle")
             };
             searchBorderFrameStyle.Setters.Add(new Setter { Property = VisualElement.HeightRequestProperty, Value = GetStaticResource("BaseRadEntryHeight") });
-            searchBorderFrameStyle.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = GetStaticResource("RadEntrySearchLocationBorderFramePadding") });
+            searchBorderFrameStyle.Setters.Add(new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = GetStaticResource("RadEntrySearchLocationBorderFramePadding") });
             searchBorderFrameStyle.Setters.Add(new Setter { Property = View.MarginProperty, Value = GetStaticResource("RadEntrySearchlocationBorderFrameMargin") });
             searchBorderFrameStyle.Setters.Add(new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.FillAndExpand });
             Resources.Add("RadEntrySearchLocationBorderFrameStyle", searchBorderFrameStyle);
 
-            var templateLoader = new SectionListItemTemplateLoader { root = this };
-            var sectionListItemTemplate = new DataTemplate(templateLoader.LoadDataTemplate);
-            templateLoader.parentValues = new object[] { sectionListItemTemplate, Resources, this };
+            var sectionListItemTemplate = new DataTemplate(CreateSectionItemCell);
             Resources.Add("SectionListItemTemplate", sectionListItemTemplate);
 
             SetBinding(TitleProperty, new Binding("Title"));

@@ -108,7 +108,7 @@ namespace Inspection.Management.Views
             rootLayout.Children.Add(sectionRowLayout);
 
             var cell = new Telerik.XamarinForms.DataControls.ListView.ListViewTemplateCell();
-            var nameScope = new NameScope();
+            INameScope nameScope = new NameScope();
             NameScope.SetNameScope(cell, nameScope);
             nameScope.RegisterName("SectionHeaderLabel", sectionHeaderLabel);
             nameScope.RegisterName("ChildHeaderLabel", childHeaderLabel);
