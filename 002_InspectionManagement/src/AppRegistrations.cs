@@ -41,6 +41,7 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<MainSectionPage, MainSectionViewModel>(PageLibrary.MainSectionPage);
             containerRegistry.RegisterForNavigation<MainSectionAndroidPage, MainSectionAndroidViewModel>(PageLibrary.MainSectionAndroidPage);
             containerRegistry.RegisterForNavigation<SearchSectionPage, SearchSectionViewModel>(PageLibrary.SearchSectionPage);
+            containerRegistry.RegisterForNavigation<PreviousInspectionDetailsPage, PreviousInspectionDetailsViewModel>(PageLibrary.PreviousInspectionDetailsPage);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);

@@ -150,7 +150,7 @@ namespace Inspection.Management.Views
                 };
                 Grid.SetColumn(infoLayout, 1);
 
-                var infoSource = new ImageSourceConverter { StrSource = IconResources.Ic_Info };
+                var infoSource = new Converters.ImageSourceConverter { StrSource = IconResources.Ic_Info };
                 var infoImage = new Image
                 {
                     Source = (ImageSource)((IMarkupExtension)infoSource).ProvideValue(null),
