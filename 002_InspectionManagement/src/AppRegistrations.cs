@@ -42,6 +42,7 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<MainSectionAndroidPage, MainSectionAndroidViewModel>(PageLibrary.MainSectionAndroidPage);
             containerRegistry.RegisterForNavigation<SearchSectionPage, SearchSectionViewModel>(PageLibrary.SearchSectionPage);
             containerRegistry.RegisterForNavigation<PreviousInspectionDetailsPage, PreviousInspectionDetailsViewModel>(PageLibrary.PreviousInspectionDetailsPage);
+            containerRegistry.RegisterForNavigation<ViewQuestionListPage, ViewQuestionListViewModel>(PageLibrary.ViewQuestionListPage);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);

@@ -29,7 +29,7 @@ namespace Inspection.Management.Views
             resources.Add("InvertBooleanConverter", new InvertBooleanConverter());
             resources.Add("NullVisibilityConverter", new NullVisibilityConverter());
 
-            QuestionDetailsControlTemplate = new ControlTemplate(LoadQuestionDetailsTemplate);
+            QuestionDetailsControlTemplate = new ControlTemplate(CreateQuestionDetailsTemplateContent);
             resources.Add("QuestionDetailsTemplate", QuestionDetailsControlTemplate);
 
             Title = "View Inspection Details";
@@ -87,7 +87,7 @@ namespace Inspection.Management.Views
                 BackgroundColor = Color.White,
                 SeparatorColor = Color.White,
                 Margin = new Thickness(0d, 0d, 0d, 20d),
-                ItemTemplate = new DataTemplate(LoadQuestionItemTemplate)
+                ItemTemplate = new DataTemplate(LoadQuestionTemplate)
             };
             QuestioListView.SetBinding(ListView.ItemsSourceProperty, "QuestionsList", BindingMode.OneWay);
 
