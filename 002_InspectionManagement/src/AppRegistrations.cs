@@ -43,6 +43,7 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<SearchSectionPage, SearchSectionViewModel>(PageLibrary.SearchSectionPage);
             containerRegistry.RegisterForNavigation<PreviousInspectionDetailsPage, PreviousInspectionDetailsViewModel>(PageLibrary.PreviousInspectionDetailsPage);
             containerRegistry.RegisterForNavigation<ViewQuestionListPage, ViewQuestionListViewModel>(PageLibrary.ViewQuestionListPage);
+            containerRegistry.RegisterForNavigation<AddFindings, AddFindingViewModel>(PageLibrary.AddFindings);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);

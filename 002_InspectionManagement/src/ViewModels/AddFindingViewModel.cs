@@ -527,11 +527,11 @@ namespace Inspection.Management.ViewModels
                                 var isWriteAccess = await CheckAndRequestWriteStoragePermission();
                                 if (Device.RuntimePlatform == "Android")
                                 {
-                                    fileFullPath = await Xamarin.Forms.DependencyService.Get<Inspection.Management.Services.DependencyService.ISave>(DependencyFetchTarget.GlobalInstance).GetDownloadedImagesFilePath(photoItem.FileExtension, stream, "imagesFolder", "", true);
+                                    fileFullPath = await Xamarin.Forms.DependencyService.Get<ISave>(DependencyFetchTarget.GlobalInstance).GetDownloadedImagesFilePath(photoItem.FileExtension, stream, "imagesFolder", "", true);
                                 }
                                 else if (Device.RuntimePlatform == "iOS")
                                 {
-                                    fileFullPath = await Xamarin.Forms.DependencyService.Get<Inspection.Management.Services.DependencyService.ISave>(DependencyFetchTarget.GlobalInstance).GetDownloadedImageDocFilePath(photoItem.FileExtension, stream, "imagesFolder", "", true);
+                                    fileFullPath = await Xamarin.Forms.DependencyService.Get<ISave>(DependencyFetchTarget.GlobalInstance).GetDownloadedImageDocFilePath(photoItem.FileExtension, stream, "imagesFolder", "", true);
                                 }
 
                             }
@@ -550,7 +550,7 @@ namespace Inspection.Management.ViewModels
                     // written.
                     if (Device.RuntimePlatform == "iOS")
                     {
-                        Xamarin.Forms.DependencyService.Get<Inspection.Management.Services.DependencyService.ISave>(DependencyFetchTarget.GlobalInstance).DeleteDirectory();
+                        Xamarin.Forms.DependencyService.Get<ISave>(DependencyFetchTarget.GlobalInstance).DeleteDirectory();
                     }
                     int responsen = await _localInspectionService.SaveOrUpdateFindingDocumentAttachmentList(findingsDocs);
                 }
@@ -825,7 +825,7 @@ namespace Inspection.Management.ViewModels
                                     bstream = br.ReadBytes((int)stream.ImageStream.Length);
                                 }
                                 var photoDimensions = _mediaService.GetPhotoDimensions(bstream);
-                                var imgfileFullPath = await Xamarin.Forms.DependencyService.Get<Inspection.Management.Services.DependencyService.ISave>(DependencyFetchTarget.GlobalInstance).GetImageDocFilePath(stream.ImageExtension);
+                                var imgfileFullPath = await Xamarin.Forms.DependencyService.Get<ISave>(DependencyFetchTarget.GlobalInstance).GetImageDocFilePath(stream.ImageExtension);
                                 var filepathWithLowerExtension = ChangeToLowerExtension(imgfileFullPath);
                                 
                                 string ext = Path.GetExtension(imgfileFullPath);
@@ -1269,7 +1269,7 @@ namespace Inspection.Management.ViewModels
                                     string str = Convert.ToBase64String(bstream);
                                     if (_SelectedItem != null)
                                     {
-                                        var imgfileFullPath = await Xamarin.Forms.DependencyService.Get<Inspection.Management.Services.DependencyService.ISave>(DependencyFetchTarget.GlobalInstance).GetImageFilePath(stream.ImageExtension);
+                                        var imgfileFullPath = await Xamarin.Forms.DependencyService.Get<ISave>(DependencyFetchTarget.GlobalInstance).GetImageFilePath(stream.ImageExtension);
                                         var filepathWithLowerExtension = ChangeToLowerExtension(imgfileFullPath);
                                         _DocAttachment = new DocAttachment()
                                         {
@@ -1526,7 +1526,7 @@ namespace Inspection.Management.ViewModels
                                     }
                                     var photoDimensions = _mediaService.GetPhotoDimensions(bstream);
 
-                                    var imgfileFullPath = await Xamarin.Forms.DependencyService.Get<Inspection.Management.Services.DependencyService.ISave>(DependencyFetchTarget.GlobalInstance).GetImageDocFilePath(stream.ImageExtension);
+                                    var imgfileFullPath = await Xamarin.Forms.DependencyService.Get<ISave>(DependencyFetchTarget.GlobalInstance).GetImageDocFilePath(stream.ImageExtension);
                                     var filepathWithLowerExtension = ChangeToLowerExtension(imgfileFullPath);
                                     string ext = Path.GetExtension(imgfileFullPath);
                                     if (ext.ToLower().Equals(".jpg") || ext.ToLower().Equals(".bmp") || ext.ToLower().Equals(".gif") || ext.ToLower().Equals(".jpeg") || ext.ToLower().Equals(".png") || ext.ToLower().Equals(".tif"))

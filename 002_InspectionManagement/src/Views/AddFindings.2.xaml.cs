@@ -6,8 +6,6 @@ using Rg.Plugins.Popup.Services;
 using Telerik.XamarinForms.DataControls.ListView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using constants = Inspection.Management.Common.AppConstants;
-using customListView = Inspection.Management.Controls.AppListView;
 
 namespace Inspection.Management.Views
 {

@@ -94,7 +94,7 @@ namespace Inspection.Management.Views
             {
                 return value;
             }
-            return Application.Current.Resources[key];
+            return Xamarin.Forms.Application.Current.Resources[key];
         }
     }
 }

@@ -108,7 +108,7 @@ namespace Inspection.Management.Views
                     WidthRequest = 15,
                     HorizontalOptions = LayoutOptions.End,
                     VerticalOptions = LayoutOptions.Start,
-                    Source = (ImageSource)((IMarkupExtension)new ImageSourceConverter { StrSource = IconResources.Ic_Delete }).ProvideValue(null)
+                    Source = (ImageSource)((IMarkupExtension)new Converters.ImageSourceConverter { StrSource = IconResources.Ic_Delete }).ProvideValue(null)
                 };
                 var deleteTrigger = new DataTrigger(typeof(Image))
                 {
@@ -128,7 +128,7 @@ namespace Inspection.Management.Views
                 {
                     Margin = new Thickness(8, 8, 8, 5),
                     Aspect = Aspect.Fill,
-                    ErrorPlaceholder = (ImageSource)((IMarkupExtension)new ImageSourceConverter { StrSource = IconResources.Ic_Document }).ProvideValue(null),
+                    ErrorPlaceholder = (ImageSource)((IMarkupExtension)new Converters.ImageSourceConverter { StrSource = IconResources.Ic_Document }).ProvideValue(null),
                     HeightRequest = 35
                 };
                 dropControl.SetBinding(CachedImage.SourceProperty, new Binding("Source"));
