@@ -36,7 +36,7 @@ namespace Inspection.Management.Views
             noRecordMessageLabelStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.Center });
             Resources.Add("NoRecordMessageLabelStyle", noRecordMessageLabelStyle);
 
-            Resources.Add("InvertBooleanConverter", ((IMarkupExtension)new Converters.InvertBooleanConverter()).ProvideValue(null));
+            Resources.Add("InvertBooleanConverter", new Converters.InvertBooleanConverter());
 
             Resources.Add("RadEntrySearchlocationMargin", new Thickness(0));
 
