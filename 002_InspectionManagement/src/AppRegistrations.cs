@@ -46,6 +46,15 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<ViewImage, ViewImageViewModel>(PageLibrary.ViewImage);
             containerRegistry.RegisterForNavigation<SearchSectionsPage, SearchSectionsViewModel>(PageLibrary.SearchSectionsPage);
             containerRegistry.RegisterForNavigation<ViewInspectionDetailsPage, ViewInspectionDetailsViewModel>();
+            containerRegistry.RegisterForNavigation<DashBoardAndroidPage, DashBoardAndroidViewModel>(PageLibrary.DashBoardAndroidPage);
+            containerRegistry.RegisterForNavigation<DashBoardPage, DashBoardViewModel>(PageLibrary.DashBoardPage);
+            containerRegistry.RegisterForNavigation<DashboardiPadPage, DashBoardViewModel>(PageLibrary.DashboardiPadPage);
+            containerRegistry.RegisterForNavigation<MainSectionPage, MainSectionViewModel>(PageLibrary.MainSectionPage);
+            containerRegistry.RegisterForNavigation<MainSectionAndroidPage, MainSectionAndroidViewModel>(PageLibrary.MainSectionAndroidPage);
+            containerRegistry.RegisterForNavigation<SearchSectionPage, SearchSectionViewModel>(PageLibrary.SearchSectionPage);
+            containerRegistry.RegisterForNavigation<PreviousInspectionDetailsPage, PreviousInspectionDetailsViewModel>(PageLibrary.PreviousInspectionDetailsPage);
+            containerRegistry.RegisterForNavigation<ViewQuestionListPage, ViewQuestionListViewModel>(PageLibrary.ViewQuestionListPage);
+            containerRegistry.RegisterForNavigation<AddFindings, AddFindingViewModel>(PageLibrary.AddFindings);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);
