@@ -47,6 +47,8 @@ namespace Inspection.Management.Tests
             ui.UnhandledException = e => problems.Add("unhandled: " + e);
             ui.Start(() =>
             {
+              try
+              {
                 var console = new CommandConsole(ui, lines, options);
                 var services = new HostServices(options, lines);
                 HeadlessPlatform.Init(options, ui, lines, services.Folders.Properties, console.RequestQuit);
@@ -97,6 +99,11 @@ namespace Inspection.Management.Tests
                 }
                 app.SendSleep();
                 console.Pump();
+              }
+              catch (Exception e)
+              {
+                  problems.Add("tour stopped: " + e);
+              }
             });
             ui.Thread.Join();
             Console.SetIn(input);

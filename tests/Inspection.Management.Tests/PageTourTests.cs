@@ -34,5 +34,29 @@ namespace Inspection.Management.Tests
             });
             Assert.True(problems.Count == 0, string.Join("\n", problems));
         }
+
+        [Fact]
+        public void Every_page_of_the_phone_heads_opens()
+        {
+            using var data = new TempFolder();
+            var problems = Run("Android", "Phone", data.Path, new[]
+            {
+                new Stop("NavigationPage/DashBoardAndroidPage", "DashBoardAndroidPage"),
+                new Stop("NavigationPage/MainSectionAndroidPage", "MainSectionAndroidPage", ("VstId", "VST-TOUR")),
+                new Stop("NavigationPage/SearchSectionPage", "SearchSectionPage", ("VstId", "VST-TOUR")),
+                new Stop("NavigationPage/PreviousInspectionDetailsPage", "PreviousInspectionDetailsPage", ("VstId", "VST-TOUR"), ("SectionId", "SEC-TOUR")),
+                new Stop("NavigationPage/ViewQuestionListPage", "ViewQuestionListPage", ("VstId", "VST-TOUR")),
+                new Stop("NavigationPage/AddFindings", "AddFindings", ("VstId", "VST-TOUR"), ("SectionId", "SEC-TOUR")),
+                new Stop("NavigationPage/HelpPage", "HelpPage"),
+            });
+            using var iosData = new TempFolder();
+            problems.AddRange(Run("iOS", "Phone", iosData.Path, new[]
+            {
+                new Stop("NavigationPage/DashBoardPage", "DashBoardPage"),
+                new Stop("NavigationPage/MainSectionPage", "MainSectionPage", ("VstId", "VST-TOUR")),
+                new Stop("NavigationPage/DashboardiPadPage", "DashboardiPadPage"),
+            }));
+            Assert.True(problems.Count == 0, string.Join("\n", problems));
+        }
     }
 }
