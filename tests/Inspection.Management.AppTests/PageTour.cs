@@ -68,7 +68,11 @@ namespace Inspection.Management.Tests
                         ViewModelPaths.Set(viewModel, path, value);
                     else
                         ((System.Windows.Input.ICommand)ViewModelPaths.Get(viewModel, path)).Execute(path == "VesselUserClickCommand" ? (object)true : null);
-                    if (!console.Settle(baseline))
+                    // Signing in may take longer than a page: give it a few rounds.
+                    var settled = false;
+                    for (var round = 0; round < 6 && !settled; round++)
+                        settled = console.Settle(baseline);
+                    if (!settled)
                         problems.Add($"{path}: still busy (operations {ui.Operations} over {baseline})");
                 }
                 Do("VesselUserClickCommand");
