@@ -55,6 +55,7 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<PreviousInspectionDetailsPage, PreviousInspectionDetailsViewModel>(PageLibrary.PreviousInspectionDetailsPage);
             containerRegistry.RegisterForNavigation<ViewQuestionListPage, ViewQuestionListViewModel>(PageLibrary.ViewQuestionListPage);
             containerRegistry.RegisterForNavigation<AddFindings, AddFindingViewModel>(PageLibrary.AddFindings);
+            containerRegistry.RegisterForNavigation<InspectionTabPage, InspectionTabViewModel>(PageLibrary.InspectionTabPage);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);

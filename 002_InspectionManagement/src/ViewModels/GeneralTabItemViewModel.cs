@@ -435,7 +435,7 @@ namespace Inspection.Management.ViewModels
             }
             catch (Exception ex)
             {
-                ExceptionService.Error(this.GetType().Name, ex, isShowDialog: true, buttonText: "Error");
+                ExceptionService.Error(this.GetType().Name, ex, silent: false, dialogTitle: "Error");
             }
 
             // Rerun after loading, because IsPerformanceScaleRequired and the selections may have

@@ -238,7 +238,7 @@ namespace Inspection.Management.ViewModels
                     // on the object this page saves. IsSynced is passed by value, so later changes
                     // do not reach the tabs.
                     GeneralTabViewModel = new GeneralTabItemViewModel(_localInspectionService, _pageDialogService, _securityService, _navigationService, _exceptionService, _connectivityService, VESInspectionSection, sectionEquipmentNode, templateId, vesVisit,IsSynced, SetInitialCompleteFlag);
-                    FindingsTabItemViewModel = new FindingsTabItemViewModel(_localInspectionService, _securityService, _navigationService, _MediaService, _exceptionService, _connectivityService, _pageDialogService, _settingService, _DialogService, VESInspectionSection, _EventAggregrator,sectionEquipmentNode,IsSynced);
+                    FindingsTabItemViewModel = new FindingsTabItemViewModel(_localInspectionService, _securityService, _navigationService, _MediaService, _exceptionService, _connectivityService, _pageDialogService, _settingService, _DialogService, VESInspectionSection, _EventAggregrator,sectionEquipmentNode,IsSynced, SetInitialCompleteFlag);
                     // Set before Initialize runs below, so the findings tab has these values when
                     // it loads.
                     FindingsTabItemViewModel.VesselId = vesId;

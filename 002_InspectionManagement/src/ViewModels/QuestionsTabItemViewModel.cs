@@ -17,7 +17,6 @@ using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
-using RenderSection = Inspection.Management.Model.Entities.Dbo.RenderSection;
 using Inspection.Management.Models.Entities.Wrappers;
 using Inspection.Management.Models.Helper;
 using Inspection.Management.Data;

@@ -32,7 +32,7 @@ namespace Inspection.Management.Views
 			var arrow = new Image { Style = (Style)FindStaticResource ("DropdownDownArrowStyle") };
 			arrow.SetBinding (VisualElement.IsVisibleProperty, new Binding ("IsSynced", converter: (IValueConverter)FindStaticResource ("InvertBooleanConverterKey")));
 			arrow.Margin = new Thickness (6, 0, 0, 0);
-			var imageSource = new ImageSourceConverter { StrSource = IconResources.Ic_Next };
+			var imageSource = new Converters.ImageSourceConverter { StrSource = IconResources.Ic_Next };
 			arrow.Source = (ImageSource)((IMarkupExtension)imageSource).ProvideValue (null);
 			arrow.Rotation = 90;
 			stack.Children.Add (arrow);

@@ -43,7 +43,7 @@ namespace Inspection.Management.Views
                 arrowImage.SetBinding(VisualElement.IsVisibleProperty,
                     new Binding("IsSynced", converter: (IValueConverter)FindStaticResource("InvertBooleanConverterKey")));
                 arrowImage.Margin = new Thickness(10, 0, 0, 0);
-                arrowImage.Source = (ImageSource)((IMarkupExtension)new ImageSourceConverter { StrSource = IconResources.Ic_Next }).ProvideValue(null);
+                arrowImage.Source = (ImageSource)((IMarkupExtension)new Converters.ImageSourceConverter { StrSource = IconResources.Ic_Next }).ProvideValue(null);
                 arrowImage.Rotation = 90;
                 stack.Children.Add(arrowImage);
 

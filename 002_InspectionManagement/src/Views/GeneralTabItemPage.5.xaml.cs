@@ -33,7 +33,7 @@ namespace Inspection.Management.Views
 			arrow.Style = (Style)FindResource("DropdownDownArrowStyle");
 			arrow.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsSynced", converter: (IValueConverter)FindResource("InvertBooleanConverterKey")));
 			arrow.Margin = new Thickness(6, 0, 0, 0);
-			var sourceExtension = new ImageSourceConverter { StrSource = IconResources.Ic_Next };
+			var sourceExtension = new Converters.ImageSourceConverter { StrSource = IconResources.Ic_Next };
 			arrow.Source = (ImageSource)((IMarkupExtension)sourceExtension).ProvideValue(null);
 			arrow.Rotation = 90;
 			stack.Children.Add(arrow);

@@ -241,12 +241,12 @@ namespace Inspection.Management.Views
                 {
                     foreach (var item in parentValues)
                     {
-                        if (item is IResourcesProvider provider && provider.IsResourcesCreated && provider.Resources.TryGetValue(key, out var value))
+                        if (item is VisualElement provider && provider.Resources.TryGetValue(key, out var value))
                             return value;
                     }
                 }
-                var application = Application.Current as IResourcesProvider;
-                if (application != null && application.IsResourcesCreated && application.Resources.TryGetValue(key, out var applicationValue))
+                var application = Application.Current;
+                if (application != null && application.Resources.TryGetValue(key, out var applicationValue))
                     return applicationValue;
                 return null;
             }
