@@ -56,6 +56,7 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<ViewQuestionListPage, ViewQuestionListViewModel>(PageLibrary.ViewQuestionListPage);
             containerRegistry.RegisterForNavigation<AddFindings, AddFindingViewModel>(PageLibrary.AddFindings);
             containerRegistry.RegisterForNavigation<InspectionTabPage, InspectionTabViewModel>(PageLibrary.InspectionTabPage);
+            containerRegistry.RegisterForNavigation<SubSectionEquipmentPage, SubSectionEquipmentViewModel>(PageLibrary.SubSectionEquipmentPage);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);
