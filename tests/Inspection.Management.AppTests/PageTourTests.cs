@@ -30,6 +30,7 @@ namespace Inspection.Management.Tests
                 new Stop("NavigationPage/SearchSectionsPage", "SearchSectionsPage", ("VstId", "VST-TOUR")),
                 new Stop("NavigationPage/UserDetailsPage", "UserDetailsPage"),
                 new Stop("NavigationPage/HelpPageUWP", "HelpPageUWP"),
+                new Stop("NavigationPage/InspectionTabPage", "InspectionTabPage", ("VstId", "VST-TOUR"), ("TemplateId", "TPL-TOUR"), ("HasChilds", false), ("IsSynced", false), ("IsFromMasterSectionPage", true)),
                 new Stop("NavigationPage/ExportInspectionReportPage", "ExportInspectionReportPage"),
             });
             Assert.True(problems.Count == 0, string.Join("\n", problems));
@@ -46,6 +47,7 @@ namespace Inspection.Management.Tests
                 new Stop("NavigationPage/SearchSectionPage", "SearchSectionPage", ("VstId", "VST-TOUR")),
                 new Stop("NavigationPage/PreviousInspectionDetailsPage", "PreviousInspectionDetailsPage", ("VstId", "VST-TOUR"), ("SectionId", "SEC-TOUR")),
                 new Stop("NavigationPage/ViewQuestionListPage", "ViewQuestionListPage", ("VstId", "VST-TOUR")),
+                new Stop("NavigationPage/SubSectionEquipmentPage", "SubSectionEquipmentPage", ("VstId", "VST-TOUR"), ("SectionId", "SEC-TOUR"), ("SectionName", "Deck"), ("TemplateId", "TPL-TOUR"), ("VesInpsectionSectionId", "VIS-TOUR")),
                 new Stop("NavigationPage/AddFindings", "AddFindings", ("VstId", "VST-TOUR"), ("SectionId", "SEC-TOUR")),
                 new Stop("NavigationPage/HelpPage", "HelpPage"),
             });
