@@ -57,6 +57,7 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<AddFindings, AddFindingViewModel>(PageLibrary.AddFindings);
             containerRegistry.RegisterForNavigation<InspectionTabPage, InspectionTabViewModel>(PageLibrary.InspectionTabPage);
             containerRegistry.RegisterForNavigation<SubSectionEquipmentPage, SubSectionEquipmentViewModel>(PageLibrary.SubSectionEquipmentPage);
+            containerRegistry.RegisterForNavigation<ExportInspectionReportiOSPage, ExportInspectionReportViewModel>(PageLibrary.ExportInspectionReportiOSPage);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);

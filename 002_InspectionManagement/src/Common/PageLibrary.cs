@@ -44,5 +44,6 @@ namespace Inspection.Management.Common
         public const string UserDetailsPage = "UserDetailsPage";
         public const string HelpPage = "HelpPage";
         public const string ExportInspectionReportPage = "ExportInspectionReportPage";
+        public const string ExportInspectionReportiOSPage = "ExportInspectionReportiOSPage";
     }
 }
