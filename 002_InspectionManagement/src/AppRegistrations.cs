@@ -58,6 +58,8 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<InspectionTabPage, InspectionTabViewModel>(PageLibrary.InspectionTabPage);
             containerRegistry.RegisterForNavigation<SubSectionEquipmentPage, SubSectionEquipmentViewModel>(PageLibrary.SubSectionEquipmentPage);
             containerRegistry.RegisterForNavigation<ExportInspectionReportiOSPage, ExportInspectionReportViewModel>(PageLibrary.ExportInspectionReportiOSPage);
+            containerRegistry.RegisterForNavigation<ReportListUWPPage, ReportListViewModel>(PageLibrary.ReportListUWPPage);
+            containerRegistry.RegisterForNavigation<ReportListPage, ReportListViewModel>(PageLibrary.ReportListPage);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);

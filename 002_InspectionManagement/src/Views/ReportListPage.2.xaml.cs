@@ -10,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
 {
-    [XamlFilePath("Views\\ReportListPage.xaml")]
     public partial class ReportListPage : VContentPage
     {
         private sealed partial class ReportItemTemplate
