@@ -60,6 +60,7 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<ExportInspectionReportiOSPage, ExportInspectionReportViewModel>(PageLibrary.ExportInspectionReportiOSPage);
             containerRegistry.RegisterForNavigation<ReportListUWPPage, ReportListViewModel>(PageLibrary.ReportListUWPPage);
             containerRegistry.RegisterForNavigation<ReportListPage, ReportListViewModel>(PageLibrary.ReportListPage);
+            containerRegistry.RegisterForNavigation<SubsectionEquipmentUWPPage, SectionEquipmentViewModel>(PageLibrary.SubsectionEquipmentUWPPage);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);

@@ -157,7 +157,7 @@ namespace Inspection.Management.ViewModels
                 var parameter = new NavigationParameters();
                 parameter.Add(NavigationParams.SectionEquipment, sectionsTree);
                 parameter.Add(NavigationParams.VstId, vstId);
-                var res = await NavigateAsync(PageLibrary.ViewQuestionListPage, parameter, isTransparent: true);
+                var res = await NavigateAsync(PageLibrary.ViewQuestionListPage, parameter);
             }
         }
 
@@ -206,7 +206,7 @@ namespace Inspection.Management.ViewModels
                 parameter.Add(NavigationParams.VstId, _VesVisit?.VstID);
                 parameter.Add(NavigationParams.IsSynced, _VesVisit?.IsDataSynced);
                 parameter.Add(NavigationParams.HasChilds,sectionsTree.HasChild);
-                var res = await NavigateAsync(PageLibrary.InspectionTabPage, parameter, isTransparent: true);
+                var res = await NavigateAsync(PageLibrary.InspectionTabPage, parameter);
             }
         }
 
