@@ -32,6 +32,8 @@ namespace Inspection.Management.Tests
                 new Stop("NavigationPage/HelpPageUWP", "HelpPageUWP"),
                 new Stop("NavigationPage/InspectionTabPage", "InspectionTabPage", ("VstId", "VST-TOUR"), ("TemplateId", "TPL-TOUR"), ("HasChilds", false), ("IsSynced", false), ("IsFromMasterSectionPage", true)),
                 new Stop("NavigationPage/ExportInspectionReportPage", "ExportInspectionReportPage"),
+                new Stop("NavigationPage/ReportListUWPPage", "ReportListUWPPage"),
+                new Stop("NavigationPage/SubsectionEquipmentUWPPage", "SubsectionEquipmentUWPPage", ("VstId", "VST-TOUR"), ("SectionId", "SEC-TOUR"), ("SectionName", "Deck"), ("TemplateId", "TPL-TOUR"), ("VesInpsectionSectionId", "VIS-TOUR")),
             });
             Assert.True(problems.Count == 0, string.Join("\n", problems));
         }
@@ -50,6 +52,8 @@ namespace Inspection.Management.Tests
                 new Stop("NavigationPage/SubSectionEquipmentPage", "SubSectionEquipmentPage", ("VstId", "VST-TOUR"), ("SectionId", "SEC-TOUR"), ("SectionName", "Deck"), ("TemplateId", "TPL-TOUR"), ("VesInpsectionSectionId", "VIS-TOUR")),
                 new Stop("NavigationPage/AddFindings", "AddFindings", ("VstId", "VST-TOUR"), ("SectionId", "SEC-TOUR")),
                 new Stop("NavigationPage/HelpPage", "HelpPage"),
+                new Stop("NavigationPage/ReportListPage", "ReportListPage"),
+                new Stop("NavigationPage/ExportInspectionReportiOSPage", "ExportInspectionReportiOSPage"),
             });
             using var iosData = new TempFolder();
             problems.AddRange(Run("iOS", "Phone", iosData.Path, new[]
