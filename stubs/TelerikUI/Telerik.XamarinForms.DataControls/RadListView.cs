@@ -107,7 +107,7 @@ namespace Telerik.XamarinForms.DataControls
         private readonly ConditionalWeakTable<DataGroup, GroupHeaderContext> _headers = new ConditionalWeakTable<DataGroup, GroupHeaderContext>();
         private readonly List<BindableObject> _watchedDescriptors = new List<BindableObject>();
         private readonly OwnedCollection<ControlCommandBase<RadListView>> _commands;
-        private bool _syncingSelection;
+        private readonly SelectionSync _selection = new SelectionSync();
 
         public RadListView()
         {
@@ -393,49 +393,11 @@ namespace Telerik.XamarinForms.DataControls
             }
         }
 
-        private void OnSelectedItemChanged(object item)
-        {
-            if (_syncingSelection) return;
-            _syncingSelection = true;
-            try
-            {
-                if (item == null)
-                {
-                    if (SelectionMode != SelectionMode.Multiple) SelectedItems.Clear();
-                }
-                else if (SelectionMode == SelectionMode.Multiple)
-                {
-                    if (!SelectedItems.Contains(item)) SelectedItems.Add(item);
-                }
-                else if (SelectedItems.Count != 1 || !Equals(SelectedItems[0], item))
-                {
-                    SelectedItems.Clear();
-                    SelectedItems.Add(item);
-                }
-            }
-            finally
-            {
-                _syncingSelection = false;
-            }
-        }
+        private void OnSelectedItemChanged(object item) => _selection.ItemChanged(item, SelectionMode == SelectionMode.Multiple, SelectedItems);
 
         private void OnSelectedItemsChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (!_syncingSelection)
-            {
-                _syncingSelection = true;
-                try
-                {
-                    if (SelectedItem == null || !SelectedItems.Contains(SelectedItem))
-                        SelectedItem = SelectedItems.Count == 0 ? null : SelectedItems[SelectedItems.Count - 1];
-                    else if (e.Action == NotifyCollectionChangedAction.Add && e.NewItems?.Count > 0)
-                        SelectedItem = e.NewItems[e.NewItems.Count - 1];
-                }
-                finally
-                {
-                    _syncingSelection = false;
-                }
-            }
+            _selection.ItemsChanged(e, SelectedItems, () => SelectedItem, item => SelectedItem = item);
             SelectionChanged?.Invoke(this, e);
         }
 

@@ -76,7 +76,7 @@ namespace Telerik.XamarinForms.DataGrid
         private readonly OwnedCollection<DataGridColumn> _columns;
         private readonly OwnedCollection<GroupDescriptorBase> _groupDescriptors;
         private readonly HashSet<object> _loadedItems = new HashSet<object>();
-        private bool _syncingSelection;
+        private readonly SelectionSync _selection = new SelectionSync();
 
         public RadDataGrid()
         {
@@ -271,49 +271,11 @@ namespace Telerik.XamarinForms.DataGrid
             }
         }
 
-        private void OnSelectedItemChanged(object item)
-        {
-            if (_syncingSelection) return;
-            _syncingSelection = true;
-            try
-            {
-                if (item == null)
-                {
-                    if (SelectionMode != DataGridSelectionMode.Multiple) SelectedItems.Clear();
-                }
-                else if (SelectionMode == DataGridSelectionMode.Multiple)
-                {
-                    if (!SelectedItems.Contains(item)) SelectedItems.Add(item);
-                }
-                else if (SelectedItems.Count != 1 || !Equals(SelectedItems[0], item))
-                {
-                    SelectedItems.Clear();
-                    SelectedItems.Add(item);
-                }
-            }
-            finally
-            {
-                _syncingSelection = false;
-            }
-        }
+        private void OnSelectedItemChanged(object item) => _selection.ItemChanged(item, SelectionMode == DataGridSelectionMode.Multiple, SelectedItems);
 
         private void OnSelectedItemsChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (!_syncingSelection)
-            {
-                _syncingSelection = true;
-                try
-                {
-                    if (SelectedItem == null || !SelectedItems.Contains(SelectedItem))
-                        SelectedItem = SelectedItems.Count == 0 ? null : SelectedItems[SelectedItems.Count - 1];
-                    else if (e.Action == NotifyCollectionChangedAction.Add && e.NewItems?.Count > 0)
-                        SelectedItem = e.NewItems[e.NewItems.Count - 1];
-                }
-                finally
-                {
-                    _syncingSelection = false;
-                }
-            }
+            _selection.ItemsChanged(e, SelectedItems, () => SelectedItem, item => SelectedItem = item);
             SelectionChanged?.Invoke(this, e);
         }
     }
