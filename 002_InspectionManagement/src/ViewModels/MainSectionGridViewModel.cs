@@ -554,7 +554,7 @@ namespace Inspection.Management.ViewModels
                 selectedNode.Entity.IsFindingsFilled = selectedNode.FindingsCount > 0;
 
                 PhotographsTabItemViewModel = new PhotographsTabItemViewModel(_LocalInspectionService, _EventAggregrator, _pageDialogService, _settingService, _MediaService, _securityService,
-          _navigationService, _exceptionService, _connectivityService, selectedNode.Entity, _DialogService, _VesVisitDetails.IsDataSynced);
+          _navigationService, _exceptionService, _connectivityService, selectedNode.Entity, _DialogService, _VesVisitDetails.IsDataSynced, null);
                 await PhotographsTabItemViewModel.Initialize();
 
                 if (selectedNode.Entity.VisCouldNotInspect)
@@ -604,7 +604,7 @@ namespace Inspection.Management.ViewModels
             selectedNode.Entity.IsFindingsRequired = selectedNode.SelectedItem != null ? selectedNode.SelectedItem.IsFindingRequired : false;
             selectedNode.Entity.IsFindingsFilled = selectedNode.FindingsCount > 0;
             PhotographsTabItemViewModel = new PhotographsTabItemViewModel(_LocalInspectionService, _EventAggregrator, _pageDialogService, _settingService, _MediaService, _securityService,
-                _navigationService, _exceptionService, _connectivityService, selectedNode.Entity, _DialogService, _VesVisitDetails.IsDataSynced);
+                _navigationService, _exceptionService, _connectivityService, selectedNode.Entity, _DialogService, _VesVisitDetails.IsDataSynced, null);
             await PhotographsTabItemViewModel.Initialize();
 
             if (selectedNode.Entity.VisCouldNotInspect)
