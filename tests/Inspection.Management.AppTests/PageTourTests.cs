@@ -34,6 +34,7 @@ namespace Inspection.Management.Tests
                 new Stop("NavigationPage/ExportInspectionReportPage", "ExportInspectionReportPage"),
                 new Stop("NavigationPage/ReportListUWPPage", "ReportListUWPPage"),
                 new Stop("NavigationPage/SubsectionEquipmentUWPPage", "SubsectionEquipmentUWPPage", ("VstId", "VST-TOUR"), ("SectionId", "SEC-TOUR"), ("SectionName", "Deck"), ("TemplateId", "TPL-TOUR"), ("VesInpsectionSectionId", "VIS-TOUR")),
+                new Stop("NavigationPage/MainSectionGridviewPage", "MainSectionGridviewPage", ("VstId", "VST-TOUR"), ("VesInpsectionSectionId", "VIS-TOUR")),
             });
             Assert.True(problems.Count == 0, string.Join("\n", problems));
         }
