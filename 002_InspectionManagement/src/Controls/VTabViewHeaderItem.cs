@@ -59,5 +59,32 @@ namespace Inspection.Management.Controls
             get => (TabStatus?)GetValue(TabStatusProperty);
             set => SetValue(TabStatusProperty, value);
         }
+
+        public static readonly BindableProperty TitleProperty =
+            BindableProperty.Create(nameof(Title), typeof(string), typeof(VTabViewHeaderItem));
+
+        public static readonly BindableProperty UnSelectedTextColorProperty =
+            BindableProperty.Create(nameof(UnSelectedTextColor), typeof(Color), typeof(VTabViewHeaderItem), Color.Default);
+
+        public static readonly BindableProperty BackGroundColorProperty =
+            BindableProperty.Create(nameof(BackGroundColor), typeof(Color), typeof(VTabViewHeaderItem), Color.Default);
+
+        public string Title
+        {
+            get => (string)GetValue(TitleProperty);
+            set => SetValue(TitleProperty, value);
+        }
+
+        public Color UnSelectedTextColor
+        {
+            get => (Color)GetValue(UnSelectedTextColorProperty);
+            set => SetValue(UnSelectedTextColorProperty, value);
+        }
+
+        public Color BackGroundColor
+        {
+            get => (Color)GetValue(BackGroundColorProperty);
+            set => SetValue(BackGroundColorProperty, value);
+        }
     }
 }

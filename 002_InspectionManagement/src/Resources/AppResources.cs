@@ -1,7 +1,7 @@
 namespace Inspection.Management.Resources
 {
     /// <summary>
-    /// Texts of the plan-inspection page's labels, pickers and buttons.
+    /// Texts of the plan-inspection page's labels, pickers and buttons, and of the manage-findings page's.
     /// </summary>
     public class AppResources
     {
@@ -16,5 +16,18 @@ namespace Inspection.Management.Resources
         public static string ShipPickerTitle { get; } = "Select Ship";
         public static string PlanInspectionRequestError { get; } = "Select at least one ship.";
         public static string Save { get; } = "Save";
+        // ManageFindingsPage.xaml
+        public static string LegacyDecline { get; } = "Legacy Decline";
+        public static string Previous { get; } = "Previous";
+        public static string SelectAll { get; } = "Select All";
+        public static string UnselectAll { get; } = "Unselect All";
+        public static string Next { get; } = "Next";
+        public static string NavigateToOverview { get; } = "Go to Overview";
+        public static string NavigateToRetrievedFinding { get; } = "Go to Retrieved Finding";
+        public static string Findings { get; } = "Findings";
+        public static string Photos { get; } = "Photos";
+        public static string RetrieveFinding { get; } = "Retrieve Finding";
+        public static string Questionnaire { get; } = "Questionnaire";
+        public static string Comment { get; } = "Comment";
     }
 }

@@ -1383,7 +1383,7 @@ namespace Inspection.Management.ViewModels
                         }
                         else
                         {
-                            string gets = await DependencyService.Get<ISave>().GetDownloadedImageDocFilePath(item.FileExtension, stream, "imagesFolder", "");
+                            string gets = await DependencyService.Get<ISave>().GetDownloadedImageDocFilePath(item.FileExtension, stream, "imagesFolder", "", false);
                             fileFullPath = gets;
                         }
 

@@ -5,6 +5,7 @@ using Telerik.XamarinForms.DataControls.ListView;
 using Inspection.Management.Common;
 using Inspection.Management.Controls;
 using Inspection.Management.Converters;
+using ImageSourceConverter = Inspection.Management.Converters.ImageSourceConverter;
 
 namespace Inspection.Management.Views {
     public partial class ManageFindingsPage : Inspection.Management.Views.CustomPages.VContentPage {

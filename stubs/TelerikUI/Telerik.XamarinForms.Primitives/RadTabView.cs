@@ -26,6 +26,15 @@ namespace Telerik.XamarinForms.Primitives
             get => (bool)GetValue(IsSelectedProperty);
             set => SetValue(IsSelectedProperty, value);
         }
+
+        public static readonly BindableProperty TextColorProperty =
+            BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(TabViewHeaderItem), Color.Default);
+
+        public Color TextColor
+        {
+            get => (Color)GetValue(TextColorProperty);
+            set => SetValue(TextColorProperty, value);
+        }
     }
 
     /// <summary>One tab: a header and the content shown while the tab is selected.</summary>
