@@ -1,4 +1,6 @@
 using System;
+using Inspection.Management.Models.Entities.Dbo;
+using Inspection.Management.Models.Entities.Wrappers;
 using Xunit;
 using static Inspection.Management.Tests.PageTour;
 
@@ -34,6 +36,7 @@ namespace Inspection.Management.Tests
                 new Stop("NavigationPage/ExportInspectionReportPage", "ExportInspectionReportPage"),
                 new Stop("NavigationPage/ReportListUWPPage", "ReportListUWPPage"),
                 new Stop("NavigationPage/SubsectionEquipmentUWPPage", "SubsectionEquipmentUWPPage", ("VstId", "VST-TOUR"), ("SectionId", "SEC-TOUR"), ("SectionName", "Deck"), ("TemplateId", "TPL-TOUR"), ("VesInpsectionSectionId", "VIS-TOUR")),
+                new Stop("NavigationPage/ManageFindingsPage", "ManageFindingsPage", ("VstId", "VST-TOUR"), ("VesVisitWrapper", new VesVisitWrapper(new VesVisit { VstID = "VST-TOUR" }))),
             });
             Assert.True(problems.Count == 0, string.Join("\n", problems));
         }
