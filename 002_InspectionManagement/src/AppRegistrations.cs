@@ -62,6 +62,7 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<ReportListPage, ReportListViewModel>(PageLibrary.ReportListPage);
             containerRegistry.RegisterForNavigation<SubsectionEquipmentUWPPage, SectionEquipmentViewModel>(PageLibrary.SubsectionEquipmentUWPPage);
             containerRegistry.RegisterForNavigation<MainSectionGridviewPage, MainSectionGridViewModel>(PageLibrary.MainSectionGridviewPage);
+            containerRegistry.RegisterForNavigation<ManageFindingsPage, ManageFindingsViewModel>(PageLibrary.ManageFindingsPage);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);
