@@ -61,6 +61,7 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<ReportListUWPPage, ReportListViewModel>(PageLibrary.ReportListUWPPage);
             containerRegistry.RegisterForNavigation<ReportListPage, ReportListViewModel>(PageLibrary.ReportListPage);
             containerRegistry.RegisterForNavigation<SubsectionEquipmentUWPPage, SectionEquipmentViewModel>(PageLibrary.SubsectionEquipmentUWPPage);
+            containerRegistry.RegisterForNavigation<MainSectionQuestionGridviewPage, MainSectionQuestionGridViewModel>(PageLibrary.MainSectionQuestionGridviewPage);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);

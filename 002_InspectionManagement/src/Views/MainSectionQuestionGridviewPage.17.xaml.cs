@@ -6,6 +6,7 @@ namespace Inspection.Management.Views
     using System.Runtime.Serialization.Json;
     using Xamarin.Forms;
     using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+    using VisualElement = Xamarin.Forms.VisualElement;
     using Inspection.Management.Controls;
     using Inspection.Management.Model;
     using Inspection.Management.ViewModels;
