@@ -34,6 +34,7 @@ namespace Inspection.Management.Tests
                 new Stop("NavigationPage/ExportInspectionReportPage", "ExportInspectionReportPage"),
                 new Stop("NavigationPage/ReportListUWPPage", "ReportListUWPPage"),
                 new Stop("NavigationPage/SubsectionEquipmentUWPPage", "SubsectionEquipmentUWPPage", ("VstId", "VST-TOUR"), ("SectionId", "SEC-TOUR"), ("SectionName", "Deck"), ("TemplateId", "TPL-TOUR"), ("VesInpsectionSectionId", "VIS-TOUR")),
+                new Stop("NavigationPage/MainSectionQuestionGridviewPage", "MainSectionQuestionGridviewPage", ("VstId", "VST-TOUR"), ("VesVisitWrapper", null)),
             });
             Assert.True(problems.Count == 0, string.Join("\n", problems));
         }
