@@ -63,6 +63,7 @@ namespace Inspection.Management
             containerRegistry.RegisterForNavigation<SubsectionEquipmentUWPPage, SectionEquipmentViewModel>(PageLibrary.SubsectionEquipmentUWPPage);
             containerRegistry.RegisterForNavigation<MainSectionGridviewPage, MainSectionGridViewModel>(PageLibrary.MainSectionGridviewPage);
             containerRegistry.RegisterForNavigation<ManageFindingsPage, ManageFindingsViewModel>(PageLibrary.ManageFindingsPage);
+            containerRegistry.RegisterForNavigation<MainSectionQuestionGridviewPage, MainSectionQuestionGridViewModel>(PageLibrary.MainSectionQuestionGridviewPage);
 
             containerRegistry.RegisterDialog<AlertPopupDialogView, AlertPopupDialogViewModel>(PageLibrary.AlertPopupDialogView);
             containerRegistry.RegisterDialog<AttachmentOptionsDialogView, AttachmentOptionsDialogViewModel>(PageLibrary.AttachmentOptionsDialogView);

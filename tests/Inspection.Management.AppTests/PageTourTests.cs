@@ -38,6 +38,7 @@ namespace Inspection.Management.Tests
                 new Stop("NavigationPage/SubsectionEquipmentUWPPage", "SubsectionEquipmentUWPPage", ("VstId", "VST-TOUR"), ("SectionId", "SEC-TOUR"), ("SectionName", "Deck"), ("TemplateId", "TPL-TOUR"), ("VesInpsectionSectionId", "VIS-TOUR")),
                 new Stop("NavigationPage/MainSectionGridviewPage", "MainSectionGridviewPage", ("VstId", "VST-TOUR"), ("VesInpsectionSectionId", "VIS-TOUR")),
                 new Stop("NavigationPage/ManageFindingsPage", "ManageFindingsPage", ("VstId", "VST-TOUR"), ("VesVisitWrapper", new VesVisitWrapper(new VesVisit { VstID = "VST-TOUR" }))),
+                new Stop("NavigationPage/MainSectionQuestionGridviewPage", "MainSectionQuestionGridviewPage", ("VstId", "VST-TOUR"), ("VesVisitWrapper", null)),
             });
             Assert.True(problems.Count == 0, string.Join("\n", problems));
         }
