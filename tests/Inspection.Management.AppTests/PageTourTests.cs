@@ -1,5 +1,7 @@
 using System;
 using Inspection.Management.Models.Entities.Dbo;
+using Inspection.Management.Model.Entities.Dbo;
+using Inspection.Management.Model.Entities.Wrappers;
 using Inspection.Management.Models.Entities.Wrappers;
 using Xunit;
 using static Inspection.Management.Tests.PageTour;
@@ -59,6 +61,9 @@ namespace Inspection.Management.Tests
                 new Stop("NavigationPage/HelpPage", "HelpPage"),
                 new Stop("NavigationPage/ReportListPage", "ReportListPage"),
                 new Stop("NavigationPage/ExportInspectionReportiOSPage", "ExportInspectionReportiOSPage"),
+                new Stop("NavigationPage/ViewImage", "ViewImage", ("ImageData", new PhotographDetailsWrapper(new InspectionTemplateSectionDetails(), "VSD-TOUR",
+                    new DocAttachment { VstId = "VST-TOUR", FileExtension = ".png", DocInString = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC" }))),
+                new Stop("NavigationPage/ViewInspectionDetailsPage", "ViewInspectionDetailsPage", ("VstId", "VST-TOUR")),
             });
             using var iosData = new TempFolder();
             problems.AddRange(Run("iOS", "Phone", iosData.Path, new[]
