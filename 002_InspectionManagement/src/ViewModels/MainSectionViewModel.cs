@@ -267,7 +267,7 @@ namespace Inspection.Management.ViewModels
             IServerConnectionService serverConnectionService, ISecurityService securityService, INavigationService navigationService,
             IExceptionService exceptionService,
             IConnectivityService connectivityService)
-            : base(securityService, navigationService, exceptionService, connectivityService)
+            : base(securityService, navigationService, exceptionService, connectivityService, false, -1)
         {
             Title = "Inspection Report";
             _LocalInspectionService = localInspectionService;

@@ -67,7 +67,7 @@ namespace Inspection.Management.ViewModels
                                                      IConnectivityService connectivityService,
 
                                                      ILocalInspectionService localInspectionService)
-                                                     : base(securityService, navigationService, exceptionService, connectivityService)
+                                                     : base(securityService, navigationService, exceptionService, connectivityService, false, -1)
             {
                 Title = "Planned Inspection";
 

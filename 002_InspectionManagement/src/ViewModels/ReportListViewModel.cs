@@ -57,7 +57,7 @@ namespace Inspection.Management.ViewModels
             ISecurityService securityService,
             INavigationService navigationService,
             IExceptionService exceptionService,
-            IConnectivityService connectivityService) : base(securityService, navigationService, exceptionService, connectivityService)
+            IConnectivityService connectivityService) : base(securityService, navigationService, exceptionService, connectivityService, false, -1)
         {
             this._LocalInspectionService = localInspectionService;
             this._pageDialogService = pageDialogService;

@@ -180,7 +180,7 @@ namespace Inspection.Management.ViewModels
             IServerConnectionService serverConnectionService,
             ISecurityService securityService, INavigationService navigationService,
             IExceptionService exceptionService, IConnectivityService connectivityService)
-                : base(securityService, navigationService, exceptionService, connectivityService)
+                : base(securityService, navigationService, exceptionService, connectivityService, false, -1)
         {
             Title = "Search Sections";
             _LocalInspectionService = localInspectionService;
