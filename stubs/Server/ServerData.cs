@@ -16,6 +16,8 @@ public sealed class ServerData
     public List<SiteInfo> Sites { get; set; } = new();
     public List<Vessel> Vessels { get; set; } = new();
     public List<UserAccount> Users { get; set; } = new();
+    public List<PosActivityType> PosActivityTypes { get; set; } = new();
+    public List<Lookup> Lookups { get; set; } = new();
 
     /// <summary>Per app id (Constants.MobileAppPkId / UWPAppPkId), the versions CheckUpdateByAppId lists.</summary>
     public Dictionary<string, List<AppUpdateDetails>> AppVersions { get; set; } = new();
@@ -105,6 +107,8 @@ public sealed class Vessel
     public string VesselId { get; set; }
     public string VesselName { get; set; }
     public string CustomerId { get; set; }
+    /// <summary>Identifiers of the inspection-type lookups planned on this vessel.</summary>
+    public List<string> InspectionTypes { get; set; } = new();
 }
 
 public sealed class UserAccount

@@ -86,6 +86,7 @@ public sealed class StandInServer
         var vesselApi = app.MapGroup(VesselApiPrefix).RequireAuthorization();
         UserContextEndpoints.Map(vesselApi);
         AppUpdateEndpoints.Map(vesselApi);
+        LookupEndpoints.Map(vesselApi, app.MapGroup("api/DeviceDetails").RequireAuthorization());
 
         return new StandInServer { Options = options, Certificates = certificates, Data = data, App = app };
     }
