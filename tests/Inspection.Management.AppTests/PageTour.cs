@@ -1,10 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
+using Inspection.Management.Data;
 using Inspection.Management.Host;
+using Inspection.Management.Models;
+using Inspection.Management.Models.Entities.Dbo;
+using Prism.Ioc;
 using Prism.Navigation;
+using Prism.Services.Dialogs;
 using Prism.Navigation.Xaml;
+using Prism.Unity;
 using Xamarin.Forms;
 
 namespace Inspection.Management.Tests
@@ -55,6 +63,8 @@ namespace Inspection.Management.Tests
                 services.RegisterDependencies();
                 // No one answers: questions get the end of input.
                 lines.Start(new StringReader(string.Empty));
+                // As in a new process: the app keeps the configured server in a static.
+                Inspection.Management.Model.Config.AppConfiguration.HostURL = null;
                 var started = ui.Operations;
                 var app = new App(new HostPlatformInitializer(services));
                 app.SendStart();
@@ -82,14 +92,46 @@ namespace Inspection.Management.Tests
                 Do("Username.Value", "master.aurora");
                 Do("Password.Value", "Aurora#2024");
                 Do("ConnectCommand");
+                // The visit the stops name, as planning stores it in the app's database.
+                var container = (IContainerProvider)typeof(PrismApplication).GetProperty("Container", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(app);
+                var database = container.Resolve<IDbConnection>().Connection;
+                database.InsertOrReplace(new VesVisit { VstID = "VST-TOUR" });
+                // Errors the view models catch reach the exception service, which stores them as crash reports.
+                var reported = 0;
+                void Reported(string where)
+                {
+                    foreach (var report in database.Table<CrashReport>().Skip(reported))
+                        problems.Add($"{where}: {report.LogName}: {report.Exceptions}");
+                    reported = database.Table<CrashReport>().Count();
+                }
+                Reported("signing in");
 
                 foreach (var stop in stops)
                 {
+                    var baseline = ui.Operations;
+                    if (stop.Uri.StartsWith("dialog:"))
+                    {
+                        // A dialog is shown as the app shows it, through the dialog service, then dismissed.
+                        var dialogParameters = new DialogParameters();
+                        foreach (var (key, value) in stop.Parameters)
+                            dialogParameters.Add(key, value);
+                        container.Resolve<IDialogService>().ShowDialog(stop.Uri.Substring(7), dialogParameters,
+                            result => { if (result.Exception != null) problems.Add($"{stop}: {result.Exception}"); });
+                        console.Settle(baseline);
+                        var host = PageTracker.CurrentPage() as DialogHostPage;
+                        if (host?.Content?.GetType().Name != stop.ExpectedPage)
+                            problems.Add($"{stop}: shows {host?.Content?.GetType().Name ?? "no dialog"}, not {stop.ExpectedPage}");
+                        else
+                            Application.Current.MainPage.Navigation.PopModalAsync(false);
+                        console.Settle(ui.Operations);
+                        Reported(stop.Uri);
+                        continue;
+                    }
                     var navigation = PageNavigation.GetNavigationService(PageTracker.CurrentPage());
-                    var parameters = new NavigationParameters();
+                    // As the view models' NavigateAsync does.
+                    var parameters = new NavigationParameters { { "IsForward", true } };
                     foreach (var (key, value) in stop.Parameters)
                         parameters.Add(key, value);
-                    var baseline = ui.Operations;
                     Task<INavigationResult> navigating = navigation.NavigateAsync(stop.Uri, parameters);
                     // A page may go on loading in the background; what counts is that it opened without an error.
                     console.Settle(baseline, navigating);
@@ -100,6 +142,7 @@ namespace Inspection.Management.Tests
                     var shown = PageTracker.CurrentPage()?.GetType().Name;
                     if (shown != stop.ExpectedPage)
                         problems.Add($"{stop}: shows {shown ?? "nothing"}, not {stop.ExpectedPage}");
+                    Reported(stop.Uri);
                 }
                 app.SendSleep();
                 console.Pump();

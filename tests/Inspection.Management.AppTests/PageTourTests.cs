@@ -1,6 +1,8 @@
 using System;
+using System.Runtime.InteropServices;
 using Inspection.Management.Models.Entities.Dbo;
 using Inspection.Management.Model.Entities.Dbo;
+using Inspection.Management.Model.Entities.Shared;
 using Inspection.Management.Model.Entities.Wrappers;
 using Inspection.Management.Models.Entities.Wrappers;
 using Xunit;
@@ -17,8 +19,16 @@ namespace Inspection.Management.Tests
         public PageTourTests(ServerProcess server)
         {
             _server = server;
-            Environment.SetEnvironmentVariable("SSL_CERT_FILE", server.CertificateBundle);
+            // The tour runs the app in this process, where TLS reads the native environment, which
+            // Environment.SetEnvironmentVariable leaves alone on Unix.
+            setenv("SSL_CERT_FILE", server.CertificateBundle, 1);
         }
+
+        [DllImport("libc")]
+        private static extern int setenv(string name, string value, int overwrite);
+
+        private static PhotographDetailsWrapper Image() => new PhotographDetailsWrapper(new InspectionTemplateSectionDetails(), "VSD-TOUR",
+            new DocAttachment { VstId = "VST-TOUR", FileExtension = ".png", DocInString = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC" });
 
         [Fact]
         public void Every_page_of_the_desktop_head_opens()
@@ -34,10 +44,15 @@ namespace Inspection.Management.Tests
                 new Stop("NavigationPage/SearchSectionsPage", "SearchSectionsPage", ("VstId", "VST-TOUR")),
                 new Stop("NavigationPage/UserDetailsPage", "UserDetailsPage"),
                 new Stop("NavigationPage/HelpPageUWP", "HelpPageUWP"),
-                new Stop("NavigationPage/InspectionTabPage", "InspectionTabPage", ("VstId", "VST-TOUR"), ("TemplateId", "TPL-TOUR"), ("HasChilds", false), ("IsSynced", false), ("IsFromMasterSectionPage", true)),
+                new Stop("NavigationPage/InspectionTabPage", "InspectionTabPage", ("VstId", "VST-TOUR"), ("SectionEquipment", new SectionHierarchy(new VESInspectionSection { SecId = "SEC-TOUR", PtrId = "SEC-TOUR" })), ("TemplateId", "TPL-TOUR"), ("HasChilds", false), ("IsSynced", false), ("IsFromMasterSectionPage", true)),
                 new Stop("NavigationPage/ExportInspectionReportPage", "ExportInspectionReportPage"),
                 new Stop("NavigationPage/ReportListUWPPage", "ReportListUWPPage"),
                 new Stop("NavigationPage/SubsectionEquipmentUWPPage", "SubsectionEquipmentUWPPage", ("VstId", "VST-TOUR"), ("SectionId", "SEC-TOUR"), ("SectionName", "Deck"), ("TemplateId", "TPL-TOUR"), ("VesInpsectionSectionId", "VIS-TOUR")),
+                new Stop("dialog:AlertPopupDialogView", "AlertPopupDialogView", ("Title", "Tour"), ("Message", "An alert")),
+                new Stop("dialog:AttachmentOptionsDialogView", "AttachmentOptionsDialogView"),
+                new Stop("dialog:PhotographDetailsDailogView", "PhotographDetailsDailogView", ("DocAttachment", new DocAttachment { VstId = "VST-TOUR", FileExtension = ".png" })),
+                new Stop("dialog:ViewImageDialogView", "ViewImageDialogView", ("ImageData", Image())),
+                new Stop("dialog:ImageResizeOptionPopupView", "ImageResizeOptionPopupView", ("DefaultImageOption", "Medium")),
                 new Stop("NavigationPage/MainSectionGridviewPage", "MainSectionGridviewPage", ("VstId", "VST-TOUR"), ("VesInpsectionSectionId", "VIS-TOUR")),
                 new Stop("NavigationPage/ManageFindingsPage", "ManageFindingsPage", ("VstId", "VST-TOUR"), ("VesVisitWrapper", new VesVisitWrapper(new VesVisit { VstID = "VST-TOUR" }))),
                 new Stop("NavigationPage/MainSectionQuestionGridviewPage", "MainSectionQuestionGridviewPage", ("VstId", "VST-TOUR"), ("VesVisitWrapper", null)),
@@ -61,8 +76,7 @@ namespace Inspection.Management.Tests
                 new Stop("NavigationPage/HelpPage", "HelpPage"),
                 new Stop("NavigationPage/ReportListPage", "ReportListPage"),
                 new Stop("NavigationPage/ExportInspectionReportiOSPage", "ExportInspectionReportiOSPage"),
-                new Stop("NavigationPage/ViewImage", "ViewImage", ("ImageData", new PhotographDetailsWrapper(new InspectionTemplateSectionDetails(), "VSD-TOUR",
-                    new DocAttachment { VstId = "VST-TOUR", FileExtension = ".png", DocInString = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC" }))),
+                new Stop("NavigationPage/ViewImage", "ViewImage", ("ImageData", Image())),
                 new Stop("NavigationPage/ViewInspectionDetailsPage", "ViewInspectionDetailsPage", ("VstId", "VST-TOUR")),
             });
             using var iosData = new TempFolder();
