@@ -13,6 +13,16 @@ namespace Inspection.Management.Host
         /// platform is in place; returns the exit code (0 after quit or the end of input, 1 when the app could not
         /// start, 2 for bad options).
         /// </summary>
+        /// <summary>On the UI thread, before the app: the console, the headless platform and the platform services.</summary>
+        public static (CommandConsole Console, HostServices Services) StartPlatform(HostOptions options, UiThread ui, LineSource lines)
+        {
+            var console = new CommandConsole(ui, lines, options);
+            var services = new HostServices(options, lines);
+            HeadlessPlatform.Init(options, ui, lines, services.Folders.Properties, console.RequestQuit);
+            services.RegisterDependencies();
+            return (console, services);
+        }
+
         public static int Run(string[] args, Func<IPlatformInitializer, Application> createApp)
         {
             HostOptions options;
@@ -44,10 +54,7 @@ namespace Inspection.Management.Host
             {
                 try
                 {
-                    var console = new CommandConsole(ui, lines, options);
-                    var services = new HostServices(options, lines);
-                    HeadlessPlatform.Init(options, ui, lines, services.Folders.Properties, console.RequestQuit);
-                    services.RegisterDependencies();
+                    var (console, services) = StartPlatform(options, ui, lines);
                     lines.Start(input);
 
                     var baseline = ui.Operations;

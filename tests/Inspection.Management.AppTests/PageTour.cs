@@ -57,10 +57,7 @@ namespace Inspection.Management.Tests
             {
               try
               {
-                var console = new CommandConsole(ui, lines, options);
-                var services = new HostServices(options, lines);
-                HeadlessPlatform.Init(options, ui, lines, services.Folders.Properties, console.RequestQuit);
-                services.RegisterDependencies();
+                var (console, services) = HostRunner.StartPlatform(options, ui, lines);
                 // No one answers: questions get the end of input.
                 lines.Start(new StringReader(string.Empty));
                 // As in a new process: the app keeps the configured server in a static.

@@ -5,44 +5,9 @@ using Xamarin.Forms;
 
 namespace Telerik.XamarinForms.DataControls.TreeView
 {
-    /// <summary>Background and border of tree items; kept for a renderer, nothing is drawn here.</summary>
-    public class TreeViewItemStyle : BindableObject
+    /// <summary>Background and border of tree items.</summary>
+    public class TreeViewItemStyle : ItemStyleBase
     {
-        public static readonly BindableProperty BackgroundColorProperty =
-            BindableProperty.Create(nameof(BackgroundColor), typeof(Color), typeof(TreeViewItemStyle), Color.Default);
-
-        public static readonly BindableProperty BorderColorProperty =
-            BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(TreeViewItemStyle), Color.Default);
-
-        public static readonly BindableProperty BorderWidthProperty =
-            BindableProperty.Create(nameof(BorderWidth), typeof(double), typeof(TreeViewItemStyle), 0d);
-
-        public static readonly BindableProperty BorderLocationProperty =
-            BindableProperty.Create(nameof(BorderLocation), typeof(Location), typeof(TreeViewItemStyle), Location.All);
-
-        public Color BackgroundColor
-        {
-            get => (Color)GetValue(BackgroundColorProperty);
-            set => SetValue(BackgroundColorProperty, value);
-        }
-
-        public Color BorderColor
-        {
-            get => (Color)GetValue(BorderColorProperty);
-            set => SetValue(BorderColorProperty, value);
-        }
-
-        public double BorderWidth
-        {
-            get => (double)GetValue(BorderWidthProperty);
-            set => SetValue(BorderWidthProperty, value);
-        }
-
-        public Location BorderLocation
-        {
-            get => (Location)GetValue(BorderLocationProperty);
-            set => SetValue(BorderLocationProperty, value);
-        }
     }
 
     /// <summary>The expand/collapse glyph of a tree item: a <see cref="Label"/> with the two symbols it switches between.</summary>
