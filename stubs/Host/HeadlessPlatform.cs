@@ -7,6 +7,9 @@ namespace Inspection.Management.Host
 {
     public static class HeadlessPlatform
     {
+        /// <summary>MessagingCenter holds its subscribers weakly: this keeps the dialogs subscribed for the host's life.</summary>
+        private static Dialogs _dialogs;
+
         /// <summary>Sets Xamarin.Forms and Xamarin.Essentials up as the played head would. On the UI thread.</summary>
         public static HeadlessPlatformServices Init(HostOptions options, UiThread ui, LineSource lines, string propertiesFolder, Action quit)
         {
@@ -22,7 +25,8 @@ namespace Inspection.Management.Host
             Xamarin.Essentials.HostPlatform.Idiom = EssentialsIdiom(options.Idiom);
             Xamarin.Essentials.HostPlatform.AppDataDirectory = options.DataDirectory;
 
-            new Dialogs(lines).Subscribe();
+            _dialogs = new Dialogs(lines);
+            _dialogs.Subscribe();
             return services;
         }
 
