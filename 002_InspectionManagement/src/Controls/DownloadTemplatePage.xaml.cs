@@ -6,6 +6,7 @@ namespace Inspection.Management.Controls
     {
         public DownloadTemplatePageown()
         {
+            InitializeComponent();
         }
     }
 }
