@@ -4,15 +4,17 @@ namespace Inspection.Management.Model.Enums
 {
     /// <summary>
     /// The states of an inspection report; the key value is what VesVisit.ReportStatus holds.
-    /// Fresh and Plan are other names of Planned, Complete of Completed.
+    /// A new plan is saved Pending, which is Planned; every dashboard load turns Planned into Ongoing before it
+    /// lists visits, so Fresh (the iPhone/iPad dashboard's list) and Plan (the planned-inspection list) are
+    /// other names of Ongoing; Complete is another name of Completed.
     /// </summary>
     public enum ReportStatus
     {
         [EnumValueData(KeyValue = "Planned")] Planned,
-        [EnumValueData(KeyValue = "Planned")] Plan,
-        [EnumValueData(KeyValue = "Planned")] Fresh,
+        [EnumValueData(KeyValue = "Ongoing")] Plan,
+        [EnumValueData(KeyValue = "Ongoing")] Fresh,
         [EnumValueData(KeyValue = "Ongoing")] Ongoing,
-        [EnumValueData(KeyValue = "Pending")] Pending,
+        [EnumValueData(KeyValue = "Planned")] Pending,
         [EnumValueData(KeyValue = "Completed")] Completed,
         [EnumValueData(KeyValue = "Completed")] Complete,
         [EnumValueData(KeyValue = "Submitted")] Submitted,
