@@ -17,7 +17,14 @@ public sealed class ServerData
     public List<Vessel> Vessels { get; set; } = new();
     public List<UserAccount> Users { get; set; } = new();
     public List<PosActivityType> PosActivityTypes { get; set; } = new();
+    /// <summary>Attribute lookups (device types, installed apps, ...) that GetVesAttributeList searches.</summary>
     public List<Lookup> Lookups { get; set; } = new();
+
+    /// <summary>
+    /// Inspection-type lookups, kept apart from Lookups: the plan page reads LookupCode as the
+    /// interval in months and LongDescription "Yes"/"No" as mandatory (AddEditPlanInspectionViewModel.SetNextVisitDueDate).
+    /// </summary>
+    public List<Lookup> InspectionTypes { get; set; } = new();
 
     /// <summary>Per app id (Constants.MobileAppPkId / UWPAppPkId), the versions CheckUpdateByAppId lists.</summary>
     public Dictionary<string, List<AppUpdateDetails>> AppVersions { get; set; } = new();
@@ -55,7 +62,14 @@ public sealed class ServerData
                 if (FindRole(role.RoleId) == null) problems.Add($"user '{user.Username}': unknown roleId '{role.RoleId}'");
         }
         foreach (var vessel in Vessels)
+        {
             if (FindCustomer(vessel.CustomerId) == null) problems.Add($"vessel '{vessel.VesselName}': unknown customerId '{vessel.CustomerId}'");
+            foreach (var type in vessel.InspectionTypes ?? new())
+                if (FindInspectionType(type) == null) problems.Add($"vessel '{vessel.VesselName}': unknown inspection type '{type}'");
+        }
+        foreach (var type in InspectionTypes)
+            if (!int.TryParse(type.LookupCode, out _) || (type.LongDescription != "Yes" && type.LongDescription != "No"))
+                problems.Add($"inspection type '{type.Identifier}' needs a whole number of months as lookupCode and \"Yes\" or \"No\" as longDescription");
         foreach (var dup in Users.GroupBy(u => u.Username, StringComparer.OrdinalIgnoreCase).Where(g => g.Count() > 1))
             problems.Add($"username '{dup.Key}' appears more than once");
         if (problems.Count > 0)
@@ -74,6 +88,7 @@ public sealed class ServerData
     public RoleDefinition FindRole(string roleId) => Roles.FirstOrDefault(r => r.RoleId == roleId);
     public SiteInfo FindSite(string siteId) => Sites.FirstOrDefault(s => s.SITID == siteId);
     public Vessel FindVessel(string vesselId) => Vessels.FirstOrDefault(v => v.VesselId == vesselId);
+    public Lookup FindInspectionType(string id) => InspectionTypes.FirstOrDefault(t => t.Identifier == id);
 
     public bool IsKnownClient(string clientId, string clientSecret) =>
         Clients.Any(c => c.ClientId == clientId && FixedTimeEquals(c.ClientSecret, clientSecret));
@@ -107,7 +122,7 @@ public sealed class Vessel
     public string VesselId { get; set; }
     public string VesselName { get; set; }
     public string CustomerId { get; set; }
-    /// <summary>Identifiers of the inspection-type lookups planned on this vessel.</summary>
+    /// <summary>Identifiers of the inspection types (InspectionTypes) planned on this vessel.</summary>
     public List<string> InspectionTypes { get; set; } = new();
 }
 
