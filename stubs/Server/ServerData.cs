@@ -1,4 +1,4 @@
-// Server stand-in (the app's backend, which can't be had here): loads and checks data.json (API clients, customers, roles, sites, vessels, users with passwords, app versions) and looks things up in it.
+// Server stand-in (the app's backend, which can't be had here): loads and checks data.json (API clients, customers, roles, sites, vessels, ports, users with passwords, app versions, lookups) and looks things up in it.
 using System.Security.Claims;
 using System.Security.Cryptography;
 using System.Text;
@@ -15,6 +15,7 @@ public sealed class ServerData
     public List<RoleDefinition> Roles { get; set; } = new();
     public List<SiteInfo> Sites { get; set; } = new();
     public List<Vessel> Vessels { get; set; } = new();
+    public List<PortDetail> Ports { get; set; } = new();
     public List<UserAccount> Users { get; set; } = new();
     public List<PosActivityType> PosActivityTypes { get; set; } = new();
     /// <summary>Attribute lookups (device types, installed apps, ...) that GetVesAttributeList searches.</summary>
@@ -70,6 +71,8 @@ public sealed class ServerData
         foreach (var type in InspectionTypes)
             if (!int.TryParse(type.LookupCode, out _) || (type.LongDescription != "Yes" && type.LongDescription != "No"))
                 problems.Add($"inspection type '{type.Identifier}' needs a whole number of months as lookupCode and \"Yes\" or \"No\" as longDescription");
+        foreach (var dup in Ports.GroupBy(p => p.PortIdentifier).Where(g => g.Key == null || g.Count() > 1))
+            problems.Add($"port id '{dup.Key}' is missing or appears more than once");
         foreach (var dup in Users.GroupBy(u => u.Username, StringComparer.OrdinalIgnoreCase).Where(g => g.Count() > 1))
             problems.Add($"username '{dup.Key}' appears more than once");
         if (problems.Count > 0)

@@ -87,6 +87,7 @@ public sealed class StandInServer
         UserContextEndpoints.Map(vesselApi);
         AppUpdateEndpoints.Map(vesselApi);
         LookupEndpoints.Map(vesselApi, app.MapGroup("api/DeviceDetails").RequireAuthorization());
+        PlanInspectionEndpoints.Map(vesselApi);
 
         return new StandInServer { Options = options, Certificates = certificates, Data = data, App = app };
     }
