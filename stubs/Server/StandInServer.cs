@@ -1,4 +1,4 @@
-// Server stand-in (the app's backend, which can't be had here): builds the web application — HTTPS listeners with its own certificate, camelCase JSON, JWT bearer validation and the endpoint areas.
+// Server stand-in (the app's backend, which can't be had here): builds the web application — HTTPS listeners with its own certificate, camelCase JSON, JWT bearer validation, the state under --data and the endpoint areas.
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using Microsoft.AspNetCore.Authentication.JwtBearer;
@@ -30,6 +30,7 @@ public sealed class StandInServer
         var data = ServerData.Load(options.DataFile);
         var certificates = ServerCertificates.LoadOrCreate(options.CertificateDirectory, options.ExtraHostNames);
         var tokens = TokenIssuer.LoadOrCreate(options.DataDirectory, TimeSpan.FromSeconds(options.TokenLifetimeSeconds));
+        var state = ServerState.Open(options.DataDirectory, data);
 
         var builder = WebApplication.CreateBuilder(new WebApplicationOptions
         {
@@ -69,6 +70,7 @@ public sealed class StandInServer
         builder.Services.AddSingleton(options);
         builder.Services.AddSingleton(data);
         builder.Services.AddSingleton(tokens);
+        builder.Services.AddSingleton(state);
         builder.Services
             .AddAuthentication(JwtBearerDefaults.AuthenticationScheme)
             .AddJwtBearer(bearer =>

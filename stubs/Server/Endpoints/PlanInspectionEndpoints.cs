@@ -1,4 +1,4 @@
-// Server stand-in (the app's backend, which can't be had here): what the plan page searches — POST api/v1/VesselAPI/SearchPortsPaged (ports of data.json by name, country, UN/LOCODE, a page at a time) and GET GetVesselsForPlanInspectionByName (the token customer's vessels by name).
+// Server stand-in (the app's backend, which can't be had here): what the plan page searches — POST api/v1/VesselAPI/SearchPortsPaged (ports of data.json by name, country, UN/LOCODE, a page at a time) GET GetVesselsForPlanInspectionByName (the token customer's vessels by name) and GET GetVesVisitPrimaryKey (a new visit key from a counter under --data).
 namespace ServerStandIn.Endpoints;
 
 public static class PlanInspectionEndpoints
@@ -42,6 +42,9 @@ public static class PlanInspectionEndpoints
                     .Select(v => new PlanVesselDetails { VesselId = v.VesselId, VesselName = v.VesselName })
                     .ToList());
             }));
+
+        // ServerConnectionService.GeneratePrimarykeyForVesVisit: a new visit key on each call, as a JSON string.
+        vesselApi.MapGet("GetVesVisitPrimaryKey", (ServerState state) => Results.Json(state.VesVisitKeys.Next()));
     }
 
     public static bool ContainsText(string value, string part) =>

@@ -1,0 +1,55 @@
+// Server stand-in (the app's backend, which can't be had here): the state the server keeps under its --data folder — counters for the ids it hands out (visit keys, inspection-section ids).
+namespace ServerStandIn;
+
+/// <summary>What the server writes while it runs, all under ServerOptions.DataDirectory (data.json is never written).</summary>
+public sealed class ServerState
+{
+    /// <summary>GetVesVisitPrimaryKey's keys: VST and 9 digits, the last one issued in DATA/ids/VST.last.</summary>
+    public IdCounter VesVisitKeys { get; private init; }
+
+    public static ServerState Open(string dataDirectory, ServerData data) => new()
+    {
+        VesVisitKeys = new IdCounter(Path.Combine(dataDirectory, "ids", "VST.last"), "VST", Enumerable.Empty<string>()),
+    };
+}
+
+/// <summary>
+/// Hands out ids made of a prefix and 9 digits (12 characters, the length of the app's other ids,
+/// e.g. VESL00000101). The last number issued is kept in a file, so ids stay unique when the server
+/// restarts with the same data folder; numbering starts above the ids with that prefix that data.json uses.
+/// </summary>
+public sealed class IdCounter
+{
+    private readonly string _path;
+    private readonly string _prefix;
+    private readonly long _floor;
+    private readonly object _lock = new();
+
+    public IdCounter(string path, string prefix, IEnumerable<string> idsInUse)
+    {
+        _path = path;
+        _prefix = prefix;
+        _floor = idsInUse.Select(Number).DefaultIfEmpty(0).Max();
+    }
+
+    public string Next() => Next(1)[0];
+
+    /// <summary>count new ids in a row; the file is replaced whole, so a crash leaves the old or the new number.</summary>
+    public List<string> Next(int count)
+    {
+        lock (_lock)
+        {
+            var last = Math.Max(ReadLast(), _floor);
+            Directory.CreateDirectory(Path.GetDirectoryName(_path));
+            File.WriteAllText(_path + ".tmp", (last + count).ToString());
+            File.Move(_path + ".tmp", _path, overwrite: true);
+            return Enumerable.Range(1, count).Select(i => $"{_prefix}{last + i:D9}").ToList();
+        }
+    }
+
+    private long ReadLast() =>
+        File.Exists(_path) && long.TryParse(File.ReadAllText(_path).Trim(), out var last) ? last : 0;
+
+    private long Number(string id) =>
+        id != null && id.StartsWith(_prefix, StringComparison.Ordinal) && long.TryParse(id[_prefix.Length..], out var n) ? n : 0;
+}
