@@ -1,4 +1,4 @@
-// Server stand-in (the app's backend, which can't be had here): loads and checks data.json (API clients, customers, roles, sites, vessels, ports, users with passwords, app versions, lookups) and looks things up in it.
+// Server stand-in (the app's backend, which can't be had here): loads and checks data.json (API clients, customers, roles, sites, vessels with their equipment, ports, users with passwords, app versions, lookups, inspection templates) and looks things up in it.
 using System.Security.Claims;
 using System.Security.Cryptography;
 using System.Text;
@@ -26,6 +26,19 @@ public sealed class ServerData
     /// interval in months and LongDescription "Yes"/"No" as mandatory (AddEditPlanInspectionViewModel.SetNextVisitDueDate).
     /// </summary>
     public List<Lookup> InspectionTypes { get; set; } = new();
+
+    // Inspection templates and what their rows name, in the app's wire shape (Model.Entities.API_Contacts).
+    public List<InspectionTemplate> InspectionTemplates { get; set; } = new();
+    public List<InspectionTemplateScale> InspectionTemplateScales { get; set; } = new();
+    public List<InspectionTemplateSection> InspectionTemplateSections { get; set; } = new();
+    public List<InspectionTemplateSectionDetails> InspectionTemplateSectionDetails { get; set; } = new();
+    public List<QuestionAnswerListLibrary> QuestionAnswerListLibrary { get; set; } = new();
+    public List<InspectionAttributeLookup> InspectionAttributeLookups { get; set; } = new();
+    public List<VESAttributeLookup> VesAttributeLookups { get; set; } = new();
+    public List<PPMVESCOMPONENT> PpmVesComponents { get; set; } = new();
+    public List<RSKMANITEMTYPE> RskManItemTypes { get; set; } = new();
+    public List<RISKMANCATEG> RiskManCategs { get; set; } = new();
+    public List<VESCRITNOTECAT> VesCritNoteCats { get; set; } = new();
 
     /// <summary>Per app id (Constants.MobileAppPkId / UWPAppPkId), the versions CheckUpdateByAppId lists.</summary>
     public Dictionary<string, List<AppUpdateDetails>> AppVersions { get; set; } = new();
@@ -71,12 +84,74 @@ public sealed class ServerData
         foreach (var type in InspectionTypes)
             if (!int.TryParse(type.LookupCode, out _) || (type.LongDescription != "Yes" && type.LongDescription != "No"))
                 problems.Add($"inspection type '{type.Identifier}' needs a whole number of months as lookupCode and \"Yes\" or \"No\" as longDescription");
+        CheckTemplates(problems);
         foreach (var dup in Ports.GroupBy(p => p.PortIdentifier).Where(g => g.Key == null || g.Count() > 1))
             problems.Add($"port id '{dup.Key}' is missing or appears more than once");
         foreach (var dup in Users.GroupBy(u => u.Username, StringComparer.OrdinalIgnoreCase).Where(g => g.Count() > 1))
             problems.Add($"username '{dup.Key}' appears more than once");
         if (problems.Count > 0)
             throw new InvalidDataException($"{path}:\n  " + string.Join("\n  ", problems));
+    }
+
+    /// <summary>That template rows, vessel templates and equipment refer to rows the file has, and ids are unique.</summary>
+    private void CheckTemplates(List<string> problems)
+    {
+        void Unique(string what, IEnumerable<string> ids)
+        {
+            foreach (var dup in ids.GroupBy(id => id).Where(g => g.Key == null || g.Count() > 1))
+                problems.Add($"{what} id '{dup.Key}' is missing or appears more than once");
+        }
+        void Known(string where, string what, string id, IEnumerable<string> ids)
+        {
+            if (id != null && !ids.Contains(id)) problems.Add($"{where}: unknown {what} '{id}'");
+        }
+        var attributes = InspectionAttributeLookups.Select(a => a.IAL_ID).ToHashSet();
+        var systemAreas = PpmVesComponents.Select(p => p.PGR_ID).ToHashSet();
+        Unique("template", InspectionTemplates.Select(t => t.TPL_ID));
+        Unique("section", InspectionTemplateSections.Select(s => s.SEC_ID));
+        Unique("section detail", InspectionTemplateSectionDetails.Select(d => d.SDL_ID));
+        Unique("scale", InspectionTemplateScales.Select(s => s.SCL_ID));
+        Unique("answer list", QuestionAnswerListLibrary.Select(q => q.QAL_ID));
+        Unique("equipment", Vessels.SelectMany(v => v.Equipment).Select(e => e.PtrId));
+        foreach (var template in InspectionTemplates)
+            Known($"template '{template.TPL_ID}'", "inspection type", template.VRP_ID, InspectionTypes.Select(t => t.Identifier));
+        foreach (var vessel in Vessels)
+        {
+            foreach (var id in vessel.Templates)
+            {
+                var template = FindTemplate(id);
+                if (template == null) problems.Add($"vessel '{vessel.VesselName}': unknown template '{id}'");
+                else if (!vessel.InspectionTypes.Contains(template.VRP_ID)) problems.Add($"vessel '{vessel.VesselName}': template '{id}' is of a type the vessel doesn't list");
+            }
+            foreach (var equipment in vessel.Equipment)
+                Known($"vessel '{vessel.VesselName}' equipment '{equipment.PtrId}'", "system area", equipment.PgrId, systemAreas);
+        }
+        foreach (var section in InspectionTemplateSections)
+        {
+            var where = $"section '{section.SEC_ID}'";
+            Known(where, "template", section.TPL_ID, InspectionTemplates.Select(t => t.TPL_ID));
+            Known(where, "parent section of its template", section.SEC_ID_Parent,
+                InspectionTemplateSections.Where(s => s.TPL_ID == section.TPL_ID).Select(s => s.SEC_ID));
+            Known(where, "attribute lookup", section.IAL_ID_Profile, attributes);
+            Known(where, "attribute lookup", section.IAL_ID_ConductInspection, attributes);
+            Known(where, "system area", section.PGR_ID, systemAreas);
+        }
+        foreach (var detail in InspectionTemplateSectionDetails)
+        {
+            var where = $"section detail '{detail.SDL_ID}'";
+            Known(where, "section", detail.SEC_ID, InspectionTemplateSections.Select(s => s.SEC_ID));
+            Known(where, "attribute lookup", detail.IAL_ID_Type, attributes);
+            Known(where, "attribute lookup", detail.IAL_ID_QuestionType, attributes);
+            Known(where, "answer list", detail.QAL_ID, QuestionAnswerListLibrary.Where(q => q.QAL_ID_Parent == null).Select(q => q.QAL_ID));
+        }
+        foreach (var scale in InspectionTemplateScales)
+        {
+            Known($"scale '{scale.SCL_ID}'", "template", scale.TPL_ID, InspectionTemplates.Select(t => t.TPL_ID));
+            Known($"scale '{scale.SCL_ID}'", "attribute lookup", scale.IAL_ID_GradingScaleType, attributes);
+            Known($"scale '{scale.SCL_ID}'", "colour", scale.VLK_ID_Color, VesAttributeLookups.Select(v => v.VLK_ID));
+        }
+        foreach (var category in VesCritNoteCats)
+            Known($"critical-note category '{category.NTY_ID}'", "attribute lookup", category.IalIdSystemAreaGroup, attributes);
     }
 
     public UserAccount FindUserByName(string username) =>
@@ -92,6 +167,7 @@ public sealed class ServerData
     public SiteInfo FindSite(string siteId) => Sites.FirstOrDefault(s => s.SITID == siteId);
     public Vessel FindVessel(string vesselId) => Vessels.FirstOrDefault(v => v.VesselId == vesselId);
     public Lookup FindInspectionType(string id) => InspectionTypes.FirstOrDefault(t => t.Identifier == id);
+    public InspectionTemplate FindTemplate(string templateId) => InspectionTemplates.FirstOrDefault(t => t.TPL_ID == templateId);
 
     public bool IsKnownClient(string clientId, string clientSecret) =>
         Clients.Any(c => c.ClientId == clientId && FixedTimeEquals(c.ClientSecret, clientSecret));
@@ -127,6 +203,21 @@ public sealed class Vessel
     public string CustomerId { get; set; }
     /// <summary>Identifiers of the inspection types (InspectionTypes) planned on this vessel.</summary>
     public List<string> InspectionTypes { get; set; } = new();
+    /// <summary>The vessel type the critical-note categories (VESCRITNOTECAT.VesGenType) are chosen by.</summary>
+    public string VesGenType { get; set; }
+    /// <summary>The templates mapped to this vessel (TPL_IDs).</summary>
+    public List<string> Templates { get; set; } = new();
+    /// <summary>The vessel's equipment; it goes into the inspection tree under the sections of its system area.</summary>
+    public List<VesselEquipment> Equipment { get; set; } = new();
+}
+
+/// <summary>A piece of a vessel's equipment: VESPARTICULAR on the wire, with the system area (PGR_ID) it belongs to.</summary>
+public sealed class VesselEquipment
+{
+    public string PtrId { get; set; }
+    public string PtrName { get; set; }
+    public string PtrCode { get; set; }
+    public string PgrId { get; set; }
 }
 
 public sealed class UserAccount

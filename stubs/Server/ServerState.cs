@@ -7,9 +7,13 @@ public sealed class ServerState
     /// <summary>GetVesVisitPrimaryKey's keys: VST and 9 digits, the last one issued in DATA/ids/VST.last.</summary>
     public IdCounter VesVisitKeys { get; private init; }
 
+    /// <summary>The VIS_IDs GetVesInspectionEquipmentHierarchy hands out: VIS and 9 digits, the last one in DATA/ids/VIS.last.</summary>
+    public IdCounter SectionIds { get; private init; }
+
     public static ServerState Open(string dataDirectory, ServerData data) => new()
     {
         VesVisitKeys = new IdCounter(Path.Combine(dataDirectory, "ids", "VST.last"), "VST", Enumerable.Empty<string>()),
+        SectionIds = new IdCounter(Path.Combine(dataDirectory, "ids", "VIS.last"), "VIS", Enumerable.Empty<string>()),
     };
 }
 

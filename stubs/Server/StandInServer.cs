@@ -90,6 +90,7 @@ public sealed class StandInServer
         AppUpdateEndpoints.Map(vesselApi);
         LookupEndpoints.Map(vesselApi, app.MapGroup("api/DeviceDetails").RequireAuthorization());
         PlanInspectionEndpoints.Map(vesselApi);
+        TemplateEndpoints.Map(vesselApi);
 
         return new StandInServer { Options = options, Certificates = certificates, Data = data, App = app };
     }
