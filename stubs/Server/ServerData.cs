@@ -1,4 +1,4 @@
-// Server stand-in (the app's backend, which can't be had here): loads and checks data.json (API clients, customers, roles, sites, vessels with their equipment, ports, users with passwords, app versions, lookups, inspection templates) and looks things up in it.
+// Server stand-in (the app's backend, which can't be had here): loads and checks data.json (API clients, customers, roles, sites, vessels with their equipment, ports, users with passwords, app versions, lookups, inspection templates, earlier visits) and looks things up in it.
 using System.Security.Claims;
 using System.Security.Cryptography;
 using System.Text;
@@ -40,6 +40,9 @@ public sealed class ServerData
     public List<RISKMANCATEG> RiskManCategs { get; set; } = new();
     public List<VESCRITNOTECAT> VesCritNoteCats { get; set; } = new();
 
+    /// <summary>Earlier inspections the server holds (what DowloadPreviousInspectionDetails answers from).</summary>
+    public List<InspectionVisit> Visits { get; set; } = new();
+
     /// <summary>Per app id (Constants.MobileAppPkId / UWPAppPkId), the versions CheckUpdateByAppId lists.</summary>
     public Dictionary<string, List<AppUpdateDetails>> AppVersions { get; set; } = new();
 
@@ -57,6 +60,7 @@ public sealed class ServerData
                    ?? throw new InvalidDataException($"{path}: empty data file");
         data.AppVersions = new Dictionary<string, List<AppUpdateDetails>>(
             data.AppVersions ?? new(), StringComparer.OrdinalIgnoreCase);
+        foreach (var visit in data.Visits) visit.StampRows();
         data.Check(path);
         return data;
     }
@@ -85,6 +89,7 @@ public sealed class ServerData
             if (!int.TryParse(type.LookupCode, out _) || (type.LongDescription != "Yes" && type.LongDescription != "No"))
                 problems.Add($"inspection type '{type.Identifier}' needs a whole number of months as lookupCode and \"Yes\" or \"No\" as longDescription");
         CheckTemplates(problems);
+        CheckVisits(problems);
         foreach (var dup in Ports.GroupBy(p => p.PortIdentifier).Where(g => g.Key == null || g.Count() > 1))
             problems.Add($"port id '{dup.Key}' is missing or appears more than once");
         foreach (var dup in Users.GroupBy(u => u.Username, StringComparer.OrdinalIgnoreCase).Where(g => g.Count() > 1))
@@ -154,6 +159,48 @@ public sealed class ServerData
             Known($"critical-note category '{category.NTY_ID}'", "attribute lookup", category.IalIdSystemAreaGroup, attributes);
     }
 
+    /// <summary>That an earlier visit's rows belong to its vessel and template and link to each other.</summary>
+    private void CheckVisits(List<string> problems)
+    {
+        foreach (var dup in Visits.Select(v => v.VstId)
+                     .Concat(Visits.SelectMany(v => v.Sections).Select(s => s.VIS_ID))
+                     .Concat(Visits.SelectMany(v => v.Answers).Select(a => a.VSD_App_RefID))
+                     .Concat(Visits.SelectMany(v => v.Findings).Select(f => f.DEF_ID))
+                     .GroupBy(id => id).Where(g => g.Key == null || g.Count() > 1))
+            problems.Add($"visit row id '{dup.Key}' (VST, VIS, VSD_App_RefID or DEF) is missing or appears more than once");
+        foreach (var visit in Visits)
+        {
+            var where = $"visit '{visit.VstId}'";
+            var vessel = FindVessel(visit.VesselId);
+            if (vessel == null) problems.Add($"{where}: unknown vessel '{visit.VesselId}'");
+            if (FindTemplate(visit.TemplateId) == null) problems.Add($"{where}: unknown template '{visit.TemplateId}'");
+            foreach (var port in new[] { visit.FromPortId, visit.ToPortId })
+                if (port != null && Ports.All(p => p.PortIdentifier != port)) problems.Add($"{where}: unknown port '{port}'");
+            var sections = InspectionTemplateSections.Where(s => s.TPL_ID == visit.TemplateId).Select(s => s.SEC_ID).ToHashSet();
+            var scales = InspectionTemplateScales.Where(s => s.TPL_ID == visit.TemplateId).Select(s => s.SCL_ID).ToHashSet();
+            var visIds = visit.Sections.Select(s => s.VIS_ID).ToHashSet();
+            foreach (var row in visit.Sections)
+            {
+                if (!sections.Contains(row.SEC_ID)) problems.Add($"{where} row '{row.VIS_ID}': section '{row.SEC_ID}' is not in the template");
+                if (row.PTR_ID != null && vessel?.Equipment.Any(e => e.PtrId == row.PTR_ID) != true) problems.Add($"{where} row '{row.VIS_ID}': equipment '{row.PTR_ID}' is not the vessel's");
+                if (row.VIS_ID_Parent != null && !visIds.Contains(row.VIS_ID_Parent)) problems.Add($"{where} row '{row.VIS_ID}': parent '{row.VIS_ID_Parent}' is not a row of the visit");
+                foreach (var scale in new[] { row.SCL_ID_ConditonRating, row.SCL_ID_PerformanceRating })
+                    if (scale != null && !scales.Contains(scale)) problems.Add($"{where} row '{row.VIS_ID}': scale '{scale}' is not the template's");
+            }
+            foreach (var answer in visit.Answers)
+            {
+                if (!visIds.Contains(answer.VIS_App_RefID)) problems.Add($"{where} answer '{answer.VSD_App_RefID}': row '{answer.VIS_App_RefID}' is not a row of the visit");
+                if (InspectionTemplateSectionDetails.All(d => d.SDL_ID != answer.SDL_ID || !sections.Contains(d.SEC_ID))) problems.Add($"{where} answer '{answer.VSD_App_RefID}': question '{answer.SDL_ID}' is not the template's");
+            }
+            foreach (var finding in visit.Findings)
+            {
+                if (!visIds.Contains(finding.VIS_ID)) problems.Add($"{where} finding '{finding.DEF_ID}': row '{finding.VIS_ID}' is not a row of the visit");
+                if (VesCritNoteCats.All(c => c.NTY_ID != finding.NTY_ID || c.VesGenType != vessel?.VesGenType)) problems.Add($"{where} finding '{finding.DEF_ID}': category '{finding.NTY_ID}' is not one of the vessel type's");
+                if (RskManItemTypes.All(t => t.DTP_ID != finding.DTP_ID) || RiskManCategs.All(c => c.RMC_ID != finding.RMC_ID)) problems.Add($"{where} finding '{finding.DEF_ID}': unknown finding type or assignee");
+            }
+        }
+    }
+
     public UserAccount FindUserByName(string username) =>
         Users.FirstOrDefault(u => string.Equals(u.Username, username?.Trim(), StringComparison.OrdinalIgnoreCase));
 
@@ -168,6 +215,7 @@ public sealed class ServerData
     public Vessel FindVessel(string vesselId) => Vessels.FirstOrDefault(v => v.VesselId == vesselId);
     public Lookup FindInspectionType(string id) => InspectionTypes.FirstOrDefault(t => t.Identifier == id);
     public InspectionTemplate FindTemplate(string templateId) => InspectionTemplates.FirstOrDefault(t => t.TPL_ID == templateId);
+    public PortDetail FindPort(string portId) => Ports.FirstOrDefault(p => p.PortIdentifier == portId);
 
     public bool IsKnownClient(string clientId, string clientSecret) =>
         Clients.Any(c => c.ClientId == clientId && FixedTimeEquals(c.ClientSecret, clientSecret));
@@ -209,6 +257,39 @@ public sealed class Vessel
     public List<string> Templates { get; set; } = new();
     /// <summary>The vessel's equipment; it goes into the inspection tree under the sections of its system area.</summary>
     public List<VesselEquipment> Equipment { get; set; } = new();
+}
+
+/// <summary>
+/// An earlier inspection of a vessel on a template (its type is the template's): when and where, and its
+/// rows in the app's wire shape. Load stamps the visit and vessel ids on the rows, so data.json leaves them out.
+/// </summary>
+public sealed class InspectionVisit
+{
+    public string VstId { get; set; }
+    public string VesselId { get; set; }
+    public string TemplateId { get; set; }
+    public DateTime From { get; set; }
+    public DateTime? To { get; set; }
+    public string InspectorName { get; set; }
+    /// <summary>The port it began in (in port: the port it was in); PreviousInspection gets its name and country.</summary>
+    public string FromPortId { get; set; }
+    public string ToPortId { get; set; }
+    /// <summary>A posActivityTypes id (in port).</summary>
+    public string ActivityTypeId { get; set; }
+    public List<VESInspectionSection> Sections { get; set; } = new();
+    public List<VESInspectionSectionDetails> Answers { get; set; } = new();
+    public List<RISKMANDEFIC> Findings { get; set; } = new();
+
+    public void StampRows()
+    {
+        foreach (var row in Sections) row.VST_ID = VstId;
+        foreach (var finding in Findings)
+        {
+            finding.VST_ID = VstId;
+            finding.VES_ID = VesselId;
+            finding.VIS_App_RefID ??= finding.VIS_ID;
+        }
+    }
 }
 
 /// <summary>A piece of a vessel's equipment: VESPARTICULAR on the wire, with the system area (PGR_ID) it belongs to.</summary>

@@ -12,8 +12,8 @@ public sealed class ServerState
 
     public static ServerState Open(string dataDirectory, ServerData data) => new()
     {
-        VesVisitKeys = new IdCounter(Path.Combine(dataDirectory, "ids", "VST.last"), "VST", Enumerable.Empty<string>()),
-        SectionIds = new IdCounter(Path.Combine(dataDirectory, "ids", "VIS.last"), "VIS", Enumerable.Empty<string>()),
+        VesVisitKeys = new IdCounter(Path.Combine(dataDirectory, "ids", "VST.last"), "VST", data.Visits.Select(v => v.VstId)),
+        SectionIds = new IdCounter(Path.Combine(dataDirectory, "ids", "VIS.last"), "VIS", data.Visits.SelectMany(v => v.Sections).Select(s => s.VIS_ID)),
     };
 }
 

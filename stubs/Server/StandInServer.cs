@@ -91,6 +91,7 @@ public sealed class StandInServer
         LookupEndpoints.Map(vesselApi, app.MapGroup("api/DeviceDetails").RequireAuthorization());
         PlanInspectionEndpoints.Map(vesselApi);
         TemplateEndpoints.Map(vesselApi);
+        PreviousInspectionEndpoints.Map(vesselApi);
 
         return new StandInServer { Options = options, Certificates = certificates, Data = data, App = app };
     }

@@ -25,6 +25,7 @@ public static class TemplateEndpoints
                     SubmittedOn = t.TPL_SubmittedOn,
                     SubmittedBy = t.TPL_SubmittedBy,
                     MappedVesselCount = data.Vessels.Count(v => v.Templates.Contains(t.TPL_ID)),
+                    InspectionReportedCount = data.Visits.Count(v => v.TemplateId == t.TPL_ID),
                 })
                 .ToList());
         });
