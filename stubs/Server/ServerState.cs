@@ -1,4 +1,4 @@
-// Server stand-in (the app's backend, which can't be had here): the state the server keeps under its --data folder — counters for the ids it hands out (visit keys, inspection-section ids).
+// Server stand-in (the app's backend, which can't be had here): the state the server keeps under its --data folder — counters for the ids it hands out (visit keys, inspection-section ids) and the record of the visits and documents the app has synced.
 namespace ServerStandIn;
 
 /// <summary>What the server writes while it runs, all under ServerOptions.DataDirectory (data.json is never written).</summary>
@@ -10,10 +10,14 @@ public sealed class ServerState
     /// <summary>The VIS_IDs GetVesInspectionEquipmentHierarchy hands out: VIS and 9 digits, the last one in DATA/ids/VIS.last.</summary>
     public IdCounter SectionIds { get; private init; }
 
+    /// <summary>The visits and documents the server holds from the app's sync, in DATA/synced/.</summary>
+    public SyncStore Synced { get; private init; }
+
     public static ServerState Open(string dataDirectory, ServerData data) => new()
     {
         VesVisitKeys = new IdCounter(Path.Combine(dataDirectory, "ids", "VST.last"), "VST", data.Visits.Select(v => v.VstId)),
         SectionIds = new IdCounter(Path.Combine(dataDirectory, "ids", "VIS.last"), "VIS", data.Visits.SelectMany(v => v.Sections).Select(s => s.VIS_ID)),
+        Synced = new SyncStore(Path.Combine(dataDirectory, "synced")),
     };
 }
 
@@ -56,4 +60,36 @@ public sealed class IdCounter
 
     private long Number(string id) =>
         id != null && id.StartsWith(_prefix, StringComparison.Ordinal) && long.TryParse(id[_prefix.Length..], out var n) ? n : 0;
+}
+
+/// <summary>
+/// Which visits and documents have reached the server: an empty file DATA/synced/visits/VSTID or
+/// DATA/synced/documents/DATID each. Nothing records into it yet (the app's sync upload isn't served), so
+/// today every question answers false. Ids that aren't plain letters, digits, '-' or '_' are never held.
+/// </summary>
+public sealed class SyncStore
+{
+    private readonly string _visits;
+    private readonly string _documents;
+
+    public SyncStore(string folder)
+    {
+        _visits = Path.Combine(folder, "visits");
+        _documents = Path.Combine(folder, "documents");
+    }
+
+    public bool HasVisit(string vstId) => IsPlainId(vstId) && File.Exists(Path.Combine(_visits, vstId));
+    public bool HasDocument(string datId) => IsPlainId(datId) && File.Exists(Path.Combine(_documents, datId));
+    public void RecordVisit(string vstId) => Record(_visits, vstId);
+    public void RecordDocument(string datId) => Record(_documents, datId);
+
+    private static void Record(string folder, string id)
+    {
+        if (!IsPlainId(id)) throw new ArgumentException($"not a plain id: {id}");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, id), "");
+    }
+
+    private static bool IsPlainId(string id) =>
+        !string.IsNullOrEmpty(id) && id.Length <= 100 && id.All(c => char.IsAsciiLetterOrDigit(c) || c == '-' || c == '_');
 }

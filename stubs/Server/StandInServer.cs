@@ -92,6 +92,7 @@ public sealed class StandInServer
         PlanInspectionEndpoints.Map(vesselApi);
         TemplateEndpoints.Map(vesselApi);
         PreviousInspectionEndpoints.Map(vesselApi);
+        SyncStatusEndpoints.Map(vesselApi);
 
         return new StandInServer { Options = options, Certificates = certificates, Data = data, App = app };
     }
