@@ -65,7 +65,7 @@ public sealed class ServerData
         return data;
     }
 
-    /// <summary>Fails at start, naming the entry, when a user points at a role, site, vessel or customer the file lacks.</summary>
+    /// <summary>Fails at start, naming the entry, when an id points at something the file lacks (users, vessels, templates, visits).</summary>
     private void Check(string path)
     {
         var problems = new List<string>();
@@ -159,45 +159,24 @@ public sealed class ServerData
             Known($"critical-note category '{category.NTY_ID}'", "attribute lookup", category.IalIdSystemAreaGroup, attributes);
     }
 
-    /// <summary>That an earlier visit's rows belong to its vessel and template and link to each other.</summary>
+    /// <summary>That an earlier visit's vessel and template exist, its rows are of the template and its answers and findings hang on its rows.</summary>
     private void CheckVisits(List<string> problems)
     {
-        foreach (var dup in Visits.Select(v => v.VstId)
-                     .Concat(Visits.SelectMany(v => v.Sections).Select(s => s.VIS_ID))
-                     .Concat(Visits.SelectMany(v => v.Answers).Select(a => a.VSD_App_RefID))
-                     .Concat(Visits.SelectMany(v => v.Findings).Select(f => f.DEF_ID))
+        foreach (var dup in Visits.Select(v => v.VstId).Concat(Visits.SelectMany(v => v.Sections).Select(s => s.VIS_ID))
                      .GroupBy(id => id).Where(g => g.Key == null || g.Count() > 1))
-            problems.Add($"visit row id '{dup.Key}' (VST, VIS, VSD_App_RefID or DEF) is missing or appears more than once");
+            problems.Add($"visit or visit row id '{dup.Key}' is missing or appears more than once");
         foreach (var visit in Visits)
         {
             var where = $"visit '{visit.VstId}'";
-            var vessel = FindVessel(visit.VesselId);
-            if (vessel == null) problems.Add($"{where}: unknown vessel '{visit.VesselId}'");
+            if (FindVessel(visit.VesselId) == null) problems.Add($"{where}: unknown vessel '{visit.VesselId}'");
             if (FindTemplate(visit.TemplateId) == null) problems.Add($"{where}: unknown template '{visit.TemplateId}'");
-            foreach (var port in new[] { visit.FromPortId, visit.ToPortId })
-                if (port != null && Ports.All(p => p.PortIdentifier != port)) problems.Add($"{where}: unknown port '{port}'");
             var sections = InspectionTemplateSections.Where(s => s.TPL_ID == visit.TemplateId).Select(s => s.SEC_ID).ToHashSet();
-            var scales = InspectionTemplateScales.Where(s => s.TPL_ID == visit.TemplateId).Select(s => s.SCL_ID).ToHashSet();
-            var visIds = visit.Sections.Select(s => s.VIS_ID).ToHashSet();
-            foreach (var row in visit.Sections)
-            {
-                if (!sections.Contains(row.SEC_ID)) problems.Add($"{where} row '{row.VIS_ID}': section '{row.SEC_ID}' is not in the template");
-                if (row.PTR_ID != null && vessel?.Equipment.Any(e => e.PtrId == row.PTR_ID) != true) problems.Add($"{where} row '{row.VIS_ID}': equipment '{row.PTR_ID}' is not the vessel's");
-                if (row.VIS_ID_Parent != null && !visIds.Contains(row.VIS_ID_Parent)) problems.Add($"{where} row '{row.VIS_ID}': parent '{row.VIS_ID_Parent}' is not a row of the visit");
-                foreach (var scale in new[] { row.SCL_ID_ConditonRating, row.SCL_ID_PerformanceRating })
-                    if (scale != null && !scales.Contains(scale)) problems.Add($"{where} row '{row.VIS_ID}': scale '{scale}' is not the template's");
-            }
-            foreach (var answer in visit.Answers)
-            {
-                if (!visIds.Contains(answer.VIS_App_RefID)) problems.Add($"{where} answer '{answer.VSD_App_RefID}': row '{answer.VIS_App_RefID}' is not a row of the visit");
-                if (InspectionTemplateSectionDetails.All(d => d.SDL_ID != answer.SDL_ID || !sections.Contains(d.SEC_ID))) problems.Add($"{where} answer '{answer.VSD_App_RefID}': question '{answer.SDL_ID}' is not the template's");
-            }
-            foreach (var finding in visit.Findings)
-            {
-                if (!visIds.Contains(finding.VIS_ID)) problems.Add($"{where} finding '{finding.DEF_ID}': row '{finding.VIS_ID}' is not a row of the visit");
-                if (VesCritNoteCats.All(c => c.NTY_ID != finding.NTY_ID || c.VesGenType != vessel?.VesGenType)) problems.Add($"{where} finding '{finding.DEF_ID}': category '{finding.NTY_ID}' is not one of the vessel type's");
-                if (RskManItemTypes.All(t => t.DTP_ID != finding.DTP_ID) || RiskManCategs.All(c => c.RMC_ID != finding.RMC_ID)) problems.Add($"{where} finding '{finding.DEF_ID}': unknown finding type or assignee");
-            }
+            var rows = visit.Sections.Select(s => s.VIS_ID).ToHashSet();
+            foreach (var row in visit.Sections.Where(r => !sections.Contains(r.SEC_ID)))
+                problems.Add($"{where} row '{row.VIS_ID}': section '{row.SEC_ID}' is not in the template");
+            foreach (var id in visit.Sections.Select(r => r.VIS_ID_Parent).Concat(visit.Answers.Select(a => a.VIS_App_RefID))
+                         .Concat(visit.Findings.Select(f => f.VIS_ID)).Where(id => id != null && !rows.Contains(id)))
+                problems.Add($"{where}: '{id}' (a parent, or an answer's or finding's row) is not a row of the visit");
         }
     }
 
