@@ -46,7 +46,7 @@ public static class TemplateEndpoints
             var details = data.InspectionTemplateSectionDetails.Where(d => sectionIds.Contains(d.SEC_ID)).ToList();
             var scales = data.InspectionTemplateScales.Where(s => s.TPL_ID == template.TPL_ID).ToList();
             var noteCategories = data.VesCritNoteCats.Where(c => c.VesGenType == vessel.VesGenType).ToList();
-            var answerLists = details.Select(d => d.QAL_ID).ToHashSet();
+            var answerLists = details.Select(d => d.QAL_ID).Where(id => id != null).ToHashSet();
             var systemAreas = sections.Select(s => s.PGR_ID).Concat(details.Select(d => d.SDL_RefKey)).ToHashSet();
             var colours = scales.Select(s => s.VLK_ID_Color).ToHashSet();
             var attributes = sections.SelectMany(s => new[] { s.IAL_ID_Profile, s.IAL_ID_ConductInspection })
