@@ -19,7 +19,7 @@ namespace Inspection.Management.Tests
         private static string Setting(string data, string name) =>
             new SettingService(new DbConnection(data)).GetSetting(name).Result?.SettingValue;
 
-        private static void ConfigureServer(HostProcess host, string user, string password)
+        internal static void ConfigureServer(HostProcess host, string user, string password)
         {
             host.Send("do VesselUserClickCommand");
             host.Expect("^done: VesselUserClickCommand");
