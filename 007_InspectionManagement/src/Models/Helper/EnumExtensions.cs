@@ -25,13 +25,15 @@ namespace Inspection.Management.Models.Helper
 
         /// <summary>
         /// The first member whose key value is the given key (ignoring case); the default member when none is.
+        /// Members are read by name, so a member that is another name of a value is found by its own key.
         /// </summary>
         public static T ToEnumByKeyValue<T>(this string keyValue) where T : struct, Enum
         {
-            foreach (T member in Enum.GetValues(typeof(T)))
+            foreach (var member in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Static))
             {
-                if (string.Equals(member.GetEnumKeyValue(), keyValue, StringComparison.OrdinalIgnoreCase))
-                    return member;
+                var key = member.GetCustomAttribute<EnumValueDataAttribute>()?.KeyValue ?? member.Name;
+                if (string.Equals(key, keyValue, StringComparison.OrdinalIgnoreCase))
+                    return (T)member.GetValue(null);
             }
             return default(T);
         }
