@@ -21,7 +21,9 @@ namespace Inspection.Management.Host
     /// <item><c>do PATH [ARG]</c> → <c>done: PATH</c> (ICommand PATH run with ARG: the rest of the line converted to the
     /// command's parameter type, or <c>@LIST[i]</c>); <c>done: PATH (still busy after Ns)</c> when it did not settle.</item>
     /// <item><c>tap XNAME</c> → <c>tapped: XNAME</c> (the x:Name'd element: a button clicks, a tap gesture fires, a
-    /// switch/check box toggles, a toolbar item activates).</item>
+    /// switch/check box toggles, a toolbar item activates); <c>tap XNAME[i]</c> taps row i of the list XNAME.</item>
+    /// <item><c>rows XNAME</c> → <c>XNAME: N rows</c>, then N lines <c>[i] ITEM</c> or <c>[i] header: KEY</c> (the rows a
+    /// Telerik list shows: group headers, each followed by its items while expanded).</item>
     /// <item><c>back</c> → <c>back: now on PAGETYPE</c>, or <c>back: nothing to go back to</c> (the hardware back button).</item>
     /// <item><c>quit</c> → <c>bye</c>.</item>
     /// <item>PATH may start with <c>flyout:</c> to address the drawer's (FlyoutPage.Flyout's) view model instead.</item>
@@ -157,6 +159,10 @@ namespace Inspection.Management.Host
                     case "tap":
                         Tap(rest);
                         break;
+                    case "rows":
+                        Pump();
+                        Rows(rest);
+                        break;
                     case "back":
                         Back();
                         break;
@@ -166,7 +172,7 @@ namespace Inspection.Management.Host
                         HostConsole.Say("bye");
                         break;
                     default:
-                        HostConsole.Say($"error: unknown command '{command}' (page, show, list, set, do, tap, back, quit)");
+                        HostConsole.Say($"error: unknown command '{command}' (page, show, list, set, do, tap, rows, back, quit)");
                         break;
                 }
             }
@@ -304,11 +310,46 @@ namespace Inspection.Management.Host
             if (name.Length == 0)
                 throw new ConsoleException("tap needs an x:Name: tap NAME");
             Pump();
-            var element = FindByName(name) ?? throw new ConsoleException($"No element named '{name}' on the page shown.");
+            var row = -1;
+            var bracket = name.IndexOf('[');
+            if (bracket > 0 && name.EndsWith("]") && !int.TryParse(name.Substring(bracket + 1, name.Length - bracket - 2), out row))
+                throw new ConsoleException("tap NAME[i] needs a row number");
+            var listName = bracket > 0 ? name.Substring(0, bracket) : name;
+            var element = FindByName(listName) ?? throw new ConsoleException($"No element named '{listName}' on the page shown.");
             var baseline = _ui.Operations;
-            Activate(element, name);
+            if (bracket > 0)
+                TapRow(element, listName, row);
+            else
+                Activate(element, name);
             var settled = Settle(baseline);
             HostConsole.Say(settled ? $"tapped: {name}" : $"tapped: {name} (still busy after {_options.TimeoutSeconds}s)");
+        }
+
+        /// <summary>The rows a Telerik list stand-in shows (its GetDisplayedItems): group header contexts and items.</summary>
+        private static IList<object> DisplayedRows(object list, string name) =>
+            list.GetType().GetMethod("GetDisplayedItems")?.Invoke(list, null) as IList<object>
+            ?? throw new ConsoleException($"'{name}' ({list.GetType().Name}) is not a list with rows.");
+
+        private static bool IsHeader(object row) => row?.GetType().Name == "GroupHeaderContext";
+
+        private void Rows(string text)
+        {
+            var name = text.Trim();
+            var rows = DisplayedRows(FindByName(name) ?? throw new ConsoleException($"No element named '{name}' on the page shown."), name);
+            HostConsole.Say($"{name}: {rows.Count} rows");
+            for (var i = 0; i < rows.Count; i++)
+                HostConsole.Say(IsHeader(rows[i])
+                    ? $"[{i}] header: {ViewModelPaths.ItemText(rows[i].GetType().GetProperty("Key")?.GetValue(rows[i]))}"
+                    : $"[{i}] {ViewModelPaths.ItemText(rows[i])}");
+        }
+
+        /// <summary>A tap on a row of a Telerik list, as the stand-in's SimulateGroupHeaderTap / SimulateItemTap play it.</summary>
+        private static void TapRow(object list, string name, int row)
+        {
+            var rows = DisplayedRows(list, name);
+            if (row < 0 || row >= rows.Count)
+                throw new ConsoleException($"'{name}' shows {rows.Count} rows.");
+            list.GetType().GetMethod(IsHeader(rows[row]) ? "SimulateGroupHeaderTap" : "SimulateItemTap").Invoke(list, new[] { rows[row] });
         }
 
         private static object FindByName(string name)
