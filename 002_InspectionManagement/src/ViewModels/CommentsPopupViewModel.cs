@@ -61,7 +61,7 @@ namespace Inspection.Management.ViewModels
             {
                 try
                 {
-                    _InspectionSection = await _LocalInspectionService.GetVesInspectionSectionDetailsById(VisId);
+                    _InspectionSection = await _LocalInspectionService.GetVesInspectionSectionDetailsById(VisId, true);
                     // Code "A1" and Name "Hull" give "A1-Hull"; with no SectionDetails the title
                     // is just "-".
                     Title = _InspectionSection.SectionDetails?.Code + "-" + _InspectionSection.SectionDetails?.Name;

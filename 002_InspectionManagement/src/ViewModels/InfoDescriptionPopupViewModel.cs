@@ -164,7 +164,7 @@ namespace Inspection.Management.ViewModels
             {
                 try
                 {
-                    _InspectionSection = await _LocalInspectionService.GetVesInspectionSectionDetailsById(VisId);
+                    _InspectionSection = await _LocalInspectionService.GetVesInspectionSectionDetailsById(VisId, true);
                     Comments = _InspectionSection?.Remark;
                     Title = _InspectionSection.SectionDetails?.Code + "-" + _InspectionSection.SectionDetails?.Name;
                     SecDescription = _InspectionSection.SectionDetails?.SEC_Description;
