@@ -216,7 +216,8 @@ namespace Inspection.Management.ViewModels
 
             if (sectionList != null && sectionList.Any())
             {
-                foreach (var item in sectionList.OrderBy(x => x.Sequence))
+                // A top-level section has no hierarchy to name it by parent and child, so only sections under one are listed.
+                foreach (var item in sectionList.Where(x => !string.IsNullOrWhiteSpace(x.SecNameCSVHIerarchy)).OrderBy(x => x.Sequence))
                 {
                     var sectionwrapper = new InspectionTemplateSectionWrapper(item);
                     sectionWrapperList.Add(sectionwrapper);
