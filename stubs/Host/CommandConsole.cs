@@ -21,7 +21,8 @@ namespace Inspection.Management.Host
     /// <item><c>do PATH [ARG]</c> → <c>done: PATH</c> (ICommand PATH run with ARG: the rest of the line converted to the
     /// command's parameter type, or <c>@LIST[i]</c>); <c>done: PATH (still busy after Ns)</c> when it did not settle.</item>
     /// <item><c>tap XNAME</c> → <c>tapped: XNAME</c> (the x:Name'd element: a button clicks, a tap gesture fires, a
-    /// switch/check box toggles, a toolbar item activates).</item>
+    /// switch/check box toggles, a toolbar item activates); <c>tap LIST[i]</c> taps the i-th entry a list shows (a group
+    /// header or an item).</item>
     /// <item><c>back</c> → <c>back: now on PAGETYPE</c>, or <c>back: nothing to go back to</c> (the hardware back button).</item>
     /// <item><c>quit</c> → <c>bye</c>.</item>
     /// <item>PATH may start with <c>flyout:</c> to address the drawer's (FlyoutPage.Flyout's) view model instead.</item>
@@ -304,9 +305,13 @@ namespace Inspection.Management.Host
             if (name.Length == 0)
                 throw new ConsoleException("tap needs an x:Name: tap NAME");
             Pump();
-            var element = FindByName(name) ?? throw new ConsoleException($"No element named '{name}' on the page shown.");
+            var bracket = name.IndexOf('[');
+            var element = FindByName(bracket < 0 ? name : name.Substring(0, bracket)) ?? throw new ConsoleException($"No element named '{name}' on the page shown.");
             var baseline = _ui.Operations;
-            Activate(element, name);
+            if (bracket < 0)
+                Activate(element, name);
+            else
+                TapEntry(element, name, bracket);
             var settled = Settle(baseline);
             HostConsole.Say(settled ? $"tapped: {name}" : $"tapped: {name} (still busy after {_options.TimeoutSeconds}s)");
         }
@@ -337,6 +342,30 @@ namespace Inspection.Management.Host
                     return found;
             }
             return null;
+        }
+
+        /// <summary>
+        /// <c>tap LIST[i]</c>: the i-th entry a list (RadListView) shows, top to bottom: a group header (its expanded
+        /// items follow it) or an item, tapped as a person would.
+        /// </summary>
+        private static void TapEntry(object list, string name, int bracket)
+        {
+            if (!int.TryParse(name.Substring(bracket + 1).TrimEnd(']'), out var index))
+                throw new ConsoleException($"'{name}' needs an entry number: tap LIST[i]");
+            var entries = (list.GetType().GetMethod("GetDisplayedItems")?.Invoke(list, null) as System.Collections.IEnumerable)?.Cast<object>().ToList()
+                ?? throw new ConsoleException($"'{name.Substring(0, bracket)}' ({list.GetType().Name}) has no entries to tap.");
+            if (index < 0 || index >= entries.Count)
+                throw new ConsoleException($"'{name.Substring(0, bracket)}' shows {entries.Count} entries; there is no [{index}].");
+            var entry = entries[index];
+            var tap = entry.GetType().Name == "GroupHeaderContext" ? "SimulateGroupHeaderTap" : "SimulateItemTap";
+            try
+            {
+                list.GetType().GetMethod(tap).Invoke(list, new[] { entry });
+            }
+            catch (System.Reflection.TargetInvocationException e)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            }
         }
 
         private static void Activate(object element, string name)
