@@ -24,7 +24,7 @@ namespace Inspection.Management.Tests
         }
 
         /// <summary>Signs master.aurora in and plans an Annual Condition Survey in Rotterdam, through to the download's Continue.</summary>
-        private static void PlanVisit(HostProcess host)
+        internal static void PlanVisit(HostProcess host)
         {
             VesselSignInTests.ConfigureServer(host, "master.aurora", "Aurora#2024");
             host.Expect("^done: ConnectCommand");
