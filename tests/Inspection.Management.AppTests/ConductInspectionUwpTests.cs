@@ -70,7 +70,8 @@ namespace Inspection.Management.Tests
             Assert.Equal("Winch brakes tested", Database(data).Table<VESInspectionSection>()
                 .Single(s => s.VstId == visit.VstID && s.SecId == "SEC000201120" && s.PtrId == null).Remark);
             host.Ask("do OpenInfoPopupCommand @ListItemSource[0].ParentInspectionDetail.Entity", "^done: ");
-            Assert.Equal("A-Hull and Deck", host.Show("InfoDescriptionPopupViewModel.Title"));
+            Assert.Equal(("A-Hull and Deck", "Shell plating, decks, hatches and mooring gear."),
+                (host.Show("InfoDescriptionPopupViewModel.Title"), host.Show("InfoDescriptionPopupViewModel.SecDescription")));
 
             host.Ask("do SearchSectionCommand", "^done: ");
             host.Ask("set SearchsectionText engine", "^SearchsectionText = ");
