@@ -77,6 +77,9 @@ namespace Inspection.Management.Tests
             host.Ask("set SearchsectionText engine", "^SearchsectionText = ");
             Assert.Equal(("B.1 Main Engine", "B.2 Auxiliary Engines", "error"), (host.Show("ItemSource[0].ChildSectionname"),
                 host.Show("ItemSource[1].ChildSectionname"), host.Show("ItemSource[2]").Split(':')[0]));
+            host.Ask("do NavigateViewQuestionsCommand @ItemSource[0]", "^done: ");
+            Assert.Equal("QuestionsList: 2 items", host.Ask("list QuestionsList", "^QuestionsList: "));
+            host.Ask("back", "^back: ");
             host.Ask("do ClearSearchCommand", "^done: ");
             Assert.Equal("ItemSource: 0 items", host.Ask("list ItemSource", "^ItemSource: "));
             host.Ask("set SearchsectionText PUMP", "^SearchsectionText = ");

@@ -402,7 +402,8 @@ namespace Inspection.Management.ViewModels
                 if (tappedItem is InspectionTemplateSectionWrapper)
                 {
                     selectedSection = tappedItem as InspectionTemplateSectionWrapper;
-                    var sectionsTree = selectedSection.InspectionDetail;
+                    // A search hit carries no section of the visit; the questions page is handed the one of its section, as the inspection page is.
+                    var sectionsTree = selectedSection.InspectionDetail ?? new SectionHierarchy((await _LocalInspectionService.GetSectionHierarchy(VesVisitDetails.VstID, selectedSection.Entity.SectionId)).FirstOrDefault());
 
                     NavigationParameters parameter = new NavigationParameters();
                     parameter.Add(NavigationParams.SectionEquipment, sectionsTree);
