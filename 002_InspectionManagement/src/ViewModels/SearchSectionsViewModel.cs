@@ -216,7 +216,8 @@ namespace Inspection.Management.ViewModels
 
             if (sectionList != null && sectionList.Any())
             {
-                foreach (var item in sectionList.OrderBy(x => x.Sequence))
+                // A top-level section has no hierarchy to name it by parent and child, so only sections under one are listed.
+                foreach (var item in sectionList.Where(x => !string.IsNullOrWhiteSpace(x.SecNameCSVHIerarchy)).OrderBy(x => x.Sequence))
                 {
                     var sectionwrapper = new InspectionTemplateSectionWrapper(item);
                     sectionWrapperList.Add(sectionwrapper);
@@ -401,7 +402,8 @@ namespace Inspection.Management.ViewModels
                 if (tappedItem is InspectionTemplateSectionWrapper)
                 {
                     selectedSection = tappedItem as InspectionTemplateSectionWrapper;
-                    var sectionsTree = selectedSection.InspectionDetail;
+                    // A search hit carries no section of the visit; the questions page is handed the one of its section, as the inspection page is.
+                    var sectionsTree = selectedSection.InspectionDetail ?? new SectionHierarchy((await _LocalInspectionService.GetSectionHierarchy(VesVisitDetails.VstID, selectedSection.Entity.SectionId)).FirstOrDefault());
 
                     NavigationParameters parameter = new NavigationParameters();
                     parameter.Add(NavigationParams.SectionEquipment, sectionsTree);
