@@ -16,7 +16,7 @@ namespace Inspection.Management.Tests
 
         private static SQLite.SQLiteConnection Database(TempFolder data) => new DbConnection(data.Path).Connection;
 
-        private static void Date(HostProcess host, string command, string date)
+        internal static void Date(HostProcess host, string command, string date)
         {
             host.Send("do " + command);
             host.Send(date);
@@ -24,7 +24,7 @@ namespace Inspection.Management.Tests
         }
 
         /// <summary>Signs master.aurora in and plans an Annual Condition Survey in Rotterdam, through to the download's Continue.</summary>
-        private static void PlanVisit(HostProcess host)
+        internal static void PlanVisit(HostProcess host)
         {
             VesselSignInTests.ConfigureServer(host, "master.aurora", "Aurora#2024");
             host.Expect("^done: ConnectCommand");
