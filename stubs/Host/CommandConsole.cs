@@ -19,7 +19,8 @@ namespace Inspection.Management.Host
     /// <item><c>set PATH VALUE</c> → <c>PATH = VALUE</c> (read back). VALUE is the rest of the line, converted to the
     /// property's type; <c>@PATH</c> takes another view-model value (e.g. <c>@Vessels[2]</c>), <c>@null</c> is null.</item>
     /// <item><c>do PATH [ARG]</c> → <c>done: PATH</c> (ICommand PATH run with ARG: the rest of the line converted to the
-    /// command's parameter type, or <c>@LIST[i]</c>); <c>done: PATH (still busy after Ns)</c> when it did not settle.</item>
+    /// command's parameter type, or <c>@LIST[i]</c>, or <c>#XNAME[i]</c>: row i of the list XNAME, as a button in that row's
+    /// template passes it); <c>done: PATH (still busy after Ns)</c> when it did not settle.</item>
     /// <item><c>tap XNAME</c> → <c>tapped: XNAME</c> (the x:Name'd element: a button clicks, a tap gesture fires, a
     /// switch/check box toggles, a toolbar item activates); <c>tap XNAME[i]</c> taps row i of the list XNAME.</item>
     /// <item><c>rows XNAME</c> → <c>XNAME: N rows</c>, then N lines <c>[i] ITEM</c> or <c>[i] header: KEY</c> (the rows a
@@ -266,7 +267,9 @@ namespace Inspection.Management.Host
                 ?? throw new ConsoleException($"'{path}' is not a command.");
             // Without an argument, do what tapping the control bound to the command does: pass its CommandParameter.
             object parameter = BoundParameter(command);
-            if (argument.Length > 0)
+            if (argument.StartsWith("#"))
+                parameter = Row(argument.Trim());
+            else if (argument.Length > 0)
             {
                 var type = ViewModelPaths.CommandParameterType(command.GetType()) ?? typeof(object);
                 parameter = ViewModelPaths.Convert(argument, type, vm);
@@ -327,8 +330,19 @@ namespace Inspection.Management.Host
 
         /// <summary>The rows a Telerik list stand-in shows (its GetDisplayedItems): group header contexts and items.</summary>
         private static IList<object> DisplayedRows(object list, string name) =>
-            list.GetType().GetMethod("GetDisplayedItems")?.Invoke(list, null) as IList<object>
+            (list.GetType().GetMethod("GetDisplayedItems")?.Invoke(list, null) as System.Collections.IEnumerable)?.Cast<object>().ToList()
             ?? throw new ConsoleException($"'{name}' ({list.GetType().Name}) is not a list with rows.");
+
+        /// <summary><c>#XNAME[i]</c>: row i of the list XNAME, what that row's template is bound to.</summary>
+        private static object Row(string text)
+        {
+            var bracket = text.IndexOf('[');
+            if (bracket < 2 || !text.EndsWith("]") || !int.TryParse(text.Substring(bracket + 1, text.Length - bracket - 2), out var row))
+                throw new ConsoleException("a row is given as #NAME[i]");
+            var name = text.Substring(1, bracket - 1);
+            var rows = DisplayedRows(FindByName(name) ?? throw new ConsoleException($"No element named '{name}' on the page shown."), name);
+            return row >= 0 && row < rows.Count ? rows[row] : throw new ConsoleException($"'{name}' shows {rows.Count} rows.");
+        }
 
         private static bool IsHeader(object row) => row?.GetType().Name == "GroupHeaderContext";
 
@@ -374,6 +388,8 @@ namespace Inspection.Management.Host
                 {
                     found = null;
                 }
+                // A page built in C# names its elements by StyleId only.
+                found = found ?? page.Descendants().FirstOrDefault(e => e.StyleId == name);
                 if (found != null)
                     return found;
             }
