@@ -1,5 +1,6 @@
 using Prism.Navigation;
 
+using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
@@ -11,6 +12,7 @@ namespace Inspection.Management.Views
         {
             // Builds the page from its XAML, compiled at build time.
             InitializeComponent();
+            PhotographsTab.Content = (View)(Device.RuntimePlatform == Device.iOS ? PhotographsTabItemiOSTemplate : PhotographsTabItemAndroidTemplate).CreateContent();
         }
     }
 }
