@@ -27,6 +27,7 @@ namespace Inspection.Management.Host
             containerRegistry.RegisterInstance<IDbConnection>(_services.Database);
             containerRegistry.RegisterInstance<IDeviceInformation>(_services.DeviceInformation);
             containerRegistry.RegisterInstance<IMediaService>(_services.Media);
+            ((Services.MediaServiceHost)_services.Media).Events = () => ((IContainerProvider)containerRegistry).Resolve<Prism.Events.IEventAggregator>();
             containerRegistry.RegisterInstance<IServerConnectionResolver>(_services.ServerConnectionResolver);
             containerRegistry.RegisterInstance<ISave>(_services.Save);
             containerRegistry.RegisterInstance<IUsbServices>(_services.Usb);

@@ -1,4 +1,4 @@
-// Host stand-in (a platform head, headless): IMediaService and IImageOrientationService for this machine: pickers ask on the console, images are measured, resized and turned with SkiaSharp.
+// Host stand-in (a platform head, headless): IMediaService and IImageOrientationService for this machine: pickers, camera and gallery ask on the console, images are measured, resized and turned with SkiaSharp.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -6,8 +6,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using Inspection.Management.Model.Config;
 using Inspection.Management.Model.Entities.Shared;
+using Inspection.Management.Model.Events;
 using Inspection.Management.Models.Helper;
 using Inspection.Management.Services.DependencyService;
+using Prism.Events;
 using SkiaSharp;
 
 namespace Inspection.Management.Host.Services
@@ -16,7 +18,8 @@ namespace Inspection.Management.Host.Services
     /// The UWP head opens the system file dialog for documents (GetImageStreamAsync) and text files
     /// (GetTxtStreamAsync) and resizes with the Windows imaging API. Here the dialogs are a question on the
     /// console (the path of a file; several separated by ';'; an empty line cancels) and images go through SkiaSharp.
-    /// The camera and gallery of a phone (OpenCamera/OpenGallery) are not here: FeatureNotSupportedException.
+    /// The camera and gallery of a phone (OpenCamera/OpenGallery, the iOS head's) hand their pictures back through the
+    /// app's MediaResultEvent, as the head does; here they are Essentials' camera and file picker questions.
     /// </summary>
     public sealed class MediaServiceHost : IMediaService
     {
@@ -27,9 +30,23 @@ namespace Inspection.Management.Host.Services
             _lines = lines;
         }
 
-        public Task OpenGallery() => throw new Xamarin.Essentials.FeatureNotSupportedException("There is no photo gallery on this machine.");
+        /// <summary>The app's event aggregator (set when the head registers its services in the app's container).</summary>
+        public Func<IEventAggregator> Events { get; set; }
 
-        public Task OpenCamera() => throw new Xamarin.Essentials.FeatureNotSupportedException("There is no camera on this machine.");
+        public async Task OpenGallery() => Publish(await Xamarin.Essentials.FilePicker.PickMultipleAsync(), MediaSourceType.Gallery);
+
+        public async Task OpenCamera()
+        {
+            var photo = await Xamarin.Essentials.MediaPicker.CapturePhotoAsync();
+            Publish(photo == null ? null : new[] { photo }, MediaSourceType.Camera);
+        }
+
+        private void Publish(IEnumerable<Xamarin.Essentials.FileResult> files, MediaSourceType source)
+        {
+            var result = new MediaResult { IsCancelled = files == null, ImageSourceType = source };
+            result.Images = files?.Select(f => new ImageData { FileName = f.FileName, FilePath = f.FullPath }).ToList();
+            Events?.Invoke().GetEvent<MediaResultEvent>().Publish(result);
+        }
 
         public byte[] GetImageBytes(string filePath) => File.ReadAllBytes(filePath);
 
