@@ -388,8 +388,8 @@ namespace Inspection.Management.Host
                 {
                     found = null;
                 }
-                // A page built in C# names its elements by StyleId only.
-                found = found ?? page.Descendants().FirstOrDefault(e => e.StyleId == name);
+                // A page built in C# names its elements by StyleId only; an element without a name goes by its type.
+                found = found ?? page.Descendants().FirstOrDefault(e => e.StyleId == name) ?? page.Descendants().FirstOrDefault(e => e.GetType().Name == name);
                 if (found != null)
                     return found;
             }

@@ -1,8 +1,9 @@
-// Stand-in for Telerik UI for Xamarin (not served): RadImageEditor, a view that holds an image source, counts rotations and saves the image to a stream.
+// Stand-in for Telerik UI for Xamarin (not served): RadImageEditor, a view that holds an image source, counts rotations and saves the image, turned by them, to a stream.
 using System;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
+using SkiaSharp;
 using Xamarin.Forms;
 
 namespace Telerik.XamarinForms.ImageEditor
@@ -16,8 +17,8 @@ namespace Telerik.XamarinForms.ImageEditor
 
     /// <summary>
     /// An image editor. It holds <see cref="Source"/> and the rotations applied from its toolbar
-    /// (<see cref="RotationAngle"/>). No image processing happens here: <see cref="SaveAsync"/> writes the source
-    /// image's bytes unchanged (whatever the format, quality and rotation asked for).
+    /// (<see cref="RotationAngle"/>). <see cref="SaveAsync"/> writes the source image turned by that angle, in the
+    /// format and quality asked for (SkiaSharp).
     /// </summary>
     public class RadImageEditor : View
     {
@@ -38,29 +39,44 @@ namespace Telerik.XamarinForms.ImageEditor
 
         /// <summary>
         /// Writes the image to <paramref name="outputStream"/>: the file of a FileImageSource, or the stream of a
-        /// StreamImageSource, copied as is. Throws InvalidOperationException without a source and
-        /// NotSupportedException for other sources (a URI source would need the network).
+        /// StreamImageSource, turned by <see cref="RotationAngle"/> and encoded as <paramref name="imageFormat"/> at
+        /// <paramref name="imageQuality"/> (0 to 1). Throws InvalidOperationException without a source and
+        /// NotSupportedException for other sources (a URI source would need the network) or data that is no image.
         /// </summary>
         public async Task SaveAsync(Stream outputStream, ImageFormat imageFormat, double imageQuality)
         {
             if (outputStream == null) throw new ArgumentNullException(nameof(outputStream));
+            var source = new MemoryStream();
             switch (Source)
             {
                 case null:
                     throw new InvalidOperationException("RadImageEditor has no Source to save.");
                 case FileImageSource file:
                     using (var input = File.OpenRead(file.File))
-                        await input.CopyToAsync(outputStream).ConfigureAwait(false);
+                        await input.CopyToAsync(source).ConfigureAwait(false);
                     break;
                 case StreamImageSource streamSource:
                     using (var input = await streamSource.Stream(CancellationToken.None).ConfigureAwait(false))
                     {
                         if (input == null) throw new InvalidOperationException("The StreamImageSource returned no stream.");
-                        await input.CopyToAsync(outputStream).ConfigureAwait(false);
+                        await input.CopyToAsync(source).ConfigureAwait(false);
                     }
                     break;
                 default:
                     throw new NotSupportedException($"Saving a {Source.GetType().Name} is not supported by the stand-in.");
+            }
+            using (var image = SKBitmap.Decode(source.ToArray()) ?? throw new NotSupportedException("The source is not an image."))
+            using (var turned = new SKBitmap(RotationAngle % 180 == 0 ? image.Width : image.Height, RotationAngle % 180 == 0 ? image.Height : image.Width))
+            {
+                using (var canvas = new SKCanvas(turned))
+                {
+                    canvas.Translate(turned.Width / 2f, turned.Height / 2f);
+                    canvas.RotateDegrees(RotationAngle);
+                    canvas.DrawBitmap(image, -image.Width / 2f, -image.Height / 2f);
+                }
+                using (var picture = SKImage.FromBitmap(turned))
+                using (var encoded = picture.Encode(imageFormat == ImageFormat.Png ? SKEncodedImageFormat.Png : SKEncodedImageFormat.Jpeg, (int)Math.Round(imageQuality * 100)))
+                    encoded.SaveTo(outputStream);
             }
             await outputStream.FlushAsync().ConfigureAwait(false);
         }
@@ -125,6 +141,9 @@ namespace Telerik.XamarinForms.ImageEditor
         }
 
         public System.Collections.ObjectModel.ObservableCollection<ImageEditorToolbarItem> Items { get; }
+
+        /// <summary>Stand-in only: the items the toolbar shows.</summary>
+        public System.Collections.Generic.IList<ImageEditorToolbarItem> GetDisplayedItems() => Items;
 
         /// <summary>Stand-in only: a tap on a toolbar item applies it to <see cref="ImageEditor"/> (ignored while disabled).</summary>
         public void SimulateItemTap(ImageEditorToolbarItem item)
