@@ -477,7 +477,7 @@ namespace Inspection.Management.ViewModels
         /// <summary>
         /// Validates the mandatory fields, unless isAutoSaveImages is set, in which case both
         /// validation and navigation are skipped. Steps run in a fixed order: attachments first,
-        /// then removed items, the finding, and finally the section's photo flag.
+        /// then removed items, the finding, and finally the section's findings flag.
         /// </summary>
         private async void ExecuteSaveCommand()
         {
@@ -574,9 +574,8 @@ namespace Inspection.Management.ViewModels
 
                 int response = await _localInspectionService.SaveFinding(FindingDetail);
 
-                // True when at least one attachment other than the add tile remains. Removed items
-                // were taken out of the list, so they don't count.
-                VESInspectionSection.IsPhotographsFilled = findingsDocs != null && findingsDocs.Any();
+                // The section now has a finding, as the manage-findings save records it.
+                VESInspectionSection.IsFindingsFilled = true;
                 response = await _localInspectionService.SaveVesInspectionSectionDetails(VESInspectionSection);
 
                 if (!isAutoSaveImages)

@@ -27,18 +27,6 @@ namespace Inspection.Management.Views
                 EditorReason.Focus();
         }
 
-        private void editorNotes_TextChanged(object sender, TextChangedEventArgs e)
-        {
-            if (BindingContext is AddFindingViewModel viewModel && viewModel.FindingDetail != null)
-                viewModel.FindingDetail.Details = e.NewTextValue;
-        }
-
-        private void FindingImages_ListView_SelectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
-        {
-            if (BindingContext is AddFindingViewModel viewModel && e.NewItems != null && e.NewItems.Count > 0)
-                viewModel.ItemTapCommand.Execute(new Telerik.XamarinForms.DataControls.ListView.Commands.ItemTapCommandContext(e.NewItems[0]));
-        }
-
         private void SaveButtonClicked(object sender, EventArgs e)
         {
             (BindingContext as AddFindingViewModel)?.SaveCommand.Execute();
