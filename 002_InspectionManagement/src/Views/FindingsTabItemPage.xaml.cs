@@ -16,6 +16,8 @@ namespace Inspection.Management.Views
         public FindingsTabItemPage()
         {
             InitializeComponent();
+            // The XAML's InspectionFindingsItemTemplate is empty; the finding card is built here.
+            InspectionFindingsList.ItemTemplate = new DataTemplate(LoadDataTemplate);
         }
 
         private ListViewTemplateCell LoadDataTemplate()

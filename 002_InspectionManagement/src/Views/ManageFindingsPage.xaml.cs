@@ -47,21 +47,5 @@ namespace Inspection.Management.Views
         {
 
         }
-
-        private void AddFindingClicked(object sender, EventArgs e)
-        {
-            (BindingContext as ManageFindingsViewModel)?.AddFindingsCommand.Execute();
-        }
-
-        private void ImageVaultRedirect(object sender, EventArgs e)
-        {
-            (BindingContext as ManageFindingsViewModel)?.ToggleTabsCommand.Execute("P");
-        }
-
-        private void Handle_Tapped(object sender, EventArgs e)
-        {
-            if (BindingContext is ManageFindingsViewModel viewModel && e is TappedEventArgs tapped && tapped.Parameter != null)
-                viewModel.ItemTapCommand.Execute(new Telerik.XamarinForms.DataControls.ListView.Commands.ItemTapCommandContext(tapped.Parameter));
-        }
     }
 }
