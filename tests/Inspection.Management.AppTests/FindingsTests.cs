@@ -95,7 +95,7 @@ namespace Inspection.Management.Tests
         }
 
         [Fact]
-        public void On_the_desktop_a_finding_is_added_through_the_manage_findings_popup_and_its_images_downloaded_where_the_app_says()
+        public void On_the_desktop_a_finding_is_added_through_the_manage_findings_popup_its_images_downloaded_where_the_app_says_and_a_photograph_added_to_the_section()
         {
             using var data = new TempFolder();
             using var host = new HostProcess(data.Path, _server.CertificateBundle);
@@ -123,6 +123,12 @@ namespace Inspection.Management.Tests
             host.Send("");
             var downloaded = Directory.GetFiles(folder, "Inspection_Findings_Attachment_*", SearchOption.AllDirectories).Single();
             Assert.Equal(Db(data).Table<DocAttachment>().Single(d => d.Finding_Photo_ID == finding.DefId).DocInString, Convert.ToBase64String(File.ReadAllBytes(downloaded)));
+
+            // A photograph added in the Photos tab is the section's, not the finding's.
+            host.Ask("tap PhotosTab", "^tapped: ");
+            host.Ask("tap ImageListVIew[0]", "^file-picker: ");
+            host.Ask(Photo(data), "^tapped: ");
+            Assert.Contains(Db(data).Table<VESInspectionSectionDetails>().ToList(), d => d.VisId == finding.VisId && d.SdlId == "SDL000201123" && !d.IsFindingImage);
         }
     }
 }
