@@ -83,8 +83,8 @@ namespace Inspection.Management.Tests
 
             host.Ask("do FindingsTabItemViewModel.DownloadFindingImgCommand #InspectionFindingsList[0]", "^alert: Confirm");
             host.Send("yes");
+            var downloaded = Regex.Match(host.Expect("^saved: "), "^saved: (.*) \\(").Groups[1].Value;
             host.Expect("^alert: Success");
-            var downloaded = Directory.GetFiles(Path.Combine(data.Path, "IM_Attachment", "download_img")).Single();
             Assert.Equal(photo.DocInString, Convert.ToBase64String(File.ReadAllBytes(downloaded)));
 
             host.Ask("do FindingsTabItemViewModel.DeleteFindingsCommand #InspectionFindingsList[0]", "^alert: Confirm");

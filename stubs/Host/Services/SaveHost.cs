@@ -58,21 +58,21 @@ namespace Inspection.Management.Host.Services
             HostFolders.Write(Path.Combine(folder, HostFolders.SafeName(name)), data);
         }
 
-        /// <summary>As the UWP head: the file goes to IM_Findings_Attachment/findings_download_img; the local folder is returned.</summary>
+        /// <summary>As the UWP head: the file goes to IM_Findings_Attachment/findings_download_img (printed, as a head shows a download); the local folder is returned.</summary>
         public Task<string> GetDownloadedImageDocFilePath(string fileExtension, Stream stream, string imagesFolder, string location, bool isFinding)
         {
             var name = (isFinding ? "Inspection_Findings_Attachment_" : "Inspection_Attachment_") + HostFolders.Stamp() + fileExtension;
             var folder = HostFolders.Ensure(Path.Combine(Local, "IM_Findings_Attachment", "findings_download_img"));
-            HostFolders.Write(HostFolders.NewFile(folder, name), stream);
+            Saved(HostFolders.NewFile(folder, name), stream);
             return Task.FromResult(Local);
         }
 
-        /// <summary>As the UWP head: the file goes to IM_Attachment/download_img; the local folder is returned.</summary>
+        /// <summary>As the UWP head: the file goes to IM_Attachment/download_img (printed); the local folder is returned.</summary>
         public Task<string> GetDownloadedImageDocFilePathn(string fileExtension, Stream stream, string imagesFolder, string location, bool isFinding)
         {
             var name = (isFinding ? "Inspection_FindingsAttachment_" : "Inspection_Attachment_") + HostFolders.Stamp() + fileExtension;
             var folder = HostFolders.Ensure(Path.Combine(Local, "IM_Attachment", "download_img"));
-            HostFolders.Write(HostFolders.NewFile(folder, name), stream);
+            Saved(HostFolders.NewFile(folder, name), stream);
             return Task.FromResult(Local);
         }
 
@@ -110,6 +110,12 @@ namespace Inspection.Management.Host.Services
             var path = HostFolders.NewFile(folder, name);
             HostFolders.Write(path, stream);
             return path;
+        }
+
+        private static void Saved(string path, Stream stream)
+        {
+            HostFolders.Write(path, stream);
+            HostConsole.Say($"saved: {path} ({new FileInfo(path).Length} bytes)");
         }
 
         private static void Show(string filepath)
