@@ -15,7 +15,7 @@ namespace Inspection.Management.Host
         {
             Folders = new HostFolders(options.DataDirectory);
             Save = new SaveHost(Folders);
-            Usb = new UsbServicesHost();
+            Usb = new UsbServicesHost(Folders.Root);
             WebViewDataCleaner = new WebViewDataCleanerHost();
             AndroidVersion = new AndroidVersionServiceHost();
             ImageOrientation = new ImageOrientationServiceHost();

@@ -1,73 +1,96 @@
-// Host stand-in (a platform head, headless): IUsbServices; no phone is connected to this machine over USB, so every transfer ends at once with the error the desktop-side transfer program reports.
+// Host stand-in (a platform head, headless): IUsbServices as the UWP head's UsbServices: the transfer goes to the desktop's USB program (005), started as its full-trust process, with the settings it shares with the app (Windows.Storage stand-in).
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Inspection.Management.Services;
+using Windows.Storage;
 
 namespace Inspection.Management.Host.Services
 {
     /// <summary>
-    /// The UWP head hands a transfer to the desktop-side USB program (005) with the folder, the phone's OS and the
-    /// status "processing"; that program writes the status "completed", or an error file into the folder, which
-    /// the app watches. No phone is connected here: the transfer fails the way that program reports it, with the
-    /// error file (the folder and file name joined with a backslash, as that program and the app's watchers do).
+    /// As the UWP head: the folder, the phone's OS and the status "processing" go into LocalSettings, then the
+    /// full-trust program (005 USBConnectivity, beside the host) starts with the parameter group; it writes the status
+    /// "completed", or the data and signal files or an error file into the folder, which the app watches.
+    /// The parameter group is the program's third argument in lower case (its Main reads args[2]), after
+    /// <c>--data DIR</c>, the app's data folder, where both processes keep LocalSettings. Windows gives the program a
+    /// console of its own (its Main waits on Console.ReadKey while the transfer runs): here a terminal of its own,
+    /// through <c>script</c>; what it prints goes to standard error. A program still running when the host ends is ended.
     /// </summary>
     public sealed class UsbServicesHost : IUsbServices
     {
-        public const string ErrorFileName = "InspectionReportSyncError.txt";
+        private readonly string _dataFolder;
+        private readonly List<Process> _programs = new List<Process>();
 
-        private readonly object _gate = new object();
-        private string _status;
-
-        public string Parameters { get; private set; }
-
-        public string OsName { get; private set; }
-
-        public void GetAllConnectedIOSDevices(Action<string> callbackmethod, string path)
-            => HostConsole.Say("usb: looking for iOS devices: none is connected to this machine");
-
-        public void ReceiveDataFromIOS(Action<string> callbackmethod, string path) => Fail("receive", "ios", path);
-
-        public void SendDataToIOS(string path) => Fail("send", "ios", path);
-
-        public void ReceiveDataFromAndroid(string path) => Fail("receive", "android", path);
-
-        public string GetTransferStatus()
+        public UsbServicesHost(string dataFolder)
         {
-            lock (_gate)
-                return _status;
+            _dataFolder = dataFolder;
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => EndPrograms();
         }
 
-        private void Fail(string direction, string os, string path)
+        public void GetAllConnectedIOSDevices(Action<string> callbackmethod, string path) => Launch("List");
+
+        public void ReceiveDataFromIOS(Action<string> callbackmethod, string path)
         {
-            lock (_gate)
+            ApplicationData.Current.LocalSettings.Values["parameters"] = path;
+            ApplicationData.Current.LocalSettings.Values["osname"] = "ios";
+            ApplicationData.Current.LocalSettings.Values["TransferProcessStatus"] = "processing";
+            Launch("Receive");
+        }
+
+        public void SendDataToIOS(string path)
+        {
+            ApplicationData.Current.LocalSettings.Values["parameters"] = path;
+            ApplicationData.Current.LocalSettings.Values["osname"] = "ios";
+            ApplicationData.Current.LocalSettings.Values["TransferProcessStatus"] = "processing";
+            Launch("Send");
+        }
+
+        public void ReceiveDataFromAndroid(string path)
+        {
+            ApplicationData.Current.LocalSettings.Values["parameters"] = path;
+            ApplicationData.Current.LocalSettings.Values["osname"] = "android";
+            Launch("Receive");
+        }
+
+        public string GetTransferStatus() => ApplicationData.Current.LocalSettings.Values["TransferProcessStatus"] as string;
+
+        private void Launch(string parameterGroup)
+        {
+            var dotnet = Path.GetFileNameWithoutExtension(Environment.ProcessPath) == "dotnet" ? Environment.ProcessPath : "dotnet";
+            var arguments = new[] { dotnet, Path.Combine(AppContext.BaseDirectory, "USBConnectivity.dll"), "--data", _dataFolder, parameterGroup.ToLowerInvariant() };
+            var info = new ProcessStartInfo("script") { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+            foreach (var argument in new[] { "-q", "-e", "-c", string.Join(" ", arguments.Select(a => "'" + a.Replace("'", "'\\''") + "'")), "/dev/null" })
+                info.ArgumentList.Add(argument);
+            var program = new Process { StartInfo = info, EnableRaisingEvents = true };
+            program.OutputDataReceived += (s, e) => { if (e.Data != null) HostConsole.Log("USBConnectivity: " + e.Data); };
+            program.ErrorDataReceived += (s, e) => { if (e.Data != null) HostConsole.Log("USBConnectivity: " + e.Data); };
+            program.Exited += (s, e) => HostConsole.Say("usb: USBConnectivity " + parameterGroup + " ended");
+            HostConsole.Say("usb: USBConnectivity " + parameterGroup + " started");
+            program.Start();
+            program.BeginOutputReadLine();
+            program.BeginErrorReadLine();
+            lock (_programs)
+                _programs.Add(program);
+        }
+
+        private void EndPrograms()
+        {
+            lock (_programs)
             {
-                Parameters = path;
-                OsName = os;
-                _status = "processing";
-            }
-            var device = os == "ios" ? "iOS" : "Android";
-            var message = $"No {device} device is connected to this machine over USB.";
-            HostConsole.Say($"usb: {direction} ({device}) with {path}: {message}");
-            try
-            {
-                // The transfer program and the app's watchers join folder and name with a backslash; on this
-                // machine that is part of a file name, so the file is also written where Path.Combine puts it.
-                foreach (var errorFile in new[] { path + "\\" + ErrorFileName, Path.Combine(path, ErrorFileName) })
+                foreach (var program in _programs)
                 {
-                    var folder = Path.GetDirectoryName(errorFile);
-                    if (!string.IsNullOrEmpty(folder))
-                        Directory.CreateDirectory(folder);
-                    File.AppendAllText(errorFile, message + Environment.NewLine);
-                    if (Path.DirectorySeparatorChar == '\\')
-                        break;
+                    try
+                    {
+                        if (!program.HasExited)
+                            program.Kill(true);
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
             }
-            catch (Exception e)
-            {
-                HostConsole.Log("usb: could not write the error file: " + e.Message);
-            }
-            lock (_gate)
-                _status = "failed";
         }
     }
 

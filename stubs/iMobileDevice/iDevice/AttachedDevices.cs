@@ -12,9 +12,10 @@ namespace iMobileDevice.iDevice
     /// instance of the app listens, and idevice_connect(port) connects to that address and port.
     ///
     /// IMOBILEDEVICE_DEVICES unset: one device, UDID "local", address 127.0.0.1, attached while
-    ///   something on this machine listens on TCP port IMOBILEDEVICE_PORT (default 5500). This is read
-    ///   from the system's listener table, never by connecting: the phone side accepts only one client,
-    ///   so a probing connection would use it up.
+    ///   something on this machine listens on TCP port IMOBILEDEVICE_PORT (default 5500), or while a
+    ///   connection this process opened to it is open (a phone stays on the cable when its app stops
+    ///   listening after a transfer). The listener is read from the system's listener table, never by
+    ///   connecting: the phone side accepts only one client, so a probing connection would use it up.
     /// IMOBILEDEVICE_DEVICES set: "udid=address" entries separated by ',' or ';' (address defaults to
     ///   127.0.0.1). These are always attached, like phones on a cable, whether or not anything
     ///   listens; connecting then fails if nothing does. Empty or "none": no device.
@@ -33,12 +34,12 @@ namespace iMobileDevice.iDevice
         internal const ushort DefaultPort = 5500;
 
         /// <summary>The attached devices, in configuration order: (UDID, address).</summary>
-        internal static IReadOnlyList<KeyValuePair<string, string>> Current()
+        internal static IReadOnlyList<KeyValuePair<string, string>> Current(bool connectionOpen = false)
         {
             var configured = Environment.GetEnvironmentVariable(DevicesVariable);
             if (configured == null)
             {
-                return LocalInstanceListens()
+                return connectionOpen || LocalInstanceListens()
                     ? new[] { new KeyValuePair<string, string>(DefaultUdid, DefaultAddress) }
                     : new KeyValuePair<string, string>[0];
             }

@@ -32,7 +32,7 @@ namespace iMobileDevice.iDevice
 
         public iDeviceError idevice_get_device_list(out ReadOnlyCollection<string> devices, ref int count)
         {
-            devices = new ReadOnlyCollection<string>(AttachedDevices.Current().Select(d => d.Key).ToList());
+            devices = new ReadOnlyCollection<string>(this.Attached().Select(d => d.Key).ToList());
             count = devices.Count;
             return iDeviceError.Success;
         }
@@ -236,7 +236,7 @@ namespace iMobileDevice.iDevice
             lock (this.subscriptionLock)
             {
                 this.watcher?.Stop();
-                this.watcher = new Watcher(callback, userData);
+                this.watcher = new Watcher(callback, userData, this.Attached);
                 this.watcher.Start();
             }
 
@@ -254,6 +254,10 @@ namespace iMobileDevice.iDevice
             return iDeviceError.Success;
         }
 
+        /// <summary>The attached devices, counting a connection still open as the device being on the cable.</summary>
+        private IReadOnlyList<KeyValuePair<string, string>> Attached()
+            => AttachedDevices.Current(this.live.Values.OfType<iDeviceConnectionHandle>().Any(c => !c.IsInvalid && !c.PeerClosed));
+
         private bool IsOpen(iDeviceConnectionHandle connection)
         {
             return connection != null && !connection.IsInvalid && this.live.ContainsKey(connection.DangerousGetHandle());
@@ -270,14 +274,17 @@ namespace iMobileDevice.iDevice
 
             private readonly IntPtr userData;
 
+            private readonly Func<IReadOnlyList<KeyValuePair<string, string>>> attached;
+
             private readonly ManualResetEvent stopped = new ManualResetEvent(false);
 
             private Thread thread;
 
-            internal Watcher(iDeviceEventCallBack callback, IntPtr userData)
+            internal Watcher(iDeviceEventCallBack callback, IntPtr userData, Func<IReadOnlyList<KeyValuePair<string, string>>> attached)
             {
                 this.callback = callback;
                 this.userData = userData;
+                this.attached = attached;
             }
 
             internal void Start()
@@ -300,7 +307,7 @@ namespace iMobileDevice.iDevice
                 var known = new List<string>();
                 do
                 {
-                    var now = AttachedDevices.Current().Select(d => d.Key).ToList();
+                    var now = this.attached().Select(d => d.Key).ToList();
                     foreach (var udid in known.Where(u => !now.Contains(u)).ToList())
                     {
                         known.Remove(udid);
