@@ -285,7 +285,6 @@ namespace USBConnectivity
                             else if (strData.Trim('\0') == "END;")
                             {
                                 
-                                skipdata = true;
                                 stayConnected = false;
                             }
                            

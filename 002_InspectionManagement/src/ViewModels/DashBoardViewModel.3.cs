@@ -139,14 +139,15 @@ namespace Inspection.Management.ViewModels
                                                         {
                                                             // A marker is only recognised when a chunk holds
                                                             // exactly "START;" or "END;" once NULs are trimmed.
-                                                            // skipdata keeps such a chunk out of the payload.
+                                                            // skipdata keeps a "START;" chunk out of the payload;
+                                                            // an "END;" chunk is added, so the text below ends
+                                                            // with it and is saved.
                                                             if (dataStr.Trim(char.MinValue) == "START;")
                                                             {
                                                                 this.skipdata = true;
                                                             }
                                                             else if (dataStr.Trim(char.MinValue) == "END;")
                                                             {
-                                                                this.skipdata = true;
                                                                 stayConnected = false;
                                                             }
                                                             if (!this.skipdata)
@@ -154,9 +155,8 @@ namespace Inspection.Management.ViewModels
                                                                 dataStr = dataStr.Trim(char.MinValue);
                                                                 this.receivedDataStr = this.receivedDataStr + dataStr;
                                                             }
-                                                            // Parsing and saving run only once the accumulated
-                                                            // text itself ends with "END;", which happens when
-                                                            // the marker arrives in the same chunk as data.
+                                                            // Parsing and saving run once the accumulated text
+                                                            // ends with "END;".
                                                             if (!string.IsNullOrWhiteSpace(this.receivedDataStr) && this.receivedDataStr.Trim(char.MinValue).EndsWith("END;"))
                                                             {
                                                                 stayConnected = false;
