@@ -140,7 +140,7 @@ namespace Inspection.Management.ViewModels
 
                                                     await Task.Run(async () =>
                                                     {
-                                                        await InvokeWebCallAsync(async () => { await ImportSaveInspection(importobj); return true; }, null);
+                                                        await InvokeWebCallAsync(async () => { await ImportSaveInspection(importobj); return true; }, _ => { });
                                                     });
                                                 }
 
@@ -181,7 +181,7 @@ namespace Inspection.Management.ViewModels
 
                                         await Task.Run(async () =>
                                         {
-                                            await InvokeWebCallAsync(async () => { await ImportSaveInspection(importobj); return true; }, null);
+                                            await InvokeWebCallAsync(async () => { await ImportSaveInspection(importobj); return true; }, _ => { });
                                         });
 
                                     }
@@ -389,7 +389,7 @@ namespace Inspection.Management.ViewModels
 
                                             await Task.Run(async () =>
                                             {
-                                                await InvokeWebCallAsync(async () => { await ImportSaveInspection(importobj); return true; }, null);
+                                                await InvokeWebCallAsync(async () => { await ImportSaveInspection(importobj); return true; }, _ => { });
                                             });
                                         }
                                     }
