@@ -521,7 +521,7 @@ namespace USBConnectivity
                 Console.WriteLine("Getting the devices");
                 var devices = MediaDevices.MediaDevice.GetDevices();
 
-                if (devices != null && devices.Any())
+                if (devices != null)
                 {
                     Console.WriteLine("Android device found");
                     var connectedDevice = devices.FirstOrDefault();
