@@ -10,6 +10,7 @@ namespace Inspection.Management.Views
         {
             // Builds the compiled XAML layout; named elements are null until this runs.
             InitializeComponent();
+            RadListViewPlanInspection.ItemTemplate = new DataTemplate(new ReportItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
         }
 
         protected override void OnAppearing()

@@ -12,6 +12,8 @@ namespace Inspection.Management.Views
         public ReportListUWPPage()
         {
             InitializeComponent();
+            var reportListTemplate = (DataTemplate)Resources["ReportListTemplate"];
+            ((Xamarin.Forms.Internals.IDataTemplate)reportListTemplate).LoadTemplate = new ReportCellTemplate { parentValues = new object[] { reportListTemplate, this } }.LoadDataTemplate;
         }
     }
 }
