@@ -1,4 +1,4 @@
-// Server stand-in (the app's backend, which can't be had here): the state the server keeps under its --data folder — counters for the ids it hands out (visit keys, inspection-section ids) and the record of the visits and documents the app has synced.
+// Server stand-in (the app's backend, which can't be had here): the state the server keeps under its --data folder — counters for the ids it hands out (visit keys, inspection-section ids, device inventories), the device inventories the app saved and the record of the visits and documents the app has synced.
 namespace ServerStandIn;
 
 /// <summary>What the server writes while it runs, all under ServerOptions.DataDirectory (data.json is never written).</summary>
@@ -13,11 +13,19 @@ public sealed class ServerState
     /// <summary>The visits and documents the server holds from the app's sync, in DATA/synced/.</summary>
     public SyncStore Synced { get; private init; }
 
+    /// <summary>The ids SavePcInventoryDetails gives: PCI and 9 digits, the last one in DATA/ids/PCI.last.</summary>
+    public IdCounter InventoryIds { get; private init; }
+
+    /// <summary>The device inventories the app has saved, in DATA/inventory/.</summary>
+    public Endpoints.InventoryStore Inventory { get; private init; }
+
     public static ServerState Open(string dataDirectory, ServerData data) => new()
     {
         VesVisitKeys = new IdCounter(Path.Combine(dataDirectory, "ids", "VST.last"), "VST", data.Visits.Select(v => v.VstId)),
         SectionIds = new IdCounter(Path.Combine(dataDirectory, "ids", "VIS.last"), "VIS", data.Visits.SelectMany(v => v.Sections).Select(s => s.VIS_ID)),
         Synced = new SyncStore(Path.Combine(dataDirectory, "synced")),
+        InventoryIds = new IdCounter(Path.Combine(dataDirectory, "ids", "PCI.last"), "PCI", Enumerable.Empty<string>()),
+        Inventory = new Endpoints.InventoryStore(Path.Combine(dataDirectory, "inventory")),
     };
 }
 

@@ -88,7 +88,9 @@ public sealed class StandInServer
         var vesselApi = app.MapGroup(VesselApiPrefix).RequireAuthorization();
         UserContextEndpoints.Map(vesselApi);
         AppUpdateEndpoints.Map(vesselApi);
-        LookupEndpoints.Map(vesselApi, app.MapGroup("api/DeviceDetails").RequireAuthorization());
+        var deviceDetails = app.MapGroup("api/DeviceDetails").RequireAuthorization();
+        LookupEndpoints.Map(vesselApi, deviceDetails);
+        DeviceInventoryEndpoints.Map(deviceDetails);
         PlanInspectionEndpoints.Map(vesselApi);
         TemplateEndpoints.Map(vesselApi);
         PreviousInspectionEndpoints.Map(vesselApi);

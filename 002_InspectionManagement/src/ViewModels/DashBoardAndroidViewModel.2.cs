@@ -64,6 +64,7 @@ namespace Inspection.Management.ViewModels
                            }, null, true, true, false);
                         SaveUserPrimaryRoleId();
                     }
+                    await this.InvokeWebCallAsync(async () => { await _deviceDetails.Initialize(); await _deviceDetails.SyncDeviceDetails(); return true; }, (response) => { });
                 }
 
                 if (IsInternetAvailable())

@@ -246,6 +246,7 @@ namespace Inspection.Management.ViewModels
                         }, null, true, true, false, true);
 
                     }
+                    await InvokeWebCallAsync(async () => { await _deviceDetails.Initialize(); await _deviceDetails.SyncDeviceDetails(); return true; }, response => { });
 
                     //Check If the UserHas App Access from Omni
                     if (AppConfiguration.IsOfficeUser && !AppConfiguration.IsOmniAppAccessChecked)
