@@ -24,6 +24,8 @@ namespace Inspection.Management.Host
             Xamarin.Essentials.HostPlatform.Platform = EssentialsPlatform(options.Platform);
             Xamarin.Essentials.HostPlatform.Idiom = EssentialsIdiom(options.Idiom);
             Xamarin.Essentials.HostPlatform.AppDataDirectory = options.DataDirectory;
+            if (options.AppVersion != null)
+                Xamarin.Essentials.HostPlatform.VersionString = options.AppVersion;
 
             _dialogs = new Dialogs(lines);
             _dialogs.Subscribe();

@@ -1,4 +1,4 @@
-// Host stand-in (a platform head, headless): the command-line options --platform, --idiom, --data (and the console's --settle / --timeout).
+// Host stand-in (a platform head, headless): the command-line options --platform, --idiom, --data, --app-version (and the console's --settle / --timeout).
 using System;
 using System.Globalization;
 using System.IO;
@@ -17,6 +17,9 @@ namespace Inspection.Management.Host
         /// <summary>The app's data folder (absolute): its database, saved files, transfer folder.</summary>
         public string DataDirectory { get; private set; }
 
+        /// <summary>The app's version as the head reports it (its package's version); null keeps Essentials' 1.0.0.</summary>
+        public string AppVersion { get; private set; }
+
         /// <summary>How long (ms) the UI thread must stay quiet before a command counts as done.</summary>
         public int SettleMilliseconds { get; private set; } = 300;
 
@@ -24,7 +27,7 @@ namespace Inspection.Management.Host
         public int TimeoutSeconds { get; private set; } = 60;
 
         public const string Usage =
-            "usage: InspectionManagement.Host [--platform UWP|Android|iOS] [--idiom Desktop|Phone|Tablet] [--data DIR] [--settle MS] [--timeout S]";
+            "usage: InspectionManagement.Host [--platform UWP|Android|iOS] [--idiom Desktop|Phone|Tablet] [--data DIR] [--app-version X.Y.Z] [--settle MS] [--timeout S]";
 
         public static HostOptions Parse(string[] args)
         {
@@ -58,6 +61,9 @@ namespace Inspection.Management.Host
                         break;
                     case "--data":
                         data = Next();
+                        break;
+                    case "--app-version":
+                        options.AppVersion = Version.Parse(Next()).ToString();
                         break;
                     case "--settle":
                         options.SettleMilliseconds = Math.Max(0, int.Parse(Next(), CultureInfo.InvariantCulture));

@@ -121,7 +121,7 @@ namespace Inspection.Management.ViewModels
             this._DialogService = dialogService;
 
             // Unsubscribing first keeps at most one handler on this instance for each sender type.
-            // When either dashboard view model sends CheckUpdateAppToken, the menu is rebuilt, so
+            // When a dashboard view model sends CheckUpdateAppToken, the menu is rebuilt, so
             // a finished update check can add or remove the update entry. Messages this class
             // sends itself are not received here, because the subscriptions are typed on the
             // dashboard senders.
@@ -130,6 +130,9 @@ namespace Inspection.Management.ViewModels
             {
                 SetDrawerMenuItems();
             });
+
+            MessagingCenter.Unsubscribe<DashBoardAndroidViewModel, bool>(this, MessagingTokens.CheckUpdateAppToken);
+            MessagingCenter.Subscribe<DashBoardAndroidViewModel, bool>(this, MessagingTokens.CheckUpdateAppToken, (sender, arg) => SetDrawerMenuItems());
 
             MessagingCenter.Unsubscribe<DashboardUwpViewModel, bool>(this, MessagingTokens.CheckUpdateAppToken);
             MessagingCenter.Subscribe<DashboardUwpViewModel, bool>(this, MessagingTokens.CheckUpdateAppToken, (sender, arg) =>
