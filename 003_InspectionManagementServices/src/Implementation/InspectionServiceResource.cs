@@ -64,7 +64,7 @@ namespace Inspection.Management.Services.Implementation
                 var HostSetting = _SettingService.GetSetting("HostUrl").Result;
                 if (HostSetting != null)
                 {
-                    HostName = HostSetting.SettingValue;
+                    HostName = new System.Uri(HostSetting.SettingValue).Host;
                 }
                 var PortSetting = _SettingService.GetSetting("TokenServicePort").Result;
                 if (PortSetting != null)
