@@ -75,6 +75,6 @@ namespace Inspection.Management.Common
 
         public const string FindingsReportDownloadedConfirmMessage = "The findings report has been saved. Do you want to open it?";
         public const string QuestionsReportDownloadedConfirmMessage = "The questions report has been saved. Do you want to open it?";
-        public const string ErrorReportDownloadedConfimMessage = "The error log has been saved. Do you want to open it?";
+        public const string ErrorReportDownloadedConfimMessage = "Do you want to download the error log?";
     }
 }
