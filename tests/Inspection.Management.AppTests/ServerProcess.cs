@@ -29,6 +29,9 @@ namespace Inspection.Management.Tests
                 throw new TimeoutException("the server stand-in did not start");
         }
 
+        /// <summary>The server's --data folder, where it keeps what the app sent.</summary>
+        public string DataFolder => _data.Path;
+
         /// <summary>The machine's CA bundle plus the server's own CA, for SSL_CERT_FILE.</summary>
         public string CertificateBundle => Path.Combine(_data.Path, "certs", "ca-bundle.pem");
 
