@@ -29,7 +29,7 @@ namespace Inspection.Management.Tests
                 throw new TimeoutException("the server stand-in did not start");
         }
 
-        /// <summary>The server's state folder (its sync store is synced/ in it).</summary>
+        /// <summary>The server's --data folder, where it keeps what the app sent (its sync store is synced/ in it).</summary>
         public string DataFolder => _data.Path;
 
         /// <summary>The machine's CA bundle plus the server's own CA, for SSL_CERT_FILE.</summary>
