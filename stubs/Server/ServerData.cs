@@ -11,6 +11,10 @@ namespace ServerStandIn;
 public sealed class ServerData
 {
     public List<ApiClient> Clients { get; set; } = new();
+    /// <summary>The apps the identity provider knows (OidcConfiguration.ClientId) and where it may send their browsers back.</summary>
+    public List<OidcClientRegistration> OidcClients { get; set; } = new();
+    /// <summary>What the maintainer's company search (SearchCompaniesPaged) finds.</summary>
+    public List<Company> Companies { get; set; } = new();
     public List<Customer> Customers { get; set; } = new();
     public List<RoleDefinition> Roles { get; set; } = new();
     public List<SiteInfo> Sites { get; set; } = new();
@@ -78,6 +82,8 @@ public sealed class ServerData
             if (user.VesselId != null && FindVessel(user.VesselId) == null) problems.Add($"user '{user.Username}': unknown vesselId '{user.VesselId}'");
             foreach (var role in user.Roles ?? new())
                 if (FindRole(role.RoleId) == null) problems.Add($"user '{user.Username}': unknown roleId '{role.RoleId}'");
+            foreach (var clientId in user.AppClientIds ?? new())
+                if (FindOidcClient(clientId) == null) problems.Add($"user '{user.Username}': unknown appClientId '{clientId}'");
         }
         foreach (var vessel in Vessels)
         {
@@ -196,6 +202,8 @@ public sealed class ServerData
     public InspectionTemplate FindTemplate(string templateId) => InspectionTemplates.FirstOrDefault(t => t.TPL_ID == templateId);
     public PortDetail FindPort(string portId) => Ports.FirstOrDefault(p => p.PortIdentifier == portId);
 
+    public OidcClientRegistration FindOidcClient(string clientId) => OidcClients.FirstOrDefault(c => c.ClientId == clientId);
+
     public bool IsKnownClient(string clientId, string clientSecret) =>
         Clients.Any(c => c.ClientId == clientId && FixedTimeEquals(c.ClientSecret, clientSecret));
 
@@ -208,6 +216,21 @@ public sealed class ApiClient
 {
     public string ClientId { get; set; }
     public string ClientSecret { get; set; }
+}
+
+public sealed class OidcClientRegistration
+{
+    public string ClientId { get; set; }
+    public List<string> RedirectUris { get; set; } = new();
+    public List<string> PostLogoutRedirectUris { get; set; } = new();
+}
+
+public sealed class Company
+{
+    public string CompanyId { get; set; }
+    public string CompanyName { get; set; }
+    /// <summary>Company types (the plan page searches ship managers, "SMO").</summary>
+    public List<string> CompanyTypeIds { get; set; } = new();
 }
 
 public sealed class Customer
@@ -296,6 +319,8 @@ public sealed class UserAccount
     /// <summary>The vessel a vessel user signs in on; null for office users.</summary>
     public string VesselId { get; set; }
     public List<UserRoleAssignment> Roles { get; set; } = new();
+    /// <summary>The OIDC client ids of the apps the user may use (checkapplication-accessbyuser).</summary>
+    public List<string> AppClientIds { get; set; } = new();
 }
 
 public sealed class UserRoleAssignment

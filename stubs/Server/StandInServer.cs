@@ -31,6 +31,7 @@ public sealed class StandInServer
         var certificates = ServerCertificates.LoadOrCreate(options.CertificateDirectory, options.ExtraHostNames);
         var tokens = TokenIssuer.LoadOrCreate(options.DataDirectory, TimeSpan.FromSeconds(options.TokenLifetimeSeconds));
         var state = ServerState.Open(options.DataDirectory, data);
+        var identity = IdentityProvider.LoadOrCreate(options.DataDirectory, tokens);
 
         var builder = WebApplication.CreateBuilder(new WebApplicationOptions
         {
@@ -51,6 +52,10 @@ public sealed class StandInServer
                 // localhost = 127.0.0.1 and ::1 (the app's host names reach these through the hosts file).
                 foreach (var port in options.Ports)
                     kestrel.ListenLocalhost(port, listen => listen.UseHttps(certificates.ServerCertificate));
+                // The app's names without a port (identity.example, services.example/vsecurity/, ...) need 443,
+                // which only a process allowed to bind low ports (root) may take.
+                if (!options.Ports.Contains(HttpsPort) && MayBind(HttpsPort))
+                    kestrel.ListenLocalhost(HttpsPort, listen => listen.UseHttps(certificates.ServerCertificate));
             }
         });
         if (options.Urls.Count > 0) builder.WebHost.UseUrls(options.Urls.ToArray());
@@ -71,6 +76,7 @@ public sealed class StandInServer
         builder.Services.AddSingleton(data);
         builder.Services.AddSingleton(tokens);
         builder.Services.AddSingleton(state);
+        builder.Services.AddSingleton(identity);
         builder.Services
             .AddAuthentication(JwtBearerDefaults.AuthenticationScheme)
             .AddJwtBearer(bearer =>
@@ -93,8 +99,28 @@ public sealed class StandInServer
         TemplateEndpoints.Map(vesselApi);
         PreviousInspectionEndpoints.Map(vesselApi);
         SyncStatusEndpoints.Map(vesselApi);
+        IdentityEndpoints.Map(app);
+        OfficeEndpoints.Map(app, options);
 
         return new StandInServer { Options = options, Certificates = certificates, Data = data, App = app };
+    }
+
+    /// <summary>The port of https addresses without one: taken besides --ports when this process may bind it.</summary>
+    public const int HttpsPort = 443;
+
+    /// <summary>False when binding the port is not allowed (a low port for a user other than root); true otherwise, even if it is taken.</summary>
+    private static bool MayBind(int port)
+    {
+        try
+        {
+            using var socket = new System.Net.Sockets.Socket(System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
+            socket.Bind(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, port));
+            return true;
+        }
+        catch (System.Net.Sockets.SocketException e)
+        {
+            return e.SocketErrorCode != System.Net.Sockets.SocketError.AccessDenied;
+        }
     }
 
     /// <summary>The addresses bound, after App.StartAsync (with port 0 the real ports).</summary>
