@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Essentials (platform part, this machine): WebAuthenticator; prints the sign-in address and reads the callback address the browser ended on.
+// Stand-in for Xamarin.Essentials (platform part, this machine): WebAuthenticator; the sign-in browser on the console: it shows each page, goes where the user types (an address or the page's form fields) and ends at the callback address.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -6,10 +6,11 @@ using System.Threading.Tasks;
 namespace Xamarin.Essentials
 {
     /// <summary>
-    /// The platform's sign-in browser: there is none here, so it prints the address to open and reads one line,
-    /// the callback address (starting with the callback URL) that the browser was sent to. Its query and
-    /// fragment parameters become the result. An empty line (or the end of input) cancels, as closing the
-    /// browser does: TaskCanceledException.
+    /// The platform's sign-in browser: here <see cref="HostBrowser"/> on the console. It opens the address, follows
+    /// redirects, prints each page it stops at in one line and reads the next: an address to go to, or the page's
+    /// form fields (<c>name=value&amp;name=value</c>) to send it. It ends when it comes to an address that starts
+    /// with the callback URL: that address's query and fragment parameters are the result. An empty line (or the
+    /// end of input) cancels, as closing the browser does: TaskCanceledException.
     /// </summary>
     public static class WebAuthenticator
     {
@@ -19,13 +20,29 @@ namespace Xamarin.Essentials
                 throw new ArgumentNullException(nameof(url));
             if (callbackUrl == null)
                 throw new ArgumentNullException(nameof(callbackUrl));
-            HostPlatform.Say($"web-authenticator: open {url.AbsoluteUri} ; type the address the browser was sent back to, starting with {callbackUrl.OriginalString} (empty line = cancel):");
-            var line = (await HostPlatform.ReadAnswerAsync().ConfigureAwait(false))?.Trim();
-            if (string.IsNullOrEmpty(line))
-                throw new TaskCanceledException("The sign-in was cancelled.");
-            if (!Uri.TryCreate(line, UriKind.Absolute, out var answer))
-                throw new TaskCanceledException("The sign-in answer was not an address: " + line);
-            return new WebAuthenticatorResult(answer);
+            var address = url.AbsoluteUri;
+            while (!address.StartsWith(callbackUrl.OriginalString, StringComparison.OrdinalIgnoreCase))
+            {
+                var page = await HostBrowser.LoadAsync(address).ConfigureAwait(false);
+                if (page.Location != null)
+                {
+                    address = page.Location;
+                    continue;
+                }
+                string next = null;
+                while (next == null)
+                {
+                    HostPlatform.Say($"web-authenticator: {HostBrowser.Describe(page)} ; type an address to go to or the form's fields as name=value&name=value; the sign-in ends at an address starting with {callbackUrl.OriginalString} (empty line = cancel):");
+                    var line = (await HostPlatform.ReadAnswerAsync().ConfigureAwait(false))?.Trim();
+                    if (string.IsNullOrEmpty(line))
+                        throw new TaskCanceledException("The sign-in was cancelled.");
+                    next = HostBrowser.Next(page, line, out var problem);
+                    if (next == null)
+                        HostPlatform.Say("web-authenticator: " + problem);
+                }
+                address = next;
+            }
+            return new WebAuthenticatorResult(new Uri(address));
         }
     }
 

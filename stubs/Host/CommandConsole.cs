@@ -40,6 +40,7 @@ namespace Inspection.Management.Host
         private readonly LineSource _lines;
         private readonly HostOptions _options;
         private readonly PageTracker _pages = new PageTracker();
+        private readonly WebViews _webViews = new WebViews();
 
         public CommandConsole(UiThread ui, LineSource lines, HostOptions options)
         {
@@ -83,6 +84,7 @@ namespace Inspection.Management.Host
             {
                 _ui.RunPending();
                 var changed = _pages.Refresh();
+                _webViews.Refresh();
                 if (!changed && !_ui.HasPending)
                     return;
             }
@@ -109,7 +111,8 @@ namespace Inspection.Management.Host
                     _ui.WaitForWork(50);
                     continue;
                 }
-                var done = _ui.Operations <= baseline && (alsoWaitFor == null || alsoWaitFor.IsCompleted);
+                // A web view waiting for the user is the user's turn too: the console takes commands again.
+                var done = (_ui.Operations <= baseline || _webViews.WaitForUser) && (alsoWaitFor == null || alsoWaitFor.IsCompleted);
                 if (done && !_ui.HasPending && _ui.QuietMilliseconds >= _options.SettleMilliseconds)
                     return true;
                 if (clock.Elapsed > limit)

@@ -21,7 +21,7 @@ namespace Inspection.Management.ViewModels
                 Scope = "openid profile email offline_access",
                 ResponseMode = OidcClientOptions.AuthorizeResponseMode.Redirect,
                 Browser = new WebAuthenticatorBrowser(),
-                Flow = OidcClientOptions.AuthenticationFlow.Hybrid
+                Flow = OidcClientOptions.AuthenticationFlow.AuthorizationCode
             };
 
             _oidcClient = new OidcClient(options);

@@ -25,7 +25,7 @@ namespace Inspection.Management.ViewModels
                     var uwpresponse = new BrowserResult
                     {
                         Response = uwpWebResult,
-                        ResultType = BrowserResultType.HttpError
+                        ResultType = BrowserResultType.Success
                     };
                     return uwpresponse;
                 }
@@ -50,7 +50,7 @@ namespace Inspection.Management.ViewModels
                     var response = new BrowserResult
                     {
                         Response = queryresult,
-                        ResultType = BrowserResultType.HttpError
+                        ResultType = BrowserResultType.Success
                     };
                     return response;
                 }
