@@ -594,6 +594,7 @@ namespace Inspection.Management.ViewModels
             IsBusy = false;
             if (pageDialogService != null)
             {
+                await pageDialogService.DisplayAlertAsync("", ex.Message, "Ok");
             }
         }
 
