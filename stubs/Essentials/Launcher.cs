@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Essentials (platform part, this machine): Launcher and Browser print what they would open, there is no desktop to open it on.
+// Stand-in for Xamarin.Essentials (platform part, this machine): Launcher prints the file it would open, there is no desktop to open it on; Browser prints the address and loads it, as a browser would, without showing it.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -23,7 +23,7 @@ namespace Xamarin.Essentials
         }
     }
 
-    /// <summary>Opens a web page: here it prints the address.</summary>
+    /// <summary>Opens a web page: here it prints the address, and the console browser loads it (following redirects to http(s) addresses) in the background, unseen.</summary>
     public static class Browser
     {
         public static Task OpenAsync(string uri, BrowserLaunchMode launchMode)
@@ -33,6 +33,12 @@ namespace Xamarin.Essentials
             // As the platforms do: the text must be an absolute address.
             new Uri(uri, UriKind.Absolute);
             HostPlatform.Say($"open-browser: {uri} ({launchMode})");
+            _ = Task.Run(async () =>
+            {
+                var address = uri;
+                for (var hops = 0; address != null && address.StartsWith("http", StringComparison.OrdinalIgnoreCase) && hops < 10; hops++)
+                    address = (await HostBrowser.LoadAsync(address)).Location;
+            });
             return Task.CompletedTask;
         }
     }

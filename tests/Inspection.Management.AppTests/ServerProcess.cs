@@ -8,17 +8,21 @@ namespace Inspection.Management.Tests
     /// <summary>
     /// The server stand-in as the start script runs it, with its state in a folder of the test's.
     /// </summary>
-    public sealed class ServerProcess : IDisposable
+    public class ServerProcess : IDisposable
     {
         private readonly Process _process;
         private readonly TempFolder _data = new TempFolder();
 
-        public ServerProcess()
+        public ServerProcess() : this(Array.Empty<string>()) { }
+
+        protected ServerProcess(params string[] options)
         {
             var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
             info.ArgumentList.Add(Path.Combine(HostProcess.Root, "stubs", "Server", "bin", "Debug", "net10.0", "ServerStandIn.dll"));
             info.ArgumentList.Add("--data");
             info.ArgumentList.Add(_data.Path);
+            foreach (var option in options)
+                info.ArgumentList.Add(option);
             _process = Process.Start(info);
             var listening = new ManualResetEventSlim();
             _process.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.StartsWith("server listening on")) listening.Set(); };
