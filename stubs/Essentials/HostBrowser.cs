@@ -33,6 +33,13 @@ namespace Xamarin.Essentials
         internal static async Task<Page> LoadAsync(string url)
         {
             var page = new Page { Url = url };
+            if (System.IO.Path.IsPathRooted(url) && System.IO.File.Exists(url))
+            {
+                // A local page (e.g. the app's help), as a browser shows a file.
+                page.Status = 200;
+                Read(page, System.IO.File.ReadAllText(url));
+                return page;
+            }
             try
             {
                 using (var response = await Http.GetAsync(url).ConfigureAwait(false))

@@ -35,11 +35,17 @@ namespace Inspection.Management.Tests
             return Regex.Replace(string.Concat(pdf.GetPages().Select(p => p.Text)), "\\s", "");
         }
 
-        private static void Menu(HostProcess host, string drawer, int item, string page)
+        /// <summary>Opens a page of the drawer; where it shows a web view, its page line (answered with an empty line: stay).</summary>
+        private static string Menu(HostProcess host, string drawer, int item, string page, bool webView = false)
         {
             host.Ask($"set {drawer}SelectedMenu @{drawer.Replace("flyout:", "")}MenuItemsSource[{item}]", "^(flyout:)?\\w*\\.?SelectedMenu = ");
-            host.Ask($"do {drawer}NavigateCommand", "^done: ");
+            host.Send($"do {drawer}NavigateCommand");
+            var shown = webView ? host.Expect("^web-view: ") : null;
+            if (webView)
+                host.Send("");
+            host.Expect("^done: ");
             Assert.Equal(page, host.Page());
+            return shown;
         }
 
         /// <summary>Every page of the drawer: history, profile, help (its local page and its link), the dashboard (and device info, export with its info popup).</summary>
@@ -48,7 +54,8 @@ namespace Inspection.Management.Tests
             Menu(host, drawer, 1, mobile ? "ReportListPage" : "ReportListUWPPage");
             Menu(host, drawer, 2, "UserDetailsPage");
             Assert.Equal(("master.aurora", "Master"), (host.Show("UserProfile.Username"), host.Show("UserPrimaryRole.RoleDescription")));
-            Menu(host, drawer, 3, mobile ? "HelpPage" : "HelpPageUWP");
+            var help = Menu(host, drawer, 3, mobile ? "HelpPage" : "HelpPageUWP", mobile);
+            Assert.True(!mobile || help.Contains("Inspection Manager Help"));
             Assert.True(File.Exists(mobile ? host.Show("UrlSource.Url") : Path.Combine(host.Show("UrlSource.BaseUrl"), "Guidelines.html")));
             Assert.Equal("open-browser: https://helpdesk.example/support/home (SystemPreferred)", host.Ask("do OpenLocalBrowserCommand", "^open-browser: "));
             if (mobile)
