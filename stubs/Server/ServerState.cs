@@ -1,4 +1,4 @@
-// Server stand-in (the app's backend, which can't be had here): the state the server keeps under its --data folder — counters for the ids it hands out (visit keys, inspection-section ids) and the record of the visits and documents the app has synced.
+// Server stand-in (the app's backend, which can't be had here): the state the server keeps under its --data folder — counters for the ids it hands out (visit keys, inspection-section, section-detail, finding and document ids) and the visits and documents the app has synced.
 namespace ServerStandIn;
 
 /// <summary>What the server writes while it runs, all under ServerOptions.DataDirectory (data.json is never written).</summary>
@@ -10,6 +10,11 @@ public sealed class ServerState
     /// <summary>The VIS_IDs GetVesInspectionEquipmentHierarchy hands out: VIS and 9 digits, the last one in DATA/ids/VIS.last.</summary>
     public IdCounter SectionIds { get; private init; }
 
+    /// <summary>The server ids of synced section details (VSD), findings (DEF) and documents (DAT), last ones in DATA/ids/.</summary>
+    public IdCounter DetailIds { get; private init; }
+    public IdCounter FindingIds { get; private init; }
+    public IdCounter DocumentIds { get; private init; }
+
     /// <summary>The visits and documents the server holds from the app's sync, in DATA/synced/.</summary>
     public SyncStore Synced { get; private init; }
 
@@ -17,6 +22,9 @@ public sealed class ServerState
     {
         VesVisitKeys = new IdCounter(Path.Combine(dataDirectory, "ids", "VST.last"), "VST", data.Visits.Select(v => v.VstId)),
         SectionIds = new IdCounter(Path.Combine(dataDirectory, "ids", "VIS.last"), "VIS", data.Visits.SelectMany(v => v.Sections).Select(s => s.VIS_ID)),
+        DetailIds = new IdCounter(Path.Combine(dataDirectory, "ids", "VSD.last"), "VSD", data.Visits.SelectMany(v => v.Answers).Select(a => a.VSD_ID)),
+        FindingIds = new IdCounter(Path.Combine(dataDirectory, "ids", "DEF.last"), "DEF", data.Visits.SelectMany(v => v.Findings).Select(f => f.DEF_ID)),
+        DocumentIds = new IdCounter(Path.Combine(dataDirectory, "ids", "DAT.last"), "DAT", Array.Empty<string>()),
         Synced = new SyncStore(Path.Combine(dataDirectory, "synced")),
     };
 }
@@ -63,14 +71,15 @@ public sealed class IdCounter
 }
 
 /// <summary>
-/// Which visits and documents have reached the server: an empty file DATA/synced/visits/VSTID or
-/// DATA/synced/documents/DATID each. Nothing records into it yet (the app's sync upload isn't served), so
-/// today every question answers false. Ids that aren't plain letters, digits, '-' or '_' are never held.
+/// What the app's sync brought: DATA/synced/visits/VSTID holds a visit as stored (its JSON, with the server's
+/// ids), DATA/synced/documents/DATID.json a document's details and DATID its file's bytes once uploaded.
+/// Ids that aren't plain letters, digits, '-' or '_' are never held.
 /// </summary>
 public sealed class SyncStore
 {
     private readonly string _visits;
     private readonly string _documents;
+    private readonly object _lock = new();
 
     public SyncStore(string folder)
     {
@@ -80,16 +89,44 @@ public sealed class SyncStore
 
     public bool HasVisit(string vstId) => IsPlainId(vstId) && File.Exists(Path.Combine(_visits, vstId));
     public bool HasDocument(string datId) => IsPlainId(datId) && File.Exists(Path.Combine(_documents, datId));
-    public void RecordVisit(string vstId) => Record(_visits, vstId);
-    public void RecordDocument(string datId) => Record(_documents, datId);
 
-    private static void Record(string folder, string id)
+    public string ReadVisit(string vstId) => HasVisit(vstId) ? File.ReadAllText(Path.Combine(_visits, vstId)) : null;
+    public void RecordVisit(string vstId, string json) => Write(_visits, vstId, "", json);
+
+    /// <summary>Every stored visit's JSON.</summary>
+    public IEnumerable<string> ReadVisits() =>
+        Directory.Exists(_visits) ? Directory.GetFiles(_visits).Select(File.ReadAllText).ToList() : new List<string>();
+
+    public string ReadDocumentDetails(string datId) =>
+        IsPlainId(datId) && File.Exists(Path.Combine(_documents, datId + ".json")) ? File.ReadAllText(Path.Combine(_documents, datId + ".json")) : null;
+    public void RecordDocumentDetails(string datId, string json) => Write(_documents, datId, ".json", json);
+
+    /// <summary>Every document's details (DATID -> JSON).</summary>
+    public Dictionary<string, string> ReadAllDocumentDetails() =>
+        Directory.Exists(_documents)
+            ? Directory.GetFiles(_documents, "*.json").ToDictionary(f => Path.GetFileNameWithoutExtension(f), File.ReadAllText)
+            : new Dictionary<string, string>();
+
+    public void RecordDocument(string datId, byte[] content)
     {
-        if (!IsPlainId(id)) throw new ArgumentException($"not a plain id: {id}");
-        Directory.CreateDirectory(folder);
-        File.WriteAllText(Path.Combine(folder, id), "");
+        if (!IsPlainId(datId)) throw new ArgumentException($"not a plain id: {datId}");
+        lock (_lock)
+        {
+            Directory.CreateDirectory(_documents);
+            File.WriteAllBytes(Path.Combine(_documents, datId), content);
+        }
     }
 
-    private static bool IsPlainId(string id) =>
+    private void Write(string folder, string id, string extension, string text)
+    {
+        if (!IsPlainId(id)) throw new ArgumentException($"not a plain id: {id}");
+        lock (_lock)
+        {
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, id + extension), text);
+        }
+    }
+
+    public static bool IsPlainId(string id) =>
         !string.IsNullOrEmpty(id) && id.Length <= 100 && id.All(c => char.IsAsciiLetterOrDigit(c) || c == '-' || c == '_');
 }

@@ -93,6 +93,7 @@ public sealed class StandInServer
         TemplateEndpoints.Map(vesselApi);
         PreviousInspectionEndpoints.Map(vesselApi);
         SyncStatusEndpoints.Map(vesselApi);
+        SyncEndpoints.Map(vesselApi, app);
 
         return new StandInServer { Options = options, Certificates = certificates, Data = data, App = app };
     }
