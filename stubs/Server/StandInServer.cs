@@ -103,6 +103,7 @@ public sealed class StandInServer
         SyncStatusEndpoints.Map(vesselApi);
         IdentityEndpoints.Map(app);
         OfficeEndpoints.Map(app, options);
+        SyncEndpoints.Map(vesselApi, app);
 
         return new StandInServer { Options = options, Certificates = certificates, Data = data, App = app };
     }
