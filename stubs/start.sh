@@ -29,7 +29,8 @@ if [ ! -f "$server" ] || [ ! -f "$host" ] || [ -n "${REBUILD:-}" ]; then
 fi
 
 log="$data/server/server.log"
-dotnet "$server" --data "$data/server" > "$log" 2>&1 &
+# SERVER_OPTIONS go to the server, e.g. "--token-seconds 5" for access tokens that expire soon.
+dotnet "$server" --data "$data/server" ${SERVER_OPTIONS:-} > "$log" 2>&1 &
 server_pid=$!
 trap 'kill $server_pid 2>/dev/null || true' EXIT
 for _ in $(seq 1 300); do

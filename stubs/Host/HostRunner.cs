@@ -66,6 +66,7 @@ namespace Inspection.Management.Host
                             throw new InvalidOperationException("No application was made.");
                         if (Application.Current != app)
                             Application.Current = app;
+                        PageTracker.Follow(app);
                         app.SendStart();
                     }
                     catch (Exception e)

@@ -67,6 +67,17 @@ namespace Inspection.Management.Host
             }
         }
 
+        /// <summary>
+        /// A platform renders a new MainPage as soon as it is set, so an alert raised on it at once is shown even when
+        /// another MainPage replaces it before the host looks again: its pages are enabled when it is set.
+        /// </summary>
+        public static void Follow(Application app) => app.PropertyChanged += (sender, e) =>
+        {
+            if (e.PropertyName == nameof(Application.MainPage) && app.MainPage != null)
+                foreach (var page in AllPages(app.MainPage).Where(p => !p.IsPlatformEnabled).ToList())
+                    page.IsPlatformEnabled = true;
+        };
+
         /// <summary>Marks the pages and sends Appearing/Disappearing; returns true when something changed.</summary>
         public bool Refresh()
         {

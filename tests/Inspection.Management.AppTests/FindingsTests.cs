@@ -27,7 +27,7 @@ namespace Inspection.Management.Tests
             Db(data).Table<VESInspectionSection>().Single(s => s.VisID == visId);
 
         /// <summary>A 40×30 PNG standing for a photo.</summary>
-        private static string Photo(TempFolder data)
+        internal static string Photo(TempFolder data)
         {
             var path = Path.Combine(data.Path, "photo.png");
             File.WriteAllBytes(path, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAACgAAAAeCAIAAADRv8uKAAAAK0lEQVR42u3NMQ0AAAgDsCmZfynIQgYcTfo3056IWCwWi8VisVgsFov/xgvk2cL9u/0SgAAAAABJRU5ErkJggg=="));

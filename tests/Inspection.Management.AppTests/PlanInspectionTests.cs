@@ -23,10 +23,10 @@ namespace Inspection.Management.Tests
             host.Expect("^done: " + command);
         }
 
-        /// <summary>Signs master.aurora in and plans an Annual Condition Survey in Rotterdam, through to the download's Continue.</summary>
-        internal static void PlanVisit(HostProcess host)
+        /// <summary>Signs a vessel user (master.aurora) in and plans an Annual Condition Survey in Rotterdam, through to the download's Continue.</summary>
+        internal static void PlanVisit(HostProcess host, string user = "master.aurora", string password = "Aurora#2024")
         {
-            VesselSignInTests.ConfigureServer(host, "master.aurora", "Aurora#2024");
+            VesselSignInTests.ConfigureServer(host, user, password);
             host.Expect("^done: ConnectCommand");
             host.Ask("do NavigatePlanInspectionCommand", "^done: ");
             Assert.Equal("AddEditPlanInspectionPage", host.Page());
