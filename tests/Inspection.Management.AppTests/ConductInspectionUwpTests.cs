@@ -3,6 +3,7 @@ using Inspection.Management.Data;
 using Inspection.Management.Model.Entities.Dbo;
 using Inspection.Management.Models.Entities.Dbo;
 using Xunit;
+using static Inspection.Management.Tests.PlanInspectionTests;
 
 namespace Inspection.Management.Tests
 {
@@ -13,8 +14,6 @@ namespace Inspection.Management.Tests
         private readonly ServerProcess _server;
 
         public ConductInspectionUwpTests(ServerProcess server) => _server = server;
-
-        private static SQLite.SQLiteConnection Database(TempFolder data) => new DbConnection(data.Path).Connection;
 
         private static void Open(HostProcess host)
         {

@@ -18,13 +18,11 @@ namespace Inspection.Management.Tests
 
         public FindingsTests(ServerProcess server) => _server = server;
 
-        private static SQLite.SQLiteConnection Db(TempFolder data) => new DbConnection(data.Path).Connection;
-
         private static RiskManDefic Finding(TempFolder data) =>
-            Db(data).Table<RiskManDefic>().ToList().SingleOrDefault(f => !f.DefId.StartsWith("DEF"));
+            Database(data).Table<RiskManDefic>().ToList().SingleOrDefault(f => !f.DefId.StartsWith("DEF"));
 
         private static VESInspectionSection Section(TempFolder data, string visId) =>
-            Db(data).Table<VESInspectionSection>().Single(s => s.VisID == visId);
+            Database(data).Table<VESInspectionSection>().Single(s => s.VisID == visId);
 
         /// <summary>A 40×30 PNG standing for a photo.</summary>
         internal static string Photo(TempFolder data)
@@ -72,7 +70,7 @@ namespace Inspection.Management.Tests
             Assert.Equal("InspectionTabPage", host.Page());
             var finding = Finding(data);
             Assert.Equal(("DTP000000001", "RMC000000001", "NTY000000002", new DateTime(2027, 2, 15)), (finding.DtpId, finding.RmcId, finding.NtyId, finding.DueDate));
-            var photo = Db(data).Table<DocAttachment>().Single(d => d.Finding_Photo_ID == finding.DefId);
+            var photo = Database(data).Table<DocAttachment>().Single(d => d.Finding_Photo_ID == finding.DefId);
             Assert.True(Section(data, visId).IsFindingsFilled);
 
             host.Ask("do FindingsTabItemViewModel.EditFindingsCommand #InspectionFindingsList[0]", "^done: ");
@@ -91,7 +89,7 @@ namespace Inspection.Management.Tests
             host.Send("yes");
             host.Expect("^alert: Success");
             Assert.Null(Finding(data));
-            Assert.DoesNotContain(Db(data).Table<DocAttachment>().ToList(), d => d.Finding_Photo_ID == finding.DefId);
+            Assert.DoesNotContain(Database(data).Table<DocAttachment>().ToList(), d => d.Finding_Photo_ID == finding.DefId);
         }
 
         [Fact]
@@ -122,13 +120,13 @@ namespace Inspection.Management.Tests
             var folder = Regex.Match(host.Expect("^action-sheet: "), "downloaded in (.*) successfully").Groups[1].Value;
             host.Send("");
             var downloaded = Directory.GetFiles(folder, "Inspection_Findings_Attachment_*", SearchOption.AllDirectories).Single();
-            Assert.Equal(Db(data).Table<DocAttachment>().Single(d => d.Finding_Photo_ID == finding.DefId).DocInString, Convert.ToBase64String(File.ReadAllBytes(downloaded)));
+            Assert.Equal(Database(data).Table<DocAttachment>().Single(d => d.Finding_Photo_ID == finding.DefId).DocInString, Convert.ToBase64String(File.ReadAllBytes(downloaded)));
 
             // A photograph added in the Photos tab is the section's, not the finding's.
             host.Ask("tap PhotosTab", "^tapped: ");
             host.Ask("tap ImageListVIew[0]", "^file-picker: ");
             host.Ask(Photo(data), "^tapped: ");
-            Assert.Contains(Db(data).Table<VESInspectionSectionDetails>().ToList(), d => d.VisId == finding.VisId && d.SdlId == "SDL000201123" && !d.IsFindingImage);
+            Assert.Contains(Database(data).Table<VESInspectionSectionDetails>().ToList(), d => d.VisId == finding.VisId && d.SdlId == "SDL000201123" && !d.IsFindingImage);
         }
     }
 }

@@ -18,17 +18,15 @@ namespace Inspection.Management.Tests
 
         public InspectSectionTests(ServerProcess server) => _server = server;
 
-        private static SQLite.SQLiteConnection Db(TempFolder data) => new DbConnection(data.Path).Connection;
-
         /// <summary>The section's row of the planned visit (the one that names a previous visit).</summary>
         private static VESInspectionSection Section(TempFolder data, string secId)
         {
-            var vstId = Db(data).Table<VesVisit>().ToList().Single(v => !string.IsNullOrEmpty(v.VstIdPrevious)).VstID;
-            return Db(data).Table<VESInspectionSection>().Single(s => s.VstId == vstId && s.SecId == secId && s.PtrId == null);
+            var vstId = Database(data).Table<VesVisit>().ToList().Single(v => !string.IsNullOrEmpty(v.VstIdPrevious)).VstID;
+            return Database(data).Table<VESInspectionSection>().Single(s => s.VstId == vstId && s.SecId == secId && s.PtrId == null);
         }
 
         private static VESInspectionSectionDetails Answer(TempFolder data, VESInspectionSection section, string sdlId) =>
-            Db(data).Table<VESInspectionSectionDetails>().Single(d => d.VisId == section.VisID && d.SdlId == sdlId);
+            Database(data).Table<VESInspectionSectionDetails>().Single(d => d.VisId == section.VisID && d.SdlId == sdlId);
 
         private static void Set(HostProcess host, string path, string value) =>
             Assert.StartsWith(path + " = ", host.Ask($"set {path} {value}", "^(" + Regex.Escape(path) + " = |error: )"));

@@ -14,7 +14,7 @@ namespace Inspection.Management.Tests
 
         public PlanInspectionTests(ServerProcess server) => _server = server;
 
-        private static SQLite.SQLiteConnection Database(TempFolder data) => new DbConnection(data.Path).Connection;
+        internal static SQLite.SQLiteConnection Database(TempFolder data) => new DbConnection(data.Path).Connection;
 
         internal static void Date(HostProcess host, string command, string date)
         {
@@ -42,6 +42,20 @@ namespace Inspection.Management.Tests
             host.Expect("^done: SaveCommand");
             Assert.Equal("100", host.Show("DownloadTemplateViewModel.OverAllDownloadedPercentage"));
             host.Ask("do DownloadTemplateViewModel.ContinueCommand", "^done: ");
+        }
+
+        /// <summary>On the desktop, opens the visit's first section, rates it, answers two questions and fills a new finding with its due date (left open).</summary>
+        internal static void InspectFirstSectionWithFinding(HostProcess host)
+        {
+            host.Ask("do NavigateMainSectionCommand @OngoingInspection[0]", "^done: ");
+            host.Ask("do NavigateInspectionPageCommand @ListItemSource[0]", "^done: ");
+            host.Ask("set GeneralTabViewModel.SelectedGeneralCondition @GeneralTabViewModel.InspectionScaleList[0]", "^General");
+            host.Ask("set QuestionsTabItemViewModel.QuestionsList[0].SelectedYesNoIndex 0", "^Questions");
+            host.Ask("set QuestionsTabItemViewModel.QuestionsList[1].Details.TextAnswer Plating sound", "^Questions");
+            host.Ask("do FindingsTabItemViewModel.AddFindingsCommand", "^done: ");
+            foreach (var list in new[] { "Type @TypeList[0]", "AssignTo @AssignToList[0]", "SystemArea @SystemAreaList[0]", "FindingDetail.Details Cracked hatch cover seal" })
+                host.Ask("set " + list, "^\\w");
+            Date(host, "SelectDateCommand", "2027-02-01");
         }
 
         [Fact]

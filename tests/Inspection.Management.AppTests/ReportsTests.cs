@@ -21,8 +21,6 @@ namespace Inspection.Management.Tests
 
         public ReportsTests(ServerProcess server) => _server = server;
 
-        private static SQLite.SQLiteConnection Db(TempFolder data) => new DbConnection(data.Path).Connection;
-
         /// <summary>Runs a command that ends in a file the app opens; the file's text, without white space.</summary>
         private static string Opened(HostProcess host, string command, string answer = "yes")
         {
@@ -76,16 +74,7 @@ namespace Inspection.Management.Tests
             using (var host = new HostProcess(data.Path, _server.CertificateBundle))
             {
                 PlanVisit(host);
-                host.Ask("do NavigateMainSectionCommand @OngoingInspection[0]", "^done: ");
-                host.Ask("do NavigateInspectionPageCommand @ListItemSource[0]", "^done: ");
-                host.Ask("set GeneralTabViewModel.SelectedGeneralCondition @GeneralTabViewModel.InspectionScaleList[0]", "^General");
-                host.Ask("set QuestionsTabItemViewModel.QuestionsList[0].SelectedYesNoIndex 0", "^Questions");
-                host.Ask("set QuestionsTabItemViewModel.QuestionsList[1].Details.TextAnswer Plating sound", "^Questions");
-                host.Ask("do FindingsTabItemViewModel.AddFindingsCommand", "^done: ");
-                foreach (var list in new[] { "Type @TypeList[0]", "AssignTo @AssignToList[0]", "SystemArea @SystemAreaList[0]", "FindingDetail.Details Cracked hatch cover seal" })
-                    host.Ask("set " + list, "^\\w");
-                host.Send("do SelectDateCommand");
-                host.Ask("2027-02-01", "^done: ");
+                InspectFirstSectionWithFinding(host);
                 host.Ask("do SaveCommand", "^done: ");
                 host.Ask("do SaveCommand", "^done: ");
                 host.Ask("back", "^back: now on DashboardUwpPage");
@@ -97,9 +86,9 @@ namespace Inspection.Management.Tests
                 foreach (var value in new[] { "SeaAurora", "A.1-HullStructure", "Isthehullfreeofvisibledamage", "Yes", "Platingsound", "B.1-MainEngine" })
                     Assert.Contains(value, questions);
             }
-            var visit = Db(data).Table<VesVisit>().Single(v => v.ReportStatus == "Ongoing");
+            var visit = Database(data).Table<VesVisit>().Single(v => v.ReportStatus == "Ongoing");
             var image = Convert.ToBase64String(new byte[] { 0x89, 0x50, 0x4E, 0x47, 1, 2, 3 });
-            Db(data).Insert(new DocAttachment { DatId = "DAT-REPORT", VstId = visit.VstID, FileExtension = ".png", FileName = "hatch.png", DocInString = image });
+            Database(data).Insert(new DocAttachment { DatId = "DAT-REPORT", VstId = visit.VstID, FileExtension = ".png", FileName = "hatch.png", DocInString = image });
             using (var host = new HostProcess(data.Path, _server.CertificateBundle))
             {
                 host.Send("do DownloadImageCommand @OngoingInspection[0]");
@@ -115,8 +104,8 @@ namespace Inspection.Management.Tests
             // The sync that completes a visit is not joined yet: the visit is marked completed as it would leave it,
             // and another customer's completed visit lies beside it.
             visit.ReportStatus = "Completed";
-            Db(data).Update(visit);
-            Db(data).Insert(new VesVisit { VstID = "VST-OTHER", ReportStatus = "Completed", CustomerId = "6", VesId = visit.VesId });
+            Database(data).Update(visit);
+            Database(data).Insert(new VesVisit { VstID = "VST-OTHER", ReportStatus = "Completed", CustomerId = "6", VesId = visit.VesId });
             using (var host = new HostProcess(data.Path, _server.CertificateBundle))
             {
                 Assert.Equal("0", host.Show("OngoingInspectionCount"));
@@ -133,7 +122,7 @@ namespace Inspection.Management.Tests
                 host.Expect("^alert: Success");
                 host.Expect("^done: ");
                 Assert.Equal("0", host.Show("ReportCounts"));
-                Assert.Equal(new[] { "VST-OTHER" }, Db(data).Table<VesVisit>().Where(v => v.ReportStatus == "Completed").Select(v => v.VstID));
+                Assert.Equal(new[] { "VST-OTHER" }, Database(data).Table<VesVisit>().Where(v => v.ReportStatus == "Completed").Select(v => v.VstID));
                 Drawer(host, "flyout:", "DashboardUwpPage", false);
             }
         }
@@ -218,7 +207,7 @@ namespace Inspection.Management.Tests
                 host.Send($"set {drawer}SelectedMenu @{drawer.Replace("flyout:", "")}MenuItemsSource[0]\ndo {drawer}NavigateCommand");
                 Assert.Contains("Connection refused", host.Expect("^alert: Error"));
                 host.Expect("^done: ");
-                Assert.Contains(Db(data).Table<CrashReport>(), r => r.Exceptions.Contains("Connection refused"));
+                Assert.Contains(Database(data).Table<CrashReport>(), r => r.Exceptions.Contains("Connection refused"));
                 var log = Opened(host, $"set {drawer}SelectedMenu @{drawer.Replace("flyout:", "")}MenuItemsSource[6]\ndo {drawer}NavigateCommand");
                 Assert.Contains("ERRORLOGS", log);
                 Assert.Contains("Connectionrefused", log);

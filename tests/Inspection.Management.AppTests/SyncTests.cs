@@ -21,10 +21,6 @@ namespace Inspection.Management.Tests
 
         public SyncTests(ShortTokenServer server) => _server = server;
 
-        private static SQLite.SQLiteConnection Db(TempFolder data) => new DbConnection(data.Path).Connection;
-
-        private static void SyncFirstVisit(HostProcess host) => host.Ask("do NavigateSyncDataCommand @OngoingInspection[0]", "^done: ");
-
         [Fact]
         public void On_the_desktop_a_visit_synced_after_its_token_expired_reaches_the_server_with_its_values_and_photos_and_ends_completed()
         {
@@ -32,14 +28,7 @@ namespace Inspection.Management.Tests
             using (var host = new HostProcess(data.Path, _server.CertificateBundle))
             {
                 PlanVisit(host);
-                host.Ask("do NavigateMainSectionCommand @OngoingInspection[0]", "^done: ");
-                host.Ask("do NavigateInspectionPageCommand @ListItemSource[0]", "^done: ");
-                host.Ask("set GeneralTabViewModel.SelectedGeneralCondition @GeneralTabViewModel.InspectionScaleList[0]", "^General");
-                host.Ask("set QuestionsTabItemViewModel.QuestionsList[1].Details.TextAnswer Plating sound", "^Questions");
-                host.Ask("do FindingsTabItemViewModel.AddFindingsCommand", "^done: ");
-                foreach (var list in new[] { "Type @TypeList[0]", "AssignTo @AssignToList[0]", "SystemArea @SystemAreaList[0]", "FindingDetail.Details Cracked hatch cover seal" })
-                    host.Ask("set " + list, "^\\w");
-                Date(host, "SelectDateCommand", "2027-02-01");
+                InspectFirstSectionWithFinding(host);
                 host.Ask("tap AddFindings_ImageListVIew[0]", "^file-picker: ");
                 host.Ask(FindingsTests.Photo(data), "^tapped: ");
                 host.Ask("tap SaveButton", "^tapped: ");
@@ -60,18 +49,18 @@ namespace Inspection.Management.Tests
                 Assert.NotEqual(token, OfficeSignInTests.Setting(data.Path, "vsid"));
             }
 
-            var visit = Db(data).Table<VesVisit>().Single(v => v.ReportStatus == "Completed");
+            var visit = Database(data).Table<VesVisit>().Single(v => v.ReportStatus == "Completed");
             Assert.True(visit.IsDataSynced && visit.IsDocumentSynced);
             var stored = File.ReadAllText(Path.Combine(_server.DataFolder, "synced", "visits", visit.VstID));
-            var finding = Db(data).Table<RiskManDefic>().Single(f => f.VstId == visit.VstID);
+            var finding = Database(data).Table<RiskManDefic>().Single(f => f.VstId == visit.VstID);
             foreach (var value in new[] { "\"vsD_TextAnswer\":\"Plating sound\"", "\"deF_Details\":\"Cracked hatch cover seal\"", $"\"deF_ID\":\"{finding.DefId_Db}\"" })
                 Assert.Contains(value, stored);
             var serverIds = JsonDocument.Parse(stored).RootElement.GetProperty("vesInspectionSectionDetailsList").EnumerateArray()
                 .ToDictionary(d => d.GetProperty("vsD_App_RefID").GetString(), d => d.GetProperty("vsD_ID").GetString());
-            var synced = Db(data).Table<VESInspectionSectionDetails>().Where(d => d.Vsd_ID_DB != null).ToList();
+            var synced = Database(data).Table<VESInspectionSectionDetails>().Where(d => d.Vsd_ID_DB != null).ToList();
             Assert.Contains(synced, d => d.TextAnswer == "Plating sound");
             Assert.All(synced, d => Assert.Equal(serverIds[d.VsdId], d.Vsd_ID_DB));
-            var documents = Db(data).Table<DocAttachment>().Where(d => d.VstId == visit.VstID).ToList();
+            var documents = Database(data).Table<DocAttachment>().Where(d => d.VstId == visit.VstID).ToList();
             Assert.Equal(2, documents.Count);
             Assert.All(documents, d => Assert.Equal(Convert.FromBase64String(d.DocInString), File.ReadAllBytes(Path.Combine(_server.DataFolder, "synced", "documents", d.Dat_Id_DB))));
 
@@ -79,9 +68,9 @@ namespace Inspection.Management.Tests
             visit.ReportStatus = "Ongoing";
             visit.IsDataSynced = false;
             visit.IsSyncedCheckApplicable = true;
-            Db(data).Update(visit);
+            Database(data).Update(visit);
             using (new HostProcess(data.Path, _server.CertificateBundle))
-                Assert.Equal(("Syncd", true), Db(data).Table<VesVisit>().Where(v => v.VstID == visit.VstID).Select(v => (v.ReportStatus, v.IsDataSynced)).Single());
+                Assert.Equal(("Syncd", true), Database(data).Table<VesVisit>().Where(v => v.VstID == visit.VstID).Select(v => (v.ReportStatus, v.IsDataSynced)).Single());
         }
 
         [Fact]
@@ -97,17 +86,17 @@ namespace Inspection.Management.Tests
                 host.Expect("^done: ");
                 Assert.Equal("MainSectionAndroidPage", host.Page());
             }
-            var visit = Db(data).Table<VesVisit>().Single();
+            var visit = Database(data).Table<VesVisit>().Single();
             visit.VstTodate = visit.VstFromDate;
             visit.IsExporteddata = true;
-            Db(data).Update(visit);
+            Database(data).Update(visit);
             using (var host = new HostProcess(data.Path, _server.CertificateBundle, "--platform", "Android"))
             {
-                SyncFirstVisit(host);
+                host.Ask("do NavigateSyncDataCommand @OngoingInspection[0]", "^done: ");
                 Assert.Equal("False", host.Show("IsDataSyncPopupOpen"));
             }
             visit.IsExporteddata = false;
-            Db(data).Update(visit);
+            Database(data).Update(visit);
             using (var host = new HostProcess(data.Path, _server.CertificateBundle, "--platform", "Android"))
             {
                 host.Ask("set flyout:SelectedMenu @MenuItemsSource[8]", "SelectedMenu = ");
@@ -141,7 +130,7 @@ namespace Inspection.Management.Tests
             using (var host = new HostProcess(data.Path, _server.CertificateBundle, "--platform", "Android"))
             {
                 Assert.Equal("LoginPage", host.Page());
-                Assert.Contains(Db(data).Table<CrashReport>(), r => r.LogName == "TokenRefreshFailed");
+                Assert.Contains(Database(data).Table<CrashReport>(), r => r.LogName == "TokenRefreshFailed");
                 Assert.Null(OfficeSignInTests.Setting(data.Path, "vsid"));
             }
         }
