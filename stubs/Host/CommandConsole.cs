@@ -22,7 +22,8 @@ namespace Inspection.Management.Host
     /// command's parameter type, or <c>@LIST[i]</c>, or <c>#XNAME[i]</c>: row i of the list XNAME, as a button in that row's
     /// template passes it); <c>done: PATH (still busy after Ns)</c> when it did not settle.</item>
     /// <item><c>tap XNAME</c> → <c>tapped: XNAME</c> (the x:Name'd element: a button clicks, a tap gesture fires, a
-    /// switch/check box toggles, a toolbar item activates); <c>tap XNAME[i]</c> taps row i of the list XNAME.</item>
+    /// switch/check box toggles, a toolbar item activates); <c>tap XNAME[i]</c> taps row i of the list XNAME;
+    /// <c>tap XNAME[i].NAME</c> presses the control NAME of that row (its x:Name, or the command it runs).</item>
     /// <item><c>rows XNAME</c> → <c>XNAME: N rows</c>, then N lines <c>[i] ITEM</c> or <c>[i] header: KEY</c> (the rows a
     /// Telerik list shows: group headers, each followed by its items while expanded).</item>
     /// <item><c>back</c> → <c>back: now on PAGETYPE</c>, or <c>back: nothing to go back to</c> (the hardware back button).</item>
@@ -318,12 +319,16 @@ namespace Inspection.Management.Host
             Pump();
             var row = -1;
             var bracket = name.IndexOf('[');
-            if (bracket > 0 && name.EndsWith("]") && !int.TryParse(name.Substring(bracket + 1, name.Length - bracket - 2), out row))
+            var close = name.IndexOf(']');
+            var control = close > 0 && close + 1 < name.Length && name[close + 1] == '.' ? name.Substring(close + 2) : null;
+            if (bracket > 0 && close > bracket && !int.TryParse(name.Substring(bracket + 1, close - bracket - 1), out row))
                 throw new ConsoleException("tap NAME[i] needs a row number");
             var listName = bracket > 0 ? name.Substring(0, bracket) : name;
             var element = FindByName(listName) ?? throw new ConsoleException($"No element named '{listName}' on the page shown.");
             var baseline = _ui.Operations;
-            if (bracket > 0)
+            if (control != null)
+                TapInRow(element, listName, row, control);
+            else if (bracket > 0)
                 TapRow(element, listName, row);
             else
                 Activate(element, name);
@@ -333,8 +338,21 @@ namespace Inspection.Management.Host
 
         /// <summary>The rows a Telerik list stand-in shows (its GetDisplayedItems): group header contexts and items.</summary>
         private static IList<object> DisplayedRows(object list, string name) =>
-            (list.GetType().GetMethod("GetDisplayedItems")?.Invoke(list, null) as System.Collections.IEnumerable)?.Cast<object>().ToList()
-            ?? throw new ConsoleException($"'{name}' ({list.GetType().Name}) is not a list with rows.");
+            RowViews.Rows(list) ?? throw new ConsoleException($"'{name}' ({list.GetType().Name}) is not a list with rows.");
+
+        /// <summary><c>tap LIST[i].NAME</c>: the control NAME of row i, made from the list's template for that row, pressed.</summary>
+        private static void TapInRow(object list, string listName, int row, string name)
+        {
+            var rows = DisplayedRows(list, listName);
+            if (row < 0 || row >= rows.Count)
+                throw new ConsoleException($"'{listName}' shows {rows.Count} rows.");
+            var views = RowViews.Build(list, rows[row]);
+            var control = RowViews.Find(views, name, (list as BindableObject)?.BindingContext ?? ViewModel())
+                ?? throw new ConsoleException($"Row {row} of '{listName}' has no control '{name}'.");
+            if (!RowViews.IsShown(control))
+                throw new ConsoleException($"'{name}' of row {row} of '{listName}' is hidden.");
+            Activate(control, name);
+        }
 
         /// <summary><c>#XNAME[i]</c>: row i of the list XNAME, what that row's template is bound to.</summary>
         private static object Row(string text)
@@ -347,7 +365,7 @@ namespace Inspection.Management.Host
             return row >= 0 && row < rows.Count ? rows[row] : throw new ConsoleException($"'{name}' shows {rows.Count} rows.");
         }
 
-        private static bool IsHeader(object row) => row?.GetType().Name == "GroupHeaderContext";
+        private static bool IsHeader(object row) => RowViews.IsHeader(row);
 
         private void Rows(string text)
         {
@@ -366,7 +384,12 @@ namespace Inspection.Management.Host
             var rows = DisplayedRows(list, name);
             if (row < 0 || row >= rows.Count)
                 throw new ConsoleException($"'{name}' shows {rows.Count} rows.");
-            list.GetType().GetMethod(IsHeader(rows[row]) ? "SimulateGroupHeaderTap" : "SimulateItemTap").Invoke(list, new[] { rows[row] });
+            if (list is ListView plain)
+                plain.NotifyRowTapped(row, null);
+            else if (list is SelectableItemsView selectable)
+                selectable.SelectedItem = rows[row];
+            else
+                list.GetType().GetMethod(IsHeader(rows[row]) ? "SimulateGroupHeaderTap" : "SimulateItemTap").Invoke(list, new[] { rows[row] });
         }
 
         private static object FindByName(string name)

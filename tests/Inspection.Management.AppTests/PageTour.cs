@@ -41,7 +41,7 @@ namespace Inspection.Management.Tests
         /// <summary>
         /// Signs a vessel user in through the server-setting page as a user would (the server stand-in must be
         /// listening and trusted), then tours the stops; returns the problems seen, one line each: failed
-        /// navigations, wrong pages, exceptions.
+        /// navigations, wrong pages, exceptions, list rows that can't be made.
         /// </summary>
         public static List<string> Run(string platform, string idiom, string dataFolder, IEnumerable<Stop> stops)
         {
@@ -116,6 +116,8 @@ namespace Inspection.Management.Tests
                             result => { if (result.Exception != null) problems.Add($"{stop}: {result.Exception}"); });
                         console.Settle(baseline);
                         var host = PageTracker.CurrentPage() as DialogHostPage;
+                        if (host != null)
+                            problems.AddRange(RowViews.Check(host));
                         if (host?.Content?.GetType().Name != stop.ExpectedPage)
                             problems.Add($"{stop}: shows {host?.Content?.GetType().Name ?? "no dialog"}, not {stop.ExpectedPage}");
                         else
@@ -136,7 +138,11 @@ namespace Inspection.Management.Tests
                         problems.Add($"{stop}: still navigating");
                     else if (!navigating.Result.Success)
                         problems.Add($"{stop}: {navigating.Result.Exception}");
-                    var shown = PageTracker.CurrentPage()?.GetType().Name;
+                    var current = PageTracker.CurrentPage();
+                    // Each list's rows are made from its templates, as a platform renders them (the tabs of a tabbed page too).
+                    if (current != null)
+                        problems.AddRange(RowViews.Check(current.Parent as TabbedPage ?? current));
+                    var shown = current?.GetType().Name;
                     if (shown != stop.ExpectedPage)
                         problems.Add($"{stop}: shows {shown ?? "nothing"}, not {stop.ExpectedPage}");
                     Reported(stop.Uri);
