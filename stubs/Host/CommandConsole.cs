@@ -414,12 +414,34 @@ namespace Inspection.Management.Host
                 {
                     found = null;
                 }
-                // A page built in C# names its elements by StyleId only; an element without a name goes by its type.
-                found = found ?? page.Descendants().FirstOrDefault(e => e.StyleId == name) ?? page.Descendants().FirstOrDefault(e => e.GetType().Name == name);
+                // A page built in C# names its elements by StyleId only (a shown one first, where several share a name); an
+                // element without a name goes by its type.
+                var elements = Elements(page);
+                found = found ?? elements.Where(e => e.StyleId == name).OrderBy(e => RowViews.IsShown(e) ? 0 : 1).FirstOrDefault()
+                    ?? elements.FirstOrDefault(e => e.GetType().Name == name);
                 if (found != null)
                     return found;
             }
             return null;
+        }
+
+        private static BindableProperty _popupProperty;
+
+        /// <summary>The page's elements, and those of each Telerik popup open on it (attached to a view, outside its children).</summary>
+        private static List<Element> Elements(Page page)
+        {
+            _popupProperty = _popupProperty ?? AppDomain.CurrentDomain.GetAssemblies()
+                .Select(a => a.GetType("Telerik.XamarinForms.Primitives.RadPopup", false)).FirstOrDefault(t => t != null)
+                ?.GetField("PopupProperty")?.GetValue(null) as BindableProperty;
+            var elements = new List<Element>();
+            foreach (var element in page.Descendants())
+            {
+                elements.Add(element);
+                var popup = _popupProperty == null ? null : element.GetValue(_popupProperty);
+                if (popup != null && Equals(popup.GetType().GetProperty("IsOpen")?.GetValue(popup), true) && popup.GetType().GetProperty("Content")?.GetValue(popup) is View content)
+                    elements.AddRange(new Element[] { content }.Concat(content.Descendants()));
+            }
+            return elements;
         }
 
         private static void Activate(object element, string name)
@@ -448,6 +470,10 @@ namespace Inspection.Management.Host
                     gesture.SendTapped(owner);
                     return;
             }
+            // A control made of other views (a picker drawn by its template, a lookup) that does not handle taps itself is
+            // tapped on the first shown view inside it that does.
+            if (element is TemplatedView control && !control.GestureRecognizers.Any())
+                element = control.Descendants().FirstOrDefault(d => (d is IButtonController || (d as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().Any() == true) && RowViews.IsShown(d)) ?? element;
             // A tap lands on the element or goes up to the nearest one that handles taps.
             for (var current = element as Element; current != null && !(current is Page); current = current.Parent)
             {

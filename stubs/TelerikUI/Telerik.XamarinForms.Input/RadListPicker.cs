@@ -1,5 +1,8 @@
 // Stand-in for Telerik UI for Xamarin (not served): RadListPicker and its bases (PickerContentView, RadPickerBase) and popup settings.
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Input;
 using Xamarin.Forms;
 
 namespace Telerik.XamarinForms.Input
@@ -39,14 +42,43 @@ namespace Telerik.XamarinForms.Input
         }
     }
 
-    /// <summary>What all pickers share: the templates for the empty and the chosen state, and the popup settings.</summary>
+    /// <summary>
+    /// What all pickers share: the templates for the empty and the chosen state (the picker shows the one that fits as its
+    /// control template), the popup settings, and the popup's open state, which <see cref="ToggleCommand"/> (what the
+    /// templates' taps run) turns.
+    /// </summary>
     public abstract class RadPickerBase : PickerContentView
     {
         public static readonly BindableProperty PlaceholderTemplateProperty =
-            BindableProperty.Create(nameof(PlaceholderTemplate), typeof(ControlTemplate), typeof(RadPickerBase));
+            BindableProperty.Create(nameof(PlaceholderTemplate), typeof(ControlTemplate), typeof(RadPickerBase),
+                propertyChanged: (b, o, n) => ((RadPickerBase)b).UpdateTemplate());
 
         public static readonly BindableProperty DisplayTemplateProperty =
-            BindableProperty.Create(nameof(DisplayTemplate), typeof(ControlTemplate), typeof(RadPickerBase));
+            BindableProperty.Create(nameof(DisplayTemplate), typeof(ControlTemplate), typeof(RadPickerBase),
+                propertyChanged: (b, o, n) => ((RadPickerBase)b).UpdateTemplate());
+
+        public static readonly BindableProperty IsOpenProperty =
+            BindableProperty.Create(nameof(IsOpen), typeof(bool), typeof(RadPickerBase), false, BindingMode.TwoWay);
+
+        protected RadPickerBase()
+        {
+            ToggleCommand = new Command(() => IsOpen = !IsOpen);
+        }
+
+        /// <summary>Opens the popup when it is closed, closes it when open.</summary>
+        public ICommand ToggleCommand { get; }
+
+        /// <summary>Whether the popup is open.</summary>
+        public bool IsOpen
+        {
+            get => (bool)GetValue(IsOpenProperty);
+            set => SetValue(IsOpenProperty, value);
+        }
+
+        /// <summary>Whether something is picked (the display template shows), else the placeholder shows.</summary>
+        protected virtual bool HasValue => false;
+
+        protected void UpdateTemplate() => ControlTemplate = HasValue ? DisplayTemplate : PlaceholderTemplate;
 
         public static readonly BindableProperty SelectorSettingsProperty =
             BindableProperty.Create(nameof(SelectorSettings), typeof(PickerPopupSelectorSettings), typeof(RadPickerBase), null,
@@ -81,7 +113,7 @@ namespace Telerik.XamarinForms.Input
 
     /// <summary>
     /// A picker over a list. <see cref="SelectedItem"/> binds two-way by default (choosing an entry in the popup sets it).
-    /// The styles and templates are kept for the renderer that would draw them.
+    /// The styles and item templates are kept for the renderer that would draw them.
     /// </summary>
     public class RadListPicker : RadPickerBase
     {
@@ -89,7 +121,8 @@ namespace Telerik.XamarinForms.Input
             BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(RadListPicker));
 
         public static readonly BindableProperty SelectedItemProperty =
-            BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(RadListPicker), null, BindingMode.TwoWay);
+            BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(RadListPicker), null, BindingMode.TwoWay,
+                propertyChanged: (b, o, n) => ((RadListPicker)b).UpdateTemplate());
 
         public static readonly BindableProperty ItemTemplateProperty =
             BindableProperty.Create(nameof(ItemTemplate), typeof(DataTemplate), typeof(RadListPicker));
@@ -164,6 +197,20 @@ namespace Telerik.XamarinForms.Input
         {
             get => (double)GetValue(ItemSpacingProperty);
             set => SetValue(ItemSpacingProperty, value);
+        }
+
+        protected override bool HasValue => SelectedItem != null;
+
+        /// <summary>Stand-in only: the rows the open popup lists (none while it is closed).</summary>
+        public IReadOnlyList<object> GetDisplayedItems() =>
+            IsOpen && ItemsSource != null ? ItemsSource.Cast<object>().ToList() : new List<object>();
+
+        /// <summary>Stand-in only: a tap on a row of the popup picks its item and closes the popup. Ignored while disabled.</summary>
+        public void SimulateItemTap(object item)
+        {
+            if (!IsEnabled) return;
+            SelectedItem = item;
+            IsOpen = false;
         }
     }
 }
