@@ -23,6 +23,15 @@ namespace Inspection.Management.Views
             // Builds the page from its compiled markup. Elements named in the XAML stay null until
             // this returns, so use them only after this call.
             InitializeComponent();
+            InspectionTypeComboBox.ItemTemplate = CreateDescriptionItemTemplate();
+            InspectionTypeComboBox.SelectedItemTemplate = CreateBoldDescriptionItemTemplate();
+            CustomPicker.PlaceholderTemplate = new xo.ControlTemplate(CreateSelectTemplateHeader);
+            CustomPicker.DisplayTemplate = new xo.ControlTemplate(() => new TemplateSelectorHeaderTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
+            CustomPicker.ItemTemplate = CreateTemplateNameItemTemplate();
+            CustomPicker.SelectedItemTemplate = CreateBoldTemplateNameItemTemplate();
+            ActivityPicker.PlaceholderTemplate = new xo.ControlTemplate(CreateSelectActivityHeader);
+            ActivityPicker.DisplayTemplate = new xo.ControlTemplate(GetCommonTemplate);
+            ActivityPicker.ItemTemplate = new xo.DataTemplate(GetSelectedValueTemplate);
         }
 
         private void SaveButtonClicked(object sender, System.EventArgs e)
