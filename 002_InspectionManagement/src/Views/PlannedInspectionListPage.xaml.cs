@@ -23,6 +23,7 @@ namespace Inspection.Management.Views
             // Loads the XAML, compiled at build time because of the class attribute; elements
             // named in the markup stay null until this returns.
             InitializeComponent();
+            RadListViewPlanInspection.ItemTemplate = new DataTemplate(LoadInspectionItemTemplate);
         }
     }
 }
