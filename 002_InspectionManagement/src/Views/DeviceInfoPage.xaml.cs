@@ -9,6 +9,7 @@ namespace Inspection.Management.Views
         {
             // Loads the markup layout; named elements are null until this runs.
             InitializeComponent();
+            Xamarin.Forms.BindableLayout.SetItemTemplate(InstalledAppsLayout, CreateAppInfoTemplate());
         }
     }
 }
