@@ -11,6 +11,7 @@ namespace Inspection.Management.Views
         {
             // Builds the controls declared in this page's XAML, compiled at build time.
             InitializeComponent();
+            FindingList.ItemTemplate = new DataTemplate(() => new InspectionItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
         }
     }
 }
