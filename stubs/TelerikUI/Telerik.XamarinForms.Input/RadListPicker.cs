@@ -1,5 +1,8 @@
 // Stand-in for Telerik UI for Xamarin (not served): RadListPicker and its bases (PickerContentView, RadPickerBase) and popup settings.
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Telerik.XamarinForms.Common.Internal;
 using Xamarin.Forms;
 
 namespace Telerik.XamarinForms.Input
@@ -32,10 +35,30 @@ namespace Telerik.XamarinForms.Input
         public static readonly BindableProperty HeaderLabelTextProperty =
             BindableProperty.Create(nameof(HeaderLabelText), typeof(string), typeof(PickerPopupSelectorSettings));
 
+        public static readonly BindableProperty HeaderTemplateProperty =
+            BindableProperty.Create(nameof(HeaderTemplate), typeof(ControlTemplate), typeof(PickerPopupSelectorSettings));
+
+        public static readonly BindableProperty FooterTemplateProperty =
+            BindableProperty.Create(nameof(FooterTemplate), typeof(ControlTemplate), typeof(PickerPopupSelectorSettings));
+
         public string HeaderLabelText
         {
             get => (string)GetValue(HeaderLabelTextProperty);
             set => SetValue(HeaderLabelTextProperty, value);
+        }
+
+        /// <summary>The popup's header (its title, HeaderLabelText).</summary>
+        public ControlTemplate HeaderTemplate
+        {
+            get => (ControlTemplate)GetValue(HeaderTemplateProperty);
+            set => SetValue(HeaderTemplateProperty, value);
+        }
+
+        /// <summary>The popup's footer (its OK and Cancel buttons).</summary>
+        public ControlTemplate FooterTemplate
+        {
+            get => (ControlTemplate)GetValue(FooterTemplateProperty);
+            set => SetValue(FooterTemplateProperty, value);
         }
     }
 
@@ -47,6 +70,9 @@ namespace Telerik.XamarinForms.Input
 
         public static readonly BindableProperty DisplayTemplateProperty =
             BindableProperty.Create(nameof(DisplayTemplate), typeof(ControlTemplate), typeof(RadPickerBase));
+
+        public static readonly BindableProperty PlaceholderProperty =
+            BindableProperty.Create(nameof(Placeholder), typeof(string), typeof(RadPickerBase));
 
         public static readonly BindableProperty SelectorSettingsProperty =
             BindableProperty.Create(nameof(SelectorSettings), typeof(PickerPopupSelectorSettings), typeof(RadPickerBase), null,
@@ -66,6 +92,13 @@ namespace Telerik.XamarinForms.Input
             set => SetValue(DisplayTemplateProperty, value);
         }
 
+        /// <summary>The text the placeholder shows.</summary>
+        public string Placeholder
+        {
+            get => (string)GetValue(PlaceholderProperty);
+            set => SetValue(PlaceholderProperty, value);
+        }
+
         public PickerPopupSelectorSettings SelectorSettings
         {
             get => (PickerPopupSelectorSettings)GetValue(SelectorSettingsProperty);
@@ -81,7 +114,9 @@ namespace Telerik.XamarinForms.Input
 
     /// <summary>
     /// A picker over a list. <see cref="SelectedItem"/> binds two-way by default (choosing an entry in the popup sets it).
-    /// The styles and templates are kept for the renderer that would draw them.
+    /// <see cref="DisplayString"/> is the DisplayMemberPath text of the selected item.
+    /// The styles and templates are kept for the renderer that would draw them; a host reads the popup's entries with
+    /// <see cref="GetDisplayedItems"/> and chooses one with <see cref="SimulateItemTap"/>.
     /// </summary>
     public class RadListPicker : RadPickerBase
     {
@@ -89,7 +124,17 @@ namespace Telerik.XamarinForms.Input
             BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(RadListPicker));
 
         public static readonly BindableProperty SelectedItemProperty =
-            BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(RadListPicker), null, BindingMode.TwoWay);
+            BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(RadListPicker), null, BindingMode.TwoWay,
+                propertyChanged: (b, o, n) => ((RadListPicker)b).UpdateDisplayString());
+
+        public static readonly BindableProperty DisplayMemberPathProperty =
+            BindableProperty.Create(nameof(DisplayMemberPath), typeof(string), typeof(RadListPicker), null,
+                propertyChanged: (b, o, n) => ((RadListPicker)b).UpdateDisplayString());
+
+        private static readonly BindablePropertyKey DisplayStringPropertyKey =
+            BindableProperty.CreateReadOnly(nameof(DisplayString), typeof(string), typeof(RadListPicker), null);
+
+        public static readonly BindableProperty DisplayStringProperty = DisplayStringPropertyKey.BindableProperty;
 
         public static readonly BindableProperty ItemTemplateProperty =
             BindableProperty.Create(nameof(ItemTemplate), typeof(DataTemplate), typeof(RadListPicker));
@@ -123,6 +168,15 @@ namespace Telerik.XamarinForms.Input
             get => GetValue(SelectedItemProperty);
             set => SetValue(SelectedItemProperty, value);
         }
+
+        public string DisplayMemberPath
+        {
+            get => (string)GetValue(DisplayMemberPathProperty);
+            set => SetValue(DisplayMemberPathProperty, value);
+        }
+
+        /// <summary>What the picker shows for its selected item (null while none is).</summary>
+        public string DisplayString => (string)GetValue(DisplayStringProperty);
 
         public DataTemplate ItemTemplate
         {
@@ -165,5 +219,17 @@ namespace Telerik.XamarinForms.Input
             get => (double)GetValue(ItemSpacingProperty);
             set => SetValue(ItemSpacingProperty, value);
         }
+
+        /// <summary>Stand-in only: the entries the popup lists, its ItemsSource.</summary>
+        public IReadOnlyList<object> GetDisplayedItems() => ItemsSource?.Cast<object>().ToList() ?? new List<object>();
+
+        /// <summary>Stand-in only: a person opens the popup, taps this entry and accepts it (ignored while disabled).</summary>
+        public void SimulateItemTap(object item)
+        {
+            if (IsEnabled) SelectedItem = item;
+        }
+
+        private void UpdateDisplayString() =>
+            SetValue(DisplayStringPropertyKey, SelectedItem == null ? null : PropertyPathReader.Display(SelectedItem, DisplayMemberPath));
     }
 }
