@@ -18,6 +18,16 @@ namespace Inspection.Management.Views
             // This must run first because it creates the controls named in XAML, including
             // EditorReason, which the tap handler below relies on.
             InitializeComponent();
+            // The pickers' and the attachments' templates built in the other pieces of this class.
+            TypePicker.ItemTemplate = CreateAttributePickerItemTemplate();
+            TypePicker.SelectedItemTemplate = CreateAttributeHeaderTemplate();
+            TypePicker.PlaceholderTemplate = CreateDropdownSelectorTemplate();
+            TypePicker.DisplayTemplate = new ControlTemplate(() => (View)CreateGroupHeaderTemplate().CreateContent());
+            AssignToPicker.ItemTemplate = new DataTemplate(CreateAttributeItemTemplate);
+            AssignToPicker.SelectedItemTemplate = new DataTemplate(CreateAttributeNameTemplateView);
+            AssignToPicker.PlaceholderTemplate = new ControlTemplate(CreateSelectDropdownTemplateView);
+            AssignToPicker.DisplayTemplate = new ControlTemplate(CreateAssignToHeaderTemplate);
+            AddFindings_ImageListVIew.ItemTemplate = new DataTemplate(() => new bc { parentValues = new object[] { this } }.LoadDataTemplate());
         }
 
         private void ReasonTapGestureRecognizer_Tapped(object sender, EventArgs e)
