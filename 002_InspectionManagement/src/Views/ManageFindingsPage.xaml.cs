@@ -2,6 +2,7 @@ using System;
 using Inspection.Management.Common;
 using Inspection.Management.ViewModels;
 using Inspection.Management.Views.CustomPages;
+using Telerik.XamarinForms.Input;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -13,6 +14,20 @@ namespace Inspection.Management.Views
         public ManageFindingsPage()
         {
             InitializeComponent();
+            // The popup's pickers and attachments and the tab headers take the templates built in the other pieces of this class.
+            TypePicker.ItemTemplate = AssignToPicker.ItemTemplate = CreateAttributeNameTemplate();
+            TypePicker.SelectedItemTemplate = AssignToPicker.SelectedItemTemplate = CreateBoldAttributeNameTemplate();
+            TypePicker.PlaceholderTemplate = AssignToPicker.PlaceholderTemplate = CreateSelectHeaderTemplate();
+            TypePicker.DisplayTemplate = new ControlTemplate(() => (View)CreateAttributeTypeHeaderTemplate().CreateContent());
+            AssignToPicker.DisplayTemplate = new ControlTemplate(LoadAssignToHeaderTemplate);
+            SystemAreaPicker.ItemTemplate = new DataTemplate(CreateAttributeNameView);
+            SystemAreaPicker.SelectedItemTemplate = new DataTemplate(CreateBoldAttributeNameView);
+            SystemAreaPicker.PlaceholderTemplate = CreatePickerPlaceholderTemplate();
+            SystemAreaPicker.DisplayTemplate = CreatePickerDisplayTemplate();
+            foreach (var picker in new[] { TypePicker, AssignToPicker, SystemAreaPicker })
+                picker.SelectorSettings = new PickerPopupSelectorSettings { HeaderLabelText = picker.Placeholder, HeaderTemplate = CreatePickerPopupHeaderTemplate(), FooterTemplate = new ControlTemplate(() => (View)CreatePickerFooterTemplate().CreateContent()) };
+            Findings_ImageListVIew.ItemTemplate = new DataTemplate(new AttachmentCellTemplate(this).LoadDataTemplate);
+            FindingTab.ControlTemplate = PhotosTab.ControlTemplate = CreateSelectableLabelTemplate();
             var height = Application.Current.MainPage.Height;
             if (height > 0 && height > 400) {
                 ImageListVIew.HeightRequest = Math.Abs(height - 200);
