@@ -24,6 +24,8 @@ namespace Inspection.Management.Host
     /// <item><c>tap XNAME</c> → <c>tapped: XNAME</c> (the x:Name'd element: a button clicks, a tap gesture fires, a
     /// switch/check box toggles, a toolbar item activates); <c>tap XNAME[i]</c> taps row i of the list XNAME;
     /// <c>tap XNAME[i].NAME</c> presses the control NAME of that row (its x:Name, or the command it runs).</item>
+    /// <item><c>drop XNAME[i] PATH[;PATH...]</c> → <c>dropped: XNAME[i]</c> (image files dragged from the desktop onto the
+    /// drop target of row i of the list XNAME, as the UWP head's drop renderer hands them over).</item>
     /// <item><c>rows XNAME</c> → <c>XNAME: N rows</c>, then N lines <c>[i] ITEM</c> or <c>[i] header: KEY</c> (the rows a
     /// Telerik list shows: group headers, each followed by its items while expanded).</item>
     /// <item><c>back</c> → <c>back: now on PAGETYPE</c>, or <c>back: nothing to go back to</c> (the hardware back button).</item>
@@ -168,6 +170,9 @@ namespace Inspection.Management.Host
                         Pump();
                         Rows(rest);
                         break;
+                    case "drop":
+                        Drop(rest);
+                        break;
                     case "back":
                         Back();
                         break;
@@ -177,7 +182,7 @@ namespace Inspection.Management.Host
                         HostConsole.Say("bye");
                         break;
                     default:
-                        HostConsole.Say($"error: unknown command '{command}' (page, show, list, set, do, tap, rows, back, quit)");
+                        HostConsole.Say($"error: unknown command '{command}' (page, show, list, set, do, tap, rows, drop, back, quit)");
                         break;
                 }
             }
@@ -352,6 +357,39 @@ namespace Inspection.Management.Host
             if (!RowViews.IsShown(control))
                 throw new ConsoleException($"'{name}' of row {row} of '{listName}' is hidden.");
             Activate(control, name);
+        }
+
+        /// <summary>
+        /// <c>drop XNAME[i] PATHS</c>: what the UWP head's renderer of a drop target (an image whose BindingContext has
+        /// <c>DropedImageItems</c>) does when files are dropped on it: the .jpg/.jpeg/.png files, read, go to that target.
+        /// </summary>
+        private void Drop(string text)
+        {
+            var (name, paths) = Split(text);
+            if (Device.RuntimePlatform != Device.UWP)
+                throw new ConsoleException("only the UWP head takes files dropped from the desktop.");
+            Pump();
+            var row = Row("#" + name);
+            var list = FindByName(name.Substring(0, name.IndexOf('[')));
+            var target = RowViews.Build(list, row).SelectMany(v => new[] { (Element)v }.Concat(v.Descendants()))
+                .FirstOrDefault(e => e.GetType().GetMethod("DropedImageItems") != null)
+                ?? throw new ConsoleException($"'{name}' has no drop target.");
+            var method = target.GetType().GetMethod("DropedImageItems");
+            var listType = method.GetParameters()[0].ParameterType;
+            var files = (System.Collections.IList)Activator.CreateInstance(listType);
+            foreach (var path in paths.Split(';').Select(p => p.Trim()).Where(p => p.Length > 0))
+            {
+                if (!new[] { ".jpg", ".jpeg", ".png" }.Contains(System.IO.Path.GetExtension(path).ToLowerInvariant()))
+                    continue;
+                var file = Activator.CreateInstance(listType.GetGenericArguments()[0]);
+                file.GetType().GetProperty("ImageStream").SetValue(file, new System.IO.MemoryStream(System.IO.File.ReadAllBytes(path)));
+                file.GetType().GetProperty("ImageExtension").SetValue(file, System.IO.Path.GetExtension(path));
+                files.Add(file);
+            }
+            var baseline = _ui.Operations;
+            method.Invoke(target, new object[] { files });
+            var settled = Settle(baseline);
+            HostConsole.Say(settled ? $"dropped: {name}" : $"dropped: {name} (still busy after {_options.TimeoutSeconds}s)");
         }
 
         /// <summary><c>#XNAME[i]</c>: row i of the list XNAME, what that row's template is bound to.</summary>
