@@ -35,13 +35,16 @@ namespace Inspection.Management.Tests
         private static void Set(HostProcess host, string path, string value) =>
             Assert.StartsWith(path + " = ", host.Ask($"set {path} {value}", "^(" + Regex.Escape(path) + " = |error: )"));
 
+        /// <summary>The finding form's pickers, details and due date, by their controls.</summary>
         private static void FillFinding(HostProcess host, string details)
         {
-            Set(host, "Type", "@TypeList[0]");
-            Set(host, "AssignTo", "@AssignToList[2]");
-            Set(host, "SystemArea", "@SystemAreaList[1]");
+            host.Ask("tap TypePicker[0]", "^tapped: ");
+            host.Ask("tap AssignToPicker[2]", "^tapped: ");
+            host.Ask("tap SystemAreaPicker[1]", "^tapped: ");
             Set(host, "FindingDetail.Details", details);
-            Date(host, "SelectDateCommand", "2027-02-15");
+            host.Send("tap DueDateButton");
+            host.Send("2027-02-15");
+            host.Expect("^tapped: DueDateButton");
         }
 
         [Fact]
@@ -73,19 +76,19 @@ namespace Inspection.Management.Tests
             var photo = Database(data).Table<DocAttachment>().Single(d => d.Finding_Photo_ID == finding.DefId);
             Assert.True(Section(data, visId).IsFindingsFilled);
 
-            host.Ask("do FindingsTabItemViewModel.EditFindingsCommand #InspectionFindingsList[0]", "^done: ");
+            host.Ask("tap InspectionFindingsList[0].EditFindingsCommand", "^tapped: ");
             Assert.Equal(("Deficiency", "2"), (host.Show("Type.AttributeName"), host.Ask("rows AddFindings_ImageListVIew", "rows$").Split(' ')[1]));
             Set(host, "FindingDetail.Details", "Crack in cylinder head 3");
             host.Ask("tap SaveButton", "^tapped: ");
             Assert.Equal("Crack in cylinder head 3", Finding(data).Details);
 
-            host.Ask("do FindingsTabItemViewModel.DownloadFindingImgCommand #InspectionFindingsList[0]", "^alert: Confirm");
+            host.Ask("tap InspectionFindingsList[0].DownloadFindingImgCommand", "^alert: Confirm");
             host.Send("yes");
             var downloaded = Regex.Match(host.Expect("^saved: "), "^saved: (.*) \\(").Groups[1].Value;
             host.Expect("^alert: Success");
             Assert.Equal(photo.DocInString, Convert.ToBase64String(File.ReadAllBytes(downloaded)));
 
-            host.Ask("do FindingsTabItemViewModel.DeleteFindingsCommand #InspectionFindingsList[0]", "^alert: Confirm");
+            host.Ask("tap InspectionFindingsList[0].DeleteFindingsCommand", "^alert: Confirm");
             host.Send("yes");
             host.Expect("^alert: Success");
             Assert.Null(Finding(data));
@@ -105,7 +108,7 @@ namespace Inspection.Management.Tests
             Assert.Equal("A.2 - Mooring Equipment", host.Show("SelectedItemName"));
             Assert.Contains("ImageViewFace=Winch brake linings", host.Ask("rows ImageListVIew", "^\\[0\\]"));
 
-            host.Ask("do AddFindingsCommand", "^done: ");
+            host.Ask("tap AddFindingBtn", "^tapped: ");
             FillFinding(host, "Fairlead roller seized");
             host.Ask("tap Findings_ImageListVIew[0]", "^file-picker: ");
             host.Ask(Photo(data), "^tapped: ");
@@ -115,7 +118,7 @@ namespace Inspection.Management.Tests
             Assert.Equal(("SEC000201120", "Fairlead roller seized"), (finding.SecId, finding.Details));
             Assert.True(Section(data, finding.VisId).IsFindingsFilled);
 
-            host.Ask("do DownloadFindingImgCommand #InspectionFindingsList[0]", "^alert: Confirm");
+            host.Ask("tap InspectionFindingsList[0].DownloadFindingImgCommand", "^alert: Confirm");
             host.Send("yes");
             var folder = Regex.Match(host.Expect("^action-sheet: "), "downloaded in (.*) successfully").Groups[1].Value;
             host.Send("");
