@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
+using Telerik.XamarinForms.Common.Internal;
 using Xamarin.Forms;
 
 namespace Telerik.XamarinForms.Input
@@ -35,10 +36,30 @@ namespace Telerik.XamarinForms.Input
         public static readonly BindableProperty HeaderLabelTextProperty =
             BindableProperty.Create(nameof(HeaderLabelText), typeof(string), typeof(PickerPopupSelectorSettings));
 
+        public static readonly BindableProperty HeaderTemplateProperty =
+            BindableProperty.Create(nameof(HeaderTemplate), typeof(ControlTemplate), typeof(PickerPopupSelectorSettings));
+
+        public static readonly BindableProperty FooterTemplateProperty =
+            BindableProperty.Create(nameof(FooterTemplate), typeof(ControlTemplate), typeof(PickerPopupSelectorSettings));
+
         public string HeaderLabelText
         {
             get => (string)GetValue(HeaderLabelTextProperty);
             set => SetValue(HeaderLabelTextProperty, value);
+        }
+
+        /// <summary>The popup's header (its title, HeaderLabelText).</summary>
+        public ControlTemplate HeaderTemplate
+        {
+            get => (ControlTemplate)GetValue(HeaderTemplateProperty);
+            set => SetValue(HeaderTemplateProperty, value);
+        }
+
+        /// <summary>The popup's footer (its OK and Cancel buttons).</summary>
+        public ControlTemplate FooterTemplate
+        {
+            get => (ControlTemplate)GetValue(FooterTemplateProperty);
+            set => SetValue(FooterTemplateProperty, value);
         }
     }
 
@@ -80,6 +101,9 @@ namespace Telerik.XamarinForms.Input
 
         protected void UpdateTemplate() => ControlTemplate = HasValue ? DisplayTemplate : PlaceholderTemplate;
 
+        public static readonly BindableProperty PlaceholderProperty =
+            BindableProperty.Create(nameof(Placeholder), typeof(string), typeof(RadPickerBase));
+
         public static readonly BindableProperty SelectorSettingsProperty =
             BindableProperty.Create(nameof(SelectorSettings), typeof(PickerPopupSelectorSettings), typeof(RadPickerBase), null,
                 propertyChanged: (b, o, n) => { if (n != null) SetInheritedBindingContext((BindableObject)n, ((BindableObject)b).BindingContext); });
@@ -98,6 +122,13 @@ namespace Telerik.XamarinForms.Input
             set => SetValue(DisplayTemplateProperty, value);
         }
 
+        /// <summary>The text the placeholder shows.</summary>
+        public string Placeholder
+        {
+            get => (string)GetValue(PlaceholderProperty);
+            set => SetValue(PlaceholderProperty, value);
+        }
+
         public PickerPopupSelectorSettings SelectorSettings
         {
             get => (PickerPopupSelectorSettings)GetValue(SelectorSettingsProperty);
@@ -113,7 +144,9 @@ namespace Telerik.XamarinForms.Input
 
     /// <summary>
     /// A picker over a list. <see cref="SelectedItem"/> binds two-way by default (choosing an entry in the popup sets it).
-    /// The styles and item templates are kept for the renderer that would draw them.
+    /// <see cref="DisplayString"/> is the DisplayMemberPath text of the selected item.
+    /// The styles and templates are kept for the renderer that would draw them; a host reads the popup's entries with
+    /// <see cref="GetDisplayedItems"/> and chooses one with <see cref="SimulateItemTap"/>.
     /// </summary>
     public class RadListPicker : RadPickerBase
     {
@@ -122,7 +155,16 @@ namespace Telerik.XamarinForms.Input
 
         public static readonly BindableProperty SelectedItemProperty =
             BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(RadListPicker), null, BindingMode.TwoWay,
-                propertyChanged: (b, o, n) => ((RadListPicker)b).UpdateTemplate());
+                propertyChanged: (b, o, n) => { ((RadListPicker)b).UpdateTemplate(); ((RadListPicker)b).UpdateDisplayString(); });
+
+        public static readonly BindableProperty DisplayMemberPathProperty =
+            BindableProperty.Create(nameof(DisplayMemberPath), typeof(string), typeof(RadListPicker), null,
+                propertyChanged: (b, o, n) => ((RadListPicker)b).UpdateDisplayString());
+
+        private static readonly BindablePropertyKey DisplayStringPropertyKey =
+            BindableProperty.CreateReadOnly(nameof(DisplayString), typeof(string), typeof(RadListPicker), null);
+
+        public static readonly BindableProperty DisplayStringProperty = DisplayStringPropertyKey.BindableProperty;
 
         public static readonly BindableProperty ItemTemplateProperty =
             BindableProperty.Create(nameof(ItemTemplate), typeof(DataTemplate), typeof(RadListPicker));
@@ -156,6 +198,15 @@ namespace Telerik.XamarinForms.Input
             get => GetValue(SelectedItemProperty);
             set => SetValue(SelectedItemProperty, value);
         }
+
+        public string DisplayMemberPath
+        {
+            get => (string)GetValue(DisplayMemberPathProperty);
+            set => SetValue(DisplayMemberPathProperty, value);
+        }
+
+        /// <summary>What the picker shows for its selected item (null while none is).</summary>
+        public string DisplayString => (string)GetValue(DisplayStringProperty);
 
         public DataTemplate ItemTemplate
         {
@@ -201,16 +252,18 @@ namespace Telerik.XamarinForms.Input
 
         protected override bool HasValue => SelectedItem != null;
 
-        /// <summary>Stand-in only: the rows the open popup lists (none while it is closed).</summary>
-        public IReadOnlyList<object> GetDisplayedItems() =>
-            IsOpen && ItemsSource != null ? ItemsSource.Cast<object>().ToList() : new List<object>();
+        /// <summary>Stand-in only: the entries the popup lists, its ItemsSource.</summary>
+        public IReadOnlyList<object> GetDisplayedItems() => ItemsSource?.Cast<object>().ToList() ?? new List<object>();
 
-        /// <summary>Stand-in only: a tap on a row of the popup picks its item and closes the popup. Ignored while disabled.</summary>
+        /// <summary>Stand-in only: a person opens the popup, taps this entry and accepts it; the popup closes (ignored while disabled).</summary>
         public void SimulateItemTap(object item)
         {
             if (!IsEnabled) return;
             SelectedItem = item;
             IsOpen = false;
         }
+
+        private void UpdateDisplayString() =>
+            SetValue(DisplayStringPropertyKey, SelectedItem == null ? null : PropertyPathReader.Display(SelectedItem, DisplayMemberPath));
     }
 }
