@@ -384,7 +384,14 @@ namespace Inspection.Management.Host
             var rows = DisplayedRows(list, name);
             if (row < 0 || row >= rows.Count)
                 throw new ConsoleException($"'{name}' shows {rows.Count} rows.");
-            if (list is ListView plain)
+            if (list is ListView grouped && grouped.IsGroupingEnabled)
+            {
+                var header = rows.Take(row + 1).ToList().FindLastIndex(IsHeader);
+                if (header == row)
+                    throw new ConsoleException($"Row {row} of '{name}' is a group header.");
+                grouped.NotifyRowTapped(rows.Take(row + 1).Count(IsHeader) - 1, row - header - 1, null);
+            }
+            else if (list is ListView plain)
                 plain.NotifyRowTapped(row, null);
             else if (list is SelectableItemsView selectable)
                 selectable.SelectedItem = rows[row];

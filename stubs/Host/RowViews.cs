@@ -17,17 +17,28 @@ namespace Inspection.Management.Host
     /// </summary>
     public static class RowViews
     {
-        /// <summary>The rows the list shows: the Telerik stand-in's GetDisplayedItems, else the ItemsSource.</summary>
+        /// <summary>The rows the list shows: the Telerik stand-in's GetDisplayedItems, a grouped Xamarin.Forms list's group headers each
+        /// followed by the group's items, else the ItemsSource.</summary>
         public static IList<object> Rows(object list)
         {
             if (list.GetType().GetMethod("GetDisplayedItems")?.Invoke(list, null) is IEnumerable shown)
                 return shown.Cast<object>().ToList();
+            if (list is ListView grouped && grouped.IsGroupingEnabled)
+                return grouped.ItemsSource?.Cast<object>().SelectMany(g => new object[] { new GroupHeader(g) }.Concat(((IEnumerable)g).Cast<object>())).ToList();
             return (list as ItemsView<Cell>)?.ItemsSource?.Cast<object>().ToList()
                 ?? (list as ItemsView)?.ItemsSource?.Cast<object>().ToList()
                 ?? (list as BindableObject == null ? null : BindableLayout.GetItemsSource((BindableObject)list)?.Cast<object>().ToList());
         }
 
-        public static bool IsHeader(object row) => row?.GetType().Name == "GroupHeaderContext";
+        public static bool IsHeader(object row) => row is GroupHeader || row?.GetType().Name == "GroupHeaderContext";
+
+        /// <summary>The header row of a group of a Xamarin.Forms list with IsGroupingEnabled; its template is bound to the group.</summary>
+        public sealed class GroupHeader
+        {
+            public GroupHeader(object group) => Group = group;
+            public object Group { get; }
+            public object Key => Group.GetType().GetProperty("Key")?.GetValue(Group);
+        }
 
         /// <summary>The templates a row of this list is made from (with no row: every template the list holds).</summary>
         public static IEnumerable<DataTemplate> Templates(object list, object row)
@@ -64,7 +75,7 @@ namespace Inspection.Management.Host
                 var content = chosen?.CreateContent();
                 // As a list does: the row first, so the list's own context never reaches the row's views.
                 if (content is BindableObject bound)
-                    bound.BindingContext = row;
+                    bound.BindingContext = row is GroupHeader header ? header.Group : row;
                 if (content is Element element)
                     element.Parent = list as Element;
                 var view = content is ViewCell cell ? cell.View : content as View;
