@@ -17,6 +17,16 @@ namespace Inspection.Management.Views
         public DashBoardAndroidPage ()
         {
             InitializeComponent ();
+            // The ongoing visit's row (CreateUpcomingInspectionTemplate) with the buttons of OngoingRowButtons below it.
+            var upcomingInspectionTemplate = CreateUpcomingInspectionTemplate ();
+            OngoingInspectionList.ItemTemplate = new DataTemplate (() =>
+            {
+                var cell = (ViewCell)upcomingInspectionTemplate.CreateContent ();
+                ((StackLayout)cell.View).Children.Add ((View)((DataTemplate)Resources["OngoingRowButtons"]).CreateContent ());
+                return cell;
+            });
+            OngoingActionListView.ItemTemplate = new DataTemplate (CreateMenuItemCell);
+            UpdateList.ItemTemplate = CreateUpdateItemTemplate ();
         }
 
         /// <summary>

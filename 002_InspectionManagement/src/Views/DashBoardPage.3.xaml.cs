@@ -12,6 +12,16 @@ namespace Inspection.Management.Views
         public DashBoardPage()
         {
             InitializeComponent();
+            // Each vessel's group under its name, then its visits' rows (bs) with the buttons of OngoingRowButtons below them.
+            OngoingInspectionList.GroupHeaderTemplate = CreateKeyItemTemplate();
+            OngoingInspectionList.ItemTemplate = new DataTemplate(() =>
+            {
+                var cell = (ViewCell)new bs { parentValues = new object[] { this } }.LoadDataTemplate();
+                ((StackLayout)cell.View).Children.Add((View)((DataTemplate)Resources["OngoingRowButtons"]).CreateContent());
+                return cell;
+            });
+            OngoingActionListView.ItemTemplate = new DataTemplate(LoadMenuItemTemplate);
+            UpdateList.ItemTemplate = (DataTemplate)LoadDataTemplate();
         }
 
         private DataTemplate CreateKeyItemTemplate()

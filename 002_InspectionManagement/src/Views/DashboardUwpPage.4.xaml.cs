@@ -17,6 +17,15 @@ namespace Inspection.Management.Views
         public DashboardUwpPage()
         {
             InitializeComponent();
+            // The ongoing visit's row (bz) with the buttons of OngoingRowButtons below it.
+            OngoingInspectionList.ItemTemplate = new DataTemplate(() =>
+            {
+                var cell = (ViewCell)new bz { parentValues = new object[] { this } }.LoadDataTemplate();
+                ((StackLayout)cell.View).Children.Add((View)((DataTemplate)Resources["OngoingRowButtons"]).CreateContent());
+                return cell;
+            });
+            OngoingActionListView.ItemTemplate = new DataTemplate(LoadMenuItemTemplate);
+            UpdateList.ItemTemplate = CreateUpdateListItemTemplate();
         }
 
         private object LoadMenuItemTemplate()

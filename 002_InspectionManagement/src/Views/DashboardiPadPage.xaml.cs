@@ -20,6 +20,9 @@ namespace Inspection.Management.Views
 		public DashboardiPadPage()
 		{
 			InitializeComponent();
+			OngoingInspectionList.GroupHeaderTemplate = CreateKeyItemTemplate();
+			OngoingActionListView.ItemTemplate = new DataTemplate(LoadDataTemplate);
+			UpdateList.ItemTemplate = CreateUpdateItemTemplate();
 		}
 
 		private DataTemplate CreateUpdateItemTemplate()
