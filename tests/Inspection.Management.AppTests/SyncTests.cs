@@ -74,6 +74,25 @@ namespace Inspection.Management.Tests
         }
 
         [Fact]
+        public void On_the_desktop_the_sync_in_a_visits_row_menu_sends_it_to_the_server()
+        {
+            using var data = new TempFolder();
+            using (var host = new HostProcess(data.Path, _server.CertificateBundle))
+            {
+                PlanVisit(host);
+                host.Ask("tap OngoingInspectionList[0].ShowAcionsCommand", "^tapped: ");
+                host.Send("tap OngoingInspectionList[0].NavigateSyncDataCommand");
+                host.Expect("^alert: Confirm \\| The inspection details are missing.");
+                host.Ask("no", "^tapped: ");
+                host.Send("tap SyncInspectionDataButton");
+                host.Expect("^alert: Success");
+                host.Expect("^tapped: SyncInspectionDataButton");
+            }
+            var visit = Database(data).Table<VesVisit>().Single(v => v.ReportStatus == "Completed");
+            Assert.True(File.Exists(Path.Combine(_server.DataFolder, "synced", "visits", visit.VstID)));
+        }
+
+        [Fact]
         public void On_a_phone_a_visit_lacking_its_end_date_offers_the_edit_an_exported_one_is_not_synced_and_a_vessel_user_cannot_sync_another_vessels_visit()
         {
             using var data = new TempFolder();
