@@ -181,14 +181,11 @@ namespace Inspection.Management.Tests
         public void The_iOS_drawer_reaches_its_pages_and_an_unreachable_server_is_shown_recorded_and_listed_in_the_error_log(string idiom, string drawer, string dashboard)
         {
             using var data = new TempFolder();
-            using (var host = new HostProcess(data.Path, _server.CertificateBundle, "--platform", "iOS"))
+            // The sign-in through the server settings opens the idiom's dashboard (the iPad's own, with its drawer filled).
+            using (var host = new HostProcess(data.Path, _server.CertificateBundle, "--platform", "iOS", "--idiom", idiom))
             {
                 VesselSignInTests.ConfigureServer(host, "master.aurora", "Aurora#2024");
                 host.Expect("^done: ConnectCommand");
-            }
-            // The iPad opens its own dashboard when the app starts with a session.
-            using (var host = new HostProcess(data.Path, _server.CertificateBundle, "--platform", "iOS", "--idiom", idiom))
-            {
                 Assert.Equal(dashboard, host.Page());
                 if (idiom == "Tablet")
                 {

@@ -492,7 +492,7 @@ namespace Inspection.Management.ViewModels
                 IsNavigationVisible = false;
                 string navigatePath;
                 // Each dashboard path starts from the root, so the settings page is not left on
-                // the back stack. iPad desktop idiom uses its own page without the master page.
+                // the back stack. The iPad (tablet idiom) uses its own page without the master page.
                 if (Device.RuntimePlatform == Device.UWP)
                 {
                     navigatePath = $"/{PageLibrary.MasterPage}/NavigationPage/{PageLibrary.DashboardUwpPage}";
@@ -504,8 +504,10 @@ namespace Inspection.Management.ViewModels
                     var res = await NavigateAsync(navigatePath);
                 }
                 else if (Device.RuntimePlatform == Device.iOS &&
-                    Device.Idiom == TargetIdiom.Desktop)
+                    Device.Idiom == TargetIdiom.Tablet)
                 {
+                    // As the login page does: the iPad's drawer takes the signed-in user and its menu.
+                    DrawerViewModel.RefreshDrawer();
                     navigatePath = $"app:///NavigationPage/{PageLibrary.DashboardiPadPage}";
                     var res = await NavigateAsync(navigatePath);
                 }
