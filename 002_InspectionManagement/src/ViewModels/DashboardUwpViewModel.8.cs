@@ -193,6 +193,7 @@ namespace Inspection.Management.ViewModels
             if (selectedContext != null)
             {
                 _SelectedVesVisitWrapper = selectedContext as VesVisitWrapper;
+                IsBusy = false;
                 // Visits already exported cannot be opened for editing, so no navigation happens.
                 if (_SelectedVesVisitWrapper.Entity.IsExporteddata)
                     return;
@@ -201,7 +202,6 @@ namespace Inspection.Management.ViewModels
                 {
                     return;
                 }
-                IsBusy = false;
                 if (_SelectedVesVisitWrapper != null)
                 {
                     VesVisitWrapper reportDetails = _SelectedVesVisitWrapper;
