@@ -1,4 +1,4 @@
-// Stand-in for Prism (not served): URI navigation over Xamarin.Forms pages (relative, absolute, "../", NavigationPage and FlyoutPage segments, query strings) with the INavigationAware/IDestructible calls.
+// Stand-in for Prism (not served): URI navigation over Xamarin.Forms pages (relative, absolute, "../", NavigationPage and FlyoutPage segments, query strings) with the INavigationAware/IDestructible calls, also when the device's back button pops a page.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -268,7 +268,22 @@ namespace Prism.Navigation
             if (entry.ViewModelType != null && OwnViewModel(page)?.GetType() != entry.ViewModelType)
                 page.BindingContext = _container.Resolve(entry.ViewModelType, (typeof(INavigationService), (object)navigationService));
             created.Add(new Created(page, SegmentParameters(segment, parameters)));
+            if (page is NavigationPage navigation)
+                navigation.Popped += (s, e) => OnSystemGoBack(navigation, e.Page);
             return page;
+        }
+
+        /// <summary>Pops the service does itself (its own calls follow); any other pop is the device's back button.</summary>
+        private static int _servicePops;
+
+        /// <summary>As Prism's system go-back: the device's back button popped a page, so OnNavigatedFrom on it, OnNavigatedTo (the same parameters) on the page now shown, Destroy() on it.</summary>
+        private static void OnSystemGoBack(NavigationPage navigation, Page popped)
+        {
+            if (_servicePops > 0) return;
+            var parameters = new NavigationParameters();
+            InvokeAware(LeafOrSelf(popped), parameters, from: true);
+            InvokeAware(Leaf(navigation.CurrentPage), parameters, from: false);
+            DestroyTree(popped, new HashSet<object>());
         }
 
         /// <summary>
@@ -296,8 +311,16 @@ namespace Prism.Navigation
             var app = RequireApplication();
             if (current.Parent is NavigationPage nav && nav.Navigation.NavigationStack.Count > 1)
             {
-                var popped = await nav.PopAsync(animated);
-                return (popped, Leaf(nav.CurrentPage));
+                _servicePops++;
+                try
+                {
+                    var popped = await nav.PopAsync(animated);
+                    return (popped, Leaf(nav.CurrentPage));
+                }
+                finally
+                {
+                    _servicePops--;
+                }
             }
 
             var top = TopLevel(current);

@@ -94,5 +94,31 @@ namespace Inspection.Management.Tests
             host.Ask("do SwitchQuestionViewCommand", "^done: ");
             Assert.Equal("12 Jan 2027", host.Show("QuestionsList[3].FormatedStrAnswer"));
         }
+
+        [Fact]
+        public void Answers_entered_in_the_question_grid_after_the_grid_the_overview_and_back_are_stored_and_kept_over_a_refresh()
+        {
+            using var data = new TempFolder();
+            using var host = OpenRatingGrid(data, _server);
+            host.Ask("do NavigateDataEntryCommand", "^done: ");
+            host.Ask("do SwitchQuestionViewCommand", "^done: ");
+            // The back button from the overview shows the question grid again.
+            host.Ask("do NavigateDataEntryCommand", "^done: ");
+            host.Ask("back", "^back: now on MainSectionQuestionGridviewPage");
+            var (yesNo, date) = (host.Show("QuestionsList[0].Details.VisId"), host.Show("QuestionsList[3].Details.VisId"));
+
+            host.Ask("set QuestionsList[0].SelectedYesNoIndex 0", "^QuestionsList");
+            host.Ask("do SaveInspectionDetailsCommand @QuestionsList[0]", "^done: ");
+            host.Send("do QuestionsList[3].SelectDateCommand");
+            host.Send("2027-01-12");
+            host.Expect("^done: QuestionsList");
+            host.Ask("do SaveInspectionDetailsCommand @QuestionsList[3]", "^done: ");
+            host.Ask("do RefreshInspectionCommand", "^done: ");
+
+            Assert.Equal(("0", "12 Jan 2027"), (host.Show("QuestionsList[0].SelectedYesNoIndex"), host.Show("QuestionsList[3].FormatedStrAnswer")));
+            var answers = new DbConnection(data.Path).Connection.Table<VESInspectionSectionDetails>().ToList();
+            Assert.Contains(answers, d => d.VisId == yesNo && d.BooleanAnswer == true);
+            Assert.Contains(answers, d => d.VisId == date && d.DateAnswer == new DateTime(2027, 1, 12));
+        }
     }
 }
