@@ -64,7 +64,14 @@ namespace Inspection.Management.Tests
             Assert.Equal(2, documents.Count);
             Assert.All(documents, d => Assert.Equal(Convert.FromBase64String(d.DocInString), File.ReadAllBytes(Path.Combine(_server.DataFolder, "synced", "documents", d.Dat_Id_DB))));
 
-            // A copy of the visit left on a device it was exported from is marked synced by the dashboard's check.
+            // A copy of the visit left on a device it was exported from (its photographs pending there, without the server's DAT
+            // ids) is marked synced by the dashboard's check.
+            foreach (var document in documents)
+            {
+                document.Dat_Id_DB = null;
+                document.IsDBSync = false;
+                Database(data).Update(document);
+            }
             visit.ReportStatus = "Ongoing";
             visit.IsDataSynced = false;
             visit.IsSyncedCheckApplicable = true;

@@ -148,7 +148,7 @@ public static class SyncEndpoints
     private static JsonSerializerOptions Options(HttpRequest request) =>
         request.HttpContext.RequestServices.GetRequiredService<IOptions<JsonOptions>>().Value.SerializerOptions;
 
-    private static T Deserialize<T>(HttpRequest request, string json)
+    internal static T Deserialize<T>(HttpRequest request, string json)
     {
         if (string.IsNullOrWhiteSpace(json)) return default;
         try { return JsonSerializer.Deserialize<T>(json, Options(request)); }
