@@ -340,18 +340,30 @@ namespace Inspection.Management.Host
         private static IList<object> DisplayedRows(object list, string name) =>
             RowViews.Rows(list) ?? throw new ConsoleException($"'{name}' ({list.GetType().Name}) is not a list with rows.");
 
-        /// <summary><c>tap LIST[i].NAME</c>: the control NAME of row i, made from the list's template for that row, pressed.</summary>
+        /// <summary>
+        /// <c>tap LIST[i].NAME</c>: the control NAME of row i, made from the list's template for that row, pressed (NAME may be
+        /// a command of the row's item too); <c>tap LIST[i].NAME[j]</c>: row j of the list or picker NAME in that row.
+        /// </summary>
         private static void TapInRow(object list, string listName, int row, string name)
         {
             var rows = DisplayedRows(list, listName);
             if (row < 0 || row >= rows.Count)
                 throw new ConsoleException($"'{listName}' shows {rows.Count} rows.");
+            var inner = -1;
+            var bracket = name.IndexOf('[');
+            if (bracket > 0 && name.EndsWith("]") && !int.TryParse(name.Substring(bracket + 1, name.Length - bracket - 2), out inner))
+                throw new ConsoleException("tap LIST[i].NAME[j] needs a row number");
+            if (bracket > 0)
+                name = name.Substring(0, bracket);
             var views = RowViews.Build(list, rows[row]);
-            var control = RowViews.Find(views, name, (list as BindableObject)?.BindingContext ?? ViewModel())
+            var control = RowViews.Find(views, name, rows[row], (list as BindableObject)?.BindingContext ?? ViewModel())
                 ?? throw new ConsoleException($"Row {row} of '{listName}' has no control '{name}'.");
             if (!RowViews.IsShown(control))
                 throw new ConsoleException($"'{name}' of row {row} of '{listName}' is hidden.");
-            Activate(control, name);
+            if (bracket > 0)
+                TapRow(control, name, inner);
+            else
+                Activate(control, name);
         }
 
         /// <summary><c>#XNAME[i]</c>: row i of the list XNAME, what that row's template is bound to.</summary>
@@ -384,6 +396,8 @@ namespace Inspection.Management.Host
             var rows = DisplayedRows(list, name);
             if (row < 0 || row >= rows.Count)
                 throw new ConsoleException($"'{name}' shows {rows.Count} rows.");
+            if (list is VisualElement { IsEnabled: false })
+                throw new ConsoleException($"'{name}' is disabled.");
             if (list is ListView plain)
                 plain.NotifyRowTapped(row, null);
             else if (list is SelectableItemsView selectable)
@@ -426,6 +440,13 @@ namespace Inspection.Management.Host
         {
             if (element is VisualElement visual && (!visual.IsEnabled || !visual.IsVisible))
                 throw new ConsoleException($"'{name}' is {(visual.IsEnabled ? "hidden" : "disabled")}.");
+            // A tab view selects the tab whose header is tapped (then the header's own taps run, if it has any).
+            if (element is View header && IsTabHeader(header.GetType()))
+            {
+                header.GetType().GetProperty("IsSelected").SetValue(header, true);
+                if (!header.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+                    return;
+            }
             switch (element)
             {
                 case IButtonController button:
@@ -469,6 +490,9 @@ namespace Inspection.Management.Host
             }
             throw new ConsoleException($"'{name}' ({element.GetType().Name}) does nothing when tapped; use set or do.");
         }
+
+        private static bool IsTabHeader(Type type) =>
+            type != null && (type.FullName == "Telerik.XamarinForms.Primitives.TabViewHeaderItem" || IsTabHeader(type.BaseType));
 
         private void Back()
         {

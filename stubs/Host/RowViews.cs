@@ -75,17 +75,18 @@ namespace Inspection.Management.Host
         }
 
         /// <summary>
-        /// The control of a row a user presses by NAME: its x:Name (or StyleId), else the control or tap whose command is the
-        /// view model's command NAME.
+        /// The control of a row a user presses by NAME: its x:Name (or StyleId; a shown one first, where a platform shows one
+        /// of several), else the control or tap whose command is the command NAME of the first view model that has one (the
+        /// row's item, then the list's view model).
         /// </summary>
-        public static object Find(IEnumerable<View> views, string name, object viewModel)
+        public static object Find(IEnumerable<View> views, string name, params object[] viewModels)
         {
-            var command = viewModel == null ? null : (viewModel.GetType().GetProperty(name)?.GetValue(viewModel) as ICommand);
+            var command = viewModels.Where(vm => vm != null).Select(vm => vm.GetType().GetProperty(name)?.GetValue(vm) as ICommand).FirstOrDefault(c => c != null);
             foreach (var view in views)
             {
                 var all = new[] { (Element)view }.Concat(view.Descendants()).ToList();
                 var named = all.Select(e => NameScope.GetNameScope(e)?.FindByName(name)).FirstOrDefault(e => e != null)
-                    ?? all.FirstOrDefault(e => e.StyleId == name);
+                    ?? all.FirstOrDefault(e => e.StyleId == name && IsShown(e)) ?? all.FirstOrDefault(e => e.StyleId == name);
                 if (named != null)
                     return named;
                 if (command == null)

@@ -1,5 +1,8 @@
 // Stand-in for Telerik UI for Xamarin (not served): RadListPicker and its bases (PickerContentView, RadPickerBase) and popup settings.
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Input;
 using Xamarin.Forms;
 
 namespace Telerik.XamarinForms.Input
@@ -72,6 +75,21 @@ namespace Telerik.XamarinForms.Input
             set => SetValue(SelectorSettingsProperty, value);
         }
 
+        public static readonly BindableProperty IsOpenProperty =
+            BindableProperty.Create(nameof(IsOpen), typeof(bool), typeof(RadPickerBase), false, BindingMode.TwoWay);
+
+        /// <summary>Whether the popup with the choices is open.</summary>
+        public bool IsOpen
+        {
+            get => (bool)GetValue(IsOpenProperty);
+            set => SetValue(IsOpenProperty, value);
+        }
+
+        private ICommand _toggleCommand;
+
+        /// <summary>Opens or closes the popup (what the placeholder and display templates run when tapped).</summary>
+        public ICommand ToggleCommand => _toggleCommand ?? (_toggleCommand = new Command(() => IsOpen = !IsOpen));
+
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
@@ -81,7 +99,9 @@ namespace Telerik.XamarinForms.Input
 
     /// <summary>
     /// A picker over a list. <see cref="SelectedItem"/> binds two-way by default (choosing an entry in the popup sets it).
-    /// The styles and templates are kept for the renderer that would draw them.
+    /// It shows <see cref="RadPickerBase.PlaceholderTemplate"/> while nothing is picked and
+    /// <see cref="RadPickerBase.DisplayTemplate"/> once something is (as its ControlTemplate, so their TemplateBindings
+    /// reach the picker). The item styles and templates are kept for the popup a renderer would draw.
     /// </summary>
     public class RadListPicker : RadPickerBase
     {
@@ -164,6 +184,24 @@ namespace Telerik.XamarinForms.Input
         {
             get => (double)GetValue(ItemSpacingProperty);
             set => SetValue(ItemSpacingProperty, value);
+        }
+
+        protected override void OnPropertyChanged(string propertyName = null)
+        {
+            base.OnPropertyChanged(propertyName);
+            if (propertyName == SelectedItemProperty.PropertyName || propertyName == PlaceholderTemplateProperty.PropertyName
+                || propertyName == DisplayTemplateProperty.PropertyName)
+                ControlTemplate = SelectedItem == null ? PlaceholderTemplate : DisplayTemplate;
+        }
+
+        /// <summary>Stand-in only: the rows of the popup, the items of <see cref="ItemsSource"/>.</summary>
+        public IList<object> GetDisplayedItems() => ItemsSource?.Cast<object>().ToList() ?? new List<object>();
+
+        /// <summary>Stand-in only: a tap on a row of the popup picks its item and closes the popup.</summary>
+        public void SimulateItemTap(object item)
+        {
+            SelectedItem = item;
+            IsOpen = false;
         }
     }
 }
