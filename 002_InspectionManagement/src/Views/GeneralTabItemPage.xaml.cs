@@ -10,6 +10,16 @@ namespace Inspection.Management.Views
         public GeneralTabItemPage()
         {
             InitializeComponent();            
+            // The pickers show "Pick" until a scale is chosen, then the chosen scale; their popups list the scales.
+            GeneralConditionPicker.PlaceholderTemplate = new ControlTemplate(CreatePickHeaderTemplate().CreateContent);
+            GeneralConditionPicker.DisplayTemplate = new ControlTemplate(CreateGeneralConditionHeader);
+            PerformanceConditionPicker.PlaceholderTemplate = new ControlTemplate(CreatePickTemplate().CreateContent);
+            PerformanceConditionPicker.DisplayTemplate = new ControlTemplate(CreatePerformanceConditionView);
+            GeneralConditionPicker.ItemTemplate = PerformanceConditionPicker.ItemTemplate = CreateScaleItemTemplate();
+            GeneralConditionPicker.SelectedItemTemplate = PerformanceConditionPicker.SelectedItemTemplate = CreateBoldScaleItemTemplate();
+            // The previous inspection's values, shown as the pickers show a chosen scale.
+            PreviousGeneralConditionPicker.DisplayTemplate = CreatePreviousGeneralConditionTemplate();
+            PreviousPerformanceConditionPicker.DisplayTemplate = new ControlTemplate(CreatePreviousPerformanceConditionView);
         }         
 
         private DataTemplate CreatePickHeaderTemplate()
