@@ -10,7 +10,7 @@ namespace Inspection.Management.Views
     { 
         #region LoadDataTemplate
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Reviewed. Supppression is OK here.")]
-        private object LoadDataTemplate()
+        private object LoadSelectedConditionDataTemplate()
         {
             TapGestureRecognizer toggleGesture = new TapGestureRecognizer();
             toggleGesture.SetBinding(TapGestureRecognizer.CommandProperty, new TemplateBinding("ToggleCommand"));
@@ -70,7 +70,7 @@ namespace Inspection.Management.Views
             {
                 Style = (Style)FindStaticResource("DropdownDownArrowStyle"),
                 Margin = new Thickness(6, 0,0,0),
-                Source = (ImageSource)((IMarkupExtension)new ImageSourceConverter { StrSource = IconResources.Ic_Next }).ProvideValue(null),
+                Source = (ImageSource)((IMarkupExtension)new Converters.ImageSourceConverter { StrSource = IconResources.Ic_Next }).ProvideValue(null),
                 Rotation = 90
             };
             arrow.SetBinding(VisualElement.IsVisibleProperty, new Binding
@@ -84,19 +84,6 @@ namespace Inspection.Management.Views
             root.Children.Add(content);
 
             return root;
-        }
-
-        private object FindStaticResource(string key)
-        {
-            for (Element element = this; element != null; element = element.Parent)
-            {
-                if (element is VisualElement visualElement && visualElement.Resources.TryGetValue(key, out object value))
-                {
-                    return value;
-                }
-            }
-
-            return Application.Current.Resources[key];
         }
         #endregion
     }

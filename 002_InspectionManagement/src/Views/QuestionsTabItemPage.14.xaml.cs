@@ -1,5 +1,6 @@
 using System;
 using Inspection.Management.Common;
+using Inspection.Management.Converters.TemplateSelector;
 using Inspection.Management.Model;
 using Inspection.Management.ViewModels;
 using Prism.Navigation;
@@ -16,6 +17,26 @@ namespace Inspection.Management.Views
         public QuestionsTabItemPage()
         {
             InitializeComponent();
+            // The pickers of the scale and user-defined list questions: "Pick" until chosen, then the choice; their popups list the choices.
+            Resources.Add("RadioButtonTemplate", CreateRadioButtonTemplate());
+            Resources.Add("ConditionPlaceholderTemplate", new ControlTemplate(LoadDataTemplate));
+            Resources.Add("ConditionDisplayTemplate", new ControlTemplate(LoadSelectedConditionDataTemplate));
+            Resources.Add("ConditionItemTemplate", new DataTemplate(LoadScaleValueDataTemplate));
+            Resources.Add("ConditionSelectedItemTemplate", CreateScaleValueTemplate());
+            Resources.Add("AnswerPlaceholderTemplate", CreatePickHeaderTemplate());
+            Resources.Add("AnswerDisplayTemplate", CreateSelectedAnswerTemplate());
+            Resources.Add("AnswerItemTemplate", new DataTemplate(new NestedTemplates.CategoryItemTemplate { parentValues = new object[] { this }, root = this }.LoadDataTemplate));
+            Resources.Add("AnswerSelectedItemTemplate", new DataTemplate(new NestedTemplates.SelectedCategoryItemTemplate { parentValues = new object[] { this }, root = this }.LoadDataTemplate));
+            // Each question shows the control of its answer type; a number keeps the list's own template.
+            QuestioListView.ItemTemplate = new QuestionTypeItemTemplateSelector
+            {
+                NumberQuestionTemplate = QuestioListView.ItemTemplate,
+                YesOrNoQuestionTemplate = new DataTemplate(new gl { parentValues = new object[] { this } }.LoadDataTemplate),
+                DateTimeQuestionTemplate = new DataTemplate(new gm { parentValues = new object[] { this } }.LoadDataTemplate),
+                TextQuestionTemplate = CreateQuestionCommentTemplate(),
+                ScaleQuestionTemplate = (DataTemplate)Resources["ScaleQuestionListTemplate"],
+                UserDefinedListTemplate = (DataTemplate)Resources["UserDefinedListItemTemplate"]
+            };
         }
 
         private static DataTemplate CreateScaleValueTemplate()

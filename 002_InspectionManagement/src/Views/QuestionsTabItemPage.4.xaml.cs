@@ -52,6 +52,7 @@ namespace Inspection.Management.Views
                 formsAnswers.IsVisible = ForPlatform(false, false, true);
 
                 var yesRadio = new RadioButton();
+                yesRadio.StyleId = "YesRadioButton";
                 yesRadio.SetBinding(RadioButton.IsCheckedProperty, new Binding("YesAnswer", BindingMode.TwoWay));
                 yesRadio.ControlTemplate = (ControlTemplate)FindResource("RadioButtonTemplate");
                 yesRadio.TextColor = Color.Black;
@@ -68,6 +69,7 @@ namespace Inspection.Management.Views
                 formsAnswers.Children.Add(yesLabel);
 
                 var noRadio = new RadioButton();
+                noRadio.StyleId = "NoRadioButton";
                 noRadio.SetBinding(RadioButton.IsCheckedProperty, new Binding("NoAnswer", BindingMode.TwoWay));
                 noRadio.ControlTemplate = (ControlTemplate)FindResource("RadioButtonTemplate");
                 noRadio.TextColor = Color.Black;
@@ -94,6 +96,7 @@ namespace Inspection.Management.Views
                 answerGroup.SetValue(StackLayout.OrientationProperty, StackOrientation.Horizontal);
 
                 var yesOption = new InputKit.RadioButton();
+                yesOption.StyleId = "YesRadioButton";
                 yesOption.SetBinding(InputKit.RadioButton.IsCheckedProperty, new Binding("YesAnswer", BindingMode.TwoWay));
                 yesOption.SetValue(InputKit.RadioButton.TextColorProperty, Color.Black);
                 yesOption.BackgroundColor = Color.White;
@@ -110,6 +113,7 @@ namespace Inspection.Management.Views
                 answerGroup.Children.Add(yesOptionLabel);
 
                 var noOption = new InputKit.RadioButton();
+                noOption.StyleId = "NoRadioButton";
                 noOption.SetBinding(InputKit.RadioButton.IsCheckedProperty, new Binding("NoAnswer", BindingMode.TwoWay));
                 noOption.SetValue(InputKit.RadioButton.TextColorProperty, Color.Black);
                 noOption.BackgroundColor = Color.White;
