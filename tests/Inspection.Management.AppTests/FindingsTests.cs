@@ -73,6 +73,7 @@ namespace Inspection.Management.Tests
             var photo = Database(data).Table<DocAttachment>().Single(d => d.Finding_Photo_ID == finding.DefId);
             Assert.True(Section(data, visId).IsFindingsFilled);
 
+            host.Ask("tap FindingsTabHeader", "^tapped: ");
             host.Ask("do FindingsTabItemViewModel.EditFindingsCommand #InspectionFindingsList[0]", "^done: ");
             Assert.Equal(("Deficiency", "2"), (host.Show("Type.AttributeName"), host.Ask("rows AddFindings_ImageListVIew", "rows$").Split(' ')[1]));
             Set(host, "FindingDetail.Details", "Crack in cylinder head 3");

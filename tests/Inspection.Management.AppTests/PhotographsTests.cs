@@ -48,6 +48,7 @@ namespace Inspection.Management.Tests
             host.Ask("do NavigateInspectionPageUWPCommand #SectionListView[1]", "^done: "); // A.1 Hull Structure
             host.Ask("do PhotographsTabItemAndroidViewModel.AddResizingCommand", "^done: ");
             host.Ask("do ReSizeSelectionChangedCommand @ResizeList[1]", "^done: "); // Small
+            host.Ask("tap PhotographsTabHeader", "^tapped: ");
             host.Ask("tap ImageListVIew[1]", "^file-picker: ");
             host.Ask(Picture(data, "port.png", 300, 500) + ";" + Picture(data, "land.png", 400, 300), "^tapped: ");
             host.Ask("tap ImageListVIew[2]", "^tapped: ");
@@ -72,6 +73,7 @@ namespace Inspection.Management.Tests
             host.Ask("do NavigateMainSectionCommand @OngoingInspection[0][0]", "^done: ");
             host.Ask("do GroupHeaderSelectedCommand @GroupedItemSource[0].Key", "^done: ");
             host.Ask("do NavigateInspectionPageCommand @GroupedItemSource[0][1]", "^done: "); // A.2 Mooring Equipment
+            host.Ask("tap PhotographsTabHeader", "^tapped: ");
             Assert.StartsWith("tapped: ", host.Ask("tap VDropControl", "^(tapped|error): ")); // the add tile of the iOS view
             host.Ask("do UploadOptionSelectCommand Gallery", "^file-picker: ");
             host.Ask(Picture(data, "land.png", 400, 300), "^done: ");

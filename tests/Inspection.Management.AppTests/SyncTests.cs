@@ -32,6 +32,7 @@ namespace Inspection.Management.Tests
                 host.Ask("tap AddFindings_ImageListVIew[0]", "^file-picker: ");
                 host.Ask(FindingsTests.Photo(data), "^tapped: ");
                 host.Ask("tap SaveButton", "^tapped: ");
+                host.Ask("tap PhotographsTabHeader", "^tapped: ");
                 host.Ask("tap ImageListVIew[1]", "^file-picker: ");
                 host.Ask(FindingsTests.Photo(data), "^tapped: ");
                 host.Ask("do SaveCommand", "^done: ");
