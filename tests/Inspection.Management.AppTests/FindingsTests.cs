@@ -76,6 +76,7 @@ namespace Inspection.Management.Tests
             var photo = Database(data).Table<DocAttachment>().Single(d => d.Finding_Photo_ID == finding.DefId);
             Assert.True(Section(data, visId).IsFindingsFilled);
 
+            host.Ask("tap FindingsTabHeader", "^tapped: ");
             host.Ask("tap InspectionFindingsList[0].EditFindingsCommand", "^tapped: ");
             Assert.Equal(("Deficiency", "2"), (host.Show("Type.AttributeName"), host.Ask("rows AddFindings_ImageListVIew", "rows$").Split(' ')[1]));
             Set(host, "FindingDetail.Details", "Crack in cylinder head 3");
