@@ -23,7 +23,8 @@ namespace Inspection.Management.Host
     /// template passes it); <c>done: PATH (still busy after Ns)</c> when it did not settle.</item>
     /// <item><c>tap XNAME</c> → <c>tapped: XNAME</c> (the x:Name'd element: a button clicks, a tap gesture fires, a
     /// switch/check box toggles, a toolbar item activates); <c>tap XNAME[i]</c> taps row i of the list XNAME;
-    /// <c>tap XNAME[i].NAME</c> presses the control NAME of that row (its x:Name, or the command it runs).</item>
+    /// <c>tap XNAME[i].NAME</c> presses the control NAME of that row (its x:Name, or the command it runs, or its type);
+    /// <c>tap XNAME[i].NAME[j]</c> picks row j of that control's drop-down.</item>
     /// <item><c>rows XNAME</c> → <c>XNAME: N rows</c>, then N lines <c>[i] ITEM</c> or <c>[i] header: KEY</c> (the rows a
     /// Telerik list shows: group headers, each followed by its items while expanded).</item>
     /// <item><c>back</c> → <c>back: now on PAGETYPE</c>, or <c>back: nothing to go back to</c> (the hardware back button).</item>
@@ -340,18 +341,39 @@ namespace Inspection.Management.Host
         private static IList<object> DisplayedRows(object list, string name) =>
             RowViews.Rows(list) ?? throw new ConsoleException($"'{name}' ({list.GetType().Name}) is not a list with rows.");
 
-        /// <summary><c>tap LIST[i].NAME</c>: the control NAME of row i, made from the list's template for that row, pressed.</summary>
+        /// <summary>
+        /// <c>tap LIST[i].NAME</c>: the control NAME of row i, made from the list's template for that row, pressed;
+        /// <c>tap LIST[i].NAME[j]</c>: row j of that control's drop-down picked. As on UWP, the drop-down takes the focus
+        /// from the control as it opens (the control is focused, then unfocused), then its row is tapped.
+        /// </summary>
         private static void TapInRow(object list, string listName, int row, string name)
         {
             var rows = DisplayedRows(list, listName);
             if (row < 0 || row >= rows.Count)
                 throw new ConsoleException($"'{listName}' shows {rows.Count} rows.");
+            var pick = -1;
+            var bracket = name.IndexOf('[');
+            if (bracket > 0 && (!name.EndsWith("]") || !int.TryParse(name.Substring(bracket + 1, name.Length - bracket - 2), out pick)))
+                throw new ConsoleException("tap LIST[i].NAME[j] needs a row number j");
+            var controlName = bracket > 0 ? name.Substring(0, bracket) : name;
             var views = RowViews.Build(list, rows[row]);
-            var control = RowViews.Find(views, name, (list as BindableObject)?.BindingContext ?? ViewModel())
-                ?? throw new ConsoleException($"Row {row} of '{listName}' has no control '{name}'.");
+            var control = RowViews.Find(views, controlName, (list as BindableObject)?.BindingContext ?? ViewModel())
+                ?? throw new ConsoleException($"Row {row} of '{listName}' has no control '{controlName}'.");
             if (!RowViews.IsShown(control))
-                throw new ConsoleException($"'{name}' of row {row} of '{listName}' is hidden.");
-            Activate(control, name);
+                throw new ConsoleException($"'{controlName}' of row {row} of '{listName}' is hidden.");
+            if (pick < 0)
+            {
+                Activate(control, name);
+                return;
+            }
+            if (control is VisualElement box)
+            {
+                if (!box.IsEnabled)
+                    throw new ConsoleException($"'{controlName}' of row {row} of '{listName}' is disabled.");
+                box.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+                box.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+            }
+            TapRow(control, controlName, pick);
         }
 
         /// <summary><c>#XNAME[i]</c>: row i of the list XNAME, what that row's template is bound to.</summary>
@@ -443,6 +465,11 @@ namespace Inspection.Management.Host
                     return;
                 case CheckBox box:
                     box.IsChecked = !box.IsChecked;
+                    return;
+                case View telerikBox when telerikBox.GetType().Name == "RadCheckBox":
+                    // The Telerik check boxes flip when tapped, as Xamarin.Forms' does.
+                    var isChecked = telerikBox.GetType().GetProperty("IsChecked");
+                    isChecked.SetValue(telerikBox, !(bool)isChecked.GetValue(telerikBox));
                     return;
                 case TapGestureRecognizer gesture when gesture.Parent is View owner:
                     gesture.SendTapped(owner);

@@ -36,6 +36,9 @@ namespace Inspection.Management.Host
                 return Inner(list, "Columns").Concat(Inner(list, "Descriptors")).Append(list)
                     .SelectMany(o => o.GetType().GetProperties().Where(p => p.PropertyType == typeof(DataTemplate) && p.GetIndexParameters().Length == 0).Select(p => p.GetValue(o) as DataTemplate))
                     .Where(t => t != null).ToList();
+            // A data grid's group header row is made from its group header template, as a list's is.
+            if (IsHeader(row) && list.GetType().GetProperty("Columns") != null)
+                return new[] { list.GetType().GetProperty("GroupHeaderTemplate")?.GetValue(list) as DataTemplate }.Where(t => t != null).ToList();
             if (list.GetType().GetProperty("Columns")?.GetValue(list) is IEnumerable columns)
                 return columns.Cast<object>().Select(c => c.GetType().GetProperty("CellContentTemplate")?.GetValue(c) as DataTemplate).Where(t => t != null).ToList();
             if (list.GetType().GetProperty("Descriptors")?.GetValue(list) is IEnumerable descriptors)
@@ -76,7 +79,7 @@ namespace Inspection.Management.Host
 
         /// <summary>
         /// The control of a row a user presses by NAME: its x:Name (or StyleId), else the control or tap whose command is the
-        /// view model's command NAME.
+        /// view model's command NAME, else the first control of the type NAME (e.g. RadComboBox).
         /// </summary>
         public static object Find(IEnumerable<View> views, string name, object viewModel)
         {
@@ -99,7 +102,7 @@ namespace Inspection.Management.Host
                         return gesture;
                 }
             }
-            return null;
+            return views.SelectMany(v => new[] { (Element)v }.Concat(v.Descendants())).FirstOrDefault(e => e.GetType().Name == name);
         }
 
         /// <summary>Whether the element and everything around it up to the row's root is shown.</summary>

@@ -50,6 +50,10 @@ namespace Telerik.XamarinForms.DataGrid
         public static readonly BindableProperty FooterTemplateProperty =
             BindableProperty.Create(nameof(FooterTemplate), typeof(DataTemplate), typeof(DataGridColumn));
 
+        /// <summary>The view of the column's filter (a filter control over the column's property), kept for the renderer that would show it.</summary>
+        public static readonly BindableProperty FilterControlTemplateProperty =
+            BindableProperty.Create(nameof(FilterControlTemplate), typeof(DataTemplate), typeof(DataGridColumn));
+
         /// <summary>The style of the view a cell shows its content in (settable as an attached property too).</summary>
         public static readonly BindableProperty CellContentStyleProperty =
             BindableProperty.Create(nameof(CellContentStyle), typeof(Style), typeof(DataGridColumn));
@@ -123,6 +127,12 @@ namespace Telerik.XamarinForms.DataGrid
         {
             get => (DataTemplate)GetValue(FooterTemplateProperty);
             set => SetValue(FooterTemplateProperty, value);
+        }
+
+        public DataTemplate FilterControlTemplate
+        {
+            get => (DataTemplate)GetValue(FilterControlTemplateProperty);
+            set => SetValue(FilterControlTemplateProperty, value);
         }
 
         public Style CellContentStyle

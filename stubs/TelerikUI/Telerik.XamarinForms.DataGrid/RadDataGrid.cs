@@ -71,6 +71,10 @@ namespace Telerik.XamarinForms.DataGrid
         public static readonly BindableProperty RowTemplateProperty =
             BindableProperty.Create(nameof(RowTemplate), typeof(DataTemplate), typeof(RadDataGrid));
 
+        /// <summary>The view of a group's header row; its BindingContext is the group's <see cref="GroupHeaderContext"/>.</summary>
+        public static readonly BindableProperty GroupHeaderTemplateProperty =
+            BindableProperty.Create(nameof(GroupHeaderTemplate), typeof(DataTemplate), typeof(RadDataGrid));
+
         private readonly DataViewEngine _view = new DataViewEngine();
         private readonly ConditionalWeakTable<DataGroup, GroupHeaderContext> _headers = new ConditionalWeakTable<DataGroup, GroupHeaderContext>();
         private readonly OwnedCollection<DataGridColumn> _columns;
@@ -187,6 +191,12 @@ namespace Telerik.XamarinForms.DataGrid
         {
             get => (DataTemplate)GetValue(RowTemplateProperty);
             set => SetValue(RowTemplateProperty, value);
+        }
+
+        public DataTemplate GroupHeaderTemplate
+        {
+            get => (DataTemplate)GetValue(GroupHeaderTemplateProperty);
+            set => SetValue(GroupHeaderTemplateProperty, value);
         }
 
         /// <summary>The current view of the items: grouped, with each group's expanded state.</summary>

@@ -222,6 +222,20 @@ namespace Telerik.XamarinForms.Input
             set => SetValue(BorderThicknessProperty, value);
         }
 
+        /// <summary>Stand-in only: the rows its drop-down lists, its items.</summary>
+        public IReadOnlyList<object> GetDisplayedItems()
+        {
+            var items = new List<object>();
+            foreach (var item in ItemsSource ?? new object[0]) items.Add(item);
+            return items;
+        }
+
+        /// <summary>Stand-in only: a tap on a row of the drop-down picks its item. Ignored while disabled.</summary>
+        public void SimulateItemTap(object item)
+        {
+            if (IsEnabled) SelectedItem = item;
+        }
+
         private void OnItemsSourceChanged(IEnumerable oldItems, IEnumerable newItems)
         {
             if (oldItems is INotifyCollectionChanged oldNotify) oldNotify.CollectionChanged -= OnItemsChanged;
