@@ -11,7 +11,7 @@ namespace Inspection.Management.GridGroupDiscriptor
         public object GetKey(object instance)
         {
             var vesInspectionSection = instance as SectionHierarchy;
-            return new { vesInspectionSection?.HierarchyBreadCrumb, vesInspectionSection?.CurrRatingAvg, vesInspectionSection?.PrevRatingAvg, vesInspectionSection?.TotalFindingsCount, vesInspectionSection?.TotalAttchmentsCount,vesInspectionSection?.Entity.VisIdParent };
+            return new { vesInspectionSection?.HierarchyBreadCrumb, vesInspectionSection?.CurrRatingAvg, vesInspectionSection?.PrevRatingAvg, vesInspectionSection?.TotalFindingsCount, vesInspectionSection?.TotalAttchmentsCount, ParentVisId = vesInspectionSection?.Entity.VisIdParent };
         }
     }
     public class CustomIKeyLookupQuestion : IKeyLookup
