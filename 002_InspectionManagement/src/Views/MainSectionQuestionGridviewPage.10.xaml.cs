@@ -19,7 +19,7 @@ namespace Inspection.Management.Views {
                 };
                 numericEntry.SetBinding(Entry.TextProperty, "StrNumericAnswer");
 
-                var notEditableTrigger = new DataTrigger(typeof(RadComboBox)) {
+                var notEditableTrigger = new DataTrigger(typeof(Entry)) {
                     Binding = new Binding("IsEditable"),
                     Value = "False"
                 };

@@ -37,7 +37,7 @@ namespace Inspection.Management.Views
                 FontSize = 14
             };
             sectionNameLabel.SetBinding(Label.TextProperty, "Group.Key.SectionName");
-            sectionNameLabel.GestureRecognizers.Add(CreateNavigateTap("BindingContext.NavigateInspectionPageCommand", "Group.Key"));
+            sectionNameLabel.GestureRecognizers.Add(CreateNavigateTap("BindingContext.NavigateInspectionPageCommand", "Group.Key.SectionName"));
             headerLayout.Children.Add(sectionNameLabel);
 
             var detailsLayout = new StackLayout

@@ -1,5 +1,7 @@
 using Inspection.Management.Common;
 using Inspection.Management.GridGroupDiscriptor;
+using Inspection.Management.Model.Entities.Wrappers;
+using Inspection.Management.Model.Enums;
 using Inspection.Management.ViewModels;
 using System;
 using System.Collections.Generic;
@@ -17,6 +19,35 @@ namespace Inspection.Management.Views
         public MainSectionQuestionGridviewPage()
         {
             InitializeComponent();
+            // The page's pieces: the section list's rows, the group headers and the cells; the answer cell shows the control of
+            // the question's answer type.
+            SectionComboBox.ItemTemplate = CreateItemNameTemplate();
+            SectionListDataGrid.GroupHeaderTemplate = new DataTemplate(CreateGroupHeaderView);
+            ReferenceNumberColumn.CellContentTemplate = CreateQuestionReferenceNumberTemplate();
+            QuestionColumn.CellContentTemplate = CreateQuestionDescriptionTemplate();
+            Resources.Add("ScaleValueItemTemplate", CreateScaleValueItemTemplate());
+            Resources.Add("QalItemTemplate", CreateQalLegendItemTemplate());
+            Resources.Add("QalSelectedItemTemplate", new DataTemplate(() => new ek.em { parentValues = new object[] { this } }.LoadDataTemplate()));
+            AnswerColumn.CellContentTemplate = new AnswerTemplateSelector
+            {
+                Templates =
+                {
+                    [QuestionAnswerType.YesNo] = new DataTemplate(() => new eo { parentValues = new object[] { this } }.LoadDataTemplate()),
+                    [QuestionAnswerType.Scale] = (DataTemplate)Resources["ScaleAnswerTemplate"],
+                    [QuestionAnswerType.UserDefinedList] = (DataTemplate)Resources["UserDefinedAnswerTemplate"],
+                    [QuestionAnswerType.Numeric] = CreateNumericAnswerTemplate(),
+                    [QuestionAnswerType.Date] = new DataTemplate(LoadDateAnswerTemplate),
+                    [QuestionAnswerType.Text] = (DataTemplate)Resources["TextAnswerTemplate"],
+                    [QuestionAnswerType.Details] = (DataTemplate)Resources["TextAnswerTemplate"],
+                }
+            };
+            PreviousAnswerColumn.CellContentTemplate = CreatePreviousAnswerTemplate();
+            CommentsColumn.CellContentTemplate = new DataTemplate(() =>
+            {
+                var commentEditor = CreateCommentEditor();
+                commentEditor.Completed += Editor_Completed;
+                return commentEditor;
+            });
             SectionListDataGrid.DataBindingComplete += SectionListDataGrid_DataBindingComplete;
             MessagingCenter.Unsubscribe<MainSectionQuestionGridViewModel, bool>(this, MessagingTokens.RefreshDetailsToken);
             MessagingCenter.Subscribe<MainSectionQuestionGridViewModel, bool>(this, MessagingTokens.RefreshDetailsToken, (sender, arg) =>
@@ -175,5 +206,13 @@ namespace Inspection.Management.Views
             }
         }
 
+        /// <summary>The answer cell: the template of the question's answer type.</summary>
+        private sealed class AnswerTemplateSelector : DataTemplateSelector
+        {
+            internal Dictionary<QuestionAnswerType, DataTemplate> Templates { get; } = new Dictionary<QuestionAnswerType, DataTemplate>();
+
+            protected override DataTemplate OnSelectTemplate(object item, BindableObject container) =>
+                Templates[((InspectionTemplateSectionDetailsWrapper)item).QuestionAnswerType];
+        }
       }
 }
