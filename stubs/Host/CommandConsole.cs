@@ -23,7 +23,8 @@ namespace Inspection.Management.Host
     /// template passes it); <c>done: PATH (still busy after Ns)</c> when it did not settle.</item>
     /// <item><c>tap XNAME</c> → <c>tapped: XNAME</c> (the x:Name'd element: a button clicks, a tap gesture fires, a
     /// switch/check box toggles, a toolbar item activates); <c>tap XNAME[i]</c> taps row i of the list XNAME;
-    /// <c>tap XNAME[i].NAME</c> presses the control NAME of that row (its x:Name, or the command it runs).</item>
+    /// <c>tap XNAME[i].NAME</c> presses the control NAME of that row (its x:Name, or the command it runs, or its type);
+    /// <c>tap XNAME[i].NAME[j]</c> picks row j of that control's list or drop-down.</item>
     /// <item><c>drop XNAME[i] PATH[;PATH...]</c> → <c>dropped: XNAME[i]</c> (image files dragged from the desktop onto the
     /// drop target of row i of the list XNAME, as the UWP head's drop renderer hands them over).</item>
     /// <item><c>rows XNAME</c> → <c>XNAME: N rows</c>, then N lines <c>[i] ITEM</c> or <c>[i] header: KEY</c> (the rows a
@@ -347,28 +348,38 @@ namespace Inspection.Management.Host
 
         /// <summary>
         /// <c>tap LIST[i].NAME</c>: the control NAME of row i, made from the list's template for that row, pressed (NAME may be
-        /// a command of the row's item too); <c>tap LIST[i].NAME[j]</c>: row j of the list or picker NAME in that row.
+        /// a command of the row's item too); <c>tap LIST[i].NAME[j]</c>: row j of the list or drop-down NAME in that row picked.
+        /// As on UWP, a drop-down takes the focus from the control as it opens (the control is focused, then unfocused),
+        /// then its row is tapped.
         /// </summary>
         private static void TapInRow(object list, string listName, int row, string name)
         {
             var rows = DisplayedRows(list, listName);
             if (row < 0 || row >= rows.Count)
                 throw new ConsoleException($"'{listName}' shows {rows.Count} rows.");
-            var inner = -1;
+            var pick = -1;
             var bracket = name.IndexOf('[');
-            if (bracket > 0 && name.EndsWith("]") && !int.TryParse(name.Substring(bracket + 1, name.Length - bracket - 2), out inner))
-                throw new ConsoleException("tap LIST[i].NAME[j] needs a row number");
-            if (bracket > 0)
-                name = name.Substring(0, bracket);
+            if (bracket > 0 && (!name.EndsWith("]") || !int.TryParse(name.Substring(bracket + 1, name.Length - bracket - 2), out pick)))
+                throw new ConsoleException("tap LIST[i].NAME[j] needs a row number j");
+            var controlName = bracket > 0 ? name.Substring(0, bracket) : name;
             var views = RowViews.Build(list, rows[row]);
-            var control = RowViews.Find(views, name, rows[row], (list as BindableObject)?.BindingContext ?? ViewModel())
-                ?? throw new ConsoleException($"Row {row} of '{listName}' has no control '{name}'.");
+            var control = RowViews.Find(views, controlName, rows[row], (list as BindableObject)?.BindingContext ?? ViewModel())
+                ?? throw new ConsoleException($"Row {row} of '{listName}' has no control '{controlName}'.");
             if (!RowViews.IsShown(control))
-                throw new ConsoleException($"'{name}' of row {row} of '{listName}' is hidden.");
-            if (bracket > 0)
-                TapRow(control, name, inner);
-            else
+                throw new ConsoleException($"'{controlName}' of row {row} of '{listName}' is hidden.");
+            if (pick < 0)
+            {
                 Activate(control, name);
+                return;
+            }
+            if (control is VisualElement box)
+            {
+                if (!box.IsEnabled)
+                    throw new ConsoleException($"'{controlName}' of row {row} of '{listName}' is disabled.");
+                box.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+                box.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+            }
+            TapRow(control, controlName, pick);
         }
 
         /// <summary>
@@ -531,6 +542,11 @@ namespace Inspection.Management.Host
                     return;
                 case CheckBox box:
                     box.IsChecked = !box.IsChecked;
+                    return;
+                case View telerikBox when telerikBox.GetType().Name == "RadCheckBox":
+                    // The Telerik check boxes flip when tapped, as Xamarin.Forms' does.
+                    var isChecked = telerikBox.GetType().GetProperty("IsChecked");
+                    isChecked.SetValue(telerikBox, !(bool)isChecked.GetValue(telerikBox));
                     return;
                 case TapGestureRecognizer gesture when gesture.Parent is View owner:
                     gesture.SendTapped(owner);
