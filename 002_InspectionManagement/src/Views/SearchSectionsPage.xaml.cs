@@ -10,6 +10,7 @@ namespace Inspection.Management.Views
         public SearchSectionsPage()
         {
             InitializeComponent();
+            VListViewsectionsList.ItemTemplate = new DataTemplate(LoadDataTemplate);
         }
 
         private object LoadDataTemplate()
