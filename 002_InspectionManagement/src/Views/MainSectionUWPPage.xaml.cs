@@ -15,6 +15,7 @@ namespace Inspection.Management.Views
         public MainSectionUWPPage()
         {
             InitializeComponent();
+            SectionListView.ItemTemplate = new DataTemplate(() => new fd { parentValues = new object[] { this } }.LoadDataTemplate());
         }
 
         public static BindableProperty ListViewItemCountProperty = BindableProperty.Create(nameof(ListViewItemCount), typeof(string),
