@@ -602,7 +602,7 @@ namespace Inspection.Management.ViewModels
                             ParentInspectionDetail = EqptSection.ParentInspectionDetail,
                             SumGroupRiskRating = EqptSection.SumGroupRiskRating,
                             IsGroupRiskRatingApplicable = EqptSection.IsGroupRiskRatingApplicable,
-                            ParentInspectionDetail2 = EqptSection.ParentInspectionDetail
+                            ParentSectionDetail = EqptSection.ParentInspectionDetail
                         };
 
                         return key;
