@@ -384,7 +384,10 @@ namespace Inspection.Management.Host
             var rows = DisplayedRows(list, name);
             if (row < 0 || row >= rows.Count)
                 throw new ConsoleException($"'{name}' shows {rows.Count} rows.");
-            if (list is ListView plain)
+            // A group's header row of a Xamarin.Forms list is its header cell: the tap lands on what it shows.
+            if (list is ListView && IsHeader(rows[row]))
+                Activate(RowViews.Build(list, rows[row]).FirstOrDefault() ?? throw new ConsoleException($"'{name}' has no group header template."), $"{name}[{row}]");
+            else if (list is ListView plain)
                 plain.NotifyRowTapped(row, null);
             else if (list is SelectableItemsView selectable)
                 selectable.SelectedItem = rows[row];

@@ -22,12 +22,27 @@ namespace Inspection.Management.Host
         {
             if (list.GetType().GetMethod("GetDisplayedItems")?.Invoke(list, null) is IEnumerable shown)
                 return shown.Cast<object>().ToList();
+            // A grouped Xamarin.Forms list shows each group as its header row followed by the group's items.
+            if (list is ListView grouped && grouped.IsGroupingEnabled)
+                return grouped.ItemsSource?.Cast<object>().SelectMany(g => new object[] { new GroupRow(g) }.Concat(((IEnumerable)g).Cast<object>())).ToList();
             return (list as ItemsView<Cell>)?.ItemsSource?.Cast<object>().ToList()
                 ?? (list as ItemsView)?.ItemsSource?.Cast<object>().ToList()
                 ?? (list as BindableObject == null ? null : BindableLayout.GetItemsSource((BindableObject)list)?.Cast<object>().ToList());
         }
 
-        public static bool IsHeader(object row) => row?.GetType().Name == "GroupHeaderContext";
+        public static bool IsHeader(object row) => row is GroupRow || row?.GetType().Name == "GroupHeaderContext";
+
+        /// <summary>The header row of a group of a grouped Xamarin.Forms list; its header cell is bound to the group.</summary>
+        public sealed class GroupRow
+        {
+            public GroupRow(object group) => Group = group;
+
+            public object Group { get; }
+
+            public object Key => Group.GetType().GetProperty("Key")?.GetValue(Group);
+
+            public override string ToString() => Convert.ToString(Key);
+        }
 
         /// <summary>The templates a row of this list is made from (with no row: every template the list holds).</summary>
         public static IEnumerable<DataTemplate> Templates(object list, object row)
@@ -64,7 +79,7 @@ namespace Inspection.Management.Host
                 var content = chosen?.CreateContent();
                 // As a list does: the row first, so the list's own context never reaches the row's views.
                 if (content is BindableObject bound)
-                    bound.BindingContext = row;
+                    bound.BindingContext = row is GroupRow header ? header.Group : row;
                 if (content is Element element)
                     element.Parent = list as Element;
                 var view = content is ViewCell cell ? cell.View : content as View;

@@ -12,6 +12,8 @@ namespace Inspection.Management.Views
         public MainSectionPage()
         {
             InitializeComponent();
+            SectionList.GroupHeaderTemplate = new DataTemplate(() => new GroupHeaderTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
+            FilterList.ItemTemplate = new DataTemplate(LoadDataTemplate);
         }
 
         private sealed partial class GroupHeaderTemplate
