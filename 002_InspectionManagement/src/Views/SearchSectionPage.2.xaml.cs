@@ -8,6 +8,7 @@ using Telerik.XamarinForms.DataControls.ListView;
 using Telerik.XamarinForms.DataControls.ListView.Commands;
 using Telerik.XamarinForms.Input;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
@@ -216,6 +217,16 @@ namespace Inspection.Management.Views
             contentView.SetValue(VContentView.MainContentProperty, mainGrid);
 
             Content = contentView;
+
+            // The names the page's x:Name attributes give: the row template finds the page as "Parent".
+            INameScope nameScope = NameScope.GetNameScope(this) ?? new NameScope();
+            NameScope.SetNameScope(this, nameScope);
+            foreach (var (name, element) in new (string, Element)[] { ("Parent", this), ("RadEntrySearchlocationBorder", RadEntrySearchlocationBorder),
+                ("RadEntrySearchSection", RadEntrySearchSection), ("ImageClearIcon", ImageClearIcon), ("LabelSearch", LabelSearch), ("VListViewSectionList", VListViewSectionList) })
+            {
+                nameScope.RegisterName(name, element);
+                element.StyleId = element.StyleId ?? name;
+            }
         }
 
         private object GetStaticResource(string key)
