@@ -447,11 +447,12 @@ namespace Inspection.Management.Host
                 throw new ConsoleException($"'{name}' shows {rows.Count} rows.");
             if (list is VisualElement { IsEnabled: false })
                 throw new ConsoleException($"'{name}' is disabled.");
-            if (list is ListView grouped && grouped.IsGroupingEnabled)
+            // A group's header row of a Xamarin.Forms list is its header cell: the tap lands on what it shows.
+            if (list is ListView && IsHeader(rows[row]))
+                Activate(RowViews.Build(list, rows[row]).FirstOrDefault() ?? throw new ConsoleException($"'{name}' has no group header template."), $"{name}[{row}]");
+            else if (list is ListView grouped && grouped.IsGroupingEnabled)
             {
                 var header = rows.Take(row + 1).ToList().FindLastIndex(IsHeader);
-                if (header == row)
-                    throw new ConsoleException($"Row {row} of '{name}' is a group header.");
                 grouped.NotifyRowTapped(rows.Take(row + 1).Count(IsHeader) - 1, row - header - 1, null);
             }
             else if (list is ListView plain)

@@ -38,6 +38,7 @@ namespace Inspection.Management.Host
             public GroupHeader(object group) => Group = group;
             public object Group { get; }
             public object Key => Group.GetType().GetProperty("Key")?.GetValue(Group);
+            public override string ToString() => Convert.ToString(Key);
         }
 
         /// <summary>The templates a row of this list is made from (with no row: every template the list holds).</summary>
