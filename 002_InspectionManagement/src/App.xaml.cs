@@ -36,6 +36,8 @@ namespace Inspection.Management
         protected override async void OnInitialized()
         {
             InitializeComponent();
+            // The pages' own templates look up the base styles in the application's resources.
+            Resources.MergedDictionaries.Add(new Inspection.Management.Resources.BaseResources());
             Current.UserAppTheme = OSAppTheme.Light;
             // Must run before the saved "HostUrl" is applied, so that a stored host URL overrides
             // the environment default.

@@ -474,7 +474,8 @@ namespace Inspection.Management.Host
             var flyout = PageTracker.VisibleChain(Application.Current.MainPage).OfType<FlyoutPage>().FirstOrDefault()?.Flyout;
             if (flyout != null && !chain.Contains(flyout))
                 chain.Add(flyout);
-            foreach (var page in chain)
+            // A container page's own elements are its pages, shown or not: the shown ones are in the chain already.
+            foreach (var page in chain.Where(p => !(p is NavigationPage || p is FlyoutPage || p is MultiPage<Page>)))
             {
                 object found;
                 try

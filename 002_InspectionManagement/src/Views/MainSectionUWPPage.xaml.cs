@@ -16,6 +16,7 @@ namespace Inspection.Management.Views
         {
             InitializeComponent();
             SectionListView.ItemTemplate = new DataTemplate(() => new fd { parentValues = new object[] { this } }.LoadDataTemplate());
+            SectionListView.GroupHeaderTemplate = new DataTemplate(LoadDataTemplate);
         }
 
         public static BindableProperty ListViewItemCountProperty = BindableProperty.Create(nameof(ListViewItemCount), typeof(string),
