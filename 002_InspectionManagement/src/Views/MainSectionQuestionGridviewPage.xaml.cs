@@ -1,7 +1,6 @@
 using Inspection.Management.Common;
 using Inspection.Management.GridGroupDiscriptor;
-using Inspection.Management.Model.Entities.Wrappers;
-using Inspection.Management.Model.Enums;
+using Inspection.Management.Converters.TemplateSelector;
 using Inspection.Management.ViewModels;
 using System;
 using System.Collections.Generic;
@@ -28,18 +27,14 @@ namespace Inspection.Management.Views
             Resources.Add("ScaleValueItemTemplate", CreateScaleValueItemTemplate());
             Resources.Add("QalItemTemplate", CreateQalLegendItemTemplate());
             Resources.Add("QalSelectedItemTemplate", new DataTemplate(() => new ek.em { parentValues = new object[] { this } }.LoadDataTemplate()));
-            AnswerColumn.CellContentTemplate = new AnswerTemplateSelector
+            AnswerColumn.CellContentTemplate = new QuestionTypeItemTemplateSelector
             {
-                Templates =
-                {
-                    [QuestionAnswerType.YesNo] = new DataTemplate(() => new eo { parentValues = new object[] { this } }.LoadDataTemplate()),
-                    [QuestionAnswerType.Scale] = (DataTemplate)Resources["ScaleAnswerTemplate"],
-                    [QuestionAnswerType.UserDefinedList] = (DataTemplate)Resources["UserDefinedAnswerTemplate"],
-                    [QuestionAnswerType.Numeric] = CreateNumericAnswerTemplate(),
-                    [QuestionAnswerType.Date] = new DataTemplate(LoadDateAnswerTemplate),
-                    [QuestionAnswerType.Text] = (DataTemplate)Resources["TextAnswerTemplate"],
-                    [QuestionAnswerType.Details] = (DataTemplate)Resources["TextAnswerTemplate"],
-                }
+                YesOrNoQuestionTemplate = new DataTemplate(() => new eo { parentValues = new object[] { this } }.LoadDataTemplate()),
+                ScaleQuestionTemplate = (DataTemplate)Resources["ScaleAnswerTemplate"],
+                UserDefinedListTemplate = (DataTemplate)Resources["UserDefinedAnswerTemplate"],
+                NumberQuestionTemplate = CreateNumericAnswerTemplate(),
+                DateTimeQuestionTemplate = new DataTemplate(LoadDateAnswerTemplate),
+                TextQuestionTemplate = (DataTemplate)Resources["TextAnswerTemplate"],
             };
             PreviousAnswerColumn.CellContentTemplate = CreatePreviousAnswerTemplate();
             CommentsColumn.CellContentTemplate = new DataTemplate(() =>
@@ -204,15 +199,6 @@ namespace Inspection.Management.Views
             {
 
             }
-        }
-
-        /// <summary>The answer cell: the template of the question's answer type.</summary>
-        private sealed class AnswerTemplateSelector : DataTemplateSelector
-        {
-            internal Dictionary<QuestionAnswerType, DataTemplate> Templates { get; } = new Dictionary<QuestionAnswerType, DataTemplate>();
-
-            protected override DataTemplate OnSelectTemplate(object item, BindableObject container) =>
-                Templates[((InspectionTemplateSectionDetailsWrapper)item).QuestionAnswerType];
         }
       }
 }
