@@ -70,6 +70,16 @@ namespace Inspection.Management.Tests
         }
 
         [Fact]
+        public void The_rating_grids_questions_cell_opens_the_section_editor_on_its_questions_tab()
+        {
+            using var data = new TempFolder();
+            using var host = OpenRatingGrid(data, _server);
+            host.Ask("tap SectionListDataGrid[4].NavigateQuestionsCommand", "^tapped: ");
+            Assert.Equal("InspectionTabPage", host.Page());
+            Assert.Equal("QuestioListView: 2 rows", host.Ask("rows QuestioListView", "^(QuestioListView: |error: )"));
+        }
+
+        [Fact]
         public void A_question_answered_in_the_question_grid_is_stored_and_shown_again_when_the_grid_reopens()
         {
             using var data = new TempFolder();

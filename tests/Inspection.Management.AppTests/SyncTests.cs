@@ -101,6 +101,30 @@ namespace Inspection.Management.Tests
         }
 
         [Fact]
+        public void On_the_desktop_a_visits_row_menu_offers_its_documents_sync_only_once_its_data_is_synced()
+        {
+            using var data = new TempFolder();
+            using (var host = new HostProcess(data.Path, _server.CertificateBundle))
+            {
+                PlanVisit(host);
+                host.Ask("tap OngoingInspectionList[0].ShowAcionsCommand", "^tapped: ");
+                Assert.EndsWith("is hidden.", host.Ask("tap OngoingInspectionList[0].SyncDocumentCommand", "^(tapped|error): "));
+            }
+            var visit = Database(data).Table<VesVisit>().Single(v => v.ReportStatus == "Ongoing");
+            Assert.False(visit.IsDataSynced || visit.IsDocumentSynced);
+            visit.IsDataSynced = true;
+            Database(data).Update(visit);
+            using (var host = new HostProcess(data.Path, _server.CertificateBundle))
+            {
+                host.Ask("tap OngoingInspectionList[0].ShowAcionsCommand", "^tapped: ");
+                host.Send("tap OngoingInspectionList[0].SyncDocumentCommand");
+                host.Expect("^alert: Success");
+                host.Expect("^tapped: ");
+            }
+            Assert.Equal(("Completed", true), Database(data).Table<VesVisit>().Where(v => v.VstID == visit.VstID).Select(v => (v.ReportStatus, v.IsDocumentSynced)).Single());
+        }
+
+        [Fact]
         public void On_a_phone_a_visit_lacking_its_end_date_offers_the_edit_an_exported_one_is_not_synced_and_a_vessel_user_cannot_sync_another_vessels_visit()
         {
             using var data = new TempFolder();
