@@ -21,8 +21,9 @@ namespace Inspection.Management.Host
     /// <item><c>do PATH [ARG]</c> → <c>done: PATH</c> (ICommand PATH run with ARG: the rest of the line converted to the
     /// command's parameter type, or <c>@LIST[i]</c>, or <c>#XNAME[i]</c>: row i of the list XNAME, as a button in that row's
     /// template passes it); <c>done: PATH (still busy after Ns)</c> when it did not settle.</item>
-    /// <item><c>tap XNAME</c> → <c>tapped: XNAME</c> (the x:Name'd element: a button clicks, a tap gesture fires, a
-    /// switch/check box toggles, a toolbar item activates); <c>tap XNAME[i]</c> taps row i of the list XNAME;
+    /// <item><c>set XNAME[i].NAME VALUE</c> → <c>XNAME[i].NAME = VALUE</c> (the field NAME of row i of the list XNAME typed into).</item>
+    /// <item><c>tap XNAME</c> → <c>tapped: XNAME</c> (the x:Name'd element, else the control running the command XNAME: a
+    /// button clicks, a tap gesture fires, a switch/check box toggles, a toolbar item activates; hidden: error); <c>tap XNAME[i]</c> taps row i of the list XNAME;
     /// <c>tap XNAME[i].NAME</c> presses the control NAME of that row (its x:Name, or the command it runs, or its type);
     /// <c>tap XNAME[i].NAME[j]</c> picks row j of that control's list or drop-down.</item>
     /// <item><c>drop XNAME[i] PATH[;PATH...]</c> → <c>dropped: XNAME[i]</c> (image files dragged from the desktop onto the
@@ -261,7 +262,11 @@ namespace Inspection.Management.Host
             Pump();
             var (vm, inner) = Target(path);
             var baseline = _ui.Operations;
-            var now = ViewModelPaths.Set(vm, inner, value);
+            var row = System.Text.RegularExpressions.Regex.Match(inner, @"^(\w+)\[(\d+)\]\.(\w+)$");
+            var list = row.Success && vm.GetType().GetProperty(row.Groups[1].Value) == null ? FindByName(row.Groups[1].Value) : null;
+            var now = list != null && RowViews.Rows(list) != null
+                ? TypeInRow(list, row.Groups[1].Value, int.Parse(row.Groups[2].Value), row.Groups[3].Value, value)
+                : ViewModelPaths.Set(vm, inner, value);
             Settle(baseline);
             HostConsole.Say($"{path} = {ViewModelPaths.Format(now)}");
         }
@@ -330,7 +335,8 @@ namespace Inspection.Management.Host
             if (bracket > 0 && close > bracket && !int.TryParse(name.Substring(bracket + 1, close - bracket - 1), out row))
                 throw new ConsoleException("tap NAME[i] needs a row number");
             var listName = bracket > 0 ? name.Substring(0, bracket) : name;
-            var element = FindByName(listName) ?? throw new ConsoleException($"No element named '{listName}' on the page shown.");
+            var element = FindByName(listName) ?? (bracket < 0 ? FindByCommand(name) : null)
+                ?? throw new ConsoleException($"No element named '{listName}' on the page shown.");
             var baseline = _ui.Operations;
             if (control != null)
                 TapInRow(element, listName, row, control);
@@ -380,6 +386,23 @@ namespace Inspection.Management.Host
                 box.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
             }
             TapRow(control, controlName, pick);
+        }
+
+        /// <summary><c>set LIST[i].NAME VALUE</c>: the field NAME of row i takes the text as a user types it: focused, text, unfocused.</summary>
+        private static object TypeInRow(object list, string listName, int row, string name, string value)
+        {
+            var rows = DisplayedRows(list, listName);
+            if (row < 0 || row >= rows.Count)
+                throw new ConsoleException($"'{listName}' shows {rows.Count} rows.");
+            var field = RowViews.Find(RowViews.Build(list, rows[row]), name, rows[row], (list as BindableObject)?.BindingContext ?? ViewModel()) as VisualElement
+                ?? throw new ConsoleException($"Row {row} of '{listName}' has no control '{name}'.");
+            var text = field.GetType().GetProperty("Text") ?? throw new ConsoleException($"'{name}' of row {row} of '{listName}' takes no text.");
+            if (!RowViews.IsShown(field) || !field.IsEnabled || (field as InputView)?.IsReadOnly == true)
+                throw new ConsoleException($"'{name}' of row {row} of '{listName}' is {(RowViews.IsShown(field) ? "read-only" : "hidden")}.");
+            field.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+            text.SetValue(field, value);
+            field.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+            return text.GetValue(field);
         }
 
         /// <summary>
@@ -445,6 +468,8 @@ namespace Inspection.Management.Host
             var rows = DisplayedRows(list, name);
             if (row < 0 || row >= rows.Count)
                 throw new ConsoleException($"'{name}' shows {rows.Count} rows.");
+            if (!RowViews.IsShown(list))
+                throw new ConsoleException($"'{name}' is hidden.");
             if (list is VisualElement { IsEnabled: false })
                 throw new ConsoleException($"'{name}' is disabled.");
             // A group's header row of a Xamarin.Forms list is its header cell: the tap lands on what it shows.
@@ -463,19 +488,49 @@ namespace Inspection.Management.Host
                 list.GetType().GetMethod(IsHeader(rows[row]) ? "SimulateGroupHeaderTap" : "SimulateItemTap").Invoke(list, new[] { rows[row] });
         }
 
-        private static object FindByName(string name)
+        /// <summary>The pages shown, the top one first; a container page's own elements are its pages, so containers are left out.</summary>
+        private static List<Page> ShownPages()
         {
             var top = PageTracker.TopLevelPage();
             if (top == null)
-                return null;
+                return new List<Page>();
             var chain = PageTracker.VisibleChain(top);
             chain.Reverse();
             // A drawer item can be tapped after opening the drawer: the flyout page comes last.
             var flyout = PageTracker.VisibleChain(Application.Current.MainPage).OfType<FlyoutPage>().FirstOrDefault()?.Flyout;
             if (flyout != null && !chain.Contains(flyout))
                 chain.Add(flyout);
-            // A container page's own elements are its pages, shown or not: the shown ones are in the chain already.
-            foreach (var page in chain.Where(p => !(p is NavigationPage || p is FlyoutPage || p is MultiPage<Page>)))
+            return chain.Where(p => !(p is NavigationPage || p is FlyoutPage || p is MultiPage<Page>)).ToList();
+        }
+
+        /// <summary>
+        /// The control (or tap, also a text span's) on the pages shown that runs the command NAME of its own view model or of
+        /// its page's, a shown one first.
+        /// </summary>
+        private static object FindByCommand(string name)
+        {
+            var found = new List<object>();
+            foreach (var page in ShownPages())
+                foreach (var element in Elements(page))
+                {
+                    var sources = new List<BindableObject> { element };
+                    if (element is View view)
+                        sources.AddRange(view.GestureRecognizers.OfType<BindableObject>());
+                    if (element is Label { FormattedText: { } text })
+                        sources.AddRange(text.Spans.SelectMany(span => span.GestureRecognizers).OfType<BindableObject>());
+                    foreach (var source in sources)
+                    {
+                        var command = source.GetType().GetProperty("Command")?.GetValue(source) as ICommand;
+                        if (command != null && new[] { source.BindingContext, page.BindingContext }.Any(vm => vm != null && ReferenceEquals(vm.GetType().GetProperty(name)?.GetValue(vm), command)))
+                            found.Add(source);
+                    }
+                }
+            return found.OrderBy(e => RowViews.IsShown(e) ? 0 : 1).FirstOrDefault();
+        }
+
+        private static object FindByName(string name)
+        {
+            foreach (var page in ShownPages())
             {
                 object found;
                 try
@@ -518,8 +573,10 @@ namespace Inspection.Management.Host
 
         private static void Activate(object element, string name)
         {
-            if (element is VisualElement visual && (!visual.IsEnabled || !visual.IsVisible))
-                throw new ConsoleException($"'{name}' is {(visual.IsEnabled ? "hidden" : "disabled")}.");
+            if (!RowViews.IsShown(element))
+                throw new ConsoleException($"'{name}' is hidden.");
+            if (element is VisualElement { IsEnabled: false })
+                throw new ConsoleException($"'{name}' is disabled.");
             // A tab view selects the tab whose header is tapped (then the header's own taps run, if it has any).
             if (element is View header && IsTabHeader(header.GetType()))
             {
@@ -550,8 +607,12 @@ namespace Inspection.Management.Host
                     var isChecked = telerikBox.GetType().GetProperty("IsChecked");
                     isChecked.SetValue(telerikBox, !(bool)isChecked.GetValue(telerikBox));
                     return;
-                case TapGestureRecognizer gesture when gesture.Parent is View owner:
-                    gesture.SendTapped(owner);
+                case TapGestureRecognizer gesture:
+                    // A text span's tap is sent by the label that shows it.
+                    var owner = gesture.Parent;
+                    while (owner != null && !(owner is View))
+                        owner = owner.Parent;
+                    gesture.SendTapped((View)owner);
                     return;
             }
             // A control made of other views (a picker drawn by its template, a lookup) that does not handle taps itself is

@@ -118,11 +118,11 @@ namespace Inspection.Management.Host
             return views.SelectMany(v => new[] { (Element)v }.Concat(v.Descendants())).FirstOrDefault(e => e.GetType().Name == name);
         }
 
-        /// <summary>Whether the element and everything around it up to the row's root is shown.</summary>
+        /// <summary>Whether the element and everything around it is shown: nothing hidden, no popup around it closed.</summary>
         public static bool IsShown(object element)
         {
-            for (var current = element is GestureRecognizer g ? g.Parent : element as Element; current is VisualElement visual; current = current.Parent)
-                if (!visual.IsVisible)
+            for (var current = element as Element; current != null; current = current.Parent)
+                if (current is VisualElement { IsVisible: false } || (!(current is VisualElement) && Equals(current.GetType().GetProperty("IsOpen")?.GetValue(current), false)))
                     return false;
             return true;
         }

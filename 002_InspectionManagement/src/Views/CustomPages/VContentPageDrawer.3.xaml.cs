@@ -54,7 +54,7 @@ namespace Inspection.Management.Views.CustomPages
                 infoIcon.Source = GetInfoIconSource();
                 var infoTap = new TapGestureRecognizer();
                 infoTap.SetBinding(TapGestureRecognizer.CommandProperty,
-                    new Binding("BindingContext.DrawerViewModel.ShowInfoPopupCommand", source: DrawerParentInside));
+                    new Binding("BindingContext.DrawerViewModel.ShowInfoPopupCommand", source: MainParent));
                 infoTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, "MenuName");
                 infoIcon.GestureRecognizers.Add(infoTap);
                 contentLayout.Children.Add(infoIcon);
