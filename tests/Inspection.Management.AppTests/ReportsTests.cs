@@ -191,6 +191,10 @@ namespace Inspection.Management.Tests
                 {
                     host.Ask("do ToggleDrawerCommand", "^done: ");
                     Assert.Equal("True", host.Show("DrawerViewModel.IsDrawerOpen"));
+                    // The info icon of Export Report to File tells what it is for.
+                    host.Ask("tap listView[5].ShowInfoPopupCommand", "^tapped: ");
+                    Assert.StartsWith("This option should be used", host.Show("Message"));
+                    host.Ask("tap CloseCommand", "^tapped: ");
                 }
                 Drawer(host, drawer, dashboard, true);
             }
