@@ -360,19 +360,12 @@ namespace Inspection.Management.Host
         /// </summary>
         private static void TapInRow(object list, string listName, int row, string name)
         {
-            var rows = DisplayedRows(list, listName);
-            if (row < 0 || row >= rows.Count)
-                throw new ConsoleException($"'{listName}' shows {rows.Count} rows.");
             var pick = -1;
             var bracket = name.IndexOf('[');
             if (bracket > 0 && (!name.EndsWith("]") || !int.TryParse(name.Substring(bracket + 1, name.Length - bracket - 2), out pick)))
                 throw new ConsoleException("tap LIST[i].NAME[j] needs a row number j");
             var controlName = bracket > 0 ? name.Substring(0, bracket) : name;
-            var views = RowViews.Build(list, rows[row]);
-            var control = RowViews.Find(views, controlName, rows[row], (list as BindableObject)?.BindingContext ?? ViewModel())
-                ?? throw new ConsoleException($"Row {row} of '{listName}' has no control '{controlName}'.");
-            if (!RowViews.IsShown(control))
-                throw new ConsoleException($"'{controlName}' of row {row} of '{listName}' is hidden.");
+            var control = RowControl(list, listName, row, controlName);
             if (pick < 0)
             {
                 Activate(control, name);
@@ -388,17 +381,24 @@ namespace Inspection.Management.Host
             TapRow(control, controlName, pick);
         }
 
-        /// <summary><c>set LIST[i].NAME VALUE</c>: the field NAME of row i takes the text as a user types it: focused, text, unfocused.</summary>
-        private static object TypeInRow(object list, string listName, int row, string name, string value)
+        /// <summary>The control NAME of row i of the list, made from the list's template for that row; missing or hidden: error.</summary>
+        private static object RowControl(object list, string listName, int row, string name)
         {
             var rows = DisplayedRows(list, listName);
             if (row < 0 || row >= rows.Count)
                 throw new ConsoleException($"'{listName}' shows {rows.Count} rows.");
-            var field = RowViews.Find(RowViews.Build(list, rows[row]), name, rows[row], (list as BindableObject)?.BindingContext ?? ViewModel()) as VisualElement
+            var control = RowViews.Find(RowViews.Build(list, rows[row]), name, rows[row], (list as BindableObject)?.BindingContext ?? ViewModel())
                 ?? throw new ConsoleException($"Row {row} of '{listName}' has no control '{name}'.");
-            var text = field.GetType().GetProperty("Text") ?? throw new ConsoleException($"'{name}' of row {row} of '{listName}' takes no text.");
-            if (!RowViews.IsShown(field) || !field.IsEnabled || (field as InputView)?.IsReadOnly == true)
-                throw new ConsoleException($"'{name}' of row {row} of '{listName}' is {(RowViews.IsShown(field) ? "read-only" : "hidden")}.");
+            return RowViews.IsShown(control) ? control : throw new ConsoleException($"'{name}' of row {row} of '{listName}' is hidden.");
+        }
+
+        /// <summary><c>set LIST[i].NAME VALUE</c>: the field NAME of row i takes the text as a user types it: focused, text, unfocused.</summary>
+        private static object TypeInRow(object list, string listName, int row, string name, string value)
+        {
+            var field = RowControl(list, listName, row, name) as VisualElement;
+            var text = field?.GetType().GetProperty("Text") ?? throw new ConsoleException($"'{name}' of row {row} of '{listName}' takes no text.");
+            if (!field.IsEnabled || (field as InputView)?.IsReadOnly == true)
+                throw new ConsoleException($"'{name}' of row {row} of '{listName}' is read-only.");
             field.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
             text.SetValue(field, value);
             field.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
@@ -507,26 +507,10 @@ namespace Inspection.Management.Host
         /// The control (or tap, also a text span's) on the pages shown that runs the command NAME of its own view model or of
         /// its page's, a shown one first.
         /// </summary>
-        private static object FindByCommand(string name)
-        {
-            var found = new List<object>();
-            foreach (var page in ShownPages())
-                foreach (var element in Elements(page))
-                {
-                    var sources = new List<BindableObject> { element };
-                    if (element is View view)
-                        sources.AddRange(view.GestureRecognizers.OfType<BindableObject>());
-                    if (element is Label { FormattedText: { } text })
-                        sources.AddRange(text.Spans.SelectMany(span => span.GestureRecognizers).OfType<BindableObject>());
-                    foreach (var source in sources)
-                    {
-                        var command = source.GetType().GetProperty("Command")?.GetValue(source) as ICommand;
-                        if (command != null && new[] { source.BindingContext, page.BindingContext }.Any(vm => vm != null && ReferenceEquals(vm.GetType().GetProperty(name)?.GetValue(vm), command)))
-                            found.Add(source);
-                    }
-                }
-            return found.OrderBy(e => RowViews.IsShown(e) ? 0 : 1).FirstOrDefault();
-        }
+        private static object FindByCommand(string name) =>
+            ShownPages().SelectMany(page => Elements(page).SelectMany(RowViews.Pressables).Where(source => RowViews.CommandOf(source) is ICommand command
+                    && new[] { source.BindingContext, page.BindingContext }.Any(vm => vm != null && ReferenceEquals(vm.GetType().GetProperty(name)?.GetValue(vm), command))))
+                .OrderBy(e => RowViews.IsShown(e) ? 0 : 1).FirstOrDefault();
 
         private static object FindByName(string name)
         {

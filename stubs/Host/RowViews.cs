@@ -106,17 +106,21 @@ namespace Inspection.Management.Host
                     return named;
                 if (command == null)
                     continue;
-                foreach (var element in all)
-                {
-                    if (ReferenceEquals(element.GetType().GetProperty("Command")?.GetValue(element), command))
-                        return element;
-                    var gesture = (element as View)?.GestureRecognizers.FirstOrDefault(g => ReferenceEquals(g.GetType().GetProperty("Command")?.GetValue(g), command));
-                    if (gesture != null)
-                        return gesture;
-                }
+                var pressed = all.SelectMany(Pressables).FirstOrDefault(p => ReferenceEquals(CommandOf(p), command));
+                if (pressed != null)
+                    return pressed;
             }
             return views.SelectMany(v => new[] { (Element)v }.Concat(v.Descendants())).FirstOrDefault(e => e.GetType().Name == name);
         }
+
+        /// <summary>What a user presses on an element: the element itself, its taps and its text spans' taps.</summary>
+        public static IEnumerable<BindableObject> Pressables(Element element) =>
+            new BindableObject[] { element }
+                .Concat((element as View)?.GestureRecognizers.OfType<BindableObject>() ?? Enumerable.Empty<BindableObject>())
+                .Concat((element as Label)?.FormattedText?.Spans.SelectMany(span => span.GestureRecognizers).OfType<BindableObject>() ?? Enumerable.Empty<BindableObject>());
+
+        /// <summary>The command a control or tap runs, if any.</summary>
+        public static ICommand CommandOf(object source) => source.GetType().GetProperty("Command")?.GetValue(source) as ICommand;
 
         /// <summary>Whether the element and everything around it is shown: nothing hidden, no popup around it closed.</summary>
         public static bool IsShown(object element)
