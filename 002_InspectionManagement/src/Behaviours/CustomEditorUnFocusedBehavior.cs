@@ -18,10 +18,22 @@ namespace Inspection.Management.Behaviours
             if(_editor != null)
             {
                 _editor.TextChanged += _editor_TextChanged;
-                _editor.Focused += (RaiseUnfoucusedCommand);
+                _editor.Unfocused += (RaiseUnfoucusedCommand);
                 _editor.BindingContextChanged += _editor_BindingContextChanged;
             }
             base.OnAttachedTo(bindable);
+        }
+
+        protected override void OnDetachingFrom(Editor bindable)
+        {
+            if(bindable != null)
+            {
+                bindable.TextChanged -= _editor_TextChanged;
+                bindable.Unfocused -= (RaiseUnfoucusedCommand);
+                bindable.BindingContextChanged -= _editor_BindingContextChanged;
+            }
+            _editor = null;
+            base.OnDetachingFrom(bindable);
         }
 
         private void _editor_TextChanged(object sender, TextChangedEventArgs e)
