@@ -48,6 +48,16 @@ namespace Inspection.Management.Behaviours
         }
 
         private RadListView _bindable = default;
+        private Inspection.Management.ViewModels.Base.BaseViewModel _subscribedVm;
+        private void UnsubscribeVm()
+        {
+            if (_subscribedVm != null)
+            {
+                _subscribedVm.OnInitializeCompleted -= RefeshView;
+                _subscribedVm.RaiseRefreshView -= RefeshView;
+                _subscribedVm = null;
+            }
+        }
         protected override void OnAttachedTo(RadListView bindable)
         {
             base.OnAttachedTo(bindable);
@@ -61,12 +71,14 @@ namespace Inspection.Management.Behaviours
         /// </summary>
         private void Bindable_BindingContextChanged(object sender, EventArgs e)
         {
+            UnsubscribeVm();
             if (_bindable != null && _bindable.BindingContext != null)
             {
                 if (_bindable.BindingContext is Inspection.Management.ViewModels.Base.BaseViewModel vm)
                 {
                     vm.OnInitializeCompleted += RefeshView;
                     vm.RaiseRefreshView += RefeshView;
+                    _subscribedVm = vm;
                 }
             }
         }
@@ -77,6 +89,7 @@ namespace Inspection.Management.Behaviours
         protected override void OnDetachingFrom(RadListView bindable)
         {
             bindable.BindingContextChanged -= Bindable_BindingContextChanged;
+            UnsubscribeVm();
             base.OnDetachingFrom(bindable);
         }
 
