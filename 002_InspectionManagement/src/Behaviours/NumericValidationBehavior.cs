@@ -19,15 +19,14 @@ namespace Inspection.Management.Behaviours
         }
 
         /// <summary>
-        /// Whitespace-only text is left alone. A non-match drops only the last character, which is
-        /// taken to be the one just typed.
+        /// Whitespace-only text is left alone. A non-match restores the previous text.
         /// </summary>
         private static void OnEditorTextChanged(object sender, TextChangedEventArgs args)
         {
             if (!string.IsNullOrWhiteSpace(args.NewTextValue))
             {
-                bool isValid = Regex.IsMatch(args.NewTextValue, "^[0-9.]+$");
-                ((Editor)sender).Text = isValid ? args.NewTextValue : args.NewTextValue.Remove(args.NewTextValue.Length - 1);
+                bool isValid = Regex.IsMatch(args.NewTextValue, @"^[0-9]*(\.[0-9]*)?$");
+                ((Editor)sender).Text = isValid ? args.NewTextValue : args.OldTextValue;
             }
         }
     }
