@@ -14,7 +14,7 @@ namespace Inspection.Management.Behaviours
     public class RadTreeViewCustomBehaviours : Behavior<RadTreeView>
     {
         public static readonly BindableProperty ExpandCollapseManuallyProperty =
-         BindableProperty.Create("name", typeof(bool), typeof(RadTreeViewCustomBehaviours), false);
+         BindableProperty.Create(nameof(ExpandCollapseManually), typeof(bool), typeof(RadTreeViewCustomBehaviours), false);
 
         public bool ExpandCollapseManually // ...and here's the property for it
         {
@@ -69,6 +69,13 @@ namespace Inspection.Management.Behaviours
 
         protected override void OnDetachingFrom(RadTreeView bindable)
         {
+            if (bindable != null)
+            {
+                bindable.ItemCollapsed -= Bindable_ItemCollapsed;
+                bindable.ItemExpanded -= Bindable_ItemExpanded;
+                bindable.ItemTapped -= Bindable_ItemTapped;
+            }
+            _bindable = null;
             base.OnDetachingFrom(bindable);
         }
 
