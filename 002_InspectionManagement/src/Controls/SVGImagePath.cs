@@ -51,7 +51,9 @@ namespace Inspection.Management.Controls
                 // The smaller ratio fits the path in both dimensions at one aspect ratio. For
                 // example, a 400x200 canvas over 100x100 bounds scales by 2.
                 canvas.Scale((float)Math.Min(info.Width / bounds.Width, info.Height / bounds.Height));
+                canvas.Translate(-bounds.Left, -bounds.Top);
                 canvas.DrawPath(path, paint);
+                path.Dispose();
             }
             base.OnPaintSurface(args);
         }
