@@ -290,7 +290,10 @@ namespace Inspection.Management.Controls
             {
                 foreach (ControlCommandBase<RadListView> command in Commands)
                 {
-                    TelerikListView.Commands.Add(command);
+                    if (!TelerikListView.Commands.Contains(command))
+                    {
+                        TelerikListView.Commands.Add(command);
+                    }
                 }
             }
 
