@@ -30,7 +30,7 @@ namespace Inspection.Management.Converters
                     }
                     else
                     {
-                        valueString = valueString.Substring(0, valueString.Length - 1);
+                        result = valueString.Substring(0, valueString.Length - 1);
                     }
                 }
             }
