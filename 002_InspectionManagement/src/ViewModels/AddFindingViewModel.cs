@@ -372,9 +372,9 @@ namespace Inspection.Management.ViewModels
             {
                 AssignTo = !string.IsNullOrWhiteSpace(FindingDetail.RmcId) ? AssignToList.FirstOrDefault(x => x.AttributeId == FindingDetail.RmcId) : null;
             }
-            // The attachment list is rebuilt from storage again, which drops any attachments added
-            // since the page opened.
-            if (FindingDetail != null && !string.IsNullOrWhiteSpace(FindingDetail.RmcId))
+            // The attachment list is rebuilt from storage only while it holds nothing but the add
+            // tile, so attachments added since the page opened are kept.
+            if (FindingDetail != null && !string.IsNullOrWhiteSpace(FindingDetail.RmcId) && ItemSourceFindingDetails.All(x => x.IsAddItem))
             {
                 await GetAllFindingImages(FindingDetail.DefId);
             }
@@ -841,6 +841,7 @@ namespace Inspection.Management.ViewModels
                                         string defaultsize = "Actual Size";
                                         if (defaultsize != null)
                                         {
+                                            strstrems = null;
                                             ExecuteReSizeSelectionChangedCommand(defaultsize);
                                             bstream = await ResizeImageWindows(bstream, photoDimensions.Height, photoDimensions.Width, defaultsize);
                                             actualfilesize = bstream.Length;
@@ -1546,6 +1547,7 @@ namespace Inspection.Management.ViewModels
                                             string defaultsize = "Actual Size";
                                             if (defaultsize != null)
                                             {
+                                                strstrems = null;
                                                 ExecuteReSizeSelectionChangedCommand(defaultsize);
                                                 bstream = await ResizeImageWindows(bstream, photoDimensions.Height, photoDimensions.Width, defaultsize);
                                                 actualfilesize = bstream.Length;
@@ -1816,9 +1818,8 @@ namespace Inspection.Management.ViewModels
             return baseString;
         }
         /// <summary>
-        /// Invalid extensions are collected and reported once, after the loop. Each valid file is
-        /// passed to OnImageSelected on its own, so every call carries one image and the 30-item
-        /// cap never applies here.
+        /// Invalid extensions are collected and reported once, after the loop. The valid files are
+        /// passed to OnImageSelected together in one call.
         /// </summary>
         private async Task PickAndShowMedia()
         {
@@ -1828,6 +1829,8 @@ namespace Inspection.Management.ViewModels
                 var resultlist = await FilePicker.PickMultipleAsync();
                 if (resultlist != null)
                 {
+                    var mediaresult = new MediaResult();
+                    mediaresult.Images = new List<ImageData>();
                     foreach (var result in resultlist)
                     {
                         if (CheckHasInvalidExtension(result.FullPath, result.FileName))
@@ -1841,15 +1844,13 @@ namespace Inspection.Management.ViewModels
                                 FileNameWithoutExtension = Path.GetFileNameWithoutExtension(result.FileName),
                                 FileExtension = Path.GetExtension(result.FileName),
                             };
-                            var mediaresult = new MediaResult();
                             var imgresult = new ImageData();
                             imgresult.FileName = _DocAttachment.FileName;
                             imgresult.FilePath = result.FullPath;
-                            mediaresult.Images = new List<ImageData>();
                             mediaresult.Images.Add(imgresult);
-                            OnImageSelected(mediaresult);
                         }                       
                     }
+                    OnImageSelected(mediaresult);
                     if (hasInvalidFile)
                     {
                         await ShowInvalidFileMessage();
