@@ -243,6 +243,8 @@ namespace Inspection.Management.ViewModels.Base
             // rejected by CanSelectItem.
             IsBusy = !IsRefreshing;
             List<T> result = new List<T>();
+            try
+            {
             if (ItemSource != null)
             {
                 // Old items are cleared on every platform but iOS; either way the collection is
@@ -269,7 +271,11 @@ namespace Inspection.Management.ViewModels.Base
                    return LoadItemsAsync();
                });
             }
-            IsBusy = false;
+            }
+            finally
+            {
+                IsBusy = false;
+            }
             // Items are added directly, so the on-demand loader supplies nothing; further pages
             // are added by LoadMoreItems.
             ItemSource = new ListViewLoadOnDemandCollection((_) =>
