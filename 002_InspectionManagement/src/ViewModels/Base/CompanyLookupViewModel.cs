@@ -130,7 +130,7 @@ namespace Inspection.Management.ViewModels.Base
         /// </summary>
         public DelegateCommand CancleCommand => _CancleCommand ?? (_CancleCommand = new DelegateCommand(() =>
         {
-            SelectedItem = _PreviousSelelectedItem;
+            SetSelectedItem(_PreviousSelelectedItem);
             IsPopUpOpen = false;
         }));
 
