@@ -94,12 +94,13 @@ namespace Inspection.Management.ViewModels.Base
             {
                 // Restores the selection confirmed by the last SelectCommand. It is null if
                 // nothing was ever confirmed.
-                SelectedItem = _PreviousSelelectedItem;
+                SetSelectedItem(_PreviousSelelectedItem);
                 IsPopUpOpen = false;
             }));
         }
 
         PortDetail _prevSelectedItem;
+        private int _SearchRequestId;
         #endregion
 
 
@@ -151,6 +152,7 @@ namespace Inspection.Management.ViewModels.Base
         {
             // Searches only from three characters up. For example, "ab" clears the results and
             // "abc" starts a search. Whitespace-only text also clears the results.
+            _SearchRequestId++;
             if (!string.IsNullOrWhiteSpace(SearchText) && SearchText.Length >= 3)
             {
                 // The task is not awaited. GetPortsList catches and logs its own exceptions and
@@ -170,6 +172,7 @@ namespace Inspection.Management.ViewModels.Base
             try
             {
                 var token = GetCurrentCancellationToken();
+                var requestId = _SearchRequestId;
                 PagedRequest<SearchPortRequest> searchPortRequest = null;
                 if (searchPortRequest == null)
                 {
@@ -189,6 +192,8 @@ namespace Inspection.Management.ViewModels.Base
                 {
                     portList = response.Result;
                 });
+                if (requestId != _SearchRequestId)
+                    return;
                 // A list set to null is recreated and resubscribed, so the count keeps updating.
                 if (PortList == null)
                 {
