@@ -183,7 +183,7 @@ namespace Inspection.Management.ViewModels.Base
                     await _PageDialogService.DisplayAlertAsync("Server Error", "Server is currently unavailable", "Reconfigure Setting");
                     var parameters = new NavigationParameters();
                     parameters.Add(NavigationParams.DetectNetworkService, false);
-                    await this.NavigateAsync($"../{PageLibrary.ServerSettingPage}");
+                    await this.NavigateAsync($"../{PageLibrary.ServerSettingPage}", parameters);
                 }
 
                 IsBusy = false;
