@@ -37,6 +37,8 @@ namespace Inspection.Management.ViewModels.Base
         DelegateCommand _SelectCommand;
         DelegateCommand _CancleCommand;
         private PlanVesselDetails _prevSelectedItem;
+        private int _SearchRequestId;
+        private int _ActiveSearchRequestId;
         #endregion
 
         #region Public_Properties
@@ -122,7 +124,7 @@ namespace Inspection.Management.ViewModels.Base
         /// </summary>
         public DelegateCommand CancleCommand => _CancleCommand ?? (_CancleCommand = new DelegateCommand(() =>
         {
-            SelectedItem = _PreviousSelelectedItem;
+            SetSelectedItem(_PreviousSelelectedItem);
             IsPopUpOpen = false;
         }));
         #endregion
@@ -180,6 +182,7 @@ namespace Inspection.Management.ViewModels.Base
         /// </summary>
         private void SearchVessel()
         {
+            _SearchRequestId++;
             if (!string.IsNullOrWhiteSpace(SearchText) && SearchText.Length >= 3)
             {
                 // The task is discarded. Any exception after IsBusy is set is caught and logged
@@ -197,6 +200,8 @@ namespace Inspection.Management.ViewModels.Base
 
         private async Task GetVesselsList()
         {
+            int requestId = _SearchRequestId;
+            _ActiveSearchRequestId = requestId;
             IsBusy = true;
             try
             {
@@ -212,6 +217,11 @@ namespace Inspection.Management.ViewModels.Base
                     {
                         vesselList = response;
                     }, null, true, true, false, true);
+
+                if (requestId != _SearchRequestId)
+                {
+                    return;
+                }
 
                 if (VesselList == null)
                 {
@@ -235,7 +245,10 @@ namespace Inspection.Management.ViewModels.Base
             }
             finally
             {
-                IsBusy = false;
+                if (_ActiveSearchRequestId == requestId)
+                {
+                    IsBusy = false;
+                }
             }
         }
         #endregion
