@@ -64,7 +64,7 @@ namespace Inspection.Management.ViewModels
                     _InspectionSection = await _LocalInspectionService.GetVesInspectionSectionDetailsById(VisId, true);
                     // Code "A1" and Name "Hull" give "A1-Hull"; with no SectionDetails the title
                     // is just "-".
-                    Title = _InspectionSection.SectionDetails?.Code + "-" + _InspectionSection.SectionDetails?.Name;
+                    Title = _InspectionSection?.SectionDetails?.Code + "-" + _InspectionSection?.SectionDetails?.Name;
                     Comments = _InspectionSection?.Remark;
                 }
                 catch (Exception ex)
