@@ -179,7 +179,7 @@ namespace Inspection.Management.ViewModels
                                 continue;
 
                             var currentinspSecDetail =
-                                        CurrentInspection.VESInspSectionDeDetails.FirstOrDefault(x => x.SdlId == prevInspSecDetail.SdlId);
+                                        CurrentInspection.VESInspSectionDeDetails?.FirstOrDefault(x => x.SdlId == prevInspSecDetail.SdlId);
 
                             if (CurrentInspection.VESInspSectionDeDetails == null)
                             {
@@ -256,7 +256,7 @@ namespace Inspection.Management.ViewModels
 
                                 findingSclReq = findingSclReq || (inspecitonTemplateScales != null && inspecitonTemplateScales.Any()
                                        && !string.IsNullOrWhiteSpace(currentinspSecDetail.ScaleAnswer)
-                                       && inspecitonTemplateScales.FirstOrDefault(x => x.ScaleId == currentinspSecDetail.ScaleAnswer).IsFindingRequired);
+                                       && (inspecitonTemplateScales.FirstOrDefault(x => x.ScaleId == currentinspSecDetail.ScaleAnswer)?.IsFindingRequired ?? false));
 
                             }
 
