@@ -74,6 +74,7 @@ namespace Inspection.Management.ViewModels
                 catch (Exception ex)
                 {
                     ExceptionService.Error(GetType().Name, ex);
+                    throw;
                 }
                 SyncDataProgressPercentage = 20;
                 StrSyncDataProgressPercentage = "20% complete";
@@ -267,6 +268,7 @@ namespace Inspection.Management.ViewModels
                     catch (Exception ex)
                     {
                         ExceptionService.Error(GetType().Name, ex);
+                        throw;
                     }
                     SyncDataProgressPercentage = 40;
                     StrSyncDataProgressPercentage = "40% complete";
@@ -404,6 +406,8 @@ namespace Inspection.Management.ViewModels
             catch (Exception ex)
             {
                 ExceptionService.Error(GetType().Name, ex);
+                IsPopupOpen = false;
+                await _pageDialogService.DisplayAlertAsync("Failed", ex.Message, "OK");
             }
         }
 
