@@ -87,6 +87,7 @@ namespace Inspection.Management.ViewModels
 
 
                                     List<string> synvstidscResponse = null;
+                                    bool isImported = false;
 
                                     if (CommonFunctions.IsInternetAvailable())
                                     {
@@ -145,6 +146,7 @@ namespace Inspection.Management.ViewModels
                                                 }
 
                                                 await _pageDialogService.DisplayAlertAsync("Success", "Inspection imported successfully, can be updated on this device only.", "OK");
+                                                isImported = true;
 
 
 
@@ -157,6 +159,8 @@ namespace Inspection.Management.ViewModels
                                         }
                                     }
 
+                                    if (!isImported)
+                                    {
                                     foreach (var importobj in importlistobj)
                                     {
                                         importobj.VesVisitDetails.IsExporteddata = false;
@@ -187,6 +191,7 @@ namespace Inspection.Management.ViewModels
                                     }
 
                                     await _pageDialogService.DisplayAlertAsync("Success", "Inspection imported successfully, can be updated on this device only.", "OK");
+                                    }
                                 }
                                 else
                                 {
@@ -354,6 +359,8 @@ namespace Inspection.Management.ViewModels
                                     {
 
                                         ExceptionService.Error(GetType().Name, ex);
+                                        await _pageDialogService.DisplayAlertAsync("Alert", ex.Message, "OK");
+                                        IsBusy = false;
                                         return;
                                     }
 
@@ -403,6 +410,10 @@ namespace Inspection.Management.ViewModels
                                     await _pageDialogService.DisplayAlertAsync("Success", "Inspection imported successfully, can be updated on this device only.", "OK");
 
                                 }
+                                else
+                                {
+                                    await _pageDialogService.DisplayAlertAsync("Alert", "Internet connection is required to import this file.", "OK");
+                                }
 
                             }
                             catch (Exception e)
@@ -446,6 +457,7 @@ namespace Inspection.Management.ViewModels
                 catch (Exception e)
                 {
                     SocketOpenStatus = e.Message;
+                    throw;
                 }
             }
         }
@@ -518,7 +530,7 @@ namespace Inspection.Management.ViewModels
                 {
                     lstresponses.Add(prevresponse);
                 }
-                string data = Newtonsoft.Json.JsonConvert.SerializeObject(lstresponses);
+                string data = Newtonsoft.Json.JsonConvert.SerializeObject(lstresponses, new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeNonAscii });
 
                 if (Device.RuntimePlatform == Device.iOS)
                 {
@@ -737,7 +749,7 @@ namespace Inspection.Management.ViewModels
                                 lstresponses.Add(prevresponse);
                             }
 
-                            if (lstresponses != null)
+                            if (lstresponses != null && lstresponses.Any())
                             {
                                 string data = Newtonsoft.Json.JsonConvert.SerializeObject(lstresponses);
 
@@ -767,6 +779,9 @@ namespace Inspection.Management.ViewModels
                                 catch (Exception ex)
                                 {
                                     ExceptionService.Error(GetType().Name, ex);
+                                    await _pageDialogService.DisplayAlertAsync("Failed", ex.Message, "OK");
+                                    IsBusy = false;
+                                    return;
                                 }
 
                                 _pageDialogService.DisplayAlertAsync("Success", "Data Exported in downloads folder successfully.", "OK");
