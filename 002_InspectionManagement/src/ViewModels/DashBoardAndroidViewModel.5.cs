@@ -329,6 +329,7 @@ namespace Inspection.Management.ViewModels
                             catch (Exception e)
                             {
                                 var msg = e;
+                                throw;
                             }
                         }
                         await _pageDialogService.DisplayAlertAsync("Success", "Attachments downloaded Successfully in download folder", "Ok");
@@ -344,7 +345,9 @@ namespace Inspection.Management.ViewModels
             }
             catch (Exception ex)
             {
-
+                ExceptionService.Error(this.GetType().Name, ex);
+                IsBusy = false;
+                await _pageDialogService.DisplayAlertAsync("Error", ex.Message, "OK");
             }
 
         }
