@@ -306,9 +306,9 @@ namespace Inspection.Management.ViewModels
                                                 Header = tempTable.Rows.AddTableRow();
 
                                                 SetHeaderCells(Header, "Ref Number", 75);
-                                                SetHeaderCells(Header, "Questions", 300);
-                                                SetHeaderCells(Header, "Answers", 150);
-                                                SetHeaderCells(Header, "Remarks", 225);
+                                                SetHeaderCells(Header, "Question", 300);
+                                                SetHeaderCells(Header, "Answer", 150);
+                                                SetHeaderCells(Header, "Comments", 225);
 
 
 
@@ -375,9 +375,9 @@ namespace Inspection.Management.ViewModels
                                             Header = tempTable.Rows.AddTableRow();
 
                                             SetHeaderCells(Header, "Ref Number", 75);
-                                            SetHeaderCells(Header, "Questions", 300);
-                                            SetHeaderCells(Header, "Answers", 150);
-                                            SetHeaderCells(Header, "Remarks", 225);
+                                            SetHeaderCells(Header, "Question", 300);
+                                            SetHeaderCells(Header, "Answer", 150);
+                                            SetHeaderCells(Header, "Comments", 225);
 
 
 
@@ -447,6 +447,7 @@ namespace Inspection.Management.ViewModels
             }
             catch (Exception ex)
             {
+                await _pageDialogService.DisplayAlertAsync("Error", ex.Message, "OK");
             }
             finally
             {
