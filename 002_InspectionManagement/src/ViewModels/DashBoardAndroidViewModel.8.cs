@@ -125,11 +125,14 @@ namespace Inspection.Management.ViewModels
                     if (lng.Any())
                     {
 
+                        bool isFirstLine = true;
                         foreach (var item in lng)
                         {
-                            Block blck = tableCell.Blocks.AddBlock();
+                            Block blck = isFirstLine ? block : tableCell.Blocks.AddBlock();
+                            isFirstLine = false;
                             blck.HorizontalAlignment = horizontalAlignment;
                             blck.VerticalAlignment = verticalAlignment;
+                            blck.BackgroundColor = new RgbColor(230, 231, 232);
                             blck.InsertText(new Telerik.Documents.Core.Fonts.FontFamily("Calibri"), Telerik.Documents.Core.Fonts.FontStyles.Normal, Telerik.Documents.Core.Fonts.FontWeights.Normal, item ?? "");
                         }
 
