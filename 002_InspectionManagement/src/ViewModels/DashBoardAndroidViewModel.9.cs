@@ -51,10 +51,12 @@ namespace Inspection.Management.ViewModels
                         _SelectedVesVisitWrapper = obj as VesVisitWrapper;
                         if (_SelectedVesVisitWrapper.Entity.IsExporteddata)
                         {
+                            IsPopupOpen = false;
                             return;
                         }
                         if (_SelectedVesVisitWrapper.Entity.IsUsbdatatransfer)
                         {
+                            IsPopupOpen = false;
                             return;
                         }
                         string datetimestringformat = "dd-MM-yy HH:mm:ss:ff";
@@ -296,10 +298,16 @@ namespace Inspection.Management.ViewModels
                         }
                     }
                 }
+                else
+                {
+                    IsPopupOpen = false;
+                }
             }
             catch (Exception ex)
             {
                 ExceptionService.Error(GetType().Name, ex);
+                IsPopupOpen = false;
+                await _pageDialogService.DisplayAlertAsync("Failed", $"{Constants.DocumemtNotSyncMessage}\t{ex.Message}", "OK");
             }
         }
 
