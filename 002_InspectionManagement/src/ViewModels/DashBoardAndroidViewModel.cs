@@ -421,7 +421,10 @@ namespace Inspection.Management.ViewModels
             {
                 await Initialize();
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                ExceptionService.Error(this.GetType().Name, ex, true);
+            }
         }
 
         private DelegateCommand<VesVisitWrapper> _ImportNewInspectionCommand;
@@ -568,10 +571,7 @@ namespace Inspection.Management.ViewModels
 
                 // Log Exception
                 ExceptionService.Error(this.GetType().Name, ex, true);
-                Device.BeginInvokeOnMainThread(async () =>
-                            {
-                                await InitializeAsync();
-                            });
+                IsBusy = false;
             }
 
         }
