@@ -81,13 +81,15 @@ namespace Inspection.Management.ViewModels
                 List<Dbo.VESInspectionSection> vesInspectionSectionList = null;
                 try
                 {
-                    // On failure the list stays null, and the user is told there is nothing to
-                    // sync.
+                    // On failure the error is logged and shown, and the sync stops.
                     vesInspectionSectionList = await _LocalInspectionService.GetSyncDataDetails(_SelectedVesVisitWrapper?.Entity?.VstID);
                 }
                 catch (Exception ex)
                 {
                     ExceptionService.Error(GetType().Name, ex);
+                    IsPopupOpen = false;
+                    await this._pageDialogService.DisplayAlertAsync("Failed", ex.Message, "OK");
+                    return;
                 }
 
                 SyncDataProgressPercentage = 20;
@@ -290,6 +292,9 @@ namespace Inspection.Management.ViewModels
                     catch (Exception ex)
                     {
                         ExceptionService.Error(GetType().Name, ex);
+                        IsPopupOpen = false;
+                        await this._pageDialogService.DisplayAlertAsync("Failed", ex.Message, "OK");
+                        return;
                     }
                     SyncDataProgressPercentage = 40;
                     StrSyncDataProgressPercentage = "40% complete";
@@ -402,7 +407,7 @@ namespace Inspection.Management.ViewModels
                             if (!(doclist.Count() > 0))
                             {
                                 IsPopupOpen = false;
-                                VesVisit vesvisit = _SelectedVesVisitWrapper.Entity;
+                                VesVisit vesvisit = vesVisit;
                                 vesvisit.IsDocumentSynced = true;
                                 vesvisit.IsDataSynced = true;
                                 vesvisit.ReportStatus = ReportStatus.Completed.GetEnumKeyValue();
@@ -443,6 +448,8 @@ namespace Inspection.Management.ViewModels
             catch (Exception ex)
             {
                 ExceptionService.Error(GetType().Name, ex);
+                IsPopupOpen = false;
+                await this._pageDialogService.DisplayAlertAsync("Failed", ex.Message, "OK");
             }
         }
         private string ReplaceInvalidJSonCharacter(string value)
