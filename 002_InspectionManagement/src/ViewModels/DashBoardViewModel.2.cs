@@ -375,7 +375,7 @@ namespace Inspection.Management.ViewModels
             catch (Exception ex)
             {
                 ExceptionService.Error(GetType().Name, ex);
-
+                IsBusy = false;
             }
         }
 
@@ -487,8 +487,8 @@ namespace Inspection.Management.ViewModels
                                                                 Socket client = asyncResult.AsyncState as Socket;
                                                                 // EndReceive straight after BeginReceive blocks this
                                                                 // loop until data arrives, so reads are handled one
-                                                                // at a time. A zero-byte read skips processing and
-                                                                // loops again.
+                                                                // at a time. A zero-byte read means the desktop closed
+                                                                // the connection, so the loop stops.
                                                                 receivedBytes = (uint)client.EndReceive(asyncResult);
 
                                                                 if (receivedBytes != 0)
@@ -530,6 +530,8 @@ namespace Inspection.Management.ViewModels
                                                                                 {
                                                                                     // If saving fails, the loop stops and the sockets
                                                                                     // are closed, leaving the visit unmarked.
+                                                                                    ExceptionService.Error(GetType().Name, ex);
+                                                                                    SocketOpenStatus = ex.Message;
                                                                                     stayConnected = false;
                                                                                     ExecuteCloseSocketConnectionCommand();
                                                                                 }
@@ -537,6 +539,11 @@ namespace Inspection.Management.ViewModels
                                                                         }
                                                                     }
                                                                     skipdata = false;
+                                                                }
+                                                                else
+                                                                {
+                                                                    stayConnected = false;
+                                                                    ExecuteCloseSocketConnectionCommand();
                                                                 }
                                                             }
                                                             catch (Exception ex)
