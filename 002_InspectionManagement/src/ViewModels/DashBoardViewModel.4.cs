@@ -51,13 +51,13 @@ namespace Inspection.Management.ViewModels
 
                 // Serialized as a list: the current report comes first, then the previous report.
                 // Either one is left out when its lookup returns null, so the list can be empty.
-                string data = JsonConvert.SerializeObject(lstresponses);
+                string data = JsonConvert.SerializeObject(lstresponses, new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeNonAscii });
                 if (Device.RuntimePlatform == "iOS")
                 {
                     try
                     {
-                        // Encoding.ASCII turns every character outside 7-bit ASCII into '?', so
-                        // the receiver gets the text only in that range.
+                        // Characters outside 7-bit ASCII are escaped in the JSON, so Encoding.ASCII
+                        // keeps the text whole.
                         byte[] dataBytes = Encoding.ASCII.GetBytes(data);
                         int datalength = Encoding.ASCII.GetBytes(data).Length;
                         int sendlength = 0;
@@ -182,6 +182,7 @@ namespace Inspection.Management.ViewModels
                                         // An error also ends the poll. The message is shown in
                                         // place of the transfer status.
                                         isFilefound = true;
+                                        IsDataTransfering = false;
                                         SocketOpenStatus = ex.Message;
                                     }
                                 }
@@ -190,11 +191,13 @@ namespace Inspection.Management.ViewModels
                         catch (Exception ex)
                         {
                             isFilefound = true;
+                            IsDataTransfering = false;
                             SocketOpenStatus = ex.Message;
                         }
                     }
                     catch (Exception ex)
                     {
+                        IsDataTransfering = false;
                         SocketOpenStatus = ex.Message;
                     }
 
@@ -303,12 +306,12 @@ namespace Inspection.Management.ViewModels
                                 try
                                 {
                                     File.WriteAllText(fileFullPath, data);
+                                    _pageDialogService.DisplayAlertAsync("Success", "Data Exported in downloads folder successfully.", "OK");
                                 }
                                 catch (Exception ex)
                                 {
                                     ExceptionService.Error(GetType().Name, ex, true);
                                 }
-                                _pageDialogService.DisplayAlertAsync("Success", "Data Exported in downloads folder successfully.", "OK");
                             }
                             else
                             {
@@ -430,7 +433,7 @@ namespace Inspection.Management.ViewModels
                     if (appUpdateDetails != null && appUpdateDetails.Any())
                     {
                         //check latest version number from the list
-                        var latestAppDetails = appUpdateDetails.OrderByDescending(x => x.AppVersionNumber).FirstOrDefault();
+                        var latestAppDetails = appUpdateDetails.OrderByDescending(x => new Version(x.AppVersionNumber)).FirstOrDefault();
 
                         Version serverVersion = new Version(latestAppDetails.AppVersionNumber);
                         // new Version throws FormatException unless the text has at least
@@ -460,10 +463,10 @@ namespace Inspection.Management.ViewModels
                         {
                             // The popup list is filled newest first, following the same ordering
                             // used to pick latestAppDetails.
-                            foreach (var item in appUpdateDetails.OrderByDescending(x => x.AppVersionNumber).ToList())
+                            foreach (var item in appUpdateDetails.OrderByDescending(x => new Version(x.AppVersionNumber)).ToList())
                                 AppUpdateDetails.Add(item);
 
-                            LatestVersionNumber = AppUpdateDetails.Max(x => x.AppVersionNumber);
+                            LatestVersionNumber = latestAppDetails.AppVersionNumber;
                             IsUpdateAppPopupContentVisible = true;
                             IsPopupOpen = true;
                         }
