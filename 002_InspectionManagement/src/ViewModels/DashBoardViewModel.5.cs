@@ -272,6 +272,7 @@ namespace Inspection.Management.ViewModels
                     if (data != null && data.Any())
 					{
                         string fileFullPath = "";
+                        bool downloadFailed = false;
 						foreach (var item in data)
 						{
                             // Each attachment waits 150 ms first, so ten attachments add at least
@@ -284,8 +285,8 @@ namespace Inspection.Management.ViewModels
 							try
 							{
                                 // Permission is checked again for every attachment. Any failure
-                                // inside this try is swallowed, the loop moves on, and the success
-                                // message is still shown.
+                                // inside this try is logged, the loop moves on, and an error
+                                // message is shown instead of the success message.
                                 bool isWriteAccess = await CheckAndRequestWriteStoragePermission();
                                 if (Device.RuntimePlatform == "Android")
 								{
@@ -315,10 +316,18 @@ namespace Inspection.Management.ViewModels
                             }
                             catch (Exception ex)
                             {
-
+                                ExceptionService.Error(this.GetType().Name, ex, true, null, "Error");
+                                downloadFailed = true;
                             }
                         }
-                        await _pageDialogService.DisplayAlertAsync("Success", "Attachments downloaded Successfully in download folder", "Ok");
+                        if (downloadFailed)
+                        {
+                            await _pageDialogService.DisplayAlertAsync("Error", "Some attachments could not be downloaded", "OK");
+                        }
+                        else
+                        {
+                            await _pageDialogService.DisplayAlertAsync("Success", "Attachments downloaded Successfully in download folder", "Ok");
+                        }
                     }
                     else
                     {
@@ -331,6 +340,8 @@ namespace Inspection.Management.ViewModels
             catch (Exception ex)
             {
                 IsBusy = false;
+                ExceptionService.Error(this.GetType().Name, ex, true, null, "Error");
+                await _pageDialogService.DisplayAlertAsync("Error", ex.Message, "OK");
             }
         }
         /// <summary>
