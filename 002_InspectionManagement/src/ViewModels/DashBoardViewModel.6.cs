@@ -220,9 +220,9 @@ namespace Inspection.Management.ViewModels
                                                     tempTable = new Table();
                                                     Header = tempTable.Rows.AddTableRow();
                                                     SetHeaderCells(Header, "Ref Number", 75);
-                                                    SetHeaderCells(Header, "Questions", 300);
-                                                    SetHeaderCells(Header, "Answers", 150);
-                                                    SetHeaderCells(Header, "Remarks", 225);
+                                                    SetHeaderCells(Header, "Question", 300);
+                                                    SetHeaderCells(Header, "Answer", 150);
+                                                    SetHeaderCells(Header, "Comments", 225);
                                                 }
                                             }
                                             else if (s.Height <= maxcontentheight && groupcounter == totalGroup && counter == totalcount)
@@ -264,9 +264,9 @@ namespace Inspection.Management.ViewModels
                                                 tempTable = new Table();
                                                 Header = tempTable.Rows.AddTableRow();
                                                 SetHeaderCells(Header, "Ref Number", 75);
-                                                SetHeaderCells(Header, "Questions", 300);
-                                                SetHeaderCells(Header, "Answers", 150);
-                                                SetHeaderCells(Header, "Remarks", 225);
+                                                SetHeaderCells(Header, "Question", 300);
+                                                SetHeaderCells(Header, "Answer", 150);
+                                                SetHeaderCells(Header, "Comments", 225);
                                                 if (groupcounter < totalGroup || counter < totalcount)
                                                 {
                                                     tempTable.Rows.Add(lastRow);
@@ -290,7 +290,7 @@ namespace Inspection.Management.ViewModels
                                     string fileFullPath = await DependencyService.Get<ISave>().GetQuestionPdfFilePath();
                                     PdfFormatProvider provider = new PdfFormatProvider();
                                     AddFooters(document, editor);
-                                    using (Stream output = System.IO.File.OpenWrite(fileFullPath))
+                                    using (Stream output = System.IO.File.Create(fileFullPath))
                                     {
                                         provider.Export(document, output);
                                         if (output != null)
@@ -322,8 +322,9 @@ namespace Inspection.Management.ViewModels
 
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        await _pageDialogService.DisplayAlertAsync("Error", ex.Message, "OK");
                     }
 
 
