@@ -131,8 +131,7 @@ namespace Inspection.Management.ViewModels
             block.HorizontalAlignment = horizontalAlignment;
             block.VerticalAlignment = verticalAlignment;
             // The shading is the same grey as the last-row bottom border, so group rows and the
-            // closing line match. It is set on the first block only, so lines added below it are
-            // not shaded.
+            // closing line match. It is set on the first block and on each text line added below it.
             block.BackgroundColor = new Telerik.Windows.Documents.Fixed.Model.ColorSpaces.RgbColor(230, 231, 232);
 
             if (columnSpan > 0)
@@ -151,6 +150,7 @@ namespace Inspection.Management.ViewModels
                         foreach (var telNum in strCaller)
                         {
                             Block eachCallerTelNum = tableCell.Blocks.AddBlock();
+                            eachCallerTelNum.BackgroundColor = block.BackgroundColor;
                             eachCallerTelNum.HorizontalAlignment = horizontalAlignment;
                             eachCallerTelNum.VerticalAlignment = verticalAlignment;
                             eachCallerTelNum.InsertText(new Telerik.Documents.Core.Fonts.FontFamily("Calibri"), Telerik.Documents.Core.Fonts.FontStyles.Normal, Telerik.Documents.Core.Fonts.FontWeights.Normal, telNum ?? "");
