@@ -54,8 +54,11 @@ namespace Inspection.Management.ViewModels
                     _SelectedVesVisitWrapper = obj as VesVisitWrapper;
                     // Exported and USB-transferred visits are never synced from here.
                     if (_SelectedVesVisitWrapper.Entity.IsExporteddata || _SelectedVesVisitWrapper.Entity.IsUsbdatatransfer)
+                    {
+                        IsPopupOpen = false;
                         return;
-                    string datetimestringformat = "dd-mm-yy hh:mm:ss:ff";
+                    }
+                    string datetimestringformat = "dd-MM-yy HH:mm:ss:ff";
 
                     #region Document Attachment
                     var doclist = await _LocalInspectionService.GetDocumentDetailsUsingVisitId(_SelectedVesVisitWrapper.Entity.VstID);
@@ -373,6 +376,8 @@ namespace Inspection.Management.ViewModels
             catch (Exception ex)
             {
                 ExceptionService.Error(this.GetType().Name, ex, true);
+                IsPopupOpen = false;
+                await _pageDialogService.DisplayAlertAsync("Failed", $"{Constants.DocumemtNotSyncMessage}\t{ex.Message}", "OK");
             }
         }
         private async void ExecuteManageReportCommand()
@@ -399,7 +404,7 @@ namespace Inspection.Management.ViewModels
         }
         private async void ExecuteCopyPreviousData(object selectedContext)
         {
-            if (_SelectedVesVisitWrapper != null)
+            if (selectedContext != null)
             {
                 _SelectedVesVisitWrapper = selectedContext as VesVisitWrapper;
             }
@@ -418,7 +423,7 @@ namespace Inspection.Management.ViewModels
         }
         private async void ExecuteSyncDataCommand(object selectedContext)
         {
-            if (_SelectedVesVisitWrapper != null)
+            if (selectedContext != null)
             {
                 _SelectedVesVisitWrapper = selectedContext as VesVisitWrapper;
             }
