@@ -269,7 +269,7 @@ namespace Inspection.Management.ViewModels
                 try
                 {
                     if (Device.RuntimePlatform == "UWP")
-                        Task.Delay(20);
+                        Task.Delay(20).Wait();
                     if (SetProperty(ref _IsPopupOpen, value))
                     {
                     }
@@ -392,13 +392,14 @@ namespace Inspection.Management.ViewModels
         private async void ExecuteRefreshInspectionCommand()
         {
             // The command is async void, so an exception that escaped here would be raised on the
-            // synchronization context and could end the app; it is caught and dropped instead.
+            // synchronization context and could end the app; it is caught and logged instead.
             try
             {
                 await Initialize();
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                ExceptionService.Error(GetType().Name, e);
             }
         }
 
