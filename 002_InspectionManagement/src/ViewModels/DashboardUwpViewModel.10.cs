@@ -268,6 +268,7 @@ namespace Inspection.Management.ViewModels
                     catch (Exception ex)
                     {
                         ExceptionService.Error(GetType().Name, ex);
+                        throw;
                     }
                     SyncDataProgressPercentage = 40;
                     StrSyncDataProgressPercentage = "40% complete";
@@ -417,6 +418,7 @@ namespace Inspection.Management.ViewModels
             catch (Exception ex)
             {
                 ExceptionService.Error(GetType().Name, ex);
+                IsPopupOpen = false;
             }
             // Reached on every path except the early no-internet return. On success it runs after
             // the call above as well.
