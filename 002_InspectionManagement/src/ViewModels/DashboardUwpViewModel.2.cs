@@ -495,7 +495,7 @@ namespace Inspection.Management.ViewModels
         }
 
         /// <summary>
-        /// The handle is freed only after a successful disconnect. All errors are swallowed.
+        /// Disconnects the stored connection, which frees its handle. All errors are swallowed.
         /// </summary>
         private void Disconnect(string udidString)
         {
@@ -503,11 +503,7 @@ namespace Inspection.Management.ViewModels
             {
                 receivedDataStr = "";
                 SocketOpenStatus = "Disconnecting Device " + udidString + "...";
-                var nErr = _iDeviceApi.idevice_disconnect(UniqueUserId);
-                if (nErr == iDeviceError.Success)
-                {
-                    _iDeviceApi.idevice_free(UniqueUserId).ThrowOnError();
-                }
+                _iDeviceApi.idevice_disconnect(_connection);
             }
             catch (Exception)
             {
@@ -537,10 +533,8 @@ namespace Inspection.Management.ViewModels
         }
 
         /// <summary>
-        /// Reads chunks until "END;" is seen. Each chunk decodes the whole buffer, not only the
-        /// received count, so trailing zero bytes come along. For example, 3 bytes received into a
-        /// dataBufferSize buffer give "abc" followed by dataBufferSize - 3 '\0' characters, which
-        /// is why every comparison trims '\0'.
+        /// Reads chunks until "END;" is seen. Each chunk decodes only the received count of bytes.
+        /// Every comparison still trims '\0'.
         /// </summary>
         private void ReceiveDataFromDevice(iDeviceConnectionHandle connection)
         {
@@ -553,10 +547,14 @@ namespace Inspection.Management.ViewModels
                       uint recieved = 0;
                       byte[] receivedData = new byte[dataBufferSize];
                       var nErr = _iDeviceApi.idevice_connection_receive(connection, receivedData, (uint)receivedData.Length, ref recieved);
+                      if (nErr != iDeviceError.Success && recieved == 0)
+                      {
+                          stayConnected = false;
+                      }
                       if (recieved > 0)
                       {
                           SocketOpenStatus = "Receiving Data...";
-                          var receivedDict = Encoding.ASCII.GetString(receivedData);
+                          var receivedDict = Encoding.ASCII.GetString(receivedData, 0, (int)recieved);
                           if (!string.IsNullOrWhiteSpace(receivedDict))
                           {
                               // A chunk that is exactly a marker after trimming is not appended. A
@@ -739,6 +737,7 @@ namespace Inspection.Management.ViewModels
                                         }
                                     }
 
+                                    bool isImported = false;
                                     //apply the check of synced inspection only when internet is available
                                     if (CommonFunctions.IsInternetAvailable())
                                     {
@@ -779,6 +778,7 @@ namespace Inspection.Management.ViewModels
                                                     });
                                                 }
                                                 await _pageDialogService.DisplayAlertAsync("Success", "Inspection imported successfully, can be updated on this device only.", "OK");
+                                                isImported = true;
                                             }
                                         }
                                         catch (Exception ex)
@@ -788,6 +788,7 @@ namespace Inspection.Management.ViewModels
                                     }
 
                                     //begin (saving the files)
+                                    if (!isImported)
                                     foreach (var importobj in importlistobj)
                                     {
                                         //Set exported Version flag to false and leave the data intact
@@ -801,6 +802,7 @@ namespace Inspection.Management.ViewModels
                                         });
 
                                     }
+                                    if (!isImported)
                                     await _pageDialogService.DisplayAlertAsync("Success", "Inspection imported successfully, can be updated on this device only.", "OK");
                                 }
                                 else
