@@ -172,6 +172,8 @@ namespace Inspection.Management.ViewModels
                                 catch (Exception ex)
                                 {
                                     ExceptionService.Error(GetType().Name, ex);
+                                    await _pageDialogService.DisplayAlertAsync("Alert", ex.Message, "OK");
+                                    IsBusy = false;
                                     return;
                                 }
 
@@ -179,6 +181,7 @@ namespace Inspection.Management.ViewModels
                                 // request, so the selected inspection must be one of those. Once
                                 // it matches, every record in the file is imported, including
                                 // records that were never sent for the status check.
+                                int importedCount = 0;
                                 if (request.Select(x => x.VstId).ToList().Contains(selectedinspection_vstid))
                                 {
                                     foreach (var importobj in importlistobj)
@@ -208,6 +211,7 @@ namespace Inspection.Management.ViewModels
                                             {
                                                 await ImportSaveInspection(importobj);
                                             });
+                                            importedCount++;
                                         }
                                         else
                                         {
@@ -222,9 +226,10 @@ namespace Inspection.Management.ViewModels
                                     return;
                                 }
 
-                                // This shows once after the loop, whether or not any record was
-                                // skipped for a version mismatch.
-                                await _pageDialogService.DisplayAlertAsync("Success", "Inspection imported successfully, can be updated on this device only.", "OK");
+                                // This shows once after the loop, and only when at least one
+                                // record was saved.
+                                if (importedCount > 0)
+                                    await _pageDialogService.DisplayAlertAsync("Success", "Inspection imported successfully, can be updated on this device only.", "OK");
                             }
                         }
                         catch (Exception e)
@@ -396,7 +401,7 @@ namespace Inspection.Management.ViewModels
             string strJsonUserRole = null;
 
             // The first role flagged IsPrimary wins. With none, UserRole becomes null.
-            AppConfiguration.UserRole = SecurityService.UserRoles.FirstOrDefault(r => r.IsPrimary)?.RoleDescription;
+            AppConfiguration.UserRole = SecurityService.UserRoles?.FirstOrDefault(r => r.IsPrimary)?.RoleDescription;
 
             if (SecurityService.UserRoles != null && SecurityService.UserRoles.Any(r => r.IsPrimary))
                 strJsonUserRole = JsonConvert.SerializeObject(SecurityService.UserRoles.FirstOrDefault(r => r.IsPrimary));
