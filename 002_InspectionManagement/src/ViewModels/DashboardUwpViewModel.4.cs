@@ -229,6 +229,7 @@ namespace Inspection.Management.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 ExceptionService.Error(GetType().Name, ex, true);
             }
 
@@ -415,7 +416,7 @@ namespace Inspection.Management.ViewModels
                     {
                         // Takes the first entry in descending AppVersionNumber order as the latest
                         // server version.
-                        var latestAppDetails = appUpdateDetails.OrderByDescending(x => x.AppVersionNumber).FirstOrDefault();
+                        var latestAppDetails = appUpdateDetails.OrderByDescending(x => new Version(x.AppVersionNumber)).FirstOrDefault();
                         var serverVersion = new Version(latestAppDetails.AppVersionNumber);
                         var localVersion = new Version(appversion);
                         // A result of 1 means the server version is newer. For example, server
@@ -436,14 +437,14 @@ namespace Inspection.Management.ViewModels
                         {
                             // All returned versions are listed in the popup, newest first, not
                             // just the ones newer than the local version.
-                            var versionList = appUpdateDetails.OrderByDescending(x => x.AppVersionNumber).ToList();
+                            var versionList = appUpdateDetails.OrderByDescending(x => new Version(x.AppVersionNumber)).ToList();
                             foreach (var item in versionList)
                             {
                                 AppUpdateDetails.Add(item);
 
                             }
 
-                            LatestVersionNumber = AppUpdateDetails.Max(x => x.AppVersionNumber);
+                            LatestVersionNumber = latestAppDetails.AppVersionNumber;
                             IsUpdateAppPopupContentVisible = true;
                             IsPopupOpen = true;
                         }
