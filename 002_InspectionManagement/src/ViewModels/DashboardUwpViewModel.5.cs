@@ -65,7 +65,7 @@ namespace Inspection.Management.ViewModels
                                     counter += 1;
                                     // DocInString must be valid Base64. A decode failure happens
                                     // outside the inner try, so it ends the whole loop in the
-                                    // outer catch, and no message is shown.
+                                    // outer catch, which shows its message.
                                     byte[] byteArray = Convert.FromBase64String(item.DocInString);
                                     MemoryStream stream = new MemoryStream(byteArray);
                                     try
@@ -84,12 +84,12 @@ namespace Inspection.Management.ViewModels
                                     }
                                     catch (Exception ex)
                                     {
-
+                                        throw;
                                     }
                                 }
-                                // fileFullPath holds the path returned for the last saved file. If
-                                // that save threw, it still holds an earlier file's path, or "" if
-                                // none was saved.
+                                // fileFullPath holds the path returned for the last saved file. A
+                                // failed save ends the loop in the outer catch, so this is not
+                                // reached.
                                 var selectAAction = ActionSheetButton.CreateButton("Copy file path", () =>
                                 {
                                     Plugin.Clipboard.CrossClipboard.Current.SetText(fileFullPath);
@@ -106,6 +106,8 @@ namespace Inspection.Management.ViewModels
                         }
                         catch (Exception ex)
                         {
+                            ExceptionService.Error(GetType().Name, ex, true, null, "Error");
+                            await _pageDialogService.DisplayAlertAsync("Error", ex.Message, "OK");
                         }
 
                     }
