@@ -280,9 +280,9 @@ namespace Inspection.Management.ViewModels
 												tempTable = new Table();
 												Header = tempTable.Rows.AddTableRow();
 												SetHeaderCells(Header, "Ref Number", 75);
-												SetHeaderCells(Header, "Questions", 300);
-												SetHeaderCells(Header, "Answers", 150);
-												SetHeaderCells(Header, "Remarks", 225);
+												SetHeaderCells(Header, "Question", 300);
+												SetHeaderCells(Header, "Answer", 150);
+												SetHeaderCells(Header, "Comments", 225);
 											}
 										}
 										else if (size.Height <= maxcontentheight && (groupcounter == totalGroup) && counter == totalcount)
@@ -331,9 +331,9 @@ namespace Inspection.Management.ViewModels
 											tempTable = new Table();
 											Header = tempTable.Rows.AddTableRow();
 											SetHeaderCells(Header, "Ref Number", 75);
-											SetHeaderCells(Header, "Questions", 300);
-											SetHeaderCells(Header, "Answers", 150);
-											SetHeaderCells(Header, "Remarks", 225);
+											SetHeaderCells(Header, "Question", 300);
+											SetHeaderCells(Header, "Answer", 150);
+											SetHeaderCells(Header, "Comments", 225);
 											if (groupcounter < totalGroup || counter < totalcount)
 											{
 												tempTable.Rows.Add(lastRow);
@@ -410,6 +410,7 @@ namespace Inspection.Management.ViewModels
 					}
 					catch (Exception ex)
 					{
+						await _pageDialogService.DisplayAlertAsync("Error", ex.Message, "OK");
 					}
 				}
 			}
