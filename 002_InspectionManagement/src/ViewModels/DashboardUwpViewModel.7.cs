@@ -276,7 +276,7 @@ namespace Inspection.Management.ViewModels
             Telerik.Windows.Documents.Fixed.Model.Editing.Border BottomBorder = new Telerik.Windows.Documents.Fixed.Model.Editing.Border(2, new Telerik.Windows.Documents.Fixed.Model.ColorSpaces.RgbColor(0, 0, 0));
             Telerik.Windows.Documents.Fixed.Model.Editing.Border RightBorder = new Telerik.Windows.Documents.Fixed.Model.Editing.Border(1, new Telerik.Windows.Documents.Fixed.Model.ColorSpaces.RgbColor(255, 255, 255));
             Telerik.Windows.Documents.Fixed.Model.Editing.Border TopBorder = new Telerik.Windows.Documents.Fixed.Model.Editing.Border(2, new Telerik.Windows.Documents.Fixed.Model.ColorSpaces.RgbColor(255, 255, 255));
-            HeaderCell1.Borders = new Telerik.Windows.Documents.Fixed.Model.Editing.Tables.TableCellBorders(LineBorder, BottomBorder, RightBorder, TopBorder);
+            HeaderCell1.Borders = new Telerik.Windows.Documents.Fixed.Model.Editing.Tables.TableCellBorders(LineBorder, TopBorder, RightBorder, BottomBorder);
             // The same grey is set on the cell and on its block, so a shade change has to be made
             // in both places.
             HeaderCell1.Background = new Telerik.Windows.Documents.Fixed.Model.ColorSpaces.RgbColor(230, 231, 232);
