@@ -73,7 +73,7 @@ namespace Inspection.Management.ViewModels
                     if (_SelectedVesVisitWrapper.Entity.IsUsbdatatransferuwptoios)
                         return;
 
-                    string datetimestringformat = "dd-mm-yy hh:mm:ss:ff";
+                    string datetimestringformat = "dd-MM-yy HH:mm:ss:ff";
 
                     #region Document Attachment Temp Insert
 
@@ -397,6 +397,10 @@ namespace Inspection.Management.ViewModels
             catch (Exception ex)
             {
                 ExceptionService.Error(GetType().Name, ex);
+            }
+            finally
+            {
+                IsPopupOpen = false;
             }
         }
 
