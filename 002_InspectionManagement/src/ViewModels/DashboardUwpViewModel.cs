@@ -500,7 +500,7 @@ namespace Inspection.Management.ViewModels
                             lstresponses.Add(prevresponse);
                         }
 
-                        if (lstresponses != null)
+                        if (lstresponses.Count > 0)
                         {
                             // Array order is fixed: current visit first, then its previous visit
                             // when found.
@@ -560,6 +560,8 @@ namespace Inspection.Management.ViewModels
                             }
                             catch (Exception ex)
                             {
+                                ExceptionService.Error(GetType().Name, ex, true);
+                                await _pageDialogService.DisplayAlertAsync("Failed", "Data export failed.", "OK");
                             }
                         }
                         else
@@ -718,7 +720,7 @@ namespace Inspection.Management.ViewModels
                         lstresponses.Add(prevresponse);
                     }
 
-                    if (lstresponses != null)
+                    if (lstresponses.Count > 0)
                     {
                         var data = JsonConvert.SerializeObject(lstresponses);
 
