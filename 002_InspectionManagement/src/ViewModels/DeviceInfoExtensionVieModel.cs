@@ -27,7 +27,7 @@ namespace Inspection.Management.ViewModels
         private ILocalInspectionService _LocalInspectionService;
         private string devciceTypeId = "";
         private int syncDays = 0;
-        private List<Lookup> applicationList = null;
+        private List<Lookup> applicationList = new List<Lookup>();
 
         public DeviceInfoExtensionVieModel(ISecurityService securityService
                                            , INavigationService navigationService
