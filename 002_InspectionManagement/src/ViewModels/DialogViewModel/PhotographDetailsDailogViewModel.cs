@@ -54,12 +54,18 @@ namespace Inspection.Management.ViewModels.DialogViewModel
 
         private async void ExecuteSaveAttachmentCommand()
         {
+            var previousFileName = PhotographDetails.FileName;
+            PhotographDetails.FileName = string.IsNullOrWhiteSpace(PhotographDetails.FileNameWithoutExtension) ? null : PhotographDetails.FileNameWithoutExtension + PhotographDetails.FileExtension;
+            if (!await ValidateAttachment())
+            {
+                PhotographDetails.FileName = previousFileName;
+                return;
+            }
             if (string.IsNullOrWhiteSpace(PhotographDetails.DatId))
             {
                 PhotographDetails.DatId = Guid.NewGuid().ToString();
             }
             PhotographDetails.IsNew = false;
-            PhotographDetails.FileName = PhotographDetails.FileNameWithoutExtension + PhotographDetails.FileExtension;
             ClosePopup();
 
         }
