@@ -69,12 +69,15 @@ namespace Inspection.Management.ViewModels.DialogViewModel
                     Source = ImageData?.Source;
                     FileExtension = ImageData?.ImageDetails?.FileExtension;
 
-                    docAttachment = ImageData.ImageDetails;
+                    docAttachment = ImageData?.ImageDetails;
                     if (ImageData != null && ImageData.ImageDetails != null)
                     {
                         var details = await _LocalInspectionService.GetVesVisitDetails(ImageData.ImageDetails.VstId, false, false);
                         IsEditable = !ImageData.ImageDetails.IsDBSync && details != null && !details.IsUsbdatatransfer && !details.IsExporteddata && !details.IsUsbdatatransferuwptoios;
                     }
+
+                    if (string.IsNullOrWhiteSpace(ImageData?.ImageDetails?.DocInString))
+                        return;
 
                     byte[] bytes = Convert.FromBase64String(ImageData.ImageDetails.DocInString);
                     newbytes = bytes;
