@@ -288,6 +288,13 @@ namespace Inspection.Management.ViewModels
                 try
                 {
                     IsDownloadingEquipmentHierarchy = true;
+                    if (inspectionTemplateList == null)
+                    {
+                        await InvokeWebCallAsync(async () => await _ServerConnectionService.GetDownloadInspectionTemplateList(VesVisitDetails.TemplateId, VesVisitDetails.VesId, VesVisitDetails.VrpId, token), (DownloadInspectionTemplateDetails response) =>
+                        {
+                            inspectionTemplateList = response;
+                        });
+                    }
                     DownloadVesInspEquipmentHierarchy inspectionEquipmentHierarchyList = null;
                     await InvokeWebCallAsync(async () => await _ServerConnectionService.GetDownloadInspectionVesEquipmentTreeList(VesVisitDetails.TemplateId, VesVisitDetails.VesId,VesVisitDetails.VrpId, token), (DownloadVesInspEquipmentHierarchy response) =>
                     {
