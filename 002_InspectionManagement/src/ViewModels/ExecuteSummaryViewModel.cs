@@ -127,8 +127,8 @@ namespace Inspection.Management.ViewModels
             IsPopupOpen = false;
         }
         /// <summary>
-        /// The try covers every await, so a failure is only logged. The popup still closes, and no
-        /// alert is shown for the failure.
+        /// The try covers every await, so a failure is logged and reported with an alert. The popup
+        /// stays open after a failure.
         /// </summary>
         private async void ExecuteSaveCommandAsync()
         {
@@ -143,16 +143,17 @@ namespace Inspection.Management.ViewModels
                 await _LocalInspectionService.SaveVesselVisit(vesvisit);
                 // The alert is shown only after the local save completes.
                 await _pageDialogService.DisplayAlertAsync("Success", "Executive summary saved successfully.", "OK");
+                IsPopupOpen = false;
             }
             catch (Exception ex)
             {
                 ExceptionService.Error(GetType().Name, ex);
+                await _pageDialogService.DisplayAlertAsync("Error", "Executive summary could not be saved.", "OK");
             }
 
-            // This runs after the catch as well, so busy is cleared and the popup closes whether
-            // or not the save succeeded.
+            // This runs after the catch as well, so busy is cleared whether or not the save
+            // succeeded.
             IsBusy = false;
-            IsPopupOpen = false;
         }
     }
     
