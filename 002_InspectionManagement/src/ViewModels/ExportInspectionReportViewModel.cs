@@ -106,7 +106,7 @@ namespace Inspection.Management.ViewModels
                             && vessel.VesVisits.Any(x => x.CustomerId == customerIDFromToken))
                         {
 
-                            foreach (var vesVisitsItem in vessel.VesVisits.ToList())
+                            foreach (var vesVisitsItem in vessel.VesVisits.Where(x => x.CustomerId == customerIDFromToken).ToList())
                             {
                                 vesVisitsItem.CompletionLevel = await _LocalInspectionService.GetVeselInspectioncompletionlevel(vesVisitsItem.VstID);
                                 OngoingInspection.Add(new VesVisitWrapper(vesVisitsItem)
@@ -118,8 +118,9 @@ namespace Inspection.Management.ViewModels
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ExceptionService.Error(GetType().Name, ex, true, null, "Error");
             }
             IsBusy = false;
         }
@@ -216,6 +217,8 @@ namespace Inspection.Management.ViewModels
                         catch (Exception ex)
                         {
                             ExceptionService.Error(GetType().Name, ex, true, null, "Error");
+                            IsBusy = false;
+                            return;
                         }
                         vesVisitwrapper.Entity.IsExporteddata = true;
                         vesVisitwrapper.Entity.IsUsbdatatransfer = true;
