@@ -380,6 +380,7 @@ namespace Inspection.Management.ViewModels
             if (findingsimageList != null && findingsimageList.Any())
             {
                 string fileFullPath = "";
+                bool hasSaveError = false;
 
                 try
                 {
@@ -415,16 +416,21 @@ namespace Inspection.Management.ViewModels
                         }
                         catch (Exception ex)
                         {
-
+                            hasSaveError = true;
                         }
                     }
                 }
                 catch (Exception ex)
                 {
+                    hasSaveError = true;
                 }
                 // fileFullPath holds only the last path written. It stays empty when no photo was
                 // saved.
-                if (Xamarin.Forms.Device.RuntimePlatform == "UWP")
+                if (hasSaveError)
+                {
+                    await _pageDialogService.DisplayAlertAsync("Failed", "Some attachments could not be downloaded.", "Ok");
+                }
+                else if (Xamarin.Forms.Device.RuntimePlatform == "UWP")
                 {
                     var selectAAction = ActionSheetButton.CreateButton("Copy file path", () =>
                     {
@@ -1092,6 +1098,7 @@ namespace Inspection.Management.ViewModels
             {
                 _VESInspectionSection.PropertyChanged -= _VESInspectionSection_PropertyChanged;
             }
+            MessagingCenter.Unsubscribe<AddFindingViewModel, bool>(this, MessagingTokens.RefreshDetailsToken);
             base.Destroy();
         }
     }
