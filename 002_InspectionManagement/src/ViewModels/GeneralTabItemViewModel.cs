@@ -385,12 +385,12 @@ namespace Inspection.Management.ViewModels
 
             // All three loads must finish before the saved ratings are matched, because matching
             // uses both lists and IsPerformanceScaleRequired.
-            await Task.WhenAll(new Task[] { SetPreviousInspection(),
-                                            SetGeneralDropDown(),
-                                            SetPerformanceDropDown()});
-
             try
             {
+                await Task.WhenAll(new Task[] { SetPreviousInspection(),
+                                                SetGeneralDropDown(),
+                                                SetPerformanceDropDown()});
+
                 if (InspectionDetails != null)
                 {
                     if (!string.IsNullOrWhiteSpace(InspectionDetails.ConditionalRating))
@@ -440,8 +440,11 @@ namespace Inspection.Management.ViewModels
 
             // Rerun after loading, because IsPerformanceScaleRequired and the selections may have
             // changed since Initialize.
-            CheckMandatoryDetailsFilled();
-            CheckDataEnteredDetailsFilled();
+            if (InspectionDetails != null)
+            {
+                CheckMandatoryDetailsFilled();
+                CheckDataEnteredDetailsFilled();
+            }
         }
 
         async Task SetPreviousInspection()
