@@ -166,8 +166,8 @@ namespace Inspection.Management.ViewModels
                 {
                     _InspectionSection = await _LocalInspectionService.GetVesInspectionSectionDetailsById(VisId, true);
                     Comments = _InspectionSection?.Remark;
-                    Title = _InspectionSection.SectionDetails?.Code + "-" + _InspectionSection.SectionDetails?.Name;
-                    SecDescription = _InspectionSection.SectionDetails?.SEC_Description;
+                    Title = _InspectionSection?.SectionDetails?.Code + "-" + _InspectionSection?.SectionDetails?.Name;
+                    SecDescription = _InspectionSection?.SectionDetails?.SEC_Description;
                 }
                 catch (Exception ex)
                 {
