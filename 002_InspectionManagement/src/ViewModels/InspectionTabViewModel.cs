@@ -124,6 +124,7 @@ namespace Inspection.Management.ViewModels
             _navigationService = navigationService;
             _exceptionService = exceptionService;
             _connectivityService = connectivityService;
+            _securityService = securityService;
             _EventAggregrator = eventAggregrator;
             _MediaService = mediaService;
             _DialogService = dialogService;
@@ -456,11 +457,14 @@ namespace Inspection.Management.ViewModels
                                         // deleted keep the row live.
                                         SectionPhotoGraphDetails.IsDeleted = faceGroupedItems.ToList().All(x => x.ImageDetails.IsDeleted);
                                         var item = faceGroupedItems.FirstOrDefault();
-                                        SectionPhotoGraphDetails.Description = item.Entity.Description;
-                                        SectionPhotoGraphDetails.Sequence = item.Entity.Sequence;
-                                        SectionPhotoGraphDetails.SdlId = item.Entity.SectionDetailId;
-                                        SectionPhotoGraphDetails.Type = item.Entity.DetailType;
-                                        SectionPhotoGraphDetails.QuestionType = item.Entity.QuestionType;
+                                        if (item.Entity != null)
+                                        {
+                                            SectionPhotoGraphDetails.Description = item.Entity.Description;
+                                            SectionPhotoGraphDetails.Sequence = item.Entity.Sequence;
+                                            SectionPhotoGraphDetails.SdlId = item.Entity.SectionDetailId;
+                                            SectionPhotoGraphDetails.Type = item.Entity.DetailType;
+                                            SectionPhotoGraphDetails.QuestionType = item.Entity.QuestionType;
+                                        }
                                         if (SectionPhotoGraphDetails.ImageDetails == null)
                                         {
                                             SectionPhotoGraphDetails.ImageDetails = new List<DocAttachment>();
@@ -586,11 +590,14 @@ namespace Inspection.Management.ViewModels
                                         SectionPhotoGraphDetails.VisId = _VESInspectionSection.VisID;
                                         SectionPhotoGraphDetails.IsDeleted = faceGroupedItems.ToList().All(x => x.ImageDetails.IsDeleted);
                                         var item = faceGroupedItems.FirstOrDefault();
-                                        SectionPhotoGraphDetails.Description = item.Entity.Description;
-                                        SectionPhotoGraphDetails.Sequence = item.Entity.Sequence;
-                                        SectionPhotoGraphDetails.SdlId = item.Entity.SectionDetailId;
-                                        SectionPhotoGraphDetails.Type = item.Entity.DetailType;
-                                        SectionPhotoGraphDetails.QuestionType = item.Entity.QuestionType;
+                                        if (item.Entity != null)
+                                        {
+                                            SectionPhotoGraphDetails.Description = item.Entity.Description;
+                                            SectionPhotoGraphDetails.Sequence = item.Entity.Sequence;
+                                            SectionPhotoGraphDetails.SdlId = item.Entity.SectionDetailId;
+                                            SectionPhotoGraphDetails.Type = item.Entity.DetailType;
+                                            SectionPhotoGraphDetails.QuestionType = item.Entity.QuestionType;
+                                        }
                                         if (SectionPhotoGraphDetails.ImageDetails == null)
                                         {
                                             SectionPhotoGraphDetails.ImageDetails = new List<DocAttachment>();
