@@ -780,13 +780,15 @@ namespace Inspection.Management.ViewModels
 
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
-
+                IsCopyPrevInspectionPopup = false;
+                IsFilterPopup = false;
+                ExceptionService.Error(this.GetType().Name, ex, true, null, "Error");
             }
             finally
             {
+                IsCopyingPrevInspection = false;
                 IsBusy = false;
             }
         }
@@ -996,11 +998,11 @@ namespace Inspection.Management.ViewModels
         {
             if (IsBusy) return;
 
-            if (PendingFilterlist != null && PendingFilterlist.Any())
+            if (Filterlist != null)
             {
-                foreach (var item in PendingFilterlist)
+                foreach (var item in Filterlist)
                 {
-                    Filterlist.FirstOrDefault(x => x.FilterName == item.FilterName).IsFilterSelected = item.IsFilterSelected;
+                    item.IsFilterSelected = PendingFilterlist != null && PendingFilterlist.Any(x => x.FilterName == item.FilterName);
                 }
             }
             IsFilterPopup = true;
