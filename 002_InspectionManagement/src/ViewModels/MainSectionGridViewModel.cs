@@ -871,6 +871,7 @@ namespace Inspection.Management.ViewModels
             _navigationService = navigationService;
             _exceptionService = exceptionService;
             _connectivityService = connectivityService;
+            _securityService = securityService;
             _settingService = settingService;
             _MediaService = mediaService;
             _EventAggregrator = eventAggregrator;
@@ -1004,7 +1005,7 @@ namespace Inspection.Management.ViewModels
                                 section.CurrRatingAvg = Math.Round(averagerating, 2);
                             }
                         }
-                        if (GroupedItemList != null && GroupedItemList.Any(x => x.PrevCondID != null))
+                        if (GroupedItemList != null && GroupedItemList.Any(x => x.PrevCondID != null && x.SelectedPrevGeneralCondition != null))
                         {
                             var averageprevratingnumerator = GroupedItemList.Where(x => (x.PrevCondID != null && x.SelectedPrevGeneralCondition != null)).Sum(x => x.SelectedPrevGeneralCondition.ScaleValue.GetValueOrDefault());
                             var averageprevratingdenominator = GroupedItemList.Where(x => x.SelectedPrevGeneralCondition != null).Count() * 1.0;
@@ -1064,7 +1065,7 @@ namespace Inspection.Management.ViewModels
                 });
                 if (string.IsNullOrWhiteSpace(visID))
                 {
-                    _SelectedSection = SectionHierarchyList.FirstOrDefault();
+                    _SelectedSection = SectionHierarchyList?.FirstOrDefault();
                     RaisePropertyChanged("SelectedSection");
                     visID = _SelectedSection?.Identifier;
                 }
@@ -1227,7 +1228,8 @@ namespace Inspection.Management.ViewModels
                 obj.Entity.IsRatingsFilled = false;
                 obj.Entity.VisIsInspectioncompleted = false;
                 obj.Entity.VisCouldNotInspect = false;
-                ExecuteSaveInspectionDetailsCommand(obj);
+                obj.Entity.VisIsOverAllInpsectionCompleted = false;
+                ExecuteSaveInspectionDetails_ForCNI(obj);
             }
         }
 
@@ -1237,7 +1239,14 @@ namespace Inspection.Management.ViewModels
 
         private async void SelectedScaleItemChanged(SectionHierarchy obj)
         {
-            await Task.Run(async () => await SaveScaleDetails(obj));
+            try
+            {
+                await SaveScaleDetails(obj);
+            }
+            catch (Exception ex)
+            {
+                ExceptionService.Error(GetType().Name, ex, true, null, "Error");
+            }
         }
 
         #region ExecuteMethods
@@ -1552,13 +1561,13 @@ namespace Inspection.Management.ViewModels
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
-
+                ExceptionService.Error(GetType().Name, ex, true, null, "Error");
             }
             finally
             {
+                IsCopyingPrevInspection = false;
                 IsBusy = false;
             }
         }
