@@ -542,7 +542,7 @@ namespace Inspection.Management.ViewModels
                                     {
                                         selectedUserAns = userDefinedAnsList.FirstOrDefault(x => x.QAL_ID == answerDetails.UserDefAnsId);
                                         if (item.RiskRatingApplicable)
-                                            overallRiskRating = overallRiskRating + selectedUserAns.QALRiskRating.GetValueOrDefault();
+                                            overallRiskRating = overallRiskRating + (selectedUserAns?.QALRiskRating).GetValueOrDefault();
                                     }
                                 }
                             }
@@ -802,7 +802,7 @@ namespace Inspection.Management.ViewModels
         private async void ExecuteManageFindingsCommand()
         {
             var parameter = new NavigationParameters();
-            parameter.Add(NavigationParams.VstId, VesVisitDetails.VstID);
+            parameter.Add(NavigationParams.VstId, VesVisitDetails?.VstID);
             parameter.Add(NavigationParams.IsFromMasterSectionPage, true);
             if (VesVisitDetails != null)
             {
@@ -866,9 +866,10 @@ namespace Inspection.Management.ViewModels
             {
                 await AutoRefresh();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // ignored
+                ExceptionService.Error(GetType().Name, ex);
+                IsBusy = false;
             }
         }
         InspectionTemplateSectionWrapper selectedSection;
@@ -1027,6 +1028,7 @@ namespace Inspection.Management.ViewModels
             }
             finally
             {
+                IsCopyingPrevInspection = false;
                 IsBusy = false;
             }
         }
