@@ -460,6 +460,11 @@ namespace Inspection.Management.ViewModels
 
                             parentCompletionCounts.TotalChildSections += 1;
 
+                            if (childSection == null)
+                            {
+                                continue;
+                            }
+
                             string conductManadatoryInspectionTypeId = EnumHelper.GetKeyValue(InspectionConductType.Mandatory);
 
                             // A child is kept when the active filter among ratings, photographs
@@ -1123,10 +1128,15 @@ namespace Inspection.Management.ViewModels
                     }
                 }
             }
-            catch (Exception)
-            { }
+            catch (Exception ex)
+            {
+                ExceptionService.Error(this.GetType().Name, ex);
+                IsCopyPrevInspectionPopup = false;
+                await _pageDialogService.DisplayAlertAsync("Failed", "Previous inspection could not be copied.", "OK");
+            }
             finally
             {
+                IsCopyingPrevInspection = false;
                 IsBusy = false;
             }
         }
