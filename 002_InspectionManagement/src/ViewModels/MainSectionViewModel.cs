@@ -857,7 +857,8 @@ namespace Inspection.Management.ViewModels
                             }
                             catch (Exception ex)
                             {
-
+                                IsCopyingPrevInspection = false;
+                                return;
                             }
 
                         }
@@ -916,15 +917,16 @@ namespace Inspection.Management.ViewModels
                     })
             ).ContinueWith(t =>
             {
-                // The continuation is registered with OnlyOnFaulted, so it runs only when the copy
-                // throws.
+                // The continuation runs whether or not the copy succeeds; a failure is reported
+                // here and then passed on to the caller.
                 if (t.Exception != null)
                 {
                     IsBusy = false;
                     IsCopyPrevInspectionPopup = false;
                     ExceptionService.Error(GetType().Name, new Exception("Exception at 1222" + t.Exception.Message), true);
+                    t.GetAwaiter().GetResult();
                 }
-            }, TaskContinuationOptions.OnlyOnFaulted);
+            });
         }
 
         /// <summary>
@@ -1199,11 +1201,11 @@ namespace Inspection.Management.ViewModels
             {
                 // Restores the check marks from the applied filters by matching names before the
                 // popup opens. The command does nothing while the list is busy.
-                if (PendingFilterlist != null && PendingFilterlist.Any())
+                if (Filterlist != null)
                 {
-                    foreach (var item in PendingFilterlist)
+                    foreach (var item in Filterlist)
                     {
-                        Filterlist.FirstOrDefault(x => x.FilterName == item.FilterName).IsFilterSelected = item.IsFilterSelected;
+                        item.IsFilterSelected = PendingFilterlist != null && PendingFilterlist.Any(x => x.FilterName == item.FilterName);
                     }
                 }
                 IsFilterPopup = true;
