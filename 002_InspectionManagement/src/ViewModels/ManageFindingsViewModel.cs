@@ -755,7 +755,6 @@ namespace Inspection.Management.ViewModels
             {
                 ExceptionService.Error(GetType().Name, ex, true, null, "Error");
                 sectionHierarchy.IsCollapsed = true;
-                await SetChildren(sectionHierarchy, null);
             }
             finally
             {
@@ -1342,6 +1341,10 @@ namespace Inspection.Management.ViewModels
                     }
                 }
             }
+            else
+            {
+                AttachmentsCount = "(0)";
+            }
             IsBusy = false;
         }
 
@@ -1452,6 +1455,7 @@ namespace Inspection.Management.ViewModels
                                         var defaultsize = "Actual Size";
                                         if (defaultsize != null)
                                         {
+                                            strstrems = null;
                                             ExecuteReSizeSelectionChangedCommand(defaultsize);
                                             b = await ResizeImageWindows(b, photoDimensions.Height, photoDimensions.Width, defaultsize);
                                             actualfilesize = b.Length;
@@ -1794,6 +1798,7 @@ namespace Inspection.Management.ViewModels
                             else
                             {
                                 var defaultsize = "Actual Size";
+                                strstrems = null;
                                 ExecuteReSizeSelectionChangedCommand(defaultsize);
                                 b = await ResizeImageWindows(b, photoDimensions.Height, photoDimensions.Width, defaultsize);
                                 actualfilesize = b.Length;
@@ -1834,8 +1839,10 @@ namespace Inspection.Management.ViewModels
                     await ShowFileValidation(isInvalidFileType, isInvalidFileSize);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                CantappedSection = true;
+                ExceptionService.Error(GetType().Name, ex, true, null, "Error");
             }
         }
 
@@ -1941,6 +1948,10 @@ namespace Inspection.Management.ViewModels
                     SetSelectedValues();
                 }
                 List<VESInspectionSectionDetails> imageList = await _LocalInspectionService.GetVesInspectionSectionImagesList(item.VisId);
+                foreach (var existing in ItemSourceFindingDetails.Where(x => !x.IsAddItem).ToList())
+                {
+                    ItemSourceFindingDetails.Remove(existing);
+                }
 
                 if (imageList != null && imageList.Any())
                 {
@@ -2215,7 +2226,7 @@ namespace Inspection.Management.ViewModels
                                             }
                                             else
                                             {
-                                                AddPhotographToItemSourceAsync();
+                                                await AddPhotographToItemSourceAsync();
                                             }
 
                                         }
