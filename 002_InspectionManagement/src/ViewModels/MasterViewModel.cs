@@ -587,7 +587,7 @@ namespace Inspection.Management.ViewModels
                                 var filename = await Xamarin.Forms.DependencyService.Get<ISave>().GetErrorLogPdfFilePath();
                                 string file = filename;
                                 PdfFormatProvider provider = new PdfFormatProvider();
-                                using (Stream stream = File.OpenWrite(file))
+                                using (Stream stream = File.Create(file))
                                 {
                                     provider.Export(fixedDocument, stream);
                                     stream.Flush();
