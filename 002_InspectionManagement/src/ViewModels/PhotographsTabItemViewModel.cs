@@ -767,6 +767,7 @@ namespace Inspection.Management.ViewModels
                                             var defaultsize = "Actual Size";
                                             if (defaultsize != null)
                                             {
+                                                strstrems = null;
                                                 ExecuteReSizeSelectionChangedCommand(defaultsize);
                                                 b = await ResizeImageWindows(b, photoDimensions.Height, photoDimensions.Width, defaultsize);
                                                 actualfilesize = b.Length;
@@ -1092,6 +1093,7 @@ namespace Inspection.Management.ViewModels
                 var correctedImage = ImageSource.FromStream(() => correctedStream);
                 _DocAttachment.LengthInBytes = correctedStream.Length;
                 _DocAttachment.DocInString = ConvertStreamToString(correctedStream);
+                File.WriteAllBytes(photo.FullPath, Convert.FromBase64String(_DocAttachment.DocInString));
             }
             else
             {
@@ -1108,7 +1110,7 @@ namespace Inspection.Management.ViewModels
 
             MediaResult mediaresult = new MediaResult();
             ImageData imgresult = new ImageData();
-            imgresult.FileName = _DocAttachment.FileName;
+            imgresult.FileName = photo.FileName;
             imgresult.FilePath = photo.FullPath;
 
             mediaresult.Images = new List<ImageData>();
@@ -1137,7 +1139,7 @@ namespace Inspection.Management.ViewModels
             return str;
         }
         /// <summary>
-        /// Each allowed file is sent to OnImageSelected as its own one-image MediaResult, so
+        /// All allowed files are sent to OnImageSelected together in one MediaResult, so
         /// resizing and validation are the same as for camera photos. Disallowed files are skipped,
         /// and a single alert lists the allowed types.
         /// </summary>
@@ -1151,6 +1153,8 @@ namespace Inspection.Management.ViewModels
                 resultlist = await FilePicker.PickMultipleAsync();
                 if (resultlist != null)
                 {
+                    MediaResult mediaresult = new MediaResult();
+                    mediaresult.Images = new List<ImageData>();
                     foreach (var result in resultlist)
                     {
 
@@ -1170,16 +1174,14 @@ namespace Inspection.Management.ViewModels
                         };
 
 
-                        MediaResult mediaresult = new MediaResult();
                         ImageData imgresult = new ImageData();
-                        imgresult.FileName = _DocAttachment.FileName;
+                        imgresult.FileName = result.FileName;
                         imgresult.FilePath = result.FullPath;
 
-                        mediaresult.Images = new List<ImageData>();
                         mediaresult.Images.Add(imgresult);
-                        OnImageSelected(mediaresult);
 
                     }
+                    OnImageSelected(mediaresult);
 
                     if (hasInvalidFile)
                     {
@@ -1871,6 +1873,7 @@ namespace Inspection.Management.ViewModels
                                         var defaultsize = "Actual Size";
                                         if (defaultsize != null)
                                         {
+                                            strstrems = null;
                                             ExecuteReSizeSelectionChangedCommand(defaultsize);
                                             b = await ResizeImageWindows(b, photoDimensions.Height, photoDimensions.Width, defaultsize);
                                             actualfilesize = b.Length;
@@ -2039,6 +2042,7 @@ namespace Inspection.Management.ViewModels
         /// </summary>
         public override void Destroy()
         {
+            MessagingCenter.Unsubscribe<ViewImageViewModel, PhotographDetailsWrapper>(this, MessagingTokens.DeleteImageToken);
             if (_eventAggregrator != null)
             {
                 _eventAggregrator.GetEvent<MediaResultEvent>()?.Unsubscribe(OnImageSelected);
