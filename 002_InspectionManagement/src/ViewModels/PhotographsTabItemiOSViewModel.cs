@@ -541,6 +541,7 @@ namespace Inspection.Management.ViewModels
                     catch (Exception exp)
                     {
                         Console.Write(exp.Message);
+                        throw;
                     }
                     if (output != null)
                     {
@@ -551,7 +552,8 @@ namespace Inspection.Management.ViewModels
             }
             catch (Exception exp)
             {
-
+                await _pageDialogService.DisplayAlertAsync("", exp.Message, Constants.PopupOkButtonText);
+                return;
             }
             if (Device.RuntimePlatform == Device.Android)
             {
@@ -646,6 +648,7 @@ namespace Inspection.Management.ViewModels
                                             string defaultsize = "Actual Size";
                                             if (defaultsize != null)
                                             {
+                                                strstrems = null;
                                                 ExecuteReSizeSelectionChangedCommand(defaultsize);
                                                 b = await ResizeImageWindows(b, photoDimensions.Height, photoDimensions.Width, defaultsize);
                                                 actualfilesize = b.Length;
@@ -698,7 +701,7 @@ namespace Inspection.Management.ViewModels
                 }
                 catch (Exception exp)
                 {
-
+                    await _pageDialogService.DisplayAlertAsync("", exp.Message, Constants.PopupOkButtonText);
                 }
             }
         }
@@ -805,7 +808,7 @@ namespace Inspection.Management.ViewModels
                 }
                 catch (Exception exp)
                 {
-
+                    await _pageDialogService.DisplayAlertAsync("", exp.Message, Constants.PopupOkButtonText);
                 }
             }
             catch (Exception exp)
@@ -891,7 +894,7 @@ namespace Inspection.Management.ViewModels
             }
             MediaResult mediaresult = new MediaResult();
             ImageData imgresult = new ImageData();
-            imgresult.FileName = _DocAttachment.FileName;
+            imgresult.FileName = photo.FileName;
             imgresult.FilePath = photo.FullPath;
             mediaresult.Images = new List<ImageData>();
             mediaresult.Images.Add(imgresult);
@@ -920,6 +923,8 @@ namespace Inspection.Management.ViewModels
                 var resultlist = await FilePicker.PickMultipleAsync(null);
                 if (resultlist != null)
                 {
+                    MediaResult mediaresult = new MediaResult();
+                    mediaresult.Images = new List<ImageData>();
                     foreach (var result in resultlist)
                     {
                         if (CheckHasInvalidExtension(result.FullPath, result.FileName))
@@ -933,14 +938,15 @@ namespace Inspection.Management.ViewModels
                                 FileNameWithoutExtension = Path.GetFileNameWithoutExtension(result.FileName),
                                 FileExtension = Path.GetExtension(result.FileName)
                             };
-                            MediaResult mediaresult = new MediaResult();
                             ImageData imgresult = new ImageData();
-                            imgresult.FileName = _DocAttachment.FileName;
+                            imgresult.FileName = result.FileName;
                             imgresult.FilePath = result.FullPath;
-                            mediaresult.Images = new List<ImageData>();
                             mediaresult.Images.Add(imgresult);
-                            OnImageSelected(mediaresult);
                         }
+                    }
+                    if (mediaresult.Images.Any())
+                    {
+                        OnImageSelected(mediaresult);
                     }
                     if (hasInvalidFile)
                     {
@@ -1546,6 +1552,7 @@ namespace Inspection.Management.ViewModels
                                         string defaultsize = "Actual Size";
                                         if (defaultsize != null)
                                         {
+                                            strstrems = null;
                                             ExecuteReSizeSelectionChangedCommand(defaultsize);
                                             b = await ResizeImageWindows(b, photoDimensions.Height, photoDimensions.Width, defaultsize);
                                             actualfilesize = b.Length;
@@ -1660,6 +1667,7 @@ namespace Inspection.Management.ViewModels
         #endregion
         public override void Destroy()
         {
+            MessagingCenter.Unsubscribe<ViewImageViewModel, PhotographDetailsWrapper>(this, MessagingTokens.DeleteImageToken);
             if (_eventAggregrator != null)
             {
                 _eventAggregrator.GetEvent<MediaResultEvent>()?.Unsubscribe(OnImageSelected);
