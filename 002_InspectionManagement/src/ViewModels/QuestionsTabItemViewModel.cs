@@ -136,7 +136,7 @@ namespace Inspection.Management.ViewModels
             {
                 if (SetProperty(ref _StrNumericAnswer, value))
                 {
-                    if (string.IsNullOrWhiteSpace(value.ToString()))
+                    if (string.IsNullOrWhiteSpace(value.Value))
                     {
                         // A blank entry clears the numeric answer instead of storing zero.
                         Details.NumericAnswer = null;
@@ -145,7 +145,7 @@ namespace Inspection.Management.ViewModels
                     {
                         // The stored value keeps two decimal places. decimal.Round rounds a
                         // midpoint to even, so 2.345 becomes 2.34 and 2.355 becomes 2.36.
-                        Details.NumericAnswer = decimal.Round(Convert.ToDecimal(value), 2);
+                        Details.NumericAnswer = decimal.Round(Convert.ToDecimal(value.Value), 2);
                     }
 
                 }
