@@ -344,7 +344,7 @@ namespace Inspection.Management.ViewModels
                         // The output path comes from the platform ISave implementation.
                         string fileFullPath = await DependencyService.Get<ISave>().GetPdfFilePath();
                         var provider = new PdfFormatProvider();
-                        using (Stream output = File.OpenWrite(fileFullPath))
+                        using (Stream output = File.Create(fileFullPath))
                         {
                             provider.Export(document, output);
                             if (output != null)
@@ -415,7 +415,7 @@ namespace Inspection.Management.ViewModels
             var black2BorderB = new Border(2, new RgbColor(0, 0, 0));
             var white1BorderL = new Border(1, new RgbColor(255, 255, 255));
             var white2BorderR = new Border(2, new RgbColor(255, 255, 255));
-            HeaderCell.Borders = new TableCellBorders(white1BorderT, black2BorderB, white1BorderL, white2BorderR);
+            HeaderCell.Borders = new TableCellBorders(white1BorderL, white1BorderT, white2BorderR, black2BorderB);
             HeaderCell.Background = new RgbColor(230, 231, 232);
             HeaderCell.Padding = new Telerik.Documents.Primitives.Thickness(4, 4, 4, 4);
             Block block = HeaderCell.Blocks.AddBlock();
