@@ -253,7 +253,7 @@ namespace Inspection.Management.ViewModels
                             if (strParentChild.Any() && strCodeParentChild.Any())
                             {
                                 item.ParentSectionname = strCodeParentChild[0] + " " + strParentChild[0];
-                                if (strParentChild.Count() <= 1)
+                                if (strParentChild.Count() <= 1 || strCodeParentChild.Length <= 1)
                                     continue;
                                 item.ChildSectionname = strCodeParentChild[1] + " " + strParentChild[1];
                                 if (strParentChild.Length == 3 && strCodeParentChild.Length == 3)
@@ -278,8 +278,9 @@ namespace Inspection.Management.ViewModels
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ExceptionService.Error(GetType().Name, ex, true);
             }
             IsBusy = false;
             return sectionWrapperList?.Where(x => !string.IsNullOrWhiteSpace(x.ChildSectionname)).ToList();
