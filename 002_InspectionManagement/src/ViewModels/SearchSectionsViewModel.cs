@@ -244,7 +244,8 @@ namespace Inspection.Management.ViewModels
                         if (strParentChild.Any() && strCodeParentChild.Any())
                         {
                             item.ParentSectionname = strCodeParentChild[0] + " " + strParentChild[0];
-                            item.ChildSectionname = strCodeParentChild[1] + " " + strParentChild[1];
+                            if (strParentChild.Length > 1 && strCodeParentChild.Length > 1)
+                                item.ChildSectionname = strCodeParentChild[1] + " " + strParentChild[1];
                             if (strParentChild.Length == 3 && strCodeParentChild.Length == 3)
                             {
                                 item.SubChildSectionname = strCodeParentChild[2] + " " + strParentChild[2];
@@ -258,7 +259,7 @@ namespace Inspection.Management.ViewModels
                             }
                             if (strParentChild.Length == 5 && strCodeParentChild.Length == 5)
                             {
-                                item.SubChildSectionname = strCodeParentChild[2] + strParentChild[2];
+                                item.SubChildSectionname = strCodeParentChild[2] + " " + strParentChild[2];
                                 item.SubSubChildSectionname = strCodeParentChild[3] + " " + strParentChild[3];
                                 item.SubSubSubChildSectionname = strCodeParentChild[4] + " " + strParentChild[4];
                             }
