@@ -219,11 +219,11 @@ namespace Inspection.Management.ViewModels
                     && ((SectionHierarchy)context.Item).HasChild;
         }
 
-        private void ExecuteLoadOnDemandCommand(object parameter)
+        private async void ExecuteLoadOnDemandCommand(object parameter)
         {
             var context = (TreeViewLoadOnDemandCommandContext)parameter;
             var item = context.Item as SectionHierarchy;
-            SetChildren(item, context);
+            await SetChildren(item);
             // Finish is called at the end to indicate that the operation is complete
             context?.Finish();
         }
@@ -262,7 +262,6 @@ namespace Inspection.Management.ViewModels
             {
                 ExceptionService.Error(this.GetType().Name, ex);
                 sectionHierarchy.IsCollapsed = true;
-                await SetChildren(sectionHierarchy);
             }
             finally
             {
@@ -471,8 +470,11 @@ namespace Inspection.Management.ViewModels
         {
             // SelectedVesSectionDetails is the entity stored when the inspection page was opened,
             // so this updates the tapped node in place.
-            SelectedVesSectionDetails.VisIsInspectioncompleted = vesSectionDetails.VisIsInspectioncompleted;
-            SelectedVesSectionDetails.VisCouldNotInspect = vesSectionDetails.VisCouldNotInspect;
+            if (SelectedVesSectionDetails != null)
+            {
+                SelectedVesSectionDetails.VisIsInspectioncompleted = vesSectionDetails.VisIsInspectioncompleted;
+                SelectedVesSectionDetails.VisCouldNotInspect = vesSectionDetails.VisCouldNotInspect;
+            }
             if (!string.IsNullOrWhiteSpace(vesSectionDetails.VisIdCSVHIerarchy))
             {
                 hierarchyIds = vesSectionDetails.VisIdCSVHIerarchy.Split(',').ToList();
@@ -502,7 +504,7 @@ namespace Inspection.Management.ViewModels
                     var selectedNode = selectedRootNode.Children.FirstOrDefault(x => hierarchyIds.Contains(x.Entity.VisID));
                     if (selectedNode != null)
                     {
-                        selectedNode.IsRootChildsCompleted = await _LocalInspectionService.IsChildCompleted(selectedRootNode.Entity.VisID);
+                        selectedNode.IsRootChildsCompleted = await _LocalInspectionService.IsChildCompleted(selectedNode.Entity.VisID);
                         await SetChildNodeCompleted(selectedNode);
                     }
                 }
@@ -549,6 +551,8 @@ namespace Inspection.Management.ViewModels
         /// </summary>
         public override void Destroy()
         {
+            MessagingCenter.Unsubscribe<InspectionTabViewModel, VESInspectionSection>
+            (this, MessagingTokens.RefreshDetailsToken);
             if (SectionHierarchies != null)
             {
                 SectionHierarchies.Clear();
