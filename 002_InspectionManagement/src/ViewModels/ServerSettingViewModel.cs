@@ -394,7 +394,7 @@ namespace Inspection.Management.ViewModels
                         var appUpdateDetails = await _ServerConnectionService.CheckForUpdatebyAppId(appversion, appID, GetCurrentCancellationToken());
                         if (appUpdateDetails != null && appUpdateDetails.Any())
                         {
-                            var latestAppDetails = appUpdateDetails.OrderByDescending(x => x.AppVersionNumber).FirstOrDefault();
+                            var latestAppDetails = appUpdateDetails.OrderByDescending(x => Version.TryParse(x.AppVersionNumber, out var parsedVersion) ? parsedVersion : null).FirstOrDefault();
                             // The Version constructor throws if either string is not 2 to 4
                             // numeric parts after the prefix is removed.
                             var serverVersion = new Version(latestAppDetails.AppVersionNumber);
@@ -463,10 +463,18 @@ namespace Inspection.Management.ViewModels
             {
                 // The four fetches run together, and all of them complete before anything below is
                 // saved.
-                await Task.WhenAll(SecurityService.GetUserRoles(GetCurrentCancellationToken()),
-                    SecurityService.GetUserSettings(GetCurrentCancellationToken()),
-                    _ServerConnectionService.GetVesselDetails(GetCurrentCancellationToken()),
-                    _ServerConnectionService.GetSiteInfoDetails(GetCurrentCancellationToken()));
+                try
+                {
+                    await Task.WhenAll(SecurityService.GetUserRoles(GetCurrentCancellationToken()),
+                        SecurityService.GetUserSettings(GetCurrentCancellationToken()),
+                        _ServerConnectionService.GetVesselDetails(GetCurrentCancellationToken()),
+                        _ServerConnectionService.GetSiteInfoDetails(GetCurrentCancellationToken()));
+                }
+                catch (Exception ex)
+                {
+                    HandleExceptions()(ex);
+                    return;
+                }
 
                 AppConfiguration.UserName = Username?.Value;
                 AppConfiguration.Password = Password?.Value;
