@@ -163,8 +163,6 @@ namespace Inspection.Management.ViewModels
             var sectionNode = (context.Item as SectionHierarchy);
             // SetChildren is not awaited. It finishes the context itself when loading ends.
             _ = SetChildren(sectionNode, context);
-            if (context != null)
-                context.Finish();
         }
 
         /// <summary>
@@ -202,11 +200,10 @@ namespace Inspection.Management.ViewModels
             }
             catch (Exception ex)
             {
-                // On failure the error is logged, the node is collapsed and the load is tried
-                // again without the context.
+                // On failure the error is logged and the node is collapsed.
                 ExceptionService.Error(GetType().Name, ex, true);
-                sectionHierarchy.IsCollapsed = true;
-                await SetChildren(sectionHierarchy, null);
+                if (sectionHierarchy != null)
+                    sectionHierarchy.IsCollapsed = true;
             }
             finally
             {
@@ -454,7 +451,7 @@ namespace Inspection.Management.ViewModels
 
                     if (selectedNode != null)
                     {
-                        selectedNode.IsRootChildsCompleted = await _LocalInspectionService.IsChildCompleted(selectedRootNode.Entity.VisID);
+                        selectedNode.IsRootChildsCompleted = await _LocalInspectionService.IsChildCompleted(selectedNode.Entity.VisID);
                         await SetChildNodeCompleted(selectedNode);
                     }
                 }
@@ -473,6 +470,7 @@ namespace Inspection.Management.ViewModels
                 SectionHierarchies.Clear();
                 SectionHierarchies = null;
             }
+            MessagingCenter.Unsubscribe<InspectionTabViewModel, VESInspectionSection>(this, MessagingTokens.RefreshDetailsToken);
             base.Destroy();
         }
         #endregion
