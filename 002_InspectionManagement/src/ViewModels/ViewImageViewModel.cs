@@ -178,11 +178,13 @@ namespace Inspection.Management.ViewModels
                             // Editing is allowed only if the attachment is not yet synced to the
                             // database and the visit was neither transferred over USB nor
                             // exported. A null visit makes it read-only. If the lookup throws,
-                            // IsEditable keeps its current value, which starts as true.
+                            // the error is logged and the attachment is read-only as well.
                             IsEditable = (!(this.ImageData.ImageDetails.IsDBSync) && details != null && ((!details.IsUsbdatatransfer) && (!details.IsExporteddata) && (!details.IsUsbdatatransferuwptoios)));
                         }
-                        catch (Exception)
+                        catch (Exception exc)
                         {
+                            ExceptionService.Error(this.GetType().Name, exc);
+                            IsEditable = false;
                         }
                     }
                     else
