@@ -93,6 +93,8 @@ namespace Inspection.Management.Tests
                 var container = (IContainerProvider)typeof(PrismApplication).GetProperty("Container", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(app);
                 var database = container.Resolve<IDbConnection>().Connection;
                 database.InsertOrReplace(new VesVisit { VstID = "VST-TOUR" });
+                // A section of its own visit for the question list, which the other stops' section lists leave out.
+                database.InsertOrReplace(new Inspection.Management.Model.Entities.Dbo.VESInspectionSection { VisID = "VIS-QUESTIONS", VstId = "VST-QUESTIONS", SecId = "SEC-TOUR", PtrId = "SEC-TOUR" });
                 // Errors the view models catch reach the exception service, which stores them as crash reports.
                 var reported = 0;
                 void Reported(string where)

@@ -70,7 +70,7 @@ namespace Inspection.Management.Tests
                 new Stop("NavigationPage/MainSectionAndroidPage", "MainSectionAndroidPage", ("VstId", "VST-TOUR")),
                 new Stop("NavigationPage/SearchSectionPage", "SearchSectionPage", ("VstId", "VST-TOUR")),
                 new Stop("NavigationPage/PreviousInspectionDetailsPage", "PreviousInspectionDetailsPage", ("VstId", "VST-TOUR"), ("SectionId", "SEC-TOUR")),
-                new Stop("NavigationPage/ViewQuestionListPage", "ViewQuestionListPage", ("VstId", "VST-TOUR")),
+                new Stop("NavigationPage/ViewQuestionListPage", "ViewQuestionListPage", ("VstId", "VST-QUESTIONS"), ("SectionEquipment", new SectionHierarchy(new VESInspectionSection { SecId = "SEC-TOUR", PtrId = "SEC-TOUR" }))),
                 new Stop("NavigationPage/SubSectionEquipmentPage", "SubSectionEquipmentPage", ("VstId", "VST-TOUR"), ("SectionId", "SEC-TOUR"), ("SectionName", "Deck"), ("TemplateId", "TPL-TOUR"), ("VesInpsectionSectionId", "VIS-TOUR")),
                 new Stop("NavigationPage/AddFindings", "AddFindings", ("VstId", "VST-TOUR"), ("SectionId", "SEC-TOUR")),
                 new Stop("NavigationPage/HelpPage", "HelpPage"),

@@ -128,7 +128,7 @@ namespace Inspection.Management.ViewModels
         {
             _LocalInspectionService = localInspectionService;
         }
-        public override Task Initialize()
+        public override async Task Initialize()
         {
             if (NavigationParameters != null && NavigationParameters.Any())
             {
@@ -138,10 +138,10 @@ namespace Inspection.Management.ViewModels
                 _VstId = NavigationParameters.GetValue<string>(NavigationParams.VstId);
             }
 
-            // Loading is not awaited. Initialize returns first and the list fills in the
-            // background.
-            Task t = GetAllQuestions();
-            return base.Initialize();
+            // Loading is awaited, so Initialize returns once the list is filled and any
+            // failure reaches the caller.
+            await GetAllQuestions();
+            await base.Initialize();
         }
 
         private void ExecuteCloseCommentsPopupCommand()
