@@ -70,7 +70,7 @@ namespace Inspection.Management.Views.CustomPages
             {
                 return IconResources.Ic_GeneralInformation;
             }
-            if (Device.RuntimePlatform == "WinPhone")
+            if (Device.RuntimePlatform == Device.UWP)
             {
                 return "Assets/ic_general_information.png";
             }
