@@ -132,6 +132,11 @@ namespace Inspection.Management.Views
             }
             catch (Exception ex)
             {
+                System.Diagnostics.Debug.WriteLine(ex);
+            }
+            finally
+            {
+                isRefresh = false;
             }
         }
     }
