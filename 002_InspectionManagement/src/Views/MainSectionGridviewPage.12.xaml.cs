@@ -25,7 +25,7 @@ namespace Inspection.Management.Views
             InitializeComponent();
         }
 
-        public new void OnAppearing()
+        protected override void OnAppearing()
         {
             try
             {
