@@ -215,6 +215,7 @@ namespace Inspection.Management.Views
             }
             catch (Exception ex)
             {
+                await DisplayAlert("Error", ex.Message, "OK");
             }
         }
 
