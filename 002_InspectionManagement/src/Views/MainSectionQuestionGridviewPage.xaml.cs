@@ -195,9 +195,9 @@ namespace Inspection.Management.Views
 
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                System.Diagnostics.Debug.WriteLine(ex);
             }
         }
       }
