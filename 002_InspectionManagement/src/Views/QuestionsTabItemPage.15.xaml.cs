@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Inspection.Management.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuestionsTabItemPage : ContentView
     {
         private ViewCell CreateQuestionItemCell()
