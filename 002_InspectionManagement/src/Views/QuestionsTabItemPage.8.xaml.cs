@@ -146,7 +146,7 @@ namespace Inspection.Management.Views
                     Triggers = {
                         new DataTrigger (typeof (Editor)) {
                             Binding = new Binding (mode: BindingMode.OneTime, path: "QuestionAnswerType"),
-                            Value = Inspection.Management.Model.Enums.QuestionAnswerType.Details,
+                            Value = "Text",
                             Setters = {
                                 new Setter {
                                     Property = Editor.TextProperty,
