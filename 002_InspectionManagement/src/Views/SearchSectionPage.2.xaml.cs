@@ -209,7 +209,7 @@ namespace Inspection.Management.Views
                 Text = "No Records",
                 Style = (Style)GetStaticResource("NoRecordMessageLabelStyle")
             };
-            noRecordsLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("ItemHasDaTa", converter: (IValueConverter)GetStaticResource("InvertBooleanConverterKey")));
+            noRecordsLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("ItemHasDaTa", converter: (IValueConverter)GetStaticResource("InvertBooleanConverter")));
             mainGrid.Children.Add(noRecordsLabel);
 
             var contentView = new VContentView();
