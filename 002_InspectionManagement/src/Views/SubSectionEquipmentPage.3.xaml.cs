@@ -18,7 +18,7 @@ namespace Inspection.Management.Views
             // The layout must be loaded before any FindByName call, because the named elements
             // exist only after the XAML is parsed.
             Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(SubSectionEquipmentPage));
-            Parent = this.FindByName<VContentPage>("Parent");
+            Parent = this.FindByName<SubSectionEquipmentPage>("Parent");
             // Each string must match an x:Name in this page's XAML and the requested control type;
             // a missing name leaves its field null.
             treeview = this.FindByName<Telerik.XamarinForms.DataControls.RadTreeView>("treeview");
