@@ -119,7 +119,7 @@ namespace Inspection.Management.Views
 
 			var tap = new TapGestureRecognizer();
 			tap.SetBinding(TapGestureRecognizer.CommandProperty,
-				new Binding("BindingContext.OpenCommentsPopupCommand", source: FindByName("Parent")));
+				new Binding("BindingContext.OpenCommentsPopupCommand", source: FindByName("Parent") ?? this));
 			tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, "Details");
 			icon.GestureRecognizers.Add(tap);
 
