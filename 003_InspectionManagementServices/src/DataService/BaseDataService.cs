@@ -108,12 +108,12 @@ namespace Inspection.Management.Services.DataService
         /// <returns></returns>
         public async Task<T> PostFetchObject<T>(string url, object toPost, CancellationToken cancellationToken, Dictionary<string, string> headers = null, Dictionary<string, string> token = null)
         {
-            return await RestServiceCall.PostFetchObject<T>(url, ContentType, toPost, cancellationToken, headers, GetTokenIfRequiresAuthentication());
+            return await RestServiceCall.PostFetchObject<T>(url, ContentType, toPost, cancellationToken, headers, token ?? GetTokenIfRequiresAuthentication());
         }
 
         public async Task<string> PostFetchString<T>(string url, HttpContentType contentType, object toPost, CancellationToken cancellationToken, Dictionary<string, string> headers = null, bool allowEmptyReponse = false)
         {
-            return await RestServiceCall.PostFetchString<T>(url, ContentType, toPost, cancellationToken, headers, GetTokenIfRequiresAuthentication());
+            return await RestServiceCall.PostFetchString<T>(url, contentType, toPost, cancellationToken, headers, GetTokenIfRequiresAuthentication());
         }
 
         /// <summary>
