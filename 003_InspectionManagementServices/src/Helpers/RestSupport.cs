@@ -57,7 +57,7 @@ namespace Inspection.Management.Services.Helpers
                             generalEx.Data.Add(key, errors[key]);
                         }
                     }
-                    return generalEx == null ? new Exception(UnknownException) : generalEx;
+                    return generalEx == null ? new Exception(String.IsNullOrEmpty(rawContent) ? UnknownException : rawContent) : generalEx;
                 }
             }
             else
