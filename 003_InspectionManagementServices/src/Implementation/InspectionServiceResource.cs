@@ -116,7 +116,7 @@ namespace Inspection.Management.Services.Implementation
             }
             else
             {
-                string FormatString = null;
+                string FormatString = TokenServiceApiUrl;
                 var ServiceFormat = _SettingService.GetSetting("TokenServiceApiUrl").Result;
                 if (ServiceFormat != null)
                 {
@@ -135,7 +135,7 @@ namespace Inspection.Management.Services.Implementation
             }
             else
             {
-                string FormatString = null;
+                string FormatString = SecureVesselAPIServiceUrl;
                 var ServiceFormat = _SettingService.GetSetting("VesselServiceApiUrl").Result;
                 if (ServiceFormat != null)
                 {
@@ -156,7 +156,7 @@ namespace Inspection.Management.Services.Implementation
             {
 
             }
-            return MaintainerServiceEndpoint;
+            return _MaintainerServiceEndpoint;
         }
 
         private string GetDocumentServiceEndPoint()
@@ -167,7 +167,7 @@ namespace Inspection.Management.Services.Implementation
             }
             else
             {
-                string FormatString = null;
+                string FormatString = DocumentServiceApiUrl;
                 var ServiceFormat = _SettingService.GetSetting("DocumentServiceApiUrl").Result;
                 if (ServiceFormat != null)
                 {
