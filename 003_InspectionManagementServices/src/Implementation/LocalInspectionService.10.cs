@@ -128,6 +128,7 @@ namespace Inspection.Management.Services.Implementation
             }
             catch (Exception ex)
             {
+                throw;
             }
 
            
@@ -171,7 +172,7 @@ namespace Inspection.Management.Services.Implementation
                     "from VESInspectionSectionDetails vsd\r\n" +
                     "inner join VESInspectionSection vis on vis.VIS_ID=vsd.VIS_ID and vis.VIS_CouldNotInspect=0 and (vsd.VSD_TextAnswer is not null or vsd.VSD_BooleanAnswer is not null or vsd.VSD_NumericAnswer is not null or vsd.VSD_ScaleAnswer is not null or vsd.VSD_DateAnswer is not null or vsd.VSD_UserDefinedAnswer is not null)\r\n"+
                     "                and vis.VST_ID=?\r\n"+
-                    "inner join InspectionTemplateSectionDetails istd  on istd.SDL_ID=vsd.SDL_ID and istd.SDL_IsRequired=1 and istd.SDL_IsDeleted=0 and istd.IAL_ID_Type='GLAS00000006'\r\n"+
+                    "inner join InspectionTemplateSectionDetails istd  on istd.SDL_ID=vsd.SDL_ID and istd.SDL_IsRequired=1 and (istd.SdlIsDeleted=0 or istd.SdlIsDeleted is null) and istd.IAL_ID_Type='GLAS00000006'\r\n"+
                     " ", vstId).FirstOrDefault();
 
 
@@ -180,6 +181,7 @@ namespace Inspection.Management.Services.Implementation
             }
             catch(Exception ex)
             {
+                throw;
             }
 
             return pendingQuestionCount;
@@ -327,7 +329,7 @@ namespace Inspection.Management.Services.Implementation
         {
                 var res = _dbConnection.Connection.Table<DocAttachment>().Where(doc => doc.DatId == DatId && !doc.IsDBSync)?
                         .Select(doc => new DocAttachment{DocInString = doc.DocInString }).FirstOrDefault();
-                return res.DocInString;
+                return res?.DocInString;
         }
 
         public async Task<DocAttachment> GetDocumentDetailsUsingVisitIdFetchFirst(string vstId)
