@@ -140,6 +140,7 @@ namespace Inspection.Management.Services.Implementation
             }
             catch (Exception)
             {
+                throw;
             }
             return null;
         }
