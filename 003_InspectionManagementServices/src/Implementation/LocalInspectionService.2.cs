@@ -195,6 +195,7 @@ namespace Inspection.Management.Services.Implementation
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
 
             });
