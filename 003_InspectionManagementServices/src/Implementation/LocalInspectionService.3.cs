@@ -88,6 +88,7 @@ namespace Inspection.Management.Services.Implementation
                     }
                     catch (Exception ex)
                     {
+                        throw;
                     }
 
 
@@ -141,6 +142,7 @@ namespace Inspection.Management.Services.Implementation
                     }
                     catch (Exception ex)
                     {
+                        throw;
                     }
 
 
@@ -149,7 +151,7 @@ namespace Inspection.Management.Services.Implementation
 
 
             }
-            catch (Exception ex)
+            catch (Exception ex) when (sectionEquipmentList == null)
             {
 
             }
