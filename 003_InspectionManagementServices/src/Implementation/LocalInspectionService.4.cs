@@ -94,7 +94,7 @@ namespace Inspection.Management.Services.Implementation
                                 i.ChildQuestionMandatoryFilled = answerfilledCount;
                             }
                             catch (Exception ex)
-                            { }
+                            { throw; }
                             totalCount = 0;
                             totalCNICount = 0;
                             answerfilledCount = 0;
@@ -140,7 +140,7 @@ namespace Inspection.Management.Services.Implementation
                                 i.ChildPhotoMandatoryCompletedCount = answerfilledCount;
                             }
                             catch (Exception ex)
-                            { }
+                            { throw; }
                            
                             //Get the child photo count -End
                         }
@@ -148,6 +148,7 @@ namespace Inspection.Management.Services.Implementation
             }
             catch(Exception ex)
             {
+                throw;
 
             }
             
@@ -242,6 +243,7 @@ namespace Inspection.Management.Services.Implementation
             }
             catch (Exception ex)
             {
+                throw;
 
             }
             return filteredResponse;
