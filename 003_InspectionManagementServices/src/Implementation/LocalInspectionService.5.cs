@@ -39,7 +39,7 @@ namespace Inspection.Management.Services.Implementation
             }
             catch (Exception)
             {
-
+                throw;
             }
             return response;
         }
@@ -64,7 +64,7 @@ namespace Inspection.Management.Services.Implementation
             }
             catch (Exception)
             {
-
+                throw;
             }
             return sectionHierarchyChildren;
         }
