@@ -60,6 +60,10 @@ namespace Inspection.Management.Services.Implementation
                     response += _dbConnection.Connection.InsertOrReplace(currentInspection); ;
                     CalculateAndRaiseCompletionCount(completionCountCallback, totalcount, response);
                }
+               if (downloadedpreviousInspection == null)
+               {
+                    return response;
+               }
                if (downloadedpreviousInspection.VesInspectionSectionList != null && downloadedpreviousInspection.VesInspectionSectionList.Any())
                {
                     foreach (var vesInspectionSection in downloadedpreviousInspection.VesInspectionSectionList)
@@ -109,7 +113,7 @@ namespace Inspection.Management.Services.Implementation
                          findings.VisId = downloadedFinding.VIS_ID;
                          findings.ClearedBy = downloadedFinding.ClearedBy;
                          findings.DatClear = downloadedFinding.ClearedOn;
-                         findings.SecId = downloadedpreviousInspection.VesInspectionSectionList.FirstOrDefault(x => x.VIS_ID == findings.VisId)?.SEC_ID;
+                         findings.SecId = downloadedpreviousInspection.VesInspectionSectionList?.FirstOrDefault(x => x.VIS_ID == findings.VisId)?.SEC_ID;
                          response += _dbConnection.Connection.InsertOrReplace(findings);
                          CalculateAndRaiseCompletionCount(completionCountCallback, totalcount, response);
                     }
@@ -337,12 +341,14 @@ namespace Inspection.Management.Services.Implementation
                                    }
                                    catch (Exception)
                                    {
+                                        throw;
                                    }
                               }
                          }
                     }
                     catch (Exception)
                     {
+                         throw;
                     }
 
                }
