@@ -133,7 +133,7 @@ namespace Inspection.Management.Services.Implementation
                             var result = _dbConnection.Connection.InsertOrReplace(parentInspectionSection);
 
 
-                            Task checkForParentSectionCompletion = new Task(() => CheckAndSetParentInspectionComplete(parentInspectionSection));
+                            Task checkForParentSectionCompletion = new Task(() => CheckAndSetParentInspectionComplete(parentInspectionSection).Wait());
                             checkForParentSectionCompletion.RunSynchronously();
 
                             checkForParentSectionCompletion.Wait();
@@ -178,7 +178,7 @@ namespace Inspection.Management.Services.Implementation
                 }
                 catch (Exception ex)
                 {
-
+                    throw;
                 }
             });
         }
