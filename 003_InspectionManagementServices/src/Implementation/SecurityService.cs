@@ -138,6 +138,8 @@ namespace Inspection.Management.Services.Implementation
 
             var refreshToken = await _settingService.GetSetting("rfid");
             var currentToken = await _settingService.GetSetting("vsid");
+            if (refreshToken == null || currentToken == null)
+                return false;
 
             var refreshArgs = new Dictionary<string, string>()
             {
