@@ -108,7 +108,7 @@ namespace Inspection.Management.Services.Implementation
 
         public Task<List<PlanVesselDetails>> SearchVesselsByName(string searchText, CancellationToken cancellationToken)
         {
-            string uriPath = $"{_serviceResources.DataServiceEndpoint}{DataEndPointPostFix}GetVesselsForPlanInspectionByName?vesName={searchText}";
+            string uriPath = $"{_serviceResources.DataServiceEndpoint}{DataEndPointPostFix}GetVesselsForPlanInspectionByName?vesName={WebUtility.UrlEncode(searchText)}";
 
             return Get<List<PlanVesselDetails>>(uriPath, cancellationToken);
         }
