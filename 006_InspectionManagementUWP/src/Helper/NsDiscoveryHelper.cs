@@ -19,7 +19,7 @@ namespace Inspection.Management.UWP.Helper
             CancellationTokenSource wcTokenSource = new CancellationTokenSource(timeInMilliSeconds);
             try
             {
-                wcTokenSource.Token.Register(() =>
+                CancellationTokenRegistration registration = wcTokenSource.Token.Register(() =>
                 {
                     if (nsResult.Task.Status != TaskStatus.RanToCompletion)
                     {
@@ -32,6 +32,11 @@ namespace Inspection.Management.UWP.Helper
                         nsResult.SetResult(result);
                     }
 
+                });
+                nsResult.Task.ContinueWith(_ =>
+                {
+                    registration.Dispose();
+                    wcTokenSource.Dispose();
                 });
 
             }
