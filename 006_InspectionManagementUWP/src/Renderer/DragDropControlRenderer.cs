@@ -50,6 +50,13 @@ namespace Inspection.Management.UWP.Renderer
                     {
                         dropTraget.DropedImageItems(items);
                     }
+                    else
+                    {
+                        foreach (var image in items)
+                        {
+                            image.ImageStream?.Dispose();
+                        }
+                    }
                 }
             }
         }
