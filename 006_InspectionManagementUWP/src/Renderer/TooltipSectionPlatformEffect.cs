@@ -49,12 +49,17 @@ namespace Inspection.Management.UWP.Renderer
 
                     ToolTipService.SetToolTip(view, tooltip);
                 }
+                else
+                {
+                    ToolTipService.SetToolTip(view, null);
+                }
             } catch(Exception ex) { }
 
         }
 
         protected override void OnDetached()
         {
+            TooltipSectionEffect.TooltipChanged -= TooltipChanged;
             var view = Control ?? Container;
             if (view != null)
             {
