@@ -96,16 +96,18 @@ namespace Inspection.Management.UWP.Services
         {
             var imageDimensions = new PhotoDimensions();
 
-            var imageStream = new InMemoryRandomAccessStream();
-            DataWriter written = new DataWriter(imageStream);
-            written.WriteBytes(imageData);
-            written.StoreAsync();
-            imageStream.Seek(0);
-            var bitmap = new BitmapImage();
-            bitmap.SetSourceAsync(imageStream);
-            imageDimensions.Height = bitmap.PixelHeight;
-            imageDimensions.Width = bitmap.PixelWidth;
-            return imageDimensions;
+            using (var imageStream = new InMemoryRandomAccessStream())
+            using (DataWriter written = new DataWriter(imageStream))
+            {
+                written.WriteBytes(imageData);
+                written.StoreAsync();
+                imageStream.Seek(0);
+                var bitmap = new BitmapImage();
+                bitmap.SetSourceAsync(imageStream);
+                imageDimensions.Height = bitmap.PixelHeight;
+                imageDimensions.Width = bitmap.PixelWidth;
+                return imageDimensions;
+            }
 
         }
 
