@@ -41,7 +41,7 @@ namespace Inspection.Management.UWP.Services
         }
         public Task<string> GetPdfDocFilePath(string prefixText, string extension = ".pdf")
         {
-            var filename = "Inspection_Document_Report_" + DateTime.Now.ToString("yyyyMMddhhmmssff") + ".pdf";
+            var filename = prefixText + DateTime.Now.ToString("yyyyMMddhhmmssff") + extension;
 
             return Task.FromResult(Path.Combine(ApplicationData.Current.LocalFolder.Path, filename));
         }
@@ -51,7 +51,7 @@ namespace Inspection.Management.UWP.Services
 
             string path = Path.Combine(ApplicationData.Current.LocalFolder.Path, filename);
 
-            return Task.FromResult(filename);
+            return Task.FromResult(path);
         }
         public Task<string> GetImageDocFilePath(string fileExtension)
         {
@@ -59,7 +59,7 @@ namespace Inspection.Management.UWP.Services
 
             string path = Path.Combine(ApplicationData.Current.LocalFolder.Path, filename);
 
-            return Task.FromResult(filename);
+            return Task.FromResult(path);
         }
 
 
