@@ -43,6 +43,7 @@ namespace Inspection.Management.UWP.Services
         {
             ApplicationData.Current.LocalSettings.Values["parameters"] = path;
             ApplicationData.Current.LocalSettings.Values["osname"] = "android";
+            ApplicationData.Current.LocalSettings.Values["TransferProcessStatus"] = "processing";
             await Windows.ApplicationModel.FullTrustProcessLauncher.LaunchFullTrustProcessForCurrentAppAsync("Receive");
         }
 
