@@ -318,7 +318,8 @@ namespace Inspection.Management.Model.Entities.Shared
             {
                 if (SetProperty(ref _SelectedGeneralCondition, value))
                 {
-                    Entity.ConditionalRating = value.ScaleId;
+                    if (value != null)
+                        Entity.ConditionalRating = value.ScaleId;
                 }
             }
         }
@@ -496,7 +497,7 @@ namespace Inspection.Management.Model.Entities.Shared
             get
             {
                 if (Entity.IsGradingScaleApplicable.GetValueOrDefault(true) == false &&
-                    (!string.IsNullOrWhiteSpace(Entity.SystemAreaId) || (Entity.SectionDetails.UserDefinedSubSection.GetValueOrDefault())) && (Entity.ChildsCount <= 0 && HasChild == false)){
+                    (!string.IsNullOrWhiteSpace(Entity.SystemAreaId) || (Entity.SectionDetails != null && Entity.SectionDetails.UserDefinedSubSection.GetValueOrDefault())) && (Entity.ChildsCount <= 0 && HasChild == false)){
                     return true;
                 }
                 else
