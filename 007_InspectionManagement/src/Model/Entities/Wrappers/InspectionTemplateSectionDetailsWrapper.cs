@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 using Prism.Commands;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -100,6 +101,7 @@ namespace Inspection.Management.Model.Entities.Wrappers
                 if (string.IsNullOrWhiteSpace(value))
                 {
                     Details.NumericAnswer = null;
+                    SetProperty(ref _StrNumericAnswer, value);
                 }
                 else if (float.TryParse(value, out float val))
                 {
@@ -110,9 +112,9 @@ namespace Inspection.Management.Model.Entities.Wrappers
                         Details.NumericAnswer = MaxRoundVal;
                         SetProperty(ref _StrNumericAnswer, value);
                     }
-                    else
+                    else if (decimal.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out decimal decVal))
                     {
-                        var ValRoundVal = Decimal.Round(Convert.ToDecimal(value), 2);
+                        var ValRoundVal = Decimal.Round(decVal, 2);
                         Details.NumericAnswer = ValRoundVal;
                         SetProperty(ref _StrNumericAnswer, value);
                     }
@@ -334,7 +336,7 @@ namespace Inspection.Management.Model.Entities.Wrappers
             }
             else if (QuestionAnswerType == QuestionAnswerType.Numeric)
             {
-                AnswerReturn = Details.NumericAnswer.HasValue ? Details.NumericAnswer.Value.ToString("#.##") : "";
+                AnswerReturn = Details.NumericAnswer.HasValue ? Details.NumericAnswer.Value.ToString("0.##") : "";
             }
             else if (QuestionAnswerType == QuestionAnswerType.UserDefinedList)
             {
