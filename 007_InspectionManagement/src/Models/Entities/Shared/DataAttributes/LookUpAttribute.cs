@@ -44,6 +44,11 @@ namespace Inspection.Management.Models.Entities.Shared.DataAttributes
             return false;
         }
 
+        public override int GetHashCode()
+        {
+            return AttributeId == null ? 0 : AttributeId.GetHashCode();
+        }
+
     }
 
 
