@@ -124,7 +124,7 @@ namespace Inspection.Management.ViewModels
                     AppUpdateDetails = new ObservableCollection<AppUpdateDetails>();
                     if (appUpdateDetails != null && appUpdateDetails.Any())
                     {
-                        var latestAppDetails = appUpdateDetails.OrderByDescending(x => x.AppVersionNumber).FirstOrDefault();
+                        var latestAppDetails = appUpdateDetails.OrderByDescending(x => new Version(x.AppVersionNumber)).FirstOrDefault();
 
                         Version serverVersion = new Version(latestAppDetails.AppVersionNumber);
                         Version localVersion = new Version(appversion);
@@ -148,12 +148,12 @@ namespace Inspection.Management.ViewModels
                         else
                         {
 
-                            foreach (var item in appUpdateDetails.OrderByDescending(x => x.AppVersionNumber).ToList())
+                            foreach (var item in appUpdateDetails.OrderByDescending(x => new Version(x.AppVersionNumber)).ToList())
                             {
                                 AppUpdateDetails.Add(item);
                             }
 
-                            LatestVersionNumber = AppUpdateDetails.Max(x => x.AppVersionNumber);
+                            LatestVersionNumber = latestAppDetails.AppVersionNumber;
 
                             IsBusy = false;
                             ShowUpdatePopup();
