@@ -368,7 +368,7 @@ namespace Inspection.Management.ViewModels
                             if (doclist.Count() <= 0)
                             {
                                 IsPopupOpen = false;
-                                var vesvisit = _SelectedVesVisitWrapper.Entity;
+                                var vesvisit = vesVisit;
                                 vesvisit.IsDocumentSynced = true;
                                 vesvisit.IsDataSynced = true;
                                 vesvisit.ReportStatus = ReportStatus.Completed.GetEnumKeyValue();

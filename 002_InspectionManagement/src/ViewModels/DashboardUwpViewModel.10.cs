@@ -377,9 +377,8 @@ namespace Inspection.Management.ViewModels
                             if (doclist.Count() <= 0)
                             {
                                 IsPopupOpen = false;
-                                // Marks the wrapper's entity as fully synced and completed,
-                                // separately from the vesVisit instance saved above.
-                                VesVisit vesvisit = _SelectedVesVisitWrapper.Entity;
+                                // Marks the visit saved above, with its server id, as fully synced and completed.
+                                VesVisit vesvisit = vesVisit;
                                 vesvisit.IsDocumentSynced = true;
                                 vesvisit.IsDataSynced = true;
                                 vesvisit.ReportStatus = ReportStatus.Completed.GetEnumKeyValue();
