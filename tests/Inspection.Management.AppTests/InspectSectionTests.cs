@@ -109,6 +109,14 @@ namespace Inspection.Management.Tests
             Assert.Equal(("11850.46", "30 to 50 °C"), (host.Show("QuestionsList[0].FormatedStrAnswer"), host.Show("QuestionsList[1].FormatedStrAnswer")));
             host.Ask("do OpenCommentsPopupCommand @QuestionsList[1].Details", "^done: ");
             Assert.Equal(("True", "Unit 4 runs hot"), (host.Show("IsPopupOpen"), host.Show("StrCommentsAnswer")));
+
+            // A zero answer shows as 0, not as unanswered.
+            host.Ask("back", "^back: now on MainSectionUWPPage");
+            host.Ask("do NavigateInspectionPageCommand @ListItemSource[3]", "^done: ");
+            Set(host, Q + "[0].StrNumericAnswer", "0");
+            Save(host, "MainSectionUWPPage");
+            host.Ask("do NavigateViewQuestionsCommand @ListItemSource[3]", "^done: ");
+            Assert.Equal("0", host.Show("QuestionsList[0].FormatedStrAnswer"));
         }
 
         [Theory]

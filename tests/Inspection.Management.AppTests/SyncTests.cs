@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -63,6 +64,8 @@ namespace Inspection.Management.Tests
             Assert.All(synced, d => Assert.Equal(serverIds[d.VsdId], d.Vsd_ID_DB));
             var documents = Database(data).Table<DocAttachment>().Where(d => d.VstId == visit.VstID).ToList();
             Assert.Equal(2, documents.Count);
+            // Upload times are stored as day-month-year on a 24-hour clock.
+            Assert.All(documents, d => Assert.InRange(DateTime.ParseExact(d.DocUploadEndTime, "dd-MM-yy HH:mm:ss:ff", CultureInfo.InvariantCulture), DateTime.Now.AddHours(-1), DateTime.Now));
             Assert.All(documents, d => Assert.Equal(Convert.FromBase64String(d.DocInString), File.ReadAllBytes(Path.Combine(_server.DataFolder, "synced", "documents", d.Dat_Id_DB))));
 
             // A copy of the visit left on a device it was exported from (its photographs pending there, without the server's DAT
