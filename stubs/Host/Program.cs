@@ -22,7 +22,7 @@ namespace Inspection.Management.Host
             return new Inspection.Management.App(initializer);
 #else
             throw new InvalidOperationException(
-                "The host is built without the app: build with -p:HostWithApp=true once 002_InspectionManagement builds.");
+                "The host is built without the app: build with -p:HostWithApp=true once Inspection.Management builds.");
 #endif
         }
     }
