@@ -1,9 +1,0 @@
-using Inspection.Management.Views.CustomPages;
-using Xamarin.Forms.Xaml;
-
-namespace Inspection.Management.Views
-{
-    public partial class ManageFindingsPage : VContentPage
-    {
-    }
-}

@@ -1,9 +1,0 @@
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-
-namespace Inspection.Management.Views
-{
-  public partial class QuestionsTabItemPage : ContentView
-  {
-  }
-}
