@@ -1,4 +1,4 @@
-// Stand-in for Telerik UI for Xamarin (not served): PlatformToken, a markup extension picking a number per platform (named so by ManageFindingsPage.3.xaml).
+// Stand-in for Telerik UI for Xamarin (not served): PlatformToken, a markup extension picking a number per platform (named so by ManageFindingsPage.DefectTableLayout.xaml).
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
