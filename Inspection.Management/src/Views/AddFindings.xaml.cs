@@ -27,7 +27,7 @@ namespace Inspection.Management.Views
             AssignToPicker.SelectedItemTemplate = new DataTemplate(CreateAttributeNameTemplateView);
             AssignToPicker.PlaceholderTemplate = new ControlTemplate(CreateSelectDropdownTemplateView);
             AssignToPicker.DisplayTemplate = new ControlTemplate(CreateAssignToHeaderTemplate);
-            AddFindings_ImageListVIew.ItemTemplate = new DataTemplate(() => new bc { parentValues = new object[] { this } }.LoadDataTemplate());
+            AddFindings_ImageListVIew.ItemTemplate = new DataTemplate(() => new ImageListItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
         }
 
         private void ReasonTapGestureRecognizer_Tapped(object sender, EventArgs e)

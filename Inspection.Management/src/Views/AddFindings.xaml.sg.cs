@@ -12,7 +12,7 @@ namespace Inspection.Management.Views
 {
     public partial class AddFindings : global::Inspection.Management.Views.CustomPages.VContentPage
     {
-        private sealed partial class bc
+        private sealed partial class ImageListItemTemplate
         {
             internal object[] parentValues;
             internal object LoadDataTemplate()

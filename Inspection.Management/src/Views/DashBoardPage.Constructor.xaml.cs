@@ -12,11 +12,11 @@ namespace Inspection.Management.Views
         public DashBoardPage()
         {
             InitializeComponent();
-            // Each vessel's group under its name, then its visits' rows (bs) with the buttons of OngoingRowButtons below them.
+            // Each vessel's group under its name, then its visits' rows (OngoingInspectionRowTemplate) with the buttons of OngoingRowButtons below them.
             OngoingInspectionList.GroupHeaderTemplate = CreateKeyItemTemplate();
             OngoingInspectionList.ItemTemplate = new DataTemplate(() =>
             {
-                var cell = (ViewCell)new bs { parentValues = new object[] { this } }.LoadDataTemplate();
+                var cell = (ViewCell)new OngoingInspectionRowTemplate { parentValues = new object[] { this } }.LoadDataTemplate();
                 ((StackLayout)cell.View).Children.Add((View)((DataTemplate)Resources["OngoingRowButtons"]).CreateContent());
                 return cell;
             });

@@ -7,7 +7,7 @@ namespace Inspection.Management.Views
 {
     public partial class DashBoardPage : Inspection.Management.Views.CustomPages.VContentPage
     {
-        private sealed partial class bs
+        private sealed partial class OngoingInspectionRowTemplate
         {
             internal object[] parentValues;
             internal object LoadDataTemplate()

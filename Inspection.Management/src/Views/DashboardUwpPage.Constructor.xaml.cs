@@ -17,10 +17,10 @@ namespace Inspection.Management.Views
         public DashboardUwpPage()
         {
             InitializeComponent();
-            // The ongoing visit's row (bz) with the buttons of OngoingRowButtons below it.
+            // The ongoing visit's row (OngoingInspectionRowTemplate) with the buttons of OngoingRowButtons below it.
             OngoingInspectionList.ItemTemplate = new DataTemplate(() =>
             {
-                var cell = (ViewCell)new bz { parentValues = new object[] { this } }.LoadDataTemplate();
+                var cell = (ViewCell)new OngoingInspectionRowTemplate { parentValues = new object[] { this } }.LoadDataTemplate();
                 ((StackLayout)cell.View).Children.Add((View)((DataTemplate)Resources["OngoingRowButtons"]).CreateContent());
                 return cell;
             });

@@ -9,7 +9,7 @@ namespace Inspection.Management.Views
 {
     public partial class DashboardUwpPage : global::Inspection.Management.Views.CustomPages.VContentPage
     {
-        private sealed partial class bz
+        private sealed partial class OngoingInspectionRowTemplate
         {
             internal object[] parentValues;
             internal object LoadDataTemplate()

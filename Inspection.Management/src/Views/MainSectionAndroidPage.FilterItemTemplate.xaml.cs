@@ -6,13 +6,13 @@ namespace Inspection.Management.Views {
     
     public partial class MainSectionAndroidPage : Inspection.Management.Views.CustomPages.VContentPage {
         
-        private sealed class de {
+        private sealed class FilterItemTemplate {
             
             internal object[] parentValues;
             
             internal Inspection.Management.Views.MainSectionAndroidPage root;
             
-            public de() {
+            public FilterItemTemplate() {
             }
             
             internal object LoadDataTemplate() {

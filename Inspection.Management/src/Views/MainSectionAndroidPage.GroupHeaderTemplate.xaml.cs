@@ -9,7 +9,7 @@ namespace Inspection.Management.Views
 {
     public partial class MainSectionAndroidPage : VContentPage
     {
-        private sealed partial class dc
+        private sealed partial class SectionGroupHeaderTemplate
         {
             internal object[] parentValues;
             internal object LoadDataTemplate()

@@ -31,8 +31,8 @@ namespace Inspection.Management.Views
         public MainSectionAndroidPage()
         {
             InitializeComponent();
-            MyListView.GroupHeaderTemplate = new DataTemplate(() => new dc { parentValues = new object[] { this } }.LoadDataTemplate());
-            FilterList.ItemTemplate = new DataTemplate(() => new de { parentValues = new object[] { this }, root = this }.LoadDataTemplate());
+            MyListView.GroupHeaderTemplate = new DataTemplate(() => new SectionGroupHeaderTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
+            FilterList.ItemTemplate = new DataTemplate(() => new FilterItemTemplate { parentValues = new object[] { this }, root = this }.LoadDataTemplate());
             MessagingCenter.Unsubscribe<MainSectionAndroidPage, Boolean>(this, MessagingTokens.RefreshDetailsToken);
             MessagingCenter.Subscribe<MainSectionAndroidPage, Boolean>(this, MessagingTokens.RefreshDetailsToken, (sender, arg) =>
             {

@@ -14,9 +14,9 @@ namespace Inspection.Management.Views
 {
     public partial class MainSectionQuestionGridviewPage: CustomPages.VContentPage
     {
-		private sealed partial class ek
+		private sealed partial class QalTemplates
 		{
-			internal sealed partial class em
+			internal sealed partial class SelectedItemTemplate
 			{
 				internal object[] parentValues;
 				internal object LoadDataTemplate()

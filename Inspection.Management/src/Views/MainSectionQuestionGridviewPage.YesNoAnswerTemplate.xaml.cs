@@ -8,7 +8,7 @@ namespace Inspection.Management.Views
 {
     public partial class MainSectionQuestionGridviewPage : global::Inspection.Management.Views.CustomPages.VContentPage
     {
-        private sealed partial class eo
+        private sealed partial class YesNoAnswerTemplate
         {
             internal object[] parentValues;
             internal object LoadDataTemplate()

@@ -26,10 +26,10 @@ namespace Inspection.Management.Views
             QuestionColumn.CellContentTemplate = CreateQuestionDescriptionTemplate();
             Resources.Add("ScaleValueItemTemplate", CreateScaleValueItemTemplate());
             Resources.Add("QalItemTemplate", CreateQalLegendItemTemplate());
-            Resources.Add("QalSelectedItemTemplate", new DataTemplate(() => new ek.em { parentValues = new object[] { this } }.LoadDataTemplate()));
+            Resources.Add("QalSelectedItemTemplate", new DataTemplate(() => new QalTemplates.SelectedItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate()));
             AnswerColumn.CellContentTemplate = new QuestionTypeItemTemplateSelector
             {
-                YesOrNoQuestionTemplate = new DataTemplate(() => new eo { parentValues = new object[] { this } }.LoadDataTemplate()),
+                YesOrNoQuestionTemplate = new DataTemplate(() => new YesNoAnswerTemplate { parentValues = new object[] { this } }.LoadDataTemplate()),
                 ScaleQuestionTemplate = (DataTemplate)Resources["ScaleAnswerTemplate"],
                 UserDefinedListTemplate = (DataTemplate)Resources["UserDefinedAnswerTemplate"],
                 NumberQuestionTemplate = CreateNumericAnswerTemplate(),

@@ -10,7 +10,7 @@ namespace Inspection.Management.Views
 {
 	public partial class MainSectionUWPPage : VContentPage
 	{
-		private sealed partial class fd
+		private sealed partial class SectionItemTemplate
 		{
 			internal object[] parentValues;
 			internal object LoadDataTemplate()

@@ -15,7 +15,7 @@ namespace Inspection.Management.Views
         public MainSectionUWPPage()
         {
             InitializeComponent();
-            SectionListView.ItemTemplate = new DataTemplate(() => new fd { parentValues = new object[] { this } }.LoadDataTemplate());
+            SectionListView.ItemTemplate = new DataTemplate(() => new SectionItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
             SectionListView.GroupHeaderTemplate = new DataTemplate(LoadDataTemplate);
         }
 

@@ -31,8 +31,8 @@ namespace Inspection.Management.Views
             QuestioListView.ItemTemplate = new QuestionTypeItemTemplateSelector
             {
                 NumberQuestionTemplate = QuestioListView.ItemTemplate,
-                YesOrNoQuestionTemplate = new DataTemplate(new gl { parentValues = new object[] { this } }.LoadDataTemplate),
-                DateTimeQuestionTemplate = new DataTemplate(new gm { parentValues = new object[] { this } }.LoadDataTemplate),
+                YesOrNoQuestionTemplate = new DataTemplate(new YesNoQuestionTemplate { parentValues = new object[] { this } }.LoadDataTemplate),
+                DateTimeQuestionTemplate = new DataTemplate(new DateQuestionTemplate { parentValues = new object[] { this } }.LoadDataTemplate),
                 TextQuestionTemplate = CreateQuestionCommentTemplate(),
                 ScaleQuestionTemplate = (DataTemplate)Resources["ScaleQuestionListTemplate"],
                 UserDefinedListTemplate = (DataTemplate)Resources["UserDefinedListItemTemplate"]

@@ -8,7 +8,7 @@ namespace Inspection.Management.Views
 
     public partial class QuestionsTabItemPage : ContentView
     {
-        private sealed partial class gm
+        private sealed partial class DateQuestionTemplate
         {
             internal object[] parentValues;
             internal object LoadDataTemplate()

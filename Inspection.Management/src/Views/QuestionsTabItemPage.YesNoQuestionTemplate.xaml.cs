@@ -9,7 +9,7 @@ namespace Inspection.Management.Views
 {
     public partial class QuestionsTabItemPage : global::Xamarin.Forms.ContentView
     {
-        private sealed partial class gl
+        private sealed partial class YesNoQuestionTemplate
         {
             internal object[] parentValues;
             internal object LoadDataTemplate()
