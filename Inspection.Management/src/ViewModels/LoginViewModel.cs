@@ -78,7 +78,7 @@ namespace Inspection.Management.ViewModels
             ValidationGroup();
             this.settingService = settingService;
             _DeviceInformation = deviceInformation;
-            this.ndg = serverConnectionService;
+            this._serverConnectionService = serverConnectionService;
             _serviceResources = serviceResources;
             // Defaults to office mode. Because SetTypeOfUser bypasses the setters, this does not
             // start the vessel server check.
@@ -120,7 +120,7 @@ namespace Inspection.Management.ViewModels
                         appversion = appversion.Replace("v.", "");
                     string appID = Device.RuntimePlatform == DevicePlatform.UWP.ToString() ? Constants.UWPAppPkId : Constants.MobileAppPkId;
 
-                    var appUpdateDetails = await ndg.CheckForUpdatebyAppId(appversion, appID, GetCurrentCancellationToken());
+                    var appUpdateDetails = await _serverConnectionService.CheckForUpdatebyAppId(appversion, appID, GetCurrentCancellationToken());
                     AppUpdateDetails = new ObservableCollection<AppUpdateDetails>();
                     if (appUpdateDetails != null && appUpdateDetails.Any())
                     {
@@ -550,7 +550,7 @@ namespace Inspection.Management.ViewModels
                         // original exception is dropped.
                         await Task.WhenAll(SecurityService.GetUserRoles(GetCurrentCancellationToken()),
                             SecurityService.GetUserSettings(GetCurrentCancellationToken()),
-                            ndg.GetSiteInfoDetails(GetCurrentCancellationToken())
+                            _serverConnectionService.GetSiteInfoDetails(GetCurrentCancellationToken())
                             );
                     }
                     catch (Exception)
@@ -563,7 +563,7 @@ namespace Inspection.Management.ViewModels
                     {
                         // Vessel details are loaded only for vessel users, and must arrive before
                         // SaveVesselDetails runs.
-                        await ndg.GetVesselDetails(GetCurrentCancellationToken());
+                        await _serverConnectionService.GetVesselDetails(GetCurrentCancellationToken());
                         SaveVesselDetails();
                     }
                     SaveSiteInfoDetails();

@@ -25,7 +25,7 @@ namespace Inspection.Management.ViewModels.Base
         ISettingService _SettingService;
         IPageDialogService _PageDialogService;
         IServerConnectionResolver _serverConnectionResolver;
-        protected IServerConnectionService ndg;
+        protected IServerConnectionService _serverConnectionService;
         IDeviceInformation deviceInformation;
         IServiceResources serviceResources;
 
@@ -51,7 +51,7 @@ namespace Inspection.Management.ViewModels.Base
             this.deviceInformation = deviceInformation;
             this.serviceResources = serviceResources;
             this._serverConnectionResolver = serverConnectionResolver;
-            this.ndg = serverConnectionService;
+            this._serverConnectionService = serverConnectionService;
         }
 
         public DelegateCommand UpdateCommand => _updateCommand ??
@@ -402,9 +402,9 @@ namespace Inspection.Management.ViewModels.Base
 
         public async void SaveVesselDetails()
         {
-            if (ndg.VesselDetails != null)
+            if (_serverConnectionService.VesselDetails != null)
             {
-                String strVesselDetailsJson = JsonConvert.SerializeObject(ndg.VesselDetails);
+                String strVesselDetailsJson = JsonConvert.SerializeObject(_serverConnectionService.VesselDetails);
                 var VesselDetailsSetting = await _SettingService.GetSetting("LogggedInVesselDetail");
                 if (VesselDetailsSetting != null)
                 {
@@ -423,9 +423,9 @@ namespace Inspection.Management.ViewModels.Base
 
         public async void SaveSiteInfoDetails()
         {
-            if (ndg.SiteInfoDetails != null)
+            if (_serverConnectionService.SiteInfoDetails != null)
             {
-                String strSiteInfoDetailsJson = JsonConvert.SerializeObject(ndg.SiteInfoDetails);
+                String strSiteInfoDetailsJson = JsonConvert.SerializeObject(_serverConnectionService.SiteInfoDetails);
                 var SiteInfoSetting = await _SettingService.GetSetting("LogggedInSiteInfoDetail");
                 if (SiteInfoSetting != null)
                 {
