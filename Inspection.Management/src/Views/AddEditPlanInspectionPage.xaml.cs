@@ -8,7 +8,7 @@ using Prism.Commands;
 using Prism.Services;
 using Plugin.InputKit.Shared.Controls;
 using Rg.Plugins.Popup.Services;
-using xo = Xamarin.Forms;
+using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Inspection.Management.Model;
 using static Xamarin.Essentials.Permissions;
@@ -25,13 +25,13 @@ namespace Inspection.Management.Views
             InitializeComponent();
             InspectionTypeComboBox.ItemTemplate = CreateDescriptionItemTemplate();
             InspectionTypeComboBox.SelectedItemTemplate = CreateBoldDescriptionItemTemplate();
-            CustomPicker.PlaceholderTemplate = new xo.ControlTemplate(CreateSelectTemplateHeader);
-            CustomPicker.DisplayTemplate = new xo.ControlTemplate(() => new TemplateSelectorHeaderTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
+            CustomPicker.PlaceholderTemplate = new ControlTemplate(CreateSelectTemplateHeader);
+            CustomPicker.DisplayTemplate = new ControlTemplate(() => new TemplateSelectorHeaderTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
             CustomPicker.ItemTemplate = CreateTemplateNameItemTemplate();
             CustomPicker.SelectedItemTemplate = CreateBoldTemplateNameItemTemplate();
-            ActivityPicker.PlaceholderTemplate = new xo.ControlTemplate(CreateSelectActivityHeader);
-            ActivityPicker.DisplayTemplate = new xo.ControlTemplate(GetCommonTemplate);
-            ActivityPicker.ItemTemplate = new xo.DataTemplate(GetSelectedValueTemplate);
+            ActivityPicker.PlaceholderTemplate = new ControlTemplate(CreateSelectActivityHeader);
+            ActivityPicker.DisplayTemplate = new ControlTemplate(GetCommonTemplate);
+            ActivityPicker.ItemTemplate = new DataTemplate(GetSelectedValueTemplate);
         }
 
         private void SaveButtonClicked(object sender, System.EventArgs e)
