@@ -27,7 +27,7 @@ namespace Inspection.Management.Views
                 var selectionIndicator = new BoxView() { BackgroundColor = (Color)Application.Current.Resources["MainThemeBlueColor"], HeightRequest = 2, VerticalOptions = LayoutOptions.End };
                 selectionIndicator.SetBinding(VisualElement.IsVisibleProperty, new TemplateBinding("IsSelected"));
                 dtview.Children.Add(selectionIndicator);
-                Label lblEmailService = new Label()
+                Label titleLabel = new Label()
                 {
                     FontSize = (double)Application.Current.Resources["SubHeaderFontSize"],
                     HeightRequest = 30,
@@ -36,8 +36,8 @@ namespace Inspection.Management.Views
                     TextColor = (Color)Application.Current.Resources["MainThemeBlueColor"],
                     VerticalOptions = LayoutOptions.Center,
                 };
-                lblEmailService.SetBinding(Label.TextProperty, new TemplateBinding("Text"));
-                dtview.Children.Add(lblEmailService);
+                titleLabel.SetBinding(Label.TextProperty, new TemplateBinding("Text"));
+                dtview.Children.Add(titleLabel);
                 return dtview;
             });
             return DataTemplates;

@@ -13,8 +13,8 @@ namespace Inspection.Management.Views
         {
             return new DataTemplate(() =>
             {
-                var Statusbinding = new Binding("Item.Level", BindingMode.Default, (IValueConverter)Application.Current.Resources["LevelToPaddingConverterKey"]);
-                var numberBinding = new Binding("Item.IsLoading", BindingMode.Default, (IValueConverter)Application.Current.Resources["InvertBooleanConverterKey"], new Binding("."));
+                var levelPaddingBinding = new Binding("Item.Level", BindingMode.Default, (IValueConverter)Application.Current.Resources["LevelToPaddingConverterKey"]);
+                var notLoadingBinding = new Binding("Item.IsLoading", BindingMode.Default, (IValueConverter)Application.Current.Resources["InvertBooleanConverterKey"], new Binding("."));
                 var chevronBinding = new Binding("Item.HasChild");
                 var trigger = new DataTrigger(typeof(Image))
                 {
@@ -40,7 +40,7 @@ namespace Inspection.Management.Views
                     Margin = new Thickness(10, 0, 0, 0),
                     Children = { StatusChevronControl }
                 };
-                chevronGrid.SetBinding(Grid.IsVisibleProperty, numberBinding);
+                chevronGrid.SetBinding(Grid.IsVisibleProperty, notLoadingBinding);
                 chevronGrid.VerticalOptions = LayoutOptions.Center;
 
                 var busyIndicator = new RadBusyIndicator
@@ -78,7 +78,7 @@ namespace Inspection.Management.Views
 
                 var layout = new StackLayout();
                 Grid.SetColumnSpan(layout, 2);
-                layout.SetBinding(StackLayout.PaddingProperty, Statusbinding);
+                layout.SetBinding(StackLayout.PaddingProperty, levelPaddingBinding);
                 layout.Orientation = StackOrientation.Horizontal;
                 layout.VerticalOptions = LayoutOptions.FillAndExpand;
 
