@@ -84,12 +84,12 @@ namespace Inspection.Management.Services
         Task<List<VESInspectionSection>> GetSubSectionWithEquipmentsByParentId(string vesInspectionSectionId, string vstid = null);
 
         Task<bool> IsAnyChildMandatory(string vesInspectionSectionId);
-        Task<bool> IsAnyChildRatingPending(string vesInspectionSectionId);
-        Task<bool> IsAnyChildPhotographPending(string vesInspectionSectionId);
-        Task<bool> IsAnyChildQuestionPending(string vesInspectionSectionId);
-        Task<bool> IsAnyChildFindingsPending(string vesInspectionSectionId);
+        Task<bool> AreChildRatingsFilled(string vesInspectionSectionId);
+        Task<bool> AreChildPhotographsFilled(string vesInspectionSectionId);
+        Task<bool> AreChildQuestionsFilled(string vesInspectionSectionId);
+        Task<bool> AreChildFindingsFilled(string vesInspectionSectionId);
         Task<bool> IsAnyChildFindingsRequired(string vesInspectionSectionId);
-        Task<bool> IsAnyChildFindingsRequiredForManageFinding(string vesInspectionSectionId);
+        Task<bool> AreAllChildFindingsRequiredForManageFinding(string vesInspectionSectionId);
         Task<bool> IsChildCompleted(string vesInspectionSectionId);
 
 

@@ -171,7 +171,7 @@ namespace Inspection.Management.Services.Implementation
              );
             return isAnyChildMandatory;
         }
-        public async Task<bool> IsAnyChildRatingPending(string vesInspectionSectionId)
+        public async Task<bool> AreChildRatingsFilled(string vesInspectionSectionId)
         {
             string conductManadatoryInspectionTypeId = EnumHelper.GetKeyValue(InspectionConductType.Mandatory);
 
@@ -185,7 +185,7 @@ namespace Inspection.Management.Services.Implementation
             return !isAnyChildChildRatingPending;
         }
 
-        public async Task<bool> IsAnyChildPhotographPending(string vesInspectionSectionId)
+        public async Task<bool> AreChildPhotographsFilled(string vesInspectionSectionId)
         {
             string conductManadatoryInspectionTypeId = EnumHelper.GetKeyValue(InspectionConductType.Mandatory);
 
@@ -199,7 +199,7 @@ namespace Inspection.Management.Services.Implementation
             return !isAnyChildPhotographsPending;
         }
 
-        public async Task<bool> IsAnyChildQuestionPending(string vesInspectionSectionId)
+        public async Task<bool> AreChildQuestionsFilled(string vesInspectionSectionId)
         {
             string conductManadatoryInspectionTypeId = EnumHelper.GetKeyValue(InspectionConductType.Mandatory);
 
@@ -222,7 +222,7 @@ namespace Inspection.Management.Services.Implementation
              );
             return isAnyChildFindingRequired;
         }
-        public async Task<bool> IsAnyChildFindingsRequiredForManageFinding(string vesInspectionSectionId)
+        public async Task<bool> AreAllChildFindingsRequiredForManageFinding(string vesInspectionSectionId)
         {
             bool isAnyChildFindingRequired = _dbConnection.Connection.Table<VESInspectionSection>()
                 .Any
@@ -232,7 +232,7 @@ namespace Inspection.Management.Services.Implementation
              );
             return !isAnyChildFindingRequired;
         }
-        public async Task<bool> IsAnyChildFindingsPending(string vesInspectionSectionId)
+        public async Task<bool> AreChildFindingsFilled(string vesInspectionSectionId)
         {
             bool isAnyChildFindingsPending = _dbConnection.Connection.Table<VESInspectionSection>()
               .Any

@@ -784,10 +784,10 @@ namespace Inspection.Management.ViewModels
                         parentInspectionSection.VisIsOverAllInpsectionCompleted = parentInspectionSection.VisIsInspectioncompleted && parentInspectionSection.IsChildMandatoryCompleted;
                         var parentCompletionCounts = await _localInspectionService.GetSectionCompletionCounts(parentInspectionSection.VisID);
                         parentInspectionSection.TotalChildSectionsInspectionCompleted = parentCompletionCounts != null ? parentCompletionCounts.TotalChildSectionsInspectionCompleted : 0;
-                        parentInspectionSection.IsChildRatingsFilled = await _localInspectionService.IsAnyChildRatingPending(parentInspectionSection.VisID);
-                        parentInspectionSection.IsChildPhotographsFilled = await _localInspectionService.IsAnyChildPhotographPending(parentInspectionSection.VisID);
-                        parentInspectionSection.IsChildQuestionsFilled = await _localInspectionService.IsAnyChildQuestionPending(parentInspectionSection.VisID);
-                        parentInspectionSection.IsChildFindingsFilled = await _localInspectionService.IsAnyChildFindingsPending(parentInspectionSection.VisID);
+                        parentInspectionSection.IsChildRatingsFilled = await _localInspectionService.AreChildRatingsFilled(parentInspectionSection.VisID);
+                        parentInspectionSection.IsChildPhotographsFilled = await _localInspectionService.AreChildPhotographsFilled(parentInspectionSection.VisID);
+                        parentInspectionSection.IsChildQuestionsFilled = await _localInspectionService.AreChildQuestionsFilled(parentInspectionSection.VisID);
+                        parentInspectionSection.IsChildFindingsFilled = await _localInspectionService.AreChildFindingsFilled(parentInspectionSection.VisID);
                         parentInspectionSection.IsChildFindingRequired = await _localInspectionService.IsAnyChildFindingsRequired(parentInspectionSection.VisID);
 
                         await _localInspectionService.SaveVesInspectionSectionDetails(parentInspectionSection);
@@ -805,10 +805,10 @@ namespace Inspection.Management.ViewModels
                             var parentCompletionCounts = await _localInspectionService.GetSectionCompletionCounts(topLevelParent.VisID);
                             topLevelParent.TotalChildSectionsInspectionCompleted = parentCompletionCounts != null ? parentCompletionCounts.TotalChildSectionsInspectionCompleted : 0;
                             topLevelParent.IsChildMandatoryCompleted = await _localInspectionService.IsChildCompleted(topLevelParent.VisID);
-                            topLevelParent.IsChildRatingsFilled = await _localInspectionService.IsAnyChildRatingPending(topLevelParent.VisID);
-                            topLevelParent.IsChildPhotographsFilled = await _localInspectionService.IsAnyChildPhotographPending(topLevelParent.VisID);
-                            topLevelParent.IsChildQuestionsFilled = await _localInspectionService.IsAnyChildQuestionPending(topLevelParent.VisID);
-                            topLevelParent.IsChildFindingsFilled = await _localInspectionService.IsAnyChildFindingsPending(topLevelParent.VisID);
+                            topLevelParent.IsChildRatingsFilled = await _localInspectionService.AreChildRatingsFilled(topLevelParent.VisID);
+                            topLevelParent.IsChildPhotographsFilled = await _localInspectionService.AreChildPhotographsFilled(topLevelParent.VisID);
+                            topLevelParent.IsChildQuestionsFilled = await _localInspectionService.AreChildQuestionsFilled(topLevelParent.VisID);
+                            topLevelParent.IsChildFindingsFilled = await _localInspectionService.AreChildFindingsFilled(topLevelParent.VisID);
                             topLevelParent.IsChildFindingRequired = await _localInspectionService.IsAnyChildFindingsRequired(topLevelParent.VisID);
 
                             await _localInspectionService.SaveVesInspectionSectionDetails(topLevelParent);

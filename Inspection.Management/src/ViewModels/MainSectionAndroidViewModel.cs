@@ -814,10 +814,10 @@ namespace Inspection.Management.ViewModels
                         InspectionSectionCounts parentCompletionCounts = await _LocalInspectionService.GetSectionCompletionCounts(parentInspectionSection.VisID);
                         parentInspectionSection.TotalChildSectionsInspectionCompleted = parentCompletionCounts != null ? parentCompletionCounts.TotalChildSectionsInspectionCompleted : 0;
 
-                        parentInspectionSection.IsChildRatingsFilled = await _LocalInspectionService.IsAnyChildRatingPending(parentInspectionSection.VisID);
-                        parentInspectionSection.IsChildPhotographsFilled = await _LocalInspectionService.IsAnyChildPhotographPending(parentInspectionSection.VisID);
-                        parentInspectionSection.IsChildQuestionsFilled = await _LocalInspectionService.IsAnyChildQuestionPending(parentInspectionSection.VisID);
-                        parentInspectionSection.IsChildFindingsFilled = await _LocalInspectionService.IsAnyChildFindingsPending(parentInspectionSection.VisID);
+                        parentInspectionSection.IsChildRatingsFilled = await _LocalInspectionService.AreChildRatingsFilled(parentInspectionSection.VisID);
+                        parentInspectionSection.IsChildPhotographsFilled = await _LocalInspectionService.AreChildPhotographsFilled(parentInspectionSection.VisID);
+                        parentInspectionSection.IsChildQuestionsFilled = await _LocalInspectionService.AreChildQuestionsFilled(parentInspectionSection.VisID);
+                        parentInspectionSection.IsChildFindingsFilled = await _LocalInspectionService.AreChildFindingsFilled(parentInspectionSection.VisID);
                         parentInspectionSection.IsChildFindingRequired = await _LocalInspectionService.IsAnyChildFindingsRequired(parentInspectionSection.VisID);
 
                         await _LocalInspectionService.SaveVesInspectionSectionDetails(parentInspectionSection);
@@ -836,10 +836,10 @@ namespace Inspection.Management.ViewModels
                             InspectionSectionCounts parentCompletionCounts = await _LocalInspectionService.GetSectionCompletionCounts(topLevelParent.VisID);
                             topLevelParent.TotalChildSectionsInspectionCompleted = parentCompletionCounts != null ? parentCompletionCounts.TotalChildSectionsInspectionCompleted : 0;
                             topLevelParent.IsChildMandatoryCompleted = await _LocalInspectionService.IsChildCompleted(topLevelParent.VisID);
-                            topLevelParent.IsChildRatingsFilled = await _LocalInspectionService.IsAnyChildRatingPending(topLevelParent.VisID);
-                            topLevelParent.IsChildPhotographsFilled = await _LocalInspectionService.IsAnyChildPhotographPending(topLevelParent.VisID);
-                            topLevelParent.IsChildQuestionsFilled = await _LocalInspectionService.IsAnyChildQuestionPending(topLevelParent.VisID);
-                            topLevelParent.IsChildFindingsFilled = await _LocalInspectionService.IsAnyChildFindingsPending(topLevelParent.VisID);
+                            topLevelParent.IsChildRatingsFilled = await _LocalInspectionService.AreChildRatingsFilled(topLevelParent.VisID);
+                            topLevelParent.IsChildPhotographsFilled = await _LocalInspectionService.AreChildPhotographsFilled(topLevelParent.VisID);
+                            topLevelParent.IsChildQuestionsFilled = await _LocalInspectionService.AreChildQuestionsFilled(topLevelParent.VisID);
+                            topLevelParent.IsChildFindingsFilled = await _LocalInspectionService.AreChildFindingsFilled(topLevelParent.VisID);
                             topLevelParent.IsChildFindingRequired = await _LocalInspectionService.IsAnyChildFindingsRequired(topLevelParent.VisID);
                             await _LocalInspectionService.SaveVesInspectionSectionDetails(topLevelParent);
                         }

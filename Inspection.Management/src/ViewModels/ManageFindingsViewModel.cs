@@ -1104,7 +1104,7 @@ namespace Inspection.Management.ViewModels
                         section.VisID = Guid.NewGuid().ToString();
                     }
                     section.IsFindingsFilled = true;
-                    section.IsChildFindingsFilled = await _LocalInspectionService.IsAnyChildFindingsPending(section.VisID);
+                    section.IsChildFindingsFilled = await _LocalInspectionService.AreChildFindingsFilled(section.VisID);
 
                     section.IsChildFindingRequired = await _LocalInspectionService.IsAnyChildFindingsRequired(section.VisID);
                     List<DocAttachment> findingsDocs = new List<DocAttachment>();
@@ -1189,9 +1189,9 @@ namespace Inspection.Management.ViewModels
 
                         InspectionSectionCounts parentCompletionCounts = await _LocalInspectionService.GetSectionCompletionCounts(parentInspectionSection.VisID);
                         parentInspectionSection.TotalChildSectionsInspectionCompleted = parentCompletionCounts != null ? parentCompletionCounts.TotalChildSectionsInspectionCompleted : 0;
-                        parentInspectionSection.IsChildRatingsFilled = await _LocalInspectionService.IsAnyChildRatingPending(parentInspectionSection.VisID);
-                        parentInspectionSection.IsChildPhotographsFilled = await _LocalInspectionService.IsAnyChildPhotographPending(parentInspectionSection.VisID);
-                        parentInspectionSection.IsChildFindingsFilled = await _LocalInspectionService.IsAnyChildFindingsPending(parentInspectionSection.VisID);
+                        parentInspectionSection.IsChildRatingsFilled = await _LocalInspectionService.AreChildRatingsFilled(parentInspectionSection.VisID);
+                        parentInspectionSection.IsChildPhotographsFilled = await _LocalInspectionService.AreChildPhotographsFilled(parentInspectionSection.VisID);
+                        parentInspectionSection.IsChildFindingsFilled = await _LocalInspectionService.AreChildFindingsFilled(parentInspectionSection.VisID);
                         parentInspectionSection.IsChildFindingRequired = await _LocalInspectionService.IsAnyChildFindingsRequired(parentInspectionSection.VisID);
                         await _LocalInspectionService.SaveVesInspectionSectionDetails(parentInspectionSection);
 
@@ -1205,9 +1205,9 @@ namespace Inspection.Management.ViewModels
                             InspectionSectionCounts parentCompletionCounts = await _LocalInspectionService.GetSectionCompletionCounts(topLevelParent.VisID);
                             topLevelParent.TotalChildSectionsInspectionCompleted = parentCompletionCounts != null ? parentCompletionCounts.TotalChildSectionsInspectionCompleted : 0;
                             topLevelParent.IsChildMandatoryCompleted = await _LocalInspectionService.IsChildCompleted(topLevelParent.VisID);
-                            topLevelParent.IsChildRatingsFilled = await _LocalInspectionService.IsAnyChildRatingPending(topLevelParent.VisID);
-                            topLevelParent.IsChildPhotographsFilled = await _LocalInspectionService.IsAnyChildPhotographPending(topLevelParent.VisID);
-                            topLevelParent.IsChildFindingsFilled = await _LocalInspectionService.IsAnyChildFindingsPending(topLevelParent.VisID);
+                            topLevelParent.IsChildRatingsFilled = await _LocalInspectionService.AreChildRatingsFilled(topLevelParent.VisID);
+                            topLevelParent.IsChildPhotographsFilled = await _LocalInspectionService.AreChildPhotographsFilled(topLevelParent.VisID);
+                            topLevelParent.IsChildFindingsFilled = await _LocalInspectionService.AreChildFindingsFilled(topLevelParent.VisID);
                             topLevelParent.IsChildFindingRequired = await _LocalInspectionService.IsAnyChildFindingsRequired(topLevelParent.VisID);
                             await _LocalInspectionService.SaveVesInspectionSectionDetails(topLevelParent);
                         }
