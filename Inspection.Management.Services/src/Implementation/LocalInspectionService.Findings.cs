@@ -165,7 +165,7 @@ namespace Inspection.Management.Services.Implementation
         public string SEC_Name { get; set; }
         public string SDL_Description { get; set; }
     }
-    public class testClass2
+    public class SectionIdRow
     {
         public string VIS_ID { get; set; }
         public string PTR_ID { get; set; }

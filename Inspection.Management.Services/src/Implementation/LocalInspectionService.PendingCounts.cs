@@ -83,7 +83,7 @@ namespace Inspection.Management.Services.Implementation
             // Load the totalcount data from db from database passing the vstid
             try
             {
-                var totalCountdata = _dbConnection.Connection.Query<testClass2>("select *\r\n" +
+                var totalCountdata = _dbConnection.Connection.Query<SectionIdRow>("select *\r\n" +
                                             "from  InspectionTemplateSectionDetails istd \r\n" +
                                             "inner join VESInspectionSection vis on (vis.SEC_ID=istd.SEC_ID \r\n" +
                                                                                     "and istd.IAL_ID_Type='GLAS00000007'\r\n" +
@@ -96,7 +96,7 @@ namespace Inspection.Management.Services.Implementation
                 totalCount = totalCountdata != null? totalCountdata.Count:0;
 
 
-                var totalCNICountdata = _dbConnection.Connection.Query<testClass2>("select *\r\n" +
+                var totalCNICountdata = _dbConnection.Connection.Query<SectionIdRow>("select *\r\n" +
                                             "from  InspectionTemplateSectionDetails istd \r\n" +
                                             "inner join VESInspectionSection vis on (vis.SEC_ID=istd.SEC_ID \r\n" +
                                                                                     "and istd.IAL_ID_Type='GLAS00000007'\r\n" +
@@ -109,7 +109,7 @@ namespace Inspection.Management.Services.Implementation
                 totalCNICount = totalCNICountdata != null ? totalCNICountdata.Count : 0;
 
 
-                var answerfilledCountdata = _dbConnection.Connection.Query<testClass2>("select *\r\n" +
+                var answerfilledCountdata = _dbConnection.Connection.Query<SectionIdRow>("select *\r\n" +
                                         "from  VESInspectionSectionDetails vsd\r\n" +
                                         "inner join InspectionTemplateSectionDetails istd on  (vsd.SDL_ID=istd.SDL_ID)\r\n" +
                                         "inner join VESInspectionSection vis on (vis.SEC_ID=istd.SEC_ID \r\n" +

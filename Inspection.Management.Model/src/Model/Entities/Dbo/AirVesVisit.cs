@@ -63,7 +63,7 @@ namespace Inspection.Management.Model.Entities.Dbo
 
         private string _ConditionalRating;
         private string _ConductInspection;
-        private string _property;
+        private string _OperationalRating;
         private string _PtrId;
         private string _Remark;
         private string _SecId;
@@ -286,8 +286,8 @@ namespace Inspection.Management.Model.Entities.Dbo
         [Column("SCL_ID_OperationalRating"), ForeignKey(typeof(InspectionTemplateScale))]
         public string OperationalRating
         {
-            get => _property;
-            set => SetProperty(ref _property, value);
+            get => _OperationalRating;
+            set => SetProperty(ref _OperationalRating, value);
         }
 
         [Column("PTR_ID"), ForeignKey(typeof(VesParticular))]

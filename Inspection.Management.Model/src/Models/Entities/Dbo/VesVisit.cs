@@ -66,7 +66,7 @@ namespace Inspection.Management.Models.Entities.Dbo
         private string _CntIdFromPrevious;
         private string _CntIdToPrevious;
         private string _DefaultInterval;
-        private bool _property;
+        private bool _IsMandatoryInspection;
         private int _FindingCounter;
 
         private string _CompanyId;
@@ -858,11 +858,11 @@ namespace Inspection.Management.Models.Entities.Dbo
         {
             get
             {
-                return _property;
+                return _IsMandatoryInspection;
             }
             set
             {
-                SetProperty(ref _property, value, nameof(IsMandatoryInspection));
+                SetProperty(ref _IsMandatoryInspection, value, nameof(IsMandatoryInspection));
             }
         }
 
