@@ -1,4 +1,4 @@
-// Host stand-in (a platform head, headless): the program's entry point; the one place where the app (002's App) is constructed.
+// Host stand-in (a platform head, headless): the program's entry point; the one place where the app (Inspection.Management's App) is constructed.
 using System;
 using Prism;
 using Xamarin.Forms;

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Inspection.Management.Tests
 {
-    /// <summary>A visit exported to a text file and imported, with the import's refusals; and sent between phone and desktop over USB through the desktop's transfer program (005).</summary>
+    /// <summary>A visit exported to a text file and imported, with the import's refusals; and sent between phone and desktop over USB through the desktop's transfer program (USBConnectivity).</summary>
     [Collection("server")]
     public class ReportTransferTests
     {

@@ -1,4 +1,4 @@
-// Host stand-in (a platform head, headless): IUsbServices as the UWP head's UsbServices: the transfer goes to the desktop's USB program (005), started as its full-trust process, with the settings it shares with the app (Windows.Storage stand-in).
+// Host stand-in (a platform head, headless): IUsbServices as the UWP head's UsbServices: the transfer goes to the desktop's USB program (USBConnectivity), started as its full-trust process, with the settings it shares with the app (Windows.Storage stand-in).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -11,7 +11,7 @@ namespace Inspection.Management.Host.Services
 {
     /// <summary>
     /// As the UWP head: the folder, the phone's OS and the status "processing" go into LocalSettings, then the
-    /// full-trust program (005 USBConnectivity, beside the host) starts with the parameter group; it writes the status
+    /// full-trust program (USBConnectivity, beside the host) starts with the parameter group; it writes the status
     /// "completed", or the data and signal files or an error file into the folder, which the app watches.
     /// The parameter group is the program's third argument in lower case (its Main reads args[2]), after
     /// <c>--data DIR</c>, the app's data folder, where both processes keep LocalSettings. Windows gives the program a
