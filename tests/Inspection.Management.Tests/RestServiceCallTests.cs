@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -14,14 +16,19 @@ namespace Inspection.Management.Tests
 {
     public class RestServiceCallTests
     {
-        /// <summary>Answers one request on this machine with the given status and body.</summary>
-        private static (string url, Task served) Serve(HttpStatusCode status, string body)
+        private static int FreePort()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             var port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            var url = $"http://localhost:{port}/";
+            return port;
+        }
+
+        /// <summary>Answers one request on this machine with the given status and body; gives the request's headers.</summary>
+        private static (string url, Task<NameValueCollection> served) Serve(HttpStatusCode status, string body)
+        {
+            var url = $"http://localhost:{FreePort()}/";
             var listener = new HttpListener();
             listener.Prefixes.Add(url);
             listener.Start();
@@ -33,6 +40,7 @@ namespace Inspection.Management.Tests
                 await context.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
                 context.Response.Close();
                 listener.Stop();
+                return context.Request.Headers;
             });
             return (url, served);
         }
@@ -49,6 +57,33 @@ namespace Inspection.Management.Tests
 
             Assert.Equal(HttpResponseCode.Sec0001, error.HttpResponseCode);
             Assert.Equal("token expired", error.InnerException.Message);
+        }
+
+        [Fact]
+        public async Task Each_call_sends_only_its_own_token_and_headers()
+        {
+            var (url, served) = Serve(HttpStatusCode.OK, "{}");
+            await RestServiceCall.GetObject<Dictionary<string, string>>(url, CancellationToken.None,
+                new Dictionary<string, string> { { "X-Vessel", "V1" } }, new Dictionary<string, string> { { "Bearer", "first" } });
+            Assert.Equal("Bearer first", (await served)["Authorization"]);
+
+            (url, served) = Serve(HttpStatusCode.OK, "{}");
+            await RestServiceCall.GetObject<Dictionary<string, string>>(url, CancellationToken.None, new Dictionary<string, string> { { "X-Vessel", "V1" } });
+            var second = await served;
+            Assert.Null(second["Authorization"]);
+            Assert.Equal("V1", second["X-Vessel"]);
+        }
+
+        [Fact]
+        public async Task An_unreachable_server_or_an_unreadable_answer_reaches_the_caller_as_an_error()
+        {
+            await Assert.ThrowsAsync<HttpRequestException>(() =>
+                RestServiceCall.GetObject<Dictionary<string, string>>($"http://localhost:{FreePort()}/api/GetCurrentUser", CancellationToken.None));
+
+            var (url, served) = Serve(HttpStatusCode.OK, "not json");
+            await Assert.ThrowsAnyAsync<Newtonsoft.Json.JsonException>(() =>
+                RestServiceCall.GetObject<Dictionary<string, string>>(url + "api/GetCurrentUser", CancellationToken.None));
+            await served;
         }
 
         [Theory]

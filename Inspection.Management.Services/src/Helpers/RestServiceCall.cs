@@ -56,13 +56,14 @@ namespace Inspection.Management.Services.Helpers
                     content.Headers.Add(header.Key, header.Value);
                 }
             }
+            var request = new HttpRequestMessage(HttpMethod.Post, new Uri(Uri.EscapeUriString(url))) { Content = content };
             if (!object.Equals(token, null))
             {
-                Client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
             cancellationToken.ThrowIfCancellationRequested();
             HttpResponseMessage response;
-            response = await Client.PostAsync(new Uri(Uri.EscapeUriString(url)), content, cancellationToken);
+            response = await Client.SendAsync(request, cancellationToken);
             cancellationToken.ThrowIfCancellationRequested();
             if (!response.IsSuccessStatusCode)
             {
@@ -94,13 +95,14 @@ namespace Inspection.Management.Services.Helpers
                     content.Headers.Add(header.Key, header.Value);
                 }
             }
+            var request = new HttpRequestMessage(HttpMethod.Post, new Uri(Uri.EscapeUriString(url))) { Content = content };
             if (!object.Equals(token, null))
             {
-                Client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
             cancellationToken.ThrowIfCancellationRequested();
             HttpResponseMessage response;
-            response = await Client.PostAsync(new Uri(Uri.EscapeUriString(url)), content, cancellationToken);
+            response = await Client.SendAsync(request, cancellationToken);
             cancellationToken.ThrowIfCancellationRequested();
             if (!response.IsSuccessStatusCode)
             {
@@ -131,14 +133,15 @@ namespace Inspection.Management.Services.Helpers
                     content.Headers.Add(header.Key, header.Value);
                 }
             }
+            var request = new HttpRequestMessage(HttpMethod.Post, new Uri(Uri.EscapeUriString(url))) { Content = content };
             if (!object.Equals(token, null))
             {
-                Client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
 
             cancellationToken.ThrowIfCancellationRequested();
             HttpResponseMessage response;
-            response = await Client.PostAsync(new Uri(Uri.EscapeUriString(url)), content, cancellationToken);
+            response = await Client.SendAsync(request, cancellationToken);
             cancellationToken.ThrowIfCancellationRequested();
             if (!response.IsSuccessStatusCode)
             {
@@ -149,20 +152,21 @@ namespace Inspection.Management.Services.Helpers
         }
         public static async Task<string> GetString(string url, CancellationToken cancellationToken, Dictionary<string, string> headers = null, Dictionary<string, string> token = null)
         {
+            var request = new HttpRequestMessage(HttpMethod.Get, new Uri(Uri.EscapeUriString(url)));
             if (!object.Equals(headers, null))
             {
                 foreach (var header in headers)
                 {
-                    Client.DefaultRequestHeaders.Add(header.Key, header.Value);
+                    request.Headers.Add(header.Key, header.Value);
                 }
             }
             if (!object.Equals(token, null))
             {
-                Client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
             cancellationToken.ThrowIfCancellationRequested();
             HttpResponseMessage response;
-            response = await Client.GetAsync(new Uri(Uri.EscapeUriString(url)), cancellationToken);
+            response = await Client.SendAsync(request, cancellationToken);
             cancellationToken.ThrowIfCancellationRequested();
             if (!response.IsSuccessStatusCode)
             {
@@ -173,26 +177,28 @@ namespace Inspection.Management.Services.Helpers
         }
         public static async Task<T> GetObject<T>(string url, CancellationToken cancellationToken, Dictionary<string, string> headers = null, Dictionary<string, string> token = null)
         {
+            var request = new HttpRequestMessage(HttpMethod.Get, new Uri(Uri.EscapeUriString(url)));
             if (!object.Equals(headers, null))
             {
                 foreach (var header in headers)
                 {
-                    Client.DefaultRequestHeaders.Add(header.Key, header.Value);
+                    request.Headers.Add(header.Key, header.Value);
                 }
             }
             HttpResponseMessage response = new HttpResponseMessage();
             if (!object.Equals(token, null))
             {
-                Client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
             try
             {
                 cancellationToken.ThrowIfCancellationRequested();
-                response = await Client.GetAsync(new Uri(Uri.EscapeUriString(url)), cancellationToken);
+                response = await Client.SendAsync(request, cancellationToken);
                 cancellationToken.ThrowIfCancellationRequested();
             }
             catch (Exception)
             {
+                throw;
             }
 
             if (!response.IsSuccessStatusCode)
@@ -205,20 +211,21 @@ namespace Inspection.Management.Services.Helpers
 
         public static async Task<T> DeleteObject<T>(string url, CancellationToken cancellationToken, Dictionary<string, string> headers = null, Dictionary<string, string> token = null)
         {
+            var request = new HttpRequestMessage(HttpMethod.Delete, new Uri(Uri.EscapeUriString(url)));
             if (!object.Equals(headers, null))
             {
                 foreach (var header in headers)
                 {
-                    Client.DefaultRequestHeaders.Add(header.Key, header.Value);
+                    request.Headers.Add(header.Key, header.Value);
                 }
             }
             if (!object.Equals(token, null))
             {
-                Client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
             cancellationToken.ThrowIfCancellationRequested();
             HttpResponseMessage response;
-            response = await Client.DeleteAsync(new Uri(Uri.EscapeUriString(url)), cancellationToken);
+            response = await Client.SendAsync(request, cancellationToken);
             cancellationToken.ThrowIfCancellationRequested();
             if (!response.IsSuccessStatusCode)
             {
@@ -230,21 +237,22 @@ namespace Inspection.Management.Services.Helpers
         }
         public static async Task<List<T>> GetList<T>(string url, CancellationToken cancellationToken, Dictionary<string, string> headers = null, Dictionary<string, string> token = null)
         {
+            var request = new HttpRequestMessage(HttpMethod.Get, new Uri(Uri.EscapeUriString(url)));
             if (!object.Equals(headers, null))
             {
                 foreach (var header in headers)
                 {
-                    Client.DefaultRequestHeaders.Add(header.Key, header.Value);
+                    request.Headers.Add(header.Key, header.Value);
                 }
             }
 
             if (!object.Equals(token, null))
             {
-                Client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
             cancellationToken.ThrowIfCancellationRequested();
             HttpResponseMessage response;
-            response = await Client.GetAsync(new Uri(Uri.EscapeUriString(url)), cancellationToken);
+            response = await Client.SendAsync(request, cancellationToken);
 
             cancellationToken.ThrowIfCancellationRequested();
             if (!response.IsSuccessStatusCode)
@@ -272,9 +280,10 @@ namespace Inspection.Management.Services.Helpers
         {
             MultipartFormDataContent formData = new MultipartFormDataContent();
             formData.Headers.ContentType.MediaType = "multipart/form-data";
+            var request = new HttpRequestMessage(HttpMethod.Post, new Uri(Uri.EscapeUriString(url))) { Content = formData };
             if (!object.Equals(token, null))
             {
-                Client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
             if (!object.Equals(headers, null))
             {
@@ -289,7 +298,7 @@ namespace Inspection.Management.Services.Helpers
             formData.Add(new StringContent(JsonConvert.SerializeObject(cloudFileRequest)), "CloudDetailsData");
             cancellationToken.ThrowIfCancellationRequested();
             HttpResponseMessage response;
-            response = await Client.PostAsync(new Uri(Uri.EscapeUriString(url)), formData, cancellationToken);
+            response = await Client.SendAsync(request, cancellationToken);
             cancellationToken.ThrowIfCancellationRequested();
             if (!response.IsSuccessStatusCode)
             {
@@ -301,20 +310,21 @@ namespace Inspection.Management.Services.Helpers
 
         public static async Task Get(string url, CancellationToken cancellationToken, Dictionary<string, string> headers = null, Dictionary<string, string> token = null)
         {
+            var request = new HttpRequestMessage(HttpMethod.Get, new Uri(Uri.EscapeUriString(url)));
             if (!object.Equals(headers, null))
             {
                 foreach (var header in headers)
                 {
-                    Client.DefaultRequestHeaders.Add(header.Key, header.Value);
+                    request.Headers.Add(header.Key, header.Value);
                 }
             }
             if (!object.Equals(token, null))
             {
-                Client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(token.First().Key, token.First().Value);
+                request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(token.First().Key, token.First().Value);
             }
             cancellationToken.ThrowIfCancellationRequested();
             HttpResponseMessage response;
-            response = await Client.GetAsync(new Uri(Uri.EscapeUriString(url)), cancellationToken);
+            response = await Client.SendAsync(request, cancellationToken);
 
             cancellationToken.ThrowIfCancellationRequested();
             if (!response.IsSuccessStatusCode)
@@ -384,12 +394,12 @@ namespace Inspection.Management.Services.Helpers
                 catch (Exception e)
                 {
                     //Deserialization Exception here
-                    return default(T);
+                    throw;
                 }
             }
             catch (Exception ex)
             {
-                return default(T);
+                throw;
             }
         }
     }
