@@ -83,6 +83,15 @@ namespace Inspection.Management.Tests
             Assert.Contains("Data Exported in downloads folder", phone.Expect("^alert: "));
             Assert.True(Visit(phoneData, vstId).IsExporteddata);
             Assert.Contains(vstId, File.ReadAllText(Directory.GetFiles(phoneData, "Inspection_Export_*.txt").Single()));
+
+            // The iPhone's import of a visit planned without the previous visit's data saves and reports once.
+            var fresh = Path.Combine(temp.Path, "fresh.txt");
+            File.WriteAllText(fresh, File.ReadAllText(file).Replace("\"IsPreviousInspectionDownloaded\":true", "\"IsPreviousInspectionDownloaded\":false"));
+            using var iphone = SignedIn(Path.Combine(temp.Path, "iphone"), "iOS");
+            iphone.Send("do ImportNewInspectionCommand");
+            iphone.Send(fresh);
+            Assert.Contains("Inspection imported successfully", iphone.Expect("^alert: "));
+            Assert.StartsWith("done: ", iphone.Expect("^(alert|done): "));
         }
 
         [Fact]

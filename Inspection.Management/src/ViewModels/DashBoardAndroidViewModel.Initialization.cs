@@ -265,6 +265,11 @@ namespace Inspection.Management.ViewModels
                                                                     }
                                                                     skipdata = false;
                                                                 }
+                                                                else
+                                                                {
+                                                                    stayConnected = false;
+                                                                    ExecuteCloseSocketConnectionCommand();
+                                                                }
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -524,11 +529,16 @@ namespace Inspection.Management.ViewModels
                                                         }
                                                         skipdata = false;
                                                     }
+                                                    else
+                                                    {
+                                                        stayConnected = false;
+                                                    }
 
 
                                                 }
                                                 catch (Exception ex)
                                                 {
+                                                    stayConnected = false;
                                                     try
                                                     {
                                                         connectedSocket?.Close();

@@ -97,8 +97,8 @@ namespace Inspection.Management.ViewModels
                             this.connectedSocket = client.EndAccept(ar);
 
                             // The receive loop runs on a thread-pool task so the accept callback
-                            // can return. It ends when stayConnected is cleared, either by "END;"
-                            // or by the close command.
+                            // can return. It ends when stayConnected is cleared, by "END;", by the
+                            // close command, or when the connection closes or a read fails.
                             Task.Run(async () =>
                             {
 
@@ -246,9 +246,15 @@ namespace Inspection.Management.ViewModels
                                                         // marker suppress only its own chunk.
                                                         this.skipdata = false;
                                                     }
+                                                    else
+                                                    {
+                                                        // A zero-byte read means the sender closed the connection.
+                                                        stayConnected = false;
+                                                    }
                                                 }
                                                 catch (Exception exp)
                                                 {
+                                                    stayConnected = false;
                                                     try
                                                     {
                                                         this.connectedSocket?.Close();
@@ -377,6 +383,7 @@ namespace Inspection.Management.ViewModels
                                         request.Add(new InpectionSynedDetails() { VstId = importobj.VesVisitDetails.VstID, IsDocAvailable = importobj.DocDetails.Any(), DatId = importobj.DocDetails.FirstOrDefault(doc => doc.DatApiDownloadedYN)?.DatId });
                                     }
                                 }
+                                bool isImported = false;
                                 //If internet is avaiable and the request has the confirmation mainly Prev version and prev doc details.
                                 if (CommonFunctions.IsInternetAvailable())
                                 {
@@ -415,6 +422,7 @@ namespace Inspection.Management.ViewModels
                                             await _pageDialogService.DisplayAlertAsync("Success",
                                          "Inspection imported successfully, can be updated on this device only.",
                                          "OK");
+                                            isImported = true;
                                         }
                                     }
                                     catch (Exception ex)
@@ -422,6 +430,8 @@ namespace Inspection.Management.ViewModels
                                         ExceptionService.Error(this.GetType().Name, ex, true, null, "Error");
                                     }
                                 }
+                                if (!isImported)
+                                {
                                 foreach (var importobj in importlistobj)
                                 {
                                     importobj.VesVisitDetails.IsExporteddata = false;
@@ -430,6 +440,7 @@ namespace Inspection.Management.ViewModels
                                 await _pageDialogService.DisplayAlertAsync("Success",
                                           "Inspection imported successfully, can be updated on this device only.",
                                           "OK");
+                                }
                             }
                             else
                             {
