@@ -269,7 +269,11 @@ namespace USBConnectivity
                 {
                     uint count = 0;
                     byte[] dataBuffer = new byte[dataBufferSize];
-                    _iDeviceApi.idevice_connection_receive(connection, dataBuffer, (uint)dataBuffer.Length, ref count);
+                    var nErr = _iDeviceApi.idevice_connection_receive(connection, dataBuffer, (uint)dataBuffer.Length, ref count);
+                    if (nErr != iDeviceError.Success && count == 0)
+                    {
+                        stayConnected = false;
+                    }
                     if (count > 0)
                     {
                         Console.WriteLine("Receiving Data...");
@@ -609,11 +613,14 @@ namespace USBConnectivity
 
 
                                     stayConnected = false;
-                                    WriteToCompleteSignalFile("Completed");
-                                    var remoteFilePathComplete = System.IO.Path.Combine(internalPath, "InspectionReportComplete.txt");
-                                    using (Stream sourceStream = new MemoryStream(Encoding.UTF8.GetBytes("Completed")))
+                                    if (File.Exists(filepath))
                                     {
-                                        connectedDevice.UploadFile(sourceStream, remoteFilePathComplete);
+                                        WriteToCompleteSignalFile("Completed");
+                                        var remoteFilePathComplete = System.IO.Path.Combine(internalPath, "InspectionReportComplete.txt");
+                                        using (Stream sourceStream = new MemoryStream(Encoding.UTF8.GetBytes("Completed")))
+                                        {
+                                            connectedDevice.UploadFile(sourceStream, remoteFilePathComplete);
+                                        }
                                     }
 
 

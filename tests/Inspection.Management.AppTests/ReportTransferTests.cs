@@ -145,6 +145,25 @@ namespace Inspection.Management.Tests
         }
 
         [Fact]
+        public void A_receive_from_an_android_phone_that_sent_nothing_does_not_tell_the_phone_it_was_received()
+        {
+            using var temp = new TempFolder();
+            var transfer = Directory.CreateDirectory(Path.Combine(temp.Path, "phone", "Transfer")).FullName;
+            Environment.SetEnvironmentVariable("MEDIADEVICES_DEVICES", "Pixel=" + Path.Combine(temp.Path, "phone"));
+            try
+            {
+                using var desktop = SignedIn(Path.Combine(temp.Path, "desktop"));
+                desktop.Send("do ImportFromAndroidDeviceCommand");
+                desktop.Expect("^usb: USBConnectivity Receive ended");
+                Assert.False(File.Exists(Path.Combine(transfer, "InspectionReportComplete.txt")));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MEDIADEVICES_DEVICES", null);
+            }
+        }
+
+        [Fact]
         public void A_visit_sent_from_the_desktop_over_usb_arrives_on_an_iphone()
         {
             using var temp = new TempFolder();
