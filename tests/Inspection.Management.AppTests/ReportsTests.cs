@@ -165,7 +165,7 @@ namespace Inspection.Management.Tests
             var drive = DriveInfo.GetDrives().Where(d => data.Path.StartsWith(d.RootDirectory.FullName)).OrderByDescending(d => d.RootDirectory.FullName.Length).First();
             var machineId = File.ReadAllText("/etc/machine-id").Trim();
             Assert.Contains($"\"guId\":\"{machineId}\"", saved);
-            Assert.Contains("\"productName\":\"com.example.inspectionmanagement\"", saved);
+            Assert.Contains("\"productName\":\"Inspection Management\",\"description\":\"com.example.inspectionmanagement\"", saved);
 
             Drawer(host, "flyout:", "DashBoardAndroidPage", true);
             Menu(host, "flyout:", 4, "DeviceInfoPage");

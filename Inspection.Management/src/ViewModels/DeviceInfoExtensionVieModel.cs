@@ -76,7 +76,7 @@ namespace Inspection.Management.ViewModels
         public async Task<PcInventoryDetails> GetDeviceDetails()
         {
             List<string> appnamelist = applicationList.Select(x => x.Description).ToList();
-            List<string> packagenamelist = applicationList.Select(x => x.Description).ToList();
+            List<string> packagenamelist = applicationList.Select(x => x.LongDescription).ToList();
             var data = await _DeviceDetails.GetDeviceDetails(appnamelist, packagenamelist);
             return data;
         }
