@@ -105,8 +105,8 @@ namespace Inspection.Management.ViewModels
             {
                 _InspectionSection.Remark = Comments;
                 await _LocalInspectionService.SaveVesInspectionSectionDetails(_InspectionSection);
-                // Reports true only when the save did not throw; if it throws, the caller gets no
-                // callback, yet the popup still closes below.
+                // Reports true only when the save did not throw; if it throws, the error is shown
+                // and the popup stays open with the typed text.
                 PopupSaveSuccessExecuted?.Invoke(true);
                 if (InspectionDetails != null)
                 {
@@ -119,6 +119,8 @@ namespace Inspection.Management.ViewModels
             catch (Exception ex)
             {
                 ExceptionService.Error(GetType().Name, ex);
+                IsBusy = false;
+                return;
             }
             IsBusy = false;
             IsPopupOpen = false;

@@ -33,9 +33,10 @@ namespace Inspection.Management.ViewModels
     {
         #region Public Function
 
+        private bool _isInitializeRetried;
         /// <summary>
-        /// Rebuilds the ongoing-inspection groups from local data. On any exception the whole
-        /// method is queued again on the main thread, with no attempt count or delay between runs.
+        /// Rebuilds the ongoing-inspection groups from local data. On an exception the whole
+        /// method is queued once more on the main thread; a failing retry ends the load.
         /// </summary>
         public async Task InitializeAsync()
         {
@@ -100,10 +101,17 @@ namespace Inspection.Management.ViewModels
             catch (Exception ex)
             {
                 ExceptionService.Error(GetType().Name, ex);
-                Device.BeginInvokeOnMainThread(async () =>
+                if (!_isInitializeRetried)
                 {
-                    await InitializeAsync();
-                });
+                    _isInitializeRetried = true;
+                    Device.BeginInvokeOnMainThread(async () =>
+                    {
+                        await InitializeAsync();
+                        _isInitializeRetried = false;
+                    });
+                }
+                else
+                    IsBusy = false;
 
             }
         }

@@ -423,6 +423,7 @@ namespace Inspection.Management.ViewModels
             }
         }
 
+        private bool _isInitializeRetried;
         public async Task InitializeAsync()
         {
             try
@@ -480,12 +481,19 @@ namespace Inspection.Management.ViewModels
             catch (Exception ex)
             {
                 ExceptionService.Error(GetType().Name, ex);
-                // On any error the whole load is queued again on the main thread. There is no
-                // retry limit, so an error that keeps happening keeps rescheduling the load.
-                Device.BeginInvokeOnMainThread(async () =>
+                // On an error the whole load is queued once more on the main thread; a failing
+                // retry ends the load.
+                if (!_isInitializeRetried)
                 {
-                    await InitializeAsync();
-                });
+                    _isInitializeRetried = true;
+                    Device.BeginInvokeOnMainThread(async () =>
+                    {
+                        await InitializeAsync();
+                        _isInitializeRetried = false;
+                    });
+                }
+                else
+                    IsBusy = false;
             }
         }
     }

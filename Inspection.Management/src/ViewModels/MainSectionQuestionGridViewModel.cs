@@ -1022,9 +1022,9 @@ namespace Inspection.Management.ViewModels
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                //Ignored
+                ExceptionService.Error(GetType().Name, ex, false, "Previous inspection could not be copied.");
             }
             finally
             {

@@ -513,6 +513,7 @@ namespace Inspection.Management.ViewModels.Base
                                 _semaphore?.Release();
                                 var _res = await method?.Invoke();
                                 result.Invoke(_res);
+                                if (!leaveBusyFlagAlone & resetBusyIndicator) IsBusy = false;
                                 return;
                             }
                             response = await AuthenticateRefreshTokenUser(AppConfiguration.RefreshToken);
@@ -625,7 +626,7 @@ namespace Inspection.Management.ViewModels.Base
             }
 
             // Not reached from the no-connectivity return or from the retry at the semaphore gate,
-            // since both return early.
+            // since both return early; the retry resets the busy flag itself.
             if (!leaveBusyFlagAlone & resetBusyIndicator) IsBusy = false;
         }
 
