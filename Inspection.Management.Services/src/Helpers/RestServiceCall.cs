@@ -391,13 +391,13 @@ namespace Inspection.Management.Services.Helpers
                 {
                     return JsonConvert.DeserializeObject<T>(jsonContent, RestSupport.JsonSettings);
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     //Deserialization Exception here
                     throw;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }

@@ -412,9 +412,10 @@ namespace Inspection.Management.ViewModels
 
         /// <summary>
         /// The flags are copied onto SelectedVesSectionDetails, which is set when a node opens the
-        /// inspection page. VisIdCSVHIerarchy is a comma-separated path of VisIDs, for example "A,B,C". The
-        /// root whose id is in that list gets its completion mark recomputed, and the walk then
-        /// continues down through loaded children. Callers do not wait for this method to finish.
+        /// inspection page. VisIdCSVHIerarchy is a comma-separated path of VisIDs, for example
+        /// "A,B,C". The root whose id is in that list gets its completion mark recomputed, and the
+        /// walk then continues down through loaded children. Callers do not wait for this method to
+        /// finish.
         /// </summary>
         private async void CheckAndSetParentInspectionComplete(VESInspectionSection vesSectionDetails)
         {
