@@ -142,9 +142,8 @@ namespace USBConnectivity
             {
                 Console.WriteLine("Disconnecting Device " + udidString + "...");
                 var returncode = _iDeviceApi.idevice_disconnect(UniqueUserId);
-                if (returncode != iDeviceError.Success)
-                    return;
-                _iDeviceApi.idevice_free(UniqueUserId).ThrowOnError();
+                if (returncode == iDeviceError.Success)
+                    _iDeviceApi.idevice_free(UniqueUserId).ThrowOnError();
 
                 CleanupIosDeviceConnection();
 

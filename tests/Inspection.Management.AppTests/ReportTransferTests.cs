@@ -178,6 +178,8 @@ namespace Inspection.Management.Tests
             desktop.Expect("^done: ExportToUSBInspectionCommand");
             WaitFor(() => Visit(phoneData, vstId)?.ReportStatus == "Ongoing");
             WaitFor(() => Visit(desktopData, vstId).IsUsbdatatransferuwptoios);
+            // The template's answer names arrive whole, "°C" included.
+            Assert.Contains(new DbConnection(phoneData).Connection.Table<Model.Entities.Dbo.QuestionAnswerListLibraryDbo>().ToList(), a => a.QalName == "Within 30 °C");
         }
     }
 }

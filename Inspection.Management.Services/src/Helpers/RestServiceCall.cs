@@ -294,7 +294,7 @@ namespace Inspection.Management.Services.Helpers
             }
             StreamContent fileContent = new StreamContent(file);
             formData.Add(fileContent, "FileDetails", filename);
-            CloudFileRequest cloudFileRequest = new CloudFileRequest() { FileName = filename, VesselId = toPost["VesselId"]?.ToString(), UpdatedBy = toPost["CreatedBy"]?.ToString(), CreatedBy = toPost["CreatedBy"]?.ToString(), MatchedId = toPost["MatchedId"].ToString(), FileDescription = toPost["FileDescription"].ToString(), EtxTableName = toPost["DocumentCategory"].ToString(), DocumentFileSize = (int)file.Length };
+            CloudFileRequest cloudFileRequest = new CloudFileRequest() { FileName = filename, VesselId = toPost?["VesselId"]?.ToString(), UpdatedBy = toPost?["CreatedBy"]?.ToString(), CreatedBy = toPost?["CreatedBy"]?.ToString(), MatchedId = toPost?["MatchedId"]?.ToString(), FileDescription = toPost?["FileDescription"]?.ToString(), EtxTableName = toPost?["DocumentCategory"]?.ToString(), DocumentFileSize = (int)file.Length };
             formData.Add(new StringContent(JsonConvert.SerializeObject(cloudFileRequest)), "CloudDetailsData");
             cancellationToken.ThrowIfCancellationRequested();
             HttpResponseMessage response;

@@ -600,6 +600,7 @@ namespace Inspection.Management.ViewModels
                                     ExceptionService.Error(this.GetType().Name, ex, true, null, "Error");
                                     // A failed server check ends the import without saving or
                                     // refreshing the dashboard.
+                                    IsBusy = false;
                                     return;
                                 }
                                 // Once the selected id is found, every entry in the file is saved,
@@ -623,6 +624,10 @@ namespace Inspection.Management.ViewModels
                                 await _pageDialogService.DisplayAlertAsync("Success",
                              "Inspection imported successfully, can be updated on this device only.",
                              "OK");
+                            }
+                            else
+                            {
+                                await _pageDialogService.DisplayAlertAsync("Alert", "Internet connection is required to import this file.", "OK");
                             }
                         }
                         catch (Exception e)

@@ -126,8 +126,8 @@ namespace Inspection.Management.ViewModels
                                 }
                             }
 
-                            // Without internet the whole block is skipped, so nothing is imported
-                            // and no message is shown. The dashboard still refreshes below.
+                            // Without internet nothing is imported and the user is told so. The
+                            // dashboard still refreshes below.
                             if (CommonFunctions.IsInternetAvailable())
                             {
                                 var syncedInpectionList = new List<InpectionSynedDetails>();
@@ -230,6 +230,10 @@ namespace Inspection.Management.ViewModels
                                 // record was saved.
                                 if (importedCount > 0)
                                     await _pageDialogService.DisplayAlertAsync("Success", "Inspection imported successfully, can be updated on this device only.", "OK");
+                            }
+                            else
+                            {
+                                await _pageDialogService.DisplayAlertAsync("Alert", "Internet connection is required to import this file.", "OK");
                             }
                         }
                         catch (Exception e)

@@ -722,10 +722,11 @@ namespace Inspection.Management.ViewModels
 
                     if (lstresponses.Count > 0)
                     {
-                        var data = JsonConvert.SerializeObject(lstresponses);
+                        var data = JsonConvert.SerializeObject(lstresponses, new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeNonAscii });
 
                         // The serialized list is handed to WriteToFileToSend for the transfer
-                        // connection instead of being saved as an export file.
+                        // connection instead of being saved as an export file. The transfer
+                        // program sends it as ASCII, so characters outside it are escaped.
                         await WriteToFileToSend(data);
                     }
                     else
